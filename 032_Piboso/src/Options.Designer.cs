@@ -1,0 +1,86 @@
+namespace Piboso
+{
+    partial class Options
+    {
+        /// <summary> 
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+
+        /// <summary> 
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Component Designer generated code
+
+        /// <summary> 
+        /// Required method for Designer support - do not modify 
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.checkPatch = new System.Windows.Forms.CheckBox();
+            this.button1 = new System.Windows.Forms.Button();
+            this.button2 = new System.Windows.Forms.Button();
+            this.SuspendLayout();
+            // 
+            // checkPatch
+            // 
+            this.checkPatch.AutoSize = true;
+            this.checkPatch.Location = new System.Drawing.Point(3, 3);
+            this.checkPatch.Name = "checkPatch";
+            this.checkPatch.Size = new System.Drawing.Size(119, 17);
+            this.checkPatch.TabIndex = 0;
+            this.checkPatch.Text = "Use Network Patch";
+            this.checkPatch.UseVisualStyleBackColor = true;
+            this.checkPatch.Visible = false;
+            // 
+            // button1
+            // 
+            this.button1.Location = new System.Drawing.Point(3, 3);
+            this.button1.Name = "button1";
+            this.button1.Size = new System.Drawing.Size(168, 38);
+            this.button1.TabIndex = 1;
+            this.button1.Text = "Install WorldRacingSeries Plugin...";
+            this.button1.UseVisualStyleBackColor = true;
+            this.button1.Click += new System.EventHandler(this.button1_Click);
+            // 
+            // button2
+            // 
+            this.button2.Location = new System.Drawing.Point(3, 47);
+            this.button2.Name = "button2";
+            this.button2.Size = new System.Drawing.Size(168, 38);
+            this.button2.TabIndex = 2;
+            this.button2.Text = "Install KartRacingPro Plugin...";
+            this.button2.UseVisualStyleBackColor = true;
+            this.button2.Click += new System.EventHandler(this.button2_Click);
+            // 
+            // Options
+            // 
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Inherit;
+            this.Controls.Add(this.button2);
+            this.Controls.Add(this.button1);
+            this.Controls.Add(this.checkPatch);
+            this.Name = "Options";
+            this.Size = new System.Drawing.Size(386, 248);
+            this.ResumeLayout(false);
+            this.PerformLayout();
+
+        }
+
+        #endregion
+
+        private System.Windows.Forms.CheckBox checkPatch;
+        private System.Windows.Forms.Button button1;
+        private System.Windows.Forms.Button button2;
+    }
+}
