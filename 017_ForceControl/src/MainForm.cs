@@ -15,7 +15,20 @@ namespace ForceControl
         {
             InitializeComponent();
             LoadLayout();
+            InitModules();
+            InitPlatform();
+            InitHotKeys();
+            InitRemote();
         }
+
+        // Each part that joins the window implements its own in a partial file of its own.
+        partial void InitModules();
+        partial void InitPlatform();
+        partial void InitHotKeys();
+        partial void InitRemote();
+        partial void CloseRemote();
+        partial void ClosePlatform(FormClosingEventArgs e);
+        partial void CloseModules();
 
         /// <summary>
         /// Applies the saved window position, state, splitters and toolbar.
@@ -51,6 +64,11 @@ namespace ForceControl
 
         private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
         {
+            ClosePlatform(e);
+            if (e.Cancel)
+                return;
+            CloseRemote();
+            CloseModules();
             SaveLayout();
         }
 
