@@ -1,0 +1,83 @@
+using System;
+using System.Diagnostics;
+using System.Threading;
+using PlatformCommon;
+using PlatformCommon.Interface;
+using Xunit;
+
+namespace ForceControl.Tests
+{
+    /// <summary>A game module whose process name the test sets.</summary>
+    class ProcessTestModule : IModule
+    {
+        public static string[] Names;
+        public int InitCount, CloseCount, PollCount;
+
+        public string Key { get { return "PROCESSTEST"; } }
+        public string Name { get { return "Process Test"; } }
+        public string Description { get { return ""; } }
+        public string[] ProcessName { get { return Names; } }
+        public string[] WindowClass { get { return null; } }
+        public string[] WindowTitle { get { return null; } }
+        public TelemetryInfo Info { get; } = new TelemetryInfo("PROCESSTEST");
+        public TelemetryInfo NewInfo { get { return Info; } }
+        public bool IsInitialized { get { return InitCount > 0; } }
+        public void Init(IntPtr hWnd) { InitCount++; }
+        public void Close() { CloseCount++; }
+        public void Poll() { PollCount++; }
+        public object GetObject(string name) { return null; }
+    }
+
+    public class ModuleTests
+    {
+        static bool WaitFor(Func<bool> condition)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!condition() && watch.ElapsedMilliseconds < 8000)
+                Thread.Sleep(20);
+            return condition();
+        }
+
+        [Fact]
+        public void AttractSelectedThroughModuleManagerMovesItsInfo()
+        {
+            Program.LoadSettings();
+            ModuleManager.Start(IntPtr.Zero);
+            try
+            {
+                ModuleManager.Select("ATTRACT");
+                Assert.True(ModuleManager.IsAttract);
+                Assert.True(WaitFor(() => ModuleManager.Telemetry.IsInitialized && ModuleManager.Telemetry.Info.IsOnTrack));
+                double pitch = ModuleManager.Telemetry.Info.Pitch, roll = ModuleManager.Telemetry.Info.Roll;
+                Assert.True(WaitFor(() => ModuleManager.Telemetry.Info.Pitch != pitch && ModuleManager.Telemetry.Info.Roll != roll));
+            }
+            finally
+            {
+                ModuleManager.Stop();
+            }
+        }
+
+        [Fact]
+        public void ModuleOfARunningProcessIsSelectedAndClosedWhenAnotherIs()
+        {
+            Program.LoadSettings();
+            ProcessTestModule.Names = new[] { Process.GetCurrentProcess().ProcessName };
+            ModuleManager.Start(IntPtr.Zero);
+            try
+            {
+                Assert.True(WaitFor(() => ModuleManager.Telemetry?.Key == "PROCESSTEST"));
+                var module = (ProcessTestModule)ModuleManager.Telemetry;
+                Assert.True(WaitFor(() => module.InitCount == 1 && module.PollCount > 1));
+                ProcessTestModule.Names = null;
+                ModuleManager.Select("ATTRACT");
+                Assert.Equal(1, module.CloseCount);
+                Assert.True(ModuleManager.IsAttract);
+            }
+            finally
+            {
+                ProcessTestModule.Names = null;
+                ModuleManager.Stop();
+            }
+        }
+    }
+}
