@@ -35,8 +35,5 @@ namespace PlatformCommon.Controls
         {
             get { return host.Text.Trim() + ":" + port.Value; }
         }
-
-        public string Host { get { return host.Text.Trim(); } }
-        public int Port { get { return (int)port.Value; } }
     }
 }
