@@ -1,6 +1,6 @@
 using PlatformCommon;
 using PlatformCommon.Filter;
-using PlatformCommon.ProcessMemory.ProcessMath;
+using static PlatformCommon.ProcessMemory.ProcessMath;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

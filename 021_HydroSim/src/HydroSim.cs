@@ -7,7 +7,7 @@ using System.Runtime.Remoting.Channels;
 
 namespace HydroSim
 {
-    using PlatformCommon.ProcessMemory.ProcessMath;
+    using static PlatformCommon.ProcessMemory.ProcessMath;
 
     /// <summary>
     /// Layouts here mirror the shared-memory block byte for byte; field order and types must not
