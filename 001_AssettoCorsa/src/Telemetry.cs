@@ -560,11 +560,11 @@ namespace AssettoCorsa
                     else
                     {
                         // If physics is fresh but graphics has not changed for 500 ms, on-track is
-                        // forced true and the roll sign set above is inverted again.
+                        // forced true and roll takes the game's sign, the inverse of the one above.
                         if (gfxWatch.ElapsedMilliseconds > 500)
                         {
                             newInfo.IsOnTrack = true;
-                            newInfo.Roll = -newInfo.Roll;
+                            newInfo.Roll = physInfo.roll;
                         }
                     }
                 }
