@@ -47,7 +47,7 @@ namespace PlatformCommon
             if (Modules.Count == 0)
                 Modules = AppDomain.CurrentDomain.GetAssemblies()
                     .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
-                    .Where(t => typeof(IModule).IsAssignableFrom(t) && t.IsClass && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
+                    .Where(t => IsModuleClass(t))
                     .Select(t => (IModule)Activator.CreateInstance(t))
                     .OrderBy(m => m.Name).ToList();
             if (pollThread == null)
@@ -56,6 +56,15 @@ namespace PlatformCommon
                 pollThread = new Thread(PollLoop) { IsBackground = true, Name = "ModuleManager" };
                 pollThread.Start();
             }
+        }
+
+        /// <summary>
+        /// Asks the interfaces first: on Mono, IsAssignableFrom and IsClass load the types of a class's
+        /// fields, which fails (and stays failed) for 028's Sim until the module loads SimConnect.
+        /// </summary>
+        static bool IsModuleClass(Type t)
+        {
+            return t.GetInterfaces().Contains(typeof(IModule)) && t.IsClass && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null;
         }
 
         /// <summary>Stops the poll thread and closes the selected module.</summary>

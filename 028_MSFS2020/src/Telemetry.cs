@@ -124,19 +124,7 @@ namespace MSFS2020
                 {
                     assemblyLoaded = false;
                 }
-                this.sim = new Sim();
-
-                if (this.sim != null)
-                {
-                    // With no window handle, replies are pulled by the receive thread from
-                    // sim.Start rather than posted to a window.
-                    this.sim.Connect(IntPtr.Zero);
-
-                    sim.AddVehInfoRequest();
-                    sim.Start();
-
-                    isInitialized = true;
-                }
+                StartSim();
             }
             catch (Exception exc)
             {
@@ -150,6 +138,27 @@ namespace MSFS2020
 
                 isInitialized = false;
             }
+        }
+
+        /// <summary>
+        /// Apart from StartUp so that, on Mono, a missing SimConnect library throws inside
+        /// StartUp's try (Mono loads it when compiling the method that calls into Sim).
+        /// </summary>
+        private void StartSim()
+        {
+                this.sim = new Sim();
+
+                if (this.sim != null)
+                {
+                    // With no window handle, replies are pulled by the receive thread from
+                    // sim.Start rather than posted to a window.
+                    this.sim.Connect(IntPtr.Zero);
+
+                    sim.AddVehInfoRequest();
+                    sim.Start();
+
+                    isInitialized = true;
+                }
         }
 
         public void PollData()
