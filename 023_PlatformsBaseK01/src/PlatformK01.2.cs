@@ -2,17 +2,8 @@ using System;
 using System.Diagnostics;
 using System.Windows.Forms;
 using PlatformCommon;
-using PlatformCommon.Dialogs;
-using PlatformCommon.Drivers;
-using PlatformCommon.Geometry;
-using PlatformCommon.Geometry.Solvers.Common;
 using PlatformCommon.Interface;
-using PlatformCommon.Memory;
 using PlatformCommon.Pages;
-using PlatformCommon.Udp;
-using PlatformCommon.Windows;
-using PlatformCommon.Xml;
-using Platforms.Base.K01.Dialogs;
 using Platforms.Base.K01.Pages;
 
 namespace Platforms.Base.K01

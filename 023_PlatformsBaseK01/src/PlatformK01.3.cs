@@ -4,8 +4,6 @@ using PlatformCommon;
 using PlatformCommon.Controls;
 using PlatformCommon.Profile;
 using PlatformCommon.Remote;
-using PlatformCommon.Sensor;
-using PlatformCommon.Servo;
 
 
 namespace Platforms.Base.K01

@@ -10,15 +10,9 @@ using System.Windows.Forms;
 using Platforms.Base.K01.Panels;
 
 using PlatformCommon;
-using PlatformCommon.Logic;
 using PlatformCommon.Controls;
 using PlatformCommon.Remote;
-using PlatformCommon.Engine;
-using PlatformCommon.Logging;
-using PlatformCommon.Command;
 using PlatformCommon.Profile;
-using PlatformCommon.Action;
-using PlatformCommon.Kinetic;
 using PlatformCommon.Interface;
 using System.Collections.Generic;
 
@@ -574,7 +568,7 @@ namespace Platforms.Base.K01
 
                             Log.Add(sequenceLogKey + ": Shutdown Fans...", LogType.CONTENT);
 
-                            Bellarex.WriteDout(2, BellarexDout.RELAY, false);
+                            Bellarex.WriteDout(Configuration.MasterServoID, BellarexDout.RELAY, false);
                         }
 
                         Network.NetworkSequence.NextMS(10);

@@ -22,7 +22,7 @@ namespace Platforms.Base.K01.Pages
             state = (StateManager)platform.GetObject("State");
             settings = (SettingsManager)platform.GetObject("Settings");
             configuration = (ConfigurationManager)platform.GetObject("Configuration");
-            parameters = (ParameterManager)platform.GetObject("Parameters");
+            parameters = (ParameterManager)platform.GetObject("Parameter");
             InitializeComponent();
 
             Utilities.FixChildControls(this);
