@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using PlatformCommon.Remote;
 
 namespace ForceControl
@@ -20,7 +19,7 @@ namespace ForceControl
             }
             catch (Exception e)
             {
-                Debug.WriteLine("Remote server: " + e.Message);
+                statusLabel.Text = "Remote server: " + e.Message;
             }
         }
 
