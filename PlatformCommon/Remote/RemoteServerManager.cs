@@ -32,9 +32,9 @@ namespace PlatformCommon.Remote
             lock (sync)
             {
                 hostName = name;
-                listener = new TcpListener(IPAddress.Loopback, port);
-                listener.Start();
-                TcpListener started = listener;
+                TcpListener started = new TcpListener(IPAddress.Loopback, port);
+                started.Start();
+                listener = started;
                 new Thread(() => AcceptLoop(started)) { IsBackground = true, Name = "RemoteServer" }.Start();
             }
         }
