@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Windows.Media.Media3D;
 
 namespace PlatformCommon.ProcessMemory
 {
@@ -22,6 +23,11 @@ namespace PlatformCommon.ProcessMemory
                 Y = y;
                 Z = z;
             }
+
+            public Vector3D ToVector3D()
+            {
+                return new Vector3D(X, Y, Z);
+            }
         }
 
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
@@ -31,6 +37,11 @@ namespace PlatformCommon.ProcessMemory
             public float Y;
             public float Z;
             public float W;
+
+            public Vector3D ToVector3D()
+            {
+                return new Vector3D(X, Y, Z);
+            }
         }
 
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
@@ -56,6 +67,11 @@ namespace PlatformCommon.ProcessMemory
             public float Y;
             public float Z;
             public float W;
+
+            public Quaternion ToQuaternion()
+            {
+                return new Quaternion(X, Y, Z, W);
+            }
         }
 
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
@@ -78,6 +94,11 @@ namespace PlatformCommon.ProcessMemory
             public float m11, m12, m13;
             public float m21, m22, m23;
             public float m31, m32, m33;
+
+            public Matrix3D ToMatrix3D()
+            {
+                return new Matrix3D(m11, m12, m13, 0, m21, m22, m23, 0, m31, m32, m33, 0, 0, 0, 0, 1);
+            }
         }
 
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
@@ -172,6 +193,12 @@ namespace PlatformCommon.ProcessMemory
                 euler = new Vector3f((float)a, (float)b, (float)c);
             else
                 euler = new Vector3f((float)c, (float)b, (float)a);
+        }
+
+        /// <summary>a - b per component, each wrapped into -pi..pi.</summary>
+        public static Vector3D subtractRadian(Vector3D a, Vector3D b)
+        {
+            return new Vector3D(TelemetryUtilities.WrapRadian(a.X - b.X), TelemetryUtilities.WrapRadian(a.Y - b.Y), TelemetryUtilities.WrapRadian(a.Z - b.Z));
         }
 
         /// <summary>v rotated into the frame whose axes are m's rows (m v).</summary>
