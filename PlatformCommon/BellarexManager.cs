@@ -33,6 +33,8 @@ namespace PlatformCommon
         readonly Dictionary<long, long> written = new Dictionary<long, long>();
         readonly Dictionary<int, int> virtualEeprom = new Dictionary<int, int>();
         readonly Dictionary<long, long> lastRead = new Dictionary<long, long>();
+        /// <summary>Guards the two dictionaries: the pages read and write from the window's thread.</summary>
+        readonly object sync = new object();
         readonly Stopwatch sampleWatch = Stopwatch.StartNew();
 
         public string Host = "127.0.0.1";
@@ -70,6 +72,11 @@ namespace PlatformCommon
                 client = new ICSC.Client(Host, Port);
             open = true;
             positionsKnown = false;
+            lock (sync)
+            {
+                written.Clear();
+                lastRead.Clear();
+            }
         }
 
         public void Close()
@@ -149,8 +156,9 @@ namespace PlatformCommon
                 var item = Item(devices[i]);
                 var output = item.Output;
                 var v = values.Skip(i * updateVars.Length).Take(updateVars.Length).ToArray();
-                for (int j = 0; j < updateVars.Length; j++)
-                    lastRead[Key(devices[i], updateVars[j])] = v[j];
+                lock (sync)
+                    for (int j = 0; j < updateVars.Length; j++)
+                        lastRead[Key(devices[i], updateVars[j])] = v[j];
                 if (positionsKnown)
                     output.AddDistance(Math.Abs(v[1] - output.Position) / item.CountsPerUnit);
                 output.StatusWord = (int)v[0];
@@ -173,24 +181,30 @@ namespace PlatformCommon
         /// <summary>What a virtual drive reports: its last orders carried out.</summary>
         long VirtualRead(int device, BellarexVars var)
         {
-            written.TryGetValue(Key(device, BellarexVars.ControlWord), out long control);
-            written.TryGetValue(Key(device, BellarexVars.ModesOfOperation), out long mode);
+            long control = Written(device, BellarexVars.ControlWord), mode = Written(device, BellarexVars.ModesOfOperation);
             switch (var)
             {
                 case BellarexVars.StatusWord:
                     int state = (control & 0x0F) == 0x0F ? 0x27 : (control & 0x06) == 0x06 ? 0x21 : 0x40;
                     return state | 0x400 | (mode == 6 ? 0x1000 : 0);
                 case BellarexVars.PositionActual:
-                    written.TryGetValue(Key(device, BellarexVars.PositionTarget), out long target);
-                    return target;
+                    return Written(device, BellarexVars.PositionTarget);
                 case BellarexVars.Status_Flags:
                     return 0x1;
                 case BellarexVars.VelocityActual:
                 case BellarexVars.FollowingErrorActual:
                     return 0;
                 default:
-                    written.TryGetValue(Key(device, var), out long value);
-                    return value;
+                    return Written(device, var);
+            }
+        }
+
+        long Written(int device, BellarexVars var)
+        {
+            lock (sync)
+            {
+                written.TryGetValue(Key(device, var), out long value);
+                return value;
             }
         }
 
@@ -211,15 +225,17 @@ namespace PlatformCommon
                 .Select(i => i.Index).OrderBy(i => i).ToArray();
         }
 
+        /// <summary>Writes to the open drives; with none open there is nothing to write to.</summary>
         internal void Write(BellarexVars var, int[] devices, Func<int, long> value)
         {
-            if (devices.Length == 0)
+            if (devices.Length == 0 || !open)
                 return;
             long[] values = devices.Select(value).ToArray();
             if (!Virtual)
                 Client.Write((int)var, devices, values);
-            for (int i = 0; i < devices.Length; i++)
-                written[Key(devices[i], var)] = values[i];
+            lock (sync)
+                for (int i = 0; i < devices.Length; i++)
+                    written[Key(devices[i], var)] = values[i];
         }
 
         long[] Read(BellarexVars var, int[] devices)
@@ -230,15 +246,14 @@ namespace PlatformCommon
         /// <summary>The control word last written to a device, with only its state bits (no halt, no set-point).</summary>
         long ControlState(int device)
         {
-            written.TryGetValue(Key(device, BellarexVars.ControlWord), out long control);
-            return control & 0x0F;
+            return Written(device, BellarexVars.ControlWord) & 0x0F;
         }
 
         /// <summary>Writes a value to every drive; without force, only when some drive was last given another value.</summary>
         public void WriteAll(BellarexVars var, short value, bool force)
         {
             int[] all = Devices(BellarexDeviceMask.All);
-            if (!force && all.All(d => written.TryGetValue(Key(d, var), out long last) && last == value))
+            if (!force && all.All(d => Written(d, var) == value))
                 return;
             Write(var, all, d => value);
         }
@@ -247,7 +262,11 @@ namespace PlatformCommon
         public List<object> ReadAll(BellarexVars var, bool force)
         {
             int[] all = Devices(BellarexDeviceMask.All);
-            long[] values = !force && all.All(d => lastRead.ContainsKey(Key(d, var))) ? all.Select(d => lastRead[Key(d, var)]).ToArray() : Read(var, all);
+            long[] values = null;
+            lock (sync)
+                if (!force && all.All(d => lastRead.ContainsKey(Key(d, var))))
+                    values = all.Select(d => lastRead[Key(d, var)]).ToArray();
+            values = values ?? Read(var, all);
             return values.Select(v => BellarexObjects.Box(var, v)).ToList();
         }
 
@@ -453,7 +472,8 @@ namespace PlatformCommon
         public void RebootAllDevices()
         {
             if (Virtual)
-                written.Clear();
+                lock (sync)
+                    written.Clear();
             else
                 Client.Reboot();
         }
