@@ -53,7 +53,7 @@ namespace ICSC
                     writer.WriteLine(line);
                     reply = reader.ReadLine();
                 }
-                catch (IOException ex) when (ex.InnerException is SocketException s && s.SocketErrorCode == SocketError.TimedOut)
+                catch (IOException ex) when (ex.InnerException is SocketException s && (s.SocketErrorCode == SocketError.TimedOut || s.SocketErrorCode == SocketError.WouldBlock))
                 {
                     Dispose();
                     throw new TimeoutException("Timeout");
