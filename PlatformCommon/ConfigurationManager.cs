@@ -42,6 +42,8 @@ namespace PlatformCommon
         public double StrutCalibrationInchesDefault { get; set; } = 12;
         public double StrutCalibrationInchesMax { get; set; } = 15;
 
+        public GeometryConfiguration GeometryBase { get; set; } = new GeometryConfiguration();
+
 
         /// <summary>
         /// Turns resync on a slow command on or off, with its threshold in ms.

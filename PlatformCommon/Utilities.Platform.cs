@@ -18,7 +18,7 @@ namespace PlatformCommon
         /// </summary>
         public static void ZipCreateEntry(string zipPath, string entryName, string text)
         {
-            using (ZipArchive zip = ZipFile.Open(zipPath, File.Exists(zipPath) ? ZipArchiveMode.Update : ZipArchiveMode.Create))
+            using (ZipArchive zip = ZipFile.Open(zipPath, ZipArchiveMode.Update))
             {
                 zip.GetEntry(entryName)?.Delete();
                 using (var writer = new StreamWriter(zip.CreateEntry(entryName).Open(), Encoding.UTF8))

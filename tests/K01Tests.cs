@@ -1,0 +1,143 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using PlatformCommon;
+using Xunit;
+
+namespace ForceControl.Tests
+{
+    public class K01Tests
+    {
+        /// <summary>
+        /// A BraviLia as the main window runs it: named, its InitRequest raised and polled.
+        /// </summary>
+        static Platforms.Variant.BraviLia.Platform Start(string name, bool autoConnect = false)
+        {
+            string folder = SettingsManager.GetFolderPath(Path.Combine("Platforms", name));
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
+            var platform = new Platforms.Variant.BraviLia.Platform { Name = name };
+            if (!autoConnect)
+            {
+                var settings = new SettingsManager();
+                settings.GenerateAttributes(typeof(Platforms.Base.K01.SettingsK01));
+                settings.GenerateDefaultSettings();
+                settings.SetValue(Platforms.Base.K01.SettingsK01.AutoConnect, false, false);
+                settings.SaveToFile(Path.Combine("Platforms", name), "Settings");
+            }
+            var initClose = (InitCloseManager)platform.GetObject("InitClose");
+            initClose.Init();
+            Assert.True(PollUntil(platform, () => initClose.IsInitComplete, 5000));
+            return platform;
+        }
+
+        static bool PollUntil(Platforms.Base.K01.PlatformK01 platform, Func<bool> done, int timeoutMs)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < timeoutMs)
+            {
+                platform.Poll();
+                System.Threading.Thread.Sleep(1);
+            }
+            return done();
+        }
+
+        [Fact]
+        public void InitReachesOkThroughPoll()
+        {
+            var platform = Start("K01TestInit");
+            var initClose = (InitCloseManager)platform.GetObject("InitClose");
+            var log = (LogManager)platform.GetObject("Log");
+            Assert.Equal(InitCloseResult.OK, initClose.InitResult);
+            Assert.True(platform.IsInitialized);
+            Assert.Contains(log.Items, i => i.Message == "INIT: Complete");
+            Assert.NotNull(((ActionManager)platform.GetObject("Action")).Get("selectprofile"));
+        }
+
+        [Fact]
+        public void ConnectsToTheStandInDrivesAndDisconnects()
+        {
+            using (var server = new ICSC.Server(4, 47611))
+            {
+                server.Start();
+                var platform = Start("K01TestConnect");
+                var network = (NetworkManager)platform.GetObject("Network");
+                var state = (StateManager)platform.GetObject("State");
+                ((BellarexManager)platform.GetObject("Bellarex")).Port = 47611;
+                var actions = (ActionManager)platform.GetObject("Action");
+
+                actions.ExecuteAction("connect", "");
+                ConnectResult? result = null;
+                network.ConnectComplete += r => result = r;
+                Assert.True(PollUntil(platform, () => result != null, 10000));
+                Assert.Equal(ConnectResult.SUCCESS, result);
+                Assert.True(platform.IsConnected);
+                Assert.Equal(StateType.Disable, state.CurrentState);
+
+                actions.ExecuteAction("disconnect", "");
+                Assert.True(PollUntil(platform, () => state.CurrentState == StateType.CLOSED, 10000));
+                Assert.False(platform.IsConnected);
+            }
+        }
+
+        [Fact]
+        public void RefusedConnectionEndsInFailedAfterTheLastRetry()
+        {
+            var platform = Start("K01TestRefused");
+            var network = (NetworkManager)platform.GetObject("Network");
+            var log = (LogManager)platform.GetObject("Log");
+            ((BellarexManager)platform.GetObject("Bellarex")).Port = 47612;
+            network.RetryCount = network.MaxRetryCount;
+
+            ((ActionManager)platform.GetObject("Action")).ExecuteAction("connect", "");
+            ConnectResult? result = null;
+            network.ConnectComplete += r => result = r;
+            Assert.True(PollUntil(platform, () => result != null, 10000));
+            Assert.Equal(ConnectResult.FAILED, result);
+            Assert.False(platform.IsConnected);
+            Assert.Contains(log.Items, i => i.Message.StartsWith("CONNECT: Connection Failed after Maximum Retry"));
+            Assert.True(PollUntil(platform, () => !network.IsDisconnecting, 5000));
+        }
+
+        [Fact]
+        public void SelectProfileTakesNameAndKeyOrKeyAndIgnoresTheRest()
+        {
+            var platform = Start("K01TestProfile");
+            var actions = (ActionManager)platform.GetObject("Action");
+            var profile = (ProfileManager)platform.GetObject("Profile");
+
+            actions.ExecuteAction("selectprofile", "K01TestProfile,Default - High");
+            Assert.Equal("Default - High", profile.SelectedProfileKey);
+            actions.ExecuteAction("selectprofile", "Default - Low");
+            Assert.Equal("Default - Low", profile.SelectedProfileKey);
+            actions.ExecuteAction("selectprofile", "");
+            actions.ExecuteAction("selectprofile", "OtherPlatform,Default - High");
+            actions.ExecuteAction("selectprofile", "No Such Profile");
+            Assert.Equal("Default - Low", profile.SelectedProfileKey);
+            Assert.Equal(40.0, profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.ALLCLIENT_MAXCLIENTACCEL));
+        }
+
+        [Fact]
+        public void SaveLogsWritesFaultServoAndStatusCsv()
+        {
+            var platform = Start("K01TestLogs");
+            string folder = Utilities.GetLogFolderPath("K01TestLogs");
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
+            ((FaultManager)platform.GetObject("Fault")).SetFault(Platforms.Base.K01.FaultsK01.SoftwareEStop, true);
+            ((ActionManager)platform.GetObject("Action")).ExecuteAction("savelogs", "");
+
+            string zipPath = Directory.GetFiles(folder, "Log_*.zip").Single();
+            using (ZipArchive zip = ZipFile.OpenRead(zipPath))
+            {
+                Assert.Equal(new[] { "Fault.csv", "Servo.csv", "Status.csv" }, zip.Entries.Select(e => e.Name).OrderBy(n => n));
+                using (var reader = new StreamReader(zip.GetEntry("Fault.csv").Open()))
+                    Assert.Contains("SoftwareEStop,Set", reader.ReadToEnd());
+                using (var reader = new StreamReader(zip.GetEntry("Status.csv").Open()))
+                    Assert.Contains("INIT: Complete", reader.ReadToEnd());
+            }
+        }
+    }
+}
