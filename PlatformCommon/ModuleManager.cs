@@ -129,9 +129,12 @@ namespace PlatformCommon
             {
                 try
                 {
+                    bool retryInit = false;
                     if (detectWatch.ElapsedMilliseconds - lastDetect >= DetectRateMs)
                     {
                         lastDetect = detectWatch.ElapsedMilliseconds;
+                        // A module whose game was not there yet at Init stays uninitialised; Init again.
+                        retryInit = true;
                         if (!IsRunning(Telemetry))
                         {
                             IModule found = Detect();
@@ -145,7 +148,7 @@ namespace PlatformCommon
                         module = Telemetry;
                         if (module != null)
                         {
-                            if (initialized != module)
+                            if (initialized != module || (retryInit && !module.IsInitialized))
                             {
                                 initialized = module;
                                 module.Init(windowHandle);
