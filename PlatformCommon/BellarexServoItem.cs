@@ -87,9 +87,10 @@ namespace PlatformCommon
             profileRatio = 1;
         }
 
+        /// <summary>The active motion profile as the cueing profile gives it: per second and per second squared.</summary>
         public void SetPosProfileActiveConfiguration(double velocity, double acceleration)
         {
-            activeVelocity = velocity;
+            activeVelocity = velocity * 60;
             activeAcceleration = acceleration;
         }
 
