@@ -14,11 +14,6 @@ namespace PlatformCommon
             device = new[] { index };
         }
 
-        public int Index
-        {
-            get { return device[0]; }
-        }
-
         public void WriteForceBrakeOff(bool off)
         {
             manager.WriteForceBrakeOff(off, device);

@@ -47,7 +47,7 @@ namespace PlatformCommon
         /// Boxes a raw value as it travels on the bus: signed types as their unsigned bit pattern
         /// (Integer8 excepted), so that a reader converts it to the unsigned type without overflow.
         /// </summary>
-        public static object Box(BellarexVars var, long value)
+        internal static object Box(BellarexVars var, long value)
         {
             switch (Get(var).DataType)
             {

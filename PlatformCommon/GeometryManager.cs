@@ -73,7 +73,7 @@ namespace PlatformCommon
         }
 
         /// <summary>The usable stroke: bottom and top limits, the calibration, narrowed to the usage around the centre.</summary>
-        public double StrutBottomInches
+        double StrutBottomInches
         {
             get
             {
@@ -82,7 +82,7 @@ namespace PlatformCommon
             }
         }
 
-        public double StrutTopInches
+        double StrutTopInches
         {
             get
             {
