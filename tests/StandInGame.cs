@@ -13,6 +13,12 @@ namespace ForceControl.Tests
         readonly Process process;
         readonly string folder;
 
+        /// <summary>The stand-in with one of the images in stubs/gameprocess/images.</summary>
+        public static StandInGame FromImage(string processName, string imageName)
+        {
+            return new StandInGame(processName, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "images", imageName)));
+        }
+
         public StandInGame(string processName, string image)
         {
             folder = Path.Combine(Path.GetTempPath(), "standin-" + Guid.NewGuid().ToString("N"));
@@ -33,6 +39,8 @@ namespace ForceControl.Tests
 
         public void Dispose()
         {
+            if (!Directory.Exists(folder))
+                return;
             if (!process.HasExited)
                 process.Kill();
             process.WaitForExit();

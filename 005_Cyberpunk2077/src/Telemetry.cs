@@ -271,6 +271,9 @@ namespace Cyberpunk2077 {
 
                                 ProcessMemory.ProcessMath.quaternion2Euler(rot, ref euler, ProcessMemory.ProcessMath.RotSeq.xyzs);
 
+                                newInfo.PositionX = pos.X;
+                                newInfo.PositionY = pos.Y;
+                                newInfo.PositionZ = pos.Z;
                                 newInfo.Pitch = euler.X;
                                 newInfo.Roll = euler.Y;
                                 newInfo.Yaw = euler.Z;

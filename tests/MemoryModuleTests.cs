@@ -1,0 +1,82 @@
+using System;
+using System.Diagnostics;
+using System.Threading;
+using PlatformCommon;
+using Xunit;
+
+namespace ForceControl.Tests
+{
+    /// <summary>
+    /// The process-memory game modules, selected by ModuleManager when the stand-in game runs
+    /// under the game's process name with an image of the game's memory.
+    /// </summary>
+    public class MemoryModuleTests
+    {
+        /// <summary>The selected module's Info once it meets the condition, or null after 15 s.</summary>
+        static TelemetryInfo WaitForInfo(Func<TelemetryInfo, bool> condition)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < 15000)
+            {
+                TelemetryInfo info = ModuleManager.Telemetry?.Info;
+                if (info != null && condition(info))
+                    return info;
+                Thread.Sleep(5);
+            }
+            return null;
+        }
+
+        static bool Near(double expected, double actual)
+        {
+            return Math.Abs(expected - actual) < 1e-3;
+        }
+
+        /// <summary>
+        /// Starts the stand-in and ModuleManager, checks that the module with this key is selected,
+        /// returns the first Info meeting each condition, and checks the module reports off track
+        /// once the game ends.
+        /// </summary>
+        static TelemetryInfo[] Run(string processName, string image, string key, params Func<TelemetryInfo, bool>[] samples)
+        {
+            Program.LoadSettings();
+            TelemetryInfo[] found = new TelemetryInfo[samples.Length];
+            StandInGame game = StandInGame.FromImage(processName, image);
+            ModuleManager.Start(IntPtr.Zero);
+            try
+            {
+                Assert.NotNull(WaitForInfo(i => ModuleManager.Telemetry.Key == key));
+                for (int n = 0; n < samples.Length; n++)
+                    Assert.NotNull(found[n] = WaitForInfo(i => ModuleManager.Telemetry.Key == key && i.IsOnTrack && samples[n](i)));
+                game.Dispose();
+                Assert.NotNull(WaitForInfo(i => !i.IsOnTrack && !PlatformCommon.ProcessMemory.ProcessMemory.IsRunning));
+            }
+            finally
+            {
+                game.Dispose();
+                ModuleManager.Stop();
+            }
+            return found;
+        }
+
+        [Fact]
+        public void Cyberpunk2077ReadsTheCarFromTheGamesMemory()
+        {
+            TelemetryInfo[] s = Run("Cyberpunk2077", "005_Cyberpunk2077.txt", "CYBERPUNK2077",
+                i => Near(0.5, i.Yaw), i => Near(0.1, i.Pitch));
+            Assert.Equal(100, s[0].PositionX, 3);
+            Assert.Equal(200, s[0].PositionY, 3);
+            Assert.Equal(101, s[1].PositionX, 3);
+            Assert.Equal(-Math.Sin(0.5), s[0].Lateral, 3);
+            Assert.Equal(Math.Cos(0.5), s[0].Longitudinal, 3);
+            Assert.Equal(20, s[0].VelocityY, 3);
+            Assert.Equal(-0.1, s[0].SpinX, 3);
+            Assert.Equal(13.5, s[0].WheelSpeedRR, 3);
+            Assert.Equal(0.08, s[0].SuspensionFL, 3);
+            Assert.Equal(3500, s[0].RPM);
+            Assert.Equal(3, s[0].Gear);
+            Assert.Equal(25, s[0].Speed);
+            Assert.Equal(0.8, s[0].Throttle, 3);
+            Assert.Equal(0.25, s[0].Steering, 3);
+        }
+    }
+}
