@@ -62,10 +62,9 @@ namespace ForceControl.Tests
         public void Cyberpunk2077ReadsTheCarFromTheGamesMemory()
         {
             TelemetryInfo[] s = Run("Cyberpunk2077", "005_Cyberpunk2077.txt", "CYBERPUNK2077",
-                i => Near(0.5, i.Yaw), i => Near(0.1, i.Pitch));
-            Assert.Equal(100, s[0].PositionX, 3);
+                i => Near(0.5, i.Yaw) && i.PositionX == 100, i => Near(0.1, i.Pitch) && i.PositionX == 101);
             Assert.Equal(200, s[0].PositionY, 3);
-            Assert.Equal(101, s[1].PositionX, 3);
+            Assert.Equal(202, s[1].PositionY, 3);
             Assert.Equal(-Math.Sin(0.5), s[0].Lateral, 3);
             Assert.Equal(Math.Cos(0.5), s[0].Longitudinal, 3);
             Assert.Equal(20, s[0].VelocityY, 3);
@@ -77,6 +76,37 @@ namespace ForceControl.Tests
             Assert.Equal(25, s[0].Speed);
             Assert.Equal(0.8, s[0].Throttle, 3);
             Assert.Equal(0.25, s[0].Steering, 3);
+        }
+
+        [Fact]
+        public void Drift21ReadsTheCarThroughUnityPlayer()
+        {
+            TelemetryInfo[] s = Run("Drift21", "007_Drift21.txt", "DRIFT21",
+                i => Near(-0.5, i.Yaw) && i.PositionX == 50, i => Near(-0.1, i.Pitch) && i.PositionX == 51);
+            Assert.Equal(60, s[0].PositionZ, 3);
+            Assert.Equal(21, s[1].VelocityY, 3);
+            Assert.Equal(Math.Sqrt(1 + 21 * 21), s[1].Speed, 3);
+            Assert.Equal(-0.3, s[0].SpinY, 3);
+            Assert.Equal(5000, s[0].RPM);
+            Assert.Equal(3, s[0].Gear);
+            Assert.Equal(14, s[0].WheelSpeedRR, 3);
+            Assert.Equal(0.15, s[0].SuspensionFL, 3);
+        }
+
+        [Fact]
+        public void JDMReadsTheCarFromTheGamesMemory()
+        {
+            TelemetryInfo[] s = Run("JDM-Win64-Shipping", "022_JDM.txt", "JDM",
+                i => Near(-0.5, i.Yaw) && Near(50, i.PositionX), i => Near(-0.1, i.Roll) && Near(51, i.PositionX));
+            Assert.Equal(7, s[0].PositionZ, 3);
+            Assert.Equal(25, s[0].VelocityX, 3);
+            Assert.Equal(-0.2, s[0].SpinX, 3);
+            Assert.Equal(1, s[0].Longitudinal, 3);
+            Assert.Equal(6000, s[0].RPM);
+            Assert.Equal(4, s[0].Gear);
+            Assert.Equal(25, s[0].Speed, 3);
+            Assert.Equal(24, s[0].WheelSpeedRR, 3);
+            Assert.Equal(0.2, s[0].SuspensionFL, 3);
         }
     }
 }

@@ -68,7 +68,7 @@ static void put(uintptr_t address, const char *type, char *values)
 /* Runs one line: a map or a row of values. */
 static void run(const char *text)
 {
-    char line[4096], cmd[64], type[16], prot[8] = "rw", file[256] = "";
+    char line[4096], cmd[64], type[16], prot[256] = "rw", file[256] = "";
     unsigned long long address, size;
     int n = 0;
     strncpy(line, text, sizeof line - 1);
@@ -77,8 +77,8 @@ static void run(const char *text)
         return;
     if (!strcmp(cmd, "map"))
     {
-        sscanf(line, "map %llx %llx %7s %255s", &address, &size, prot, file);
-        if (prot[0] != 'r')
+        sscanf(line, "map %llx %llx %255s %255s", &address, &size, prot, file);
+        if (strcmp(prot, "r") && strcmp(prot, "rw") && strcmp(prot, "rx"))
         {
             strcpy(file, prot);
             strcpy(prot, "rw");
