@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Threading;
+using System.Windows.Forms;
 using PlatformCommon;
 using Xunit;
 
@@ -58,6 +59,22 @@ namespace ForceControl.Tests
             return found;
         }
 
+        /// <summary>The status text the module's Options shows once it meets the condition, or null after 15 s.</summary>
+        static string WaitForStatus(Func<string, bool> condition)
+        {
+            Control options = (Control)ModuleManager.Telemetry.GetObject("OPTIONS");
+            IntPtr handle = options.Handle;
+            Stopwatch watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < 15000)
+            {
+                Application.DoEvents();
+                if (condition(options.Controls[0].Text))
+                    return options.Controls[0].Text;
+                Thread.Sleep(5);
+            }
+            return null;
+        }
+
         [Fact]
         public void Cyberpunk2077ReadsTheCarFromTheGamesMemory()
         {
@@ -107,6 +124,27 @@ namespace ForceControl.Tests
             Assert.Equal(25, s[0].Speed, 3);
             Assert.Equal(24, s[0].WheelSpeedRR, 3);
             Assert.Equal(0.2, s[0].SuspensionFL, 3);
+        }
+
+        [Fact]
+        public void Model2FindsTheEmulatedRamButReadsNoTitleOnMono()
+        {
+            Program.LoadSettings();
+            using (StandInGame.FromImage("emulator", "026_Model2.txt"))
+            {
+                ModuleManager.Start(IntPtr.Zero);
+                try
+                {
+                    Assert.NotNull(WaitForInfo(i => ModuleManager.Telemetry.Key == "MODEL2"));
+                    Assert.NotNull(WaitForStatus(s => s.Contains("Main Pointer: 20000000")));
+                    // Mono gives no window title, so the Daytona USA check keeps the module off track
+                    Assert.False(ModuleManager.Telemetry.Info.IsOnTrack);
+                }
+                finally
+                {
+                    ModuleManager.Stop();
+                }
+            }
         }
     }
 }

@@ -1,0 +1,10 @@
+namespace Model2
+{
+    /// <summary>
+    /// The module's options page: it shows the status text the telemetry reports.
+    /// </summary>
+    [System.ComponentModel.DesignTimeVisible(false)]
+    public class Options : PlatformCommon.Controls.StatusPanel
+    {
+    }
+}
