@@ -323,14 +323,14 @@ namespace BEAMNG
                 }
                 else if (timeoutWatch.Elapsed > TimeSpan.FromSeconds(1))
                 {
-                    info.Reset();
+                    newInfo.Reset();
                     newInfo.IsOnTrack = false;
                 }
             }
             catch (Exception)
             {
-                info.Reset();
-                info.IsOnTrack = false;
+                newInfo.Reset();
+                newInfo.IsOnTrack = false;
                 isInitialized = false;
             }
         }

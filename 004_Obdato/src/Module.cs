@@ -3,6 +3,9 @@ using System.Windows.Forms;
 
 namespace Obdato
 {
+    // Raised by Options when the listen port or the forward list changes
+    public delegate void ObdatoSettingsChanged();
+
     /// <summary>
     /// Adapter between the host and Telemetry: every member except the identity strings forwards to
     /// the single Telemetry instance created in the constructor.

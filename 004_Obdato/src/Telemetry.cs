@@ -487,9 +487,9 @@ namespace Obdato
                             switch (packetId)
                             {
                                 case PacketTypes2025.CarTelemetry:
-                                    // Packet bodies start right after the header, so the header
-                                    // struct size is the body offset.
-                                    this.carTelemetryData2025 = Utilities.ByteToStruct<CarTelemetryData2025>(bytes, Marshal.SizeOf(typeof(PacketHeader2025)));
+                                    // Packet bodies start right after the header; the player's
+                                    // entry follows those of the cars before it.
+                                    this.carTelemetryData2025 = Utilities.ByteToStruct<CarTelemetryData2025>(bytes, Marshal.SizeOf(typeof(PacketHeader2025)) + this.packetHeader2025.m_playerCarIndex * Marshal.SizeOf(typeof(CarTelemetryData2025)));
 
                                     // The game reports km/h; the conversion turns it into the
                                     // output's speed unit.
@@ -579,7 +579,7 @@ namespace Obdato
                             switch (packetId)
                             {
                                 case PacketTypes2024.CarTelemetry:
-                                    this.carTelemetryData2024 = Utilities.ByteToStruct<CarTelemetryData2024>(bytes, Marshal.SizeOf(typeof(PacketHeader2024)));
+                                    this.carTelemetryData2024 = Utilities.ByteToStruct<CarTelemetryData2024>(bytes, Marshal.SizeOf(typeof(PacketHeader2024)) + this.packetHeader2024.m_playerCarIndex * Marshal.SizeOf(typeof(CarTelemetryData2024)));
 
                                     this.newInfo.Speed = TelemetryUtilities.KMHToMS2(this.carTelemetryData2024.m_speed);
                                     this.newInfo.Gear = this.carTelemetryData2024.m_gear + 1;
@@ -652,7 +652,7 @@ namespace Obdato
                             switch (packetId)
                             {
                                 case PacketTypes2023.CarTelemetry:
-                                    this.carTelemetryData2023 = Utilities.ByteToStruct<CarTelemetryData2023>(bytes, Marshal.SizeOf(typeof(PacketHeader2023)));
+                                    this.carTelemetryData2023 = Utilities.ByteToStruct<CarTelemetryData2023>(bytes, Marshal.SizeOf(typeof(PacketHeader2023)) + this.packetHeader2023.m_playerCarIndex * Marshal.SizeOf(typeof(CarTelemetryData2023)));
 
                                     this.newInfo.Speed = TelemetryUtilities.KMHToMS2(this.carTelemetryData2023.m_speed);
                                     this.newInfo.Gear = this.carTelemetryData2023.m_gear + 1;
@@ -727,7 +727,7 @@ namespace Obdato
                             switch (packetId)
                             {
                                 case PacketTypes2022.CarTelemetry:
-                                    this.carTelemetryData2022 = Utilities.ByteToStruct<CarTelemetryData2022>(bytes, Marshal.SizeOf(typeof(PacketHeader2022)));
+                                    this.carTelemetryData2022 = Utilities.ByteToStruct<CarTelemetryData2022>(bytes, Marshal.SizeOf(typeof(PacketHeader2022)) + this.packetHeader2022.m_playerCarIndex * Marshal.SizeOf(typeof(CarTelemetryData2022)));
 
                                     this.newInfo.Speed = TelemetryUtilities.KMHToMS2(this.carTelemetryData2022.m_speed);
                                     this.newInfo.Gear = this.carTelemetryData2022.m_gear + 1;
@@ -797,7 +797,7 @@ namespace Obdato
                             switch (packetId)
                             {
                                 case PacketTypes2021.CarTelemetry:
-                                    this.carTelemetryData2021 = Utilities.ByteToStruct<CarTelemetryData2021>(bytes, Marshal.SizeOf(typeof(PacketHeader2021)));
+                                    this.carTelemetryData2021 = Utilities.ByteToStruct<CarTelemetryData2021>(bytes, Marshal.SizeOf(typeof(PacketHeader2021)) + this.packetHeader2021.m_playerCarIndex * Marshal.SizeOf(typeof(CarTelemetryData2021)));
 
                                     this.newInfo.Speed = TelemetryUtilities.KMHToMS2(this.carTelemetryData2021.m_speed);
                                     this.newInfo.Gear = this.carTelemetryData2021.m_gear + 1;
@@ -867,7 +867,7 @@ namespace Obdato
                             switch (packetId)
                             {
                                 case PacketTypes2020.CarTelemetry:
-                                    this.carTelemetryData2020 = Utilities.ByteToStruct<CarTelemetryData2020>(bytes, Marshal.SizeOf(typeof(PacketHeader2020)));
+                                    this.carTelemetryData2020 = Utilities.ByteToStruct<CarTelemetryData2020>(bytes, Marshal.SizeOf(typeof(PacketHeader2020)) + this.packetHeader2020.m_playerCarIndex * Marshal.SizeOf(typeof(CarTelemetryData2020)));
 
                                     this.newInfo.Speed = TelemetryUtilities.KMHToMS2(this.carTelemetryData2020.m_speed);
                                     this.newInfo.Gear = this.carTelemetryData2020.m_gear + 1;
@@ -939,7 +939,7 @@ namespace Obdato
                             {
 
                                 case PacketTypes2019.CarTelemetry:
-                                    this.carTelemetryData2019 = Utilities.ByteToStruct<CarTelemetryData2019>(bytes, Marshal.SizeOf(typeof(PacketHeader2019)));
+                                    this.carTelemetryData2019 = Utilities.ByteToStruct<CarTelemetryData2019>(bytes, Marshal.SizeOf(typeof(PacketHeader2019)) + this.packetHeader2019.m_playerCarIndex * Marshal.SizeOf(typeof(CarTelemetryData2019)));
 
                                     this.newInfo.Speed = TelemetryUtilities.KMHToMS2(this.carTelemetryData2019.m_speed);
                                     this.newInfo.Gear = this.carTelemetryData2019.m_gear + 1;
@@ -1011,7 +1011,7 @@ namespace Obdato
                             switch (packetId)
                             {
                                 case PacketTypes2018.CarTelemetry:
-                                    this.carTelemetryData2018 = Utilities.ByteToStruct<CarTelemetryData2018>(bytes, Marshal.SizeOf(typeof(PacketHeader2018)));
+                                    this.carTelemetryData2018 = Utilities.ByteToStruct<CarTelemetryData2018>(bytes, Marshal.SizeOf(typeof(PacketHeader2018)) + this.packetHeader2018.m_playerCarIndex * Marshal.SizeOf(typeof(CarTelemetryData2018)));
 
                                     this.newInfo.Speed = TelemetryUtilities.KMHToMS2(this.carTelemetryData2018.m_speed);
                                     this.newInfo.Gear = this.carTelemetryData2018.m_gear + 1;

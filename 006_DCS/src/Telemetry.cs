@@ -61,6 +61,7 @@ namespace DCS
         {
             isInitialized = false; 
             info = new TelemetryInfo(key);
+            newInfo = new TelemetryInfo(key);
 
             watch = new Stopwatch();
             watch.Start();

@@ -1,0 +1,171 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using PlatformCommon;
+
+namespace Forza
+{
+    public delegate void ForzaSettingsChanged();
+
+    /// <summary>
+    /// How the game is read (0 = its "Data Out" UDP datagrams, 1 = its process memory) and the UDP
+    /// port, kept in Modules/Forza, and the state the telemetry reports.
+    /// </summary>
+    [System.ComponentModel.DesignTimeVisible(false)]
+    public class Options : UserControl
+    {
+        private SettingsManager Settings;
+        private string statusText = "";
+
+        public int ListenMode = 0;
+        public int ListenPort = 5400;
+
+        private Label label1;
+        private ComboBox comboBoxMode;
+        private Label label2;
+        private NumericUpDown numericUpDownPort;
+        private Button buttonApply;
+        private Label labelStatus;
+
+        public enum SettingsForza
+        {
+            [SettingsAttributes(DefaultValue = 0)]
+            ListenMode,
+            [SettingsAttributes(DefaultValue = 5400)]
+            ListenPort
+        }
+
+        public event ForzaSettingsChanged SettingsChanged;
+
+        public Options()
+        {
+            InitializeComponent();
+            HandleCreated += delegate { labelStatus.Text = statusText; };
+
+            try
+            {
+                Settings = new SettingsManager();
+                Settings.GenerateAttributes(typeof(SettingsForza));
+                Settings.GenerateDefaultSettings();
+                Settings.LoadFromFile("Modules", "Forza");
+                Settings.VerifySettings();
+
+                ListenMode = Settings.GetInt(SettingsForza.ListenMode);
+                ListenPort = Settings.GetInt(SettingsForza.ListenPort);
+                comboBoxMode.SelectedIndex = ListenMode;
+                numericUpDownPort.Value = ListenPort;
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        /// <summary>
+        /// Called by the telemetry on every poll, from the poll thread; the label changes on the UI
+        /// thread and only when the text does.
+        /// </summary>
+        public void UpdateData(string text)
+        {
+            if (text == statusText)
+                return;
+            statusText = text;
+            if (IsHandleCreated)
+                BeginInvoke(new Action(() => labelStatus.Text = statusText));
+        }
+
+        // Apply
+        private void buttonApply_Click(object sender, EventArgs e)
+        {
+            ListenMode = comboBoxMode.SelectedIndex;
+            ListenPort = Convert.ToInt32(numericUpDownPort.Value);
+            try
+            {
+                Settings.SetValue(SettingsForza.ListenMode, ListenMode, false);
+                Settings.SetValue(SettingsForza.ListenPort, ListenPort, false);
+                Settings.SaveToFile("Modules", "Forza");
+            }
+            catch (Exception)
+            {
+            }
+
+            SettingsChanged?.Invoke();
+        }
+
+        private void InitializeComponent()
+        {
+            this.label1 = new Label();
+            this.comboBoxMode = new ComboBox();
+            this.label2 = new Label();
+            this.numericUpDownPort = new NumericUpDown();
+            this.buttonApply = new Button();
+            this.labelStatus = new Label();
+            ((System.ComponentModel.ISupportInitialize)(this.numericUpDownPort)).BeginInit();
+            this.SuspendLayout();
+            // 
+            // label1
+            // 
+            this.label1.AutoSize = true;
+            this.label1.Location = new Point(3, 0);
+            this.label1.Name = "label1";
+            this.label1.Text = "Listen Mode";
+            // 
+            // comboBoxMode
+            // 
+            this.comboBoxMode.DropDownStyle = ComboBoxStyle.DropDownList;
+            this.comboBoxMode.Items.AddRange(new object[] { "UDP (Data Out)", "Memory" });
+            this.comboBoxMode.Location = new Point(3, 16);
+            this.comboBoxMode.Name = "comboBoxMode";
+            this.comboBoxMode.Size = new Size(120, 21);
+            this.comboBoxMode.TabIndex = 0;
+            this.comboBoxMode.SelectedIndex = 0;
+            // 
+            // label2
+            // 
+            this.label2.AutoSize = true;
+            this.label2.Location = new Point(129, 0);
+            this.label2.Name = "label2";
+            this.label2.Text = "Listen Port";
+            // 
+            // numericUpDownPort
+            // 
+            this.numericUpDownPort.Location = new Point(129, 16);
+            this.numericUpDownPort.Maximum = new decimal(new int[] { 65535, 0, 0, 0 });
+            this.numericUpDownPort.Minimum = new decimal(new int[] { 1, 0, 0, 0 });
+            this.numericUpDownPort.Name = "numericUpDownPort";
+            this.numericUpDownPort.Size = new Size(72, 20);
+            this.numericUpDownPort.TabIndex = 1;
+            this.numericUpDownPort.Value = new decimal(new int[] { 5400, 0, 0, 0 });
+            // 
+            // buttonApply
+            // 
+            this.buttonApply.Location = new Point(207, 11);
+            this.buttonApply.Name = "buttonApply";
+            this.buttonApply.Size = new Size(72, 26);
+            this.buttonApply.TabIndex = 2;
+            this.buttonApply.Text = "Apply";
+            this.buttonApply.UseVisualStyleBackColor = true;
+            this.buttonApply.Click += new EventHandler(this.buttonApply_Click);
+            // 
+            // labelStatus
+            // 
+            this.labelStatus.AutoSize = true;
+            this.labelStatus.Location = new Point(3, 48);
+            this.labelStatus.Name = "labelStatus";
+            // 
+            // Options
+            // 
+            this.AutoScaleMode = AutoScaleMode.Inherit;
+            this.Controls.Add(this.labelStatus);
+            this.Controls.Add(this.buttonApply);
+            this.Controls.Add(this.numericUpDownPort);
+            this.Controls.Add(this.label2);
+            this.Controls.Add(this.comboBoxMode);
+            this.Controls.Add(this.label1);
+            this.Name = "Options";
+            this.Size = new Size(374, 152);
+            ((System.ComponentModel.ISupportInitialize)(this.numericUpDownPort)).EndInit();
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
+    }
+}
