@@ -130,7 +130,7 @@ namespace ForceControl
             Text = "ForceControl - " + p.Description.Variant;
             var log = p.GetObject("Log") as LogManager;
             if (log != null)
-                log.LogAdded += item => Utilities.ThreadSafe(this, () => statusLabel.Text = item.Message);
+                log.LogAdded += item => Utilities.ThreadSafe(this, () => ShowLogLine(item));
             platformInitClose = (InitCloseManager)p.GetObject("InitClose");
             platformInitClose.InitComplete += () => Utilities.ThreadSafe(this, ShowPlatform);
             platformInitClose.CloseComplete += () => Utilities.ThreadSafe(this, EndPlatform);
@@ -138,6 +138,33 @@ namespace ForceControl
             polling = true;
             pollThread = new Thread(() => PollLoop(p.Poll, p.PollRate)) { IsBackground = true, Name = "Platform", Priority = p.PollPriority };
             pollThread.Start();
+        }
+
+        ToolStripStatusLabel statusError;
+        ToolStripStatusLabel statusState;
+
+        /// <summary>
+        /// The status bar: the platform's last log line, its last error (in red, until it
+        /// connects) and its state and connection.
+        /// </summary>
+        void ShowLogLine(LogItem item)
+        {
+            if (statusError == null)
+            {
+                statusLabel.Spring = true;
+                statusLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+                statusError = new ToolStripStatusLabel { ForeColor = System.Drawing.Color.Red };
+                statusState = new ToolStripStatusLabel();
+                statusStrip.Items.Add(statusError);
+                statusStrip.Items.Add(statusState);
+            }
+            if (item.Type != LogType.Debug)
+                statusLabel.Text = item.Message;
+            if (item.Type == LogType.Error)
+                statusError.Text = item.Time.ToString("HH:mm:ss ") + item.Message;
+            else if (platform.IsConnected)
+                statusError.Text = "";
+            statusState.Text = platform.GetObject("StateString") + (platform.IsConnected ? ", connected" : ", not connected");
         }
 
         void PollLoop(Action poll, int rateMs)
@@ -270,7 +297,7 @@ namespace ForceControl
             if (platform == null || platformClosed)
                 return;
             e.Cancel = true;
-            Enabled = false;
+            UseWaitCursor = true;
             statusLabel.Text = "Closing platform...";
             platformInitClose.Close();
         }
