@@ -211,6 +211,7 @@ namespace ForceControl
                         tabPages.TabPages.Add(tab);
                 }
             splitContainer2.Panel1.Controls.Add(tabPages);
+            tabPages.BringToFront();
 
             var actions = platform.GetObject("Action") as ActionManager;
             if (actions != null)
@@ -246,6 +247,7 @@ namespace ForceControl
                 }
                 control.Dock = DockStyle.Fill;
                 parent.Controls.Add(control);
+                control.BringToFront();
                 return true;
             }
             catch (Exception e)
