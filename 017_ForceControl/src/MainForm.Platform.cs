@@ -247,6 +247,7 @@ namespace ForceControl
                 }
                 control.Dock = DockStyle.Fill;
                 parent.Controls.Add(control);
+                // In front, so it fills what the strips docked beside it leave.
                 control.BringToFront();
                 return true;
             }
