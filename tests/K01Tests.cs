@@ -102,6 +102,34 @@ namespace ForceControl.Tests
         }
 
         [Fact]
+        public void SoftwareEStopRefusesMotionUntilFaultsAreCleared()
+        {
+            using (var server = new ICSC.Server(4, 47613))
+            {
+                server.Start();
+                var platform = Start("K01TestEStop");
+                ((BellarexManager)platform.GetObject("Bellarex")).Port = 47613;
+                var network = (NetworkManager)platform.GetObject("Network");
+                var state = (StateManager)platform.GetObject("State");
+                var actions = (ActionManager)platform.GetObject("Action");
+                actions.ExecuteAction("connect", "");
+                Assert.True(PollUntil(platform, () => platform.IsConnected && state.MainSequence.IsComplete, 10000));
+
+                actions.ExecuteAction("estop", "");
+                Assert.True(PollUntil(platform, () => state.IsLocked, 2000));
+                actions.ExecuteAction("motionon", "");
+                Assert.Equal(StateType.Disable, state.CurrentState);
+
+                actions.ExecuteAction("clearfault", "");
+                Assert.True(PollUntil(platform, () => !state.IsLocked, 2000));
+                actions.ExecuteAction("motionon", "");
+                Assert.True(StateManager.IsEnabledState(state.CurrentState));
+                actions.ExecuteAction("disconnect", "");
+                Assert.True(PollUntil(platform, () => state.CurrentState == StateType.CLOSED, 10000));
+            }
+        }
+
+        [Fact]
         public void SelectProfileTakesNameAndKeyOrKeyAndIgnoresTheRest()
         {
             var platform = Start("K01TestProfile");
