@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using PlatformCommon;
+using PlatformCommon.Interface;
+using Platforms.Base.TurnBox;
+using Platforms.Base.TurnBox.Forms;
+using Wheel;
+using Xunit;
+
+namespace ForceControl.Tests
+{
+    /// <summary>A game module whose telemetry the test sets.</summary>
+    class TurnBoxTestModule : IModule
+    {
+        public static TelemetryInfo Telemetry = new TelemetryInfo();
+        public string Key { get { return "TURNBOXTEST"; } }
+        public string Name { get { return "TurnBox Test"; } }
+        public string Description { get { return ""; } }
+        public string[] ProcessName { get { return null; } }
+        public string[] WindowClass { get { return null; } }
+        public string[] WindowTitle { get { return null; } }
+        public TelemetryInfo Info { get { return Telemetry; } }
+        public TelemetryInfo NewInfo { get { return Telemetry; } }
+        public bool IsInitialized { get { return true; } }
+        public void Init(IntPtr hWnd) { }
+        public void Close() { }
+        public void Poll() { }
+        public object GetObject(string name) { return null; }
+    }
+
+    public class TurnBoxTests
+    {
+        const byte CONFIG_ABS = (byte)ConfigType.CONFIG_ABS;
+
+        /// <summary>
+        /// A TurnBox platform with fresh files, initialised through its Poll and connected to a
+        /// fresh stand-in wheel, with the test module selected.
+        /// </summary>
+        static Platforms.Variant.TurnBox.Platform Start(WheelDevice wheel)
+        {
+            string folder = SettingsManager.GetFolderPath(Path.Combine("Platforms", "TurnBoxTest"));
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
+            WheelDevice.Attached = wheel;
+            TurnBoxTestModule.Telemetry = new TelemetryInfo();
+            ModuleManager.Start(IntPtr.Zero);
+            ModuleManager.Select("TURNBOXTEST");
+
+            var platform = new Platforms.Variant.TurnBox.Platform { Name = "TurnBoxTest" };
+            ((InitCloseManager)platform.GetObject("InitClose")).Init();
+            PollUntil(platform, () => platform.IsConnected, 5000);
+            return platform;
+        }
+
+        static void PollUntil(IPlatform platform, Func<bool> done, int timeoutMS)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(watch.ElapsedMilliseconds < timeoutMS, "timed out");
+                platform.Poll();
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(1);
+            }
+        }
+
+        [Fact]
+        public void SelectedProfileReachesTheWheelAsItsPacket()
+        {
+            var wheel = new WheelDevice();
+            var platform = Start(wheel);
+            var actions = (ActionManager)platform.GetObject("Action");
+
+            actions.ExecuteAction("selectprofile", "TurnBoxTest,Default - 900");
+            wheel.Profile = null;
+            PollUntil(platform, () => wheel.Profile != null, 3000);
+
+            // Degrees (short), Force, Damping, Spring, ForceLimit, Velocity, Linearity (+50),
+            // LPScale, LPFilter, HPScale, HPFilter, DynDamper, ForceSpring, ForceDamper, ForceEffects.
+            Assert.Equal(new byte[] { 0x84, 0x03, 50, 20, 0, 100, 20, 50, 60, 10, 100, 0, 0, 20, 20, 100 }, wheel.Profile);
+        }
+
+        [Fact]
+        public void AbsAndFanStateFollowTheTelemetry()
+        {
+            var wheel = new WheelDevice();
+            var platform = Start(wheel);
+
+            TurnBoxTestModule.Telemetry = new TelemetryInfo { IsOnTrack = true, ABS = 0.4, Speed = 50 };
+            PollUntil(platform, () => wheel.Config.ContainsKey(CONFIG_ABS) && wheel.Config[CONFIG_ABS][1] != 0, 1000);
+            // On track, ABS 0.4 of 255, ABS frequency 8, both fans at half speed.
+            Assert.Equal(new byte[] { 1, 102, 8, 128, 128 }, wheel.Config[CONFIG_ABS]);
+
+            // An ABS reading that holds still for more than 2 s stops the vibration.
+            var watch = Stopwatch.StartNew();
+            PollUntil(platform, () => watch.ElapsedMilliseconds > 2100, 3000);
+            Assert.Equal(0, wheel.Config[CONFIG_ABS][1]);
+        }
+
+        /// <summary>
+        /// Runs the firmware dialog on a file; every message box it opens is answered with its
+        /// first button and its text is kept.
+        /// </summary>
+        static List<string> UpdateFirmware(IPlatform platform, byte[] image)
+        {
+            string path = Path.Combine(Path.GetTempPath(), "turnbox-test.bin");
+            File.WriteAllBytes(path, image);
+            var texts = new List<string>();
+            using (var answer = new Timer { Interval = 50 })
+            using (var frm = new frmFirmware(platform))
+            {
+                answer.Tick += (s, e) =>
+                {
+                    foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f != frm && f.Modal).ToList())
+                    {
+                        texts.Add(string.Join(" ", AllControls(dialog).Select(c => c.Text)));
+                        dialog.DialogResult = DialogResult.OK;
+                    }
+                };
+                answer.Start();
+                frm.Show();
+                frm.Controls.Find("textFileName", true)[0].Text = path;
+                ((Button)frm.Controls.Find("buttonUpdate", true)[0]).PerformClick();
+                PollUntil(platform, () => frm.IsDisposed || !frm.Visible, 10000);
+            }
+            return texts;
+        }
+
+        static IEnumerable<Control> AllControls(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (Control child in AllControls(c))
+                    yield return child;
+            }
+        }
+
+        [Fact]
+        public void FirmwareUploadPassesItsCrcCheckAndTheWheelRestarts()
+        {
+            var wheel = new WheelDevice();
+            var platform = Start(wheel);
+            byte[] image = Enumerable.Range(0, 1000).Select(i => (byte)(i * 7)).ToArray();
+
+            var texts = UpdateFirmware(platform, image);
+
+            Assert.Contains(texts, t => t.Contains("Firmware update successful"));
+            Assert.Equal(image, wheel.Firmware);
+            // The wheel restarted and is connected again.
+            PollUntil(platform, () => platform.IsConnected, 5000);
+        }
+
+        [Fact]
+        public void FirmwareGarbledOnTheWayFailsTheCrcCheck()
+        {
+            var wheel = new WheelDevice { CorruptUploadAt = 500 };
+            var platform = Start(wheel);
+
+            var texts = UpdateFirmware(platform, new byte[1000]);
+
+            Assert.Contains(texts, t => t.Contains("Firmware update failed"));
+            Assert.Null(wheel.Firmware);
+        }
+    }
+}
