@@ -8,6 +8,7 @@ using PlatformCommon;
 using PlatformCommon.Interface;
 using Platforms.Base.TurnBox;
 using Platforms.Base.TurnBox.Forms;
+using Joysticks;
 using Wheel;
 using Xunit;
 
@@ -165,6 +166,60 @@ namespace ForceControl.Tests
 
             Assert.Contains(texts, t => t.Contains("Firmware update failed"));
             Assert.Null(wheel.Firmware);
+        }
+
+        static string Details(Form frm, G27.INPUTS input)
+        {
+            return frm.Controls.Find("DETAILS", true).First(c => ((JoystickInput)c.Parent.Tag).ID == (int)input).Text;
+        }
+
+        static void Click(Form frm, string name, G27.INPUTS input)
+        {
+            ((Button)frm.Controls.Find(name, true).First(c => ((JoystickInput)c.Tag).ID == (int)input)).PerformClick();
+        }
+
+        [Fact]
+        public void G27MapAssignedInTheDialogFeedsTheWheelAndIsSaved()
+        {
+            var pedals = new JoystickDevice();
+            JoystickHost.Devices.Add(pedals);
+            try
+            {
+                var wheel = new WheelDevice();
+                var platform = Start(wheel);
+                using (var frm = new frmG27(platform))
+                {
+                    frm.Show();
+                    Click(frm, "ASSIGN", G27.INPUTS.BRAKE);
+                    Assert.Equal("Listening...", Details(frm, G27.INPUTS.BRAKE));
+                    pedals.Axes[(int)DIINPUTID.Z] = 40000;
+                    PollUntil(platform, () => Details(frm, G27.INPUTS.BRAKE).EndsWith("+Z"), 2000);
+                    Click(frm, "CLEAR", G27.INPUTS.BRAKE);
+                    Assert.Equal("Empty", Details(frm, G27.INPUTS.BRAKE));
+                    pedals.Axes[(int)DIINPUTID.Z] = 0;
+                    Click(frm, "ASSIGN", G27.INPUTS.BRAKE);
+                    pedals.Axes[(int)DIINPUTID.Z] = 40000;
+                    PollUntil(platform, () => Details(frm, G27.INPUTS.BRAKE).EndsWith("+Z"), 2000);
+                    ((Button)frm.Controls.Find("buttonOK", true)[0]).PerformClick();
+                }
+
+                // The brake goes to the wheel inverted (40000 of 65535 gives 99); the clutch is unmapped.
+                PollUntil(platform, () => wheel.Config.ContainsKey(30) && wheel.Config[30][1] == 99, 1000);
+                Assert.Equal(255, wheel.Config[30][0]);
+                Assert.Contains(JoystickHost.Virtual, d => d.VendorId == 0x046D && d.ProductId == 0xC29B);
+
+                var initClose = (InitCloseManager)platform.GetObject("InitClose");
+                initClose.Close();
+                PollUntil(platform, () => initClose.IsCloseComplete, 3000);
+                var mapper = new JoystickMapper(new List<int> { (int)G27.INPUTS.BRAKE }, IntPtr.Zero);
+                mapper.LoadFromFile("TurnBoxTest");
+                Assert.Equal(pedals.Guid, mapper.Map.Inputs[0].Guid);
+                Assert.Equal((int)DIINPUTID.Z, mapper.Map.Inputs[0].Axis);
+            }
+            finally
+            {
+                JoystickHost.Devices.Remove(pedals);
+            }
         }
     }
 }

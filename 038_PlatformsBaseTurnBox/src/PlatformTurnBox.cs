@@ -307,15 +307,15 @@ namespace Platforms.Base.TurnBox
                 return;
             }
 
-            JoyMap.SetVirtual(vendorId: 0xC29B, productId: 0x046D);
+            JoyMap.SetVirtual(vendorId: 0x046D, productId: 0xC29B);
 
             // Report axes are signed and the virtual axes take unsigned values, so 32767 is added:
             // -32767 becomes 0, 0 becomes 32767 and 32767 becomes 65534. Axis indices 0, 1, 2 and
             // 5 are used, so index 3 and 4 stay untouched.
-            JoyMap.SetVirtualAxisState(0xC29B, 0x046D, 0, Device.StateG27.ReportFD.X + 32767);
-            JoyMap.SetVirtualAxisState(0xC29B, 0x046D, 1, Device.StateG27.ReportFD.Y + 32767);
-            JoyMap.SetVirtualAxisState(0xC29B, 0x046D, 2, Device.StateG27.ReportFD.Z + 32767);
-            JoyMap.SetVirtualAxisState(0xC29B, 0x046D, 5, Device.StateG27.ReportFD.RZ + 32767);
+            JoyMap.SetVirtualAxisState(0x046D, 0xC29B, 0, Device.StateG27.ReportFD.X + 32767);
+            JoyMap.SetVirtualAxisState(0x046D, 0xC29B, 1, Device.StateG27.ReportFD.Y + 32767);
+            JoyMap.SetVirtualAxisState(0x046D, 0xC29B, 2, Device.StateG27.ReportFD.Z + 32767);
+            JoyMap.SetVirtualAxisState(0x046D, 0xC29B, 5, Device.StateG27.ReportFD.RZ + 32767);
 
             // The virtual device has 32 buttons. Only the first 8 come from report bits, and the
             // rest are held at 0 so they never latch.
@@ -324,11 +324,11 @@ namespace Platforms.Base.TurnBox
                 if (i < 8)
                 {
                     var buttonState = Convert.ToInt32(Utilities.IsBitSet(Device.StateG27.ReportFD.Buttons, i));
-                    JoyMap.SetVirtualButtonState(0xC29B, 0x046D, i, buttonState);
+                    JoyMap.SetVirtualButtonState(0x046D, 0xC29B, i, buttonState);
                 }
                 else
                 {
-                    JoyMap.SetVirtualButtonState(0xC29B, 0x046D, i, 0);
+                    JoyMap.SetVirtualButtonState(0x046D, 0xC29B, i, 0);
                 }
             }
 
