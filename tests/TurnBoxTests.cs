@@ -103,8 +103,8 @@ namespace ForceControl.Tests
         }
 
         /// <summary>
-        /// Runs the firmware dialog on a file until it tells its outcome; every message box it
-        /// opens is answered with its first button and its text is kept.
+        /// Runs the firmware dialog on a file until it closes itself; every message box it opens is
+        /// answered with its first button and its text is kept.
         /// </summary>
         static List<string> UpdateFirmware(IPlatform platform, byte[] image)
         {
@@ -126,7 +126,7 @@ namespace ForceControl.Tests
                 frm.Show();
                 frm.Controls.Find("textFileName", true)[0].Text = path;
                 ((Button)frm.Controls.Find("buttonUpdate", true)[0]).PerformClick();
-                PollUntil(platform, () => texts.Any(t => t.Contains("Device will now Reset")), 10000);
+                PollUntil(platform, () => frm.IsDisposed, 10000);
             }
             return texts;
         }

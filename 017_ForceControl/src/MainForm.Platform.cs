@@ -184,6 +184,7 @@ namespace ForceControl
                         tabPages.TabPages.Add(tab);
                 }
             splitContainer2.Panel1.Controls.Add(tabPages);
+            tabPages.BringToFront();
 
             var actions = platform.GetObject("Action") as ActionManager;
             if (actions != null)
@@ -219,6 +220,8 @@ namespace ForceControl
                 }
                 control.Dock = DockStyle.Fill;
                 parent.Controls.Add(control);
+                // In front, so it fills what the strips docked beside it leave.
+                control.BringToFront();
                 return true;
             }
             catch (Exception e)

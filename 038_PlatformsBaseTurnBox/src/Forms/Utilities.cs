@@ -4,8 +4,7 @@ using System.Windows.Forms;
 namespace Platforms.Base.TurnBox.Forms
 {
     /// <summary>
-    /// frmG27 names Utilities without a using of PlatformCommon; the forms' calls go on to
-    /// PlatformCommon.Utilities.
+    /// frmG27 names Utilities without a using of PlatformCommon; the forms' calls are these.
     /// </summary>
     static class Utilities
     {
@@ -14,9 +13,16 @@ namespace Platforms.Base.TurnBox.Forms
             PlatformCommon.Utilities.FixChildControls(control, a, b, c, d);
         }
 
+        /// <summary>
+        /// Runs the action on the control's thread and waits for it, so a worker's message box is
+        /// answered before the worker goes on (frmFirmware closes itself after its last one).
+        /// </summary>
         public static void ThreadSafe(Control control, Action action)
         {
-            PlatformCommon.Utilities.ThreadSafe(control, action);
+            if (control.InvokeRequired)
+                control.Invoke(action);
+            else
+                action();
         }
     }
 }
