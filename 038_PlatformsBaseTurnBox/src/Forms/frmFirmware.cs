@@ -122,7 +122,7 @@ namespace Platforms.Base.TurnBox.Forms
                     // ComputeHash reads the stream to its end. That is harmless because every
                     // chunk below seeks to its own offset. The CRC bytes are sent in reversed
                     // order.
-                    crc = crcAlg.ComputeHash(fs).Reverse().ToArray();
+                    crc = Enumerable.Reverse(crcAlg.ComputeHash(fs)).ToArray();
 
                     // The CRC goes out before the open request, so the device has it before any
                     // data arrives.
