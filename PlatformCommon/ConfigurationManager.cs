@@ -44,6 +44,17 @@ namespace PlatformCommon
 
         public GeometryConfiguration GeometryBase { get; set; } = new GeometryConfiguration();
 
+        /// <summary>
+        /// The X01 series: limit switches on the struts, the linear servos' configuration, a
+        /// calibration range fixed by the model rather than set by the ForceCalibration setting,
+        /// inverted limit switches and the rotation centre sensor on the extended IO.
+        /// </summary>
+        public bool HasLimits { get; set; }
+        public bool HasFixedCalibration { get; set; }
+        public bool HasInvertedLimits { get; set; }
+        public bool HasExtendedIOCenter { get; set; }
+        public BellarexServoConfiguration ServoLinearBase { get; set; }
+
 
         /// <summary>
         /// Turns resync on a slow command on or off, with its threshold in ms.
@@ -56,7 +67,17 @@ namespace PlatformCommon
 
         public bool IsCalibrationValid(double inches)
         {
-            return inches > 0 && inches <= StrutCalibrationInchesMax;
+            return inches > 0 && inches <= StrutCalibrationInchesMax && (!HasFixedCalibration || inches == StrutCalibrationInchesDefault);
+        }
+
+        /// <summary>
+        /// The model's calibration range: the default, the largest valid range and the range in use.
+        /// </summary>
+        public void SetDefaultRange(double inches)
+        {
+            StrutCalibrationInchesDefault = inches;
+            StrutCalibrationInchesMax = inches;
+            SetCalibration(inches);
         }
 
         /// <summary>

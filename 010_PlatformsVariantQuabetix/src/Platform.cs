@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Platforms.Base;
 using Platforms.Base.K01;
-using Platforms.Constants;
 using PlatformCommon;
 
 namespace Platforms.Variant.Quabetix

@@ -1,4 +1,5 @@
 using PlatformCommon;
+using PlatformCommon.Profile;
 using System.Windows.Media.Media3D;
 
 namespace Platforms.Variant.Bellarex201
@@ -45,8 +46,8 @@ namespace Platforms.Variant.Bellarex201
         {
             base.SetupSettingsAttributes();
 
-            Settings.GetAttributes(Base.K01.SettingsK01.HardwarePeriodUs).DefaultValue = "8";
-            Settings.GetAttributes(Base.K01.SettingsK01.StrutCalibrationInches).DefaultValue = 11.5;
+            Settings.GetAttributes(Base.K01.SettingsK01.NetworkRateKey).DefaultValue = "8ms";
+            Settings.GetAttributes(Base.K01.SettingsK01.ForceCalibrationInches).DefaultValue = 11.5;
         }
 
         public override void SetupConfiguration()
@@ -154,43 +155,43 @@ namespace Platforms.Variant.Bellarex201
             base.SetupProfileAttributes();
             ProfileAttribute attr;
 
-            Profile.GetAttributes(Profile.ProfileCommon.Profile_01.MasterFilter).DefaultValue = 2.0;
-            Profile.GetAttributes(Profile.ProfileCommon.Profile_01.MasterFilter).Max = 60;
-            Profile.GetAttributes(Profile.ProfileCommon.Profile_01.MasterCurrentPitchPercentage).DefaultValue = 0.8;
-            Profile.GetAttributes(Profile.ProfileCommon.Profile_01.MasterPercentage).DefaultValue = 8.000;
-            Profile.GetAttributes(Profile.ProfileCommon.Profile_01.MasterCurrentLimitPercentage).DefaultValue = 0.8;
-            Profile.GetAttributes(Profile.ProfileCommon.Profile_01.MasterLimitPercentage).DefaultValue = 0.8;
-            Profile.GetAttributes(Profile.ProfileCommon.Profile_01.ScalePitch).DefaultValue = 0.2;
-            Profile.GetAttributes(Profile.ProfileCommon.Profile_01.HeaveFilter).DefaultValue = 1.0;
+            Profile.GetAttributes(ProfileCommon.Profile_01.MasterFilter).DefaultValue = 2.0;
+            Profile.GetAttributes(ProfileCommon.Profile_01.MasterFilter).Max = 60;
+            Profile.GetAttributes(ProfileCommon.Profile_01.MasterCurrentPitchPercentage).DefaultValue = 0.8;
+            Profile.GetAttributes(ProfileCommon.Profile_01.MasterPercentage).DefaultValue = 8.000;
+            Profile.GetAttributes(ProfileCommon.Profile_01.MasterCurrentLimitPercentage).DefaultValue = 0.8;
+            Profile.GetAttributes(ProfileCommon.Profile_01.MasterLimitPercentage).DefaultValue = 0.8;
+            Profile.GetAttributes(ProfileCommon.Profile_01.ScalePitch).DefaultValue = 0.2;
+            Profile.GetAttributes(ProfileCommon.Profile_01.HeaveFilter).DefaultValue = 1.0;
 
-            attr = Profile.GetAttributes(Profile.ProfileCommon.Profile_01.Filter2);
+            attr = Profile.GetAttributes(ProfileCommon.Profile_01.Filter2);
             attr.DefaultValue = 1200.0;
             // Max is raised after DefaultValue is set, so a stored profile value up to 6000 is
             // accepted.
             attr.Max = 6000;
        
-            Profile.GetAttributes(Profile.ProfileCommon.Profile_01.ScaleRoll).DefaultValue = 0.25;
-            attr = Profile.GetAttributes(Profile.ProfileCommon.Profile_01.RollDefaultVelocity);
+            Profile.GetAttributes(ProfileCommon.Profile_01.ScaleRoll).DefaultValue = 0.25;
+            attr = Profile.GetAttributes(ProfileCommon.Profile_01.RollDefaultVelocity);
             attr.DefaultValue = 30.0;
             attr.Max = 460;
-            attr = Profile.GetAttributes(Profile.ProfileCommon.Profile_01.MaxDeltaPitch);
+            attr = Profile.GetAttributes(ProfileCommon.Profile_01.MaxDeltaPitch);
             attr.DefaultValue = 5.5;
             attr.Max = 70;
-            attr = Profile.GetAttributes(Profile.ProfileCommon.Profile_01.PitchDefaultVelocity);
+            attr = Profile.GetAttributes(ProfileCommon.Profile_01.PitchDefaultVelocity);
             attr.DefaultValue = 5.5;
             attr.Max = 70;
           
-            attr = Profile.GetAttributes(Profile.ProfileCommon.Profile_01.MaxDeltaRoll);
+            attr = Profile.GetAttributes(ProfileCommon.Profile_01.MaxDeltaRoll);
             attr.DefaultValue = 25.0;
             attr.Max = 350; 
-            attr = Profile.GetAttributes(Profile.ProfileCommon.Profile_01.RollFilter);
+            attr = Profile.GetAttributes(ProfileCommon.Profile_01.RollFilter);
             attr.DefaultValue = 25.0;
             attr.Max = 350;
         
-            Profile.GetAttributes(Profile.ProfileCommon.Profile_01.MaxDeltaVert).Max = 12000;
-            Profile.GetAttributes(Profile.ProfileCommon.Profile_01.VertDefaultVelocity).DefaultValue = 5.75;
+            Profile.GetAttributes(ProfileCommon.Profile_01.MaxDeltaVert).Max = 12000;
+            Profile.GetAttributes(ProfileCommon.Profile_01.VertDefaultVelocity).DefaultValue = 5.75;
 
-            Profile.GetAttributes(Profile.ProfileCommon.Profile_01.HeaveLimit).DefaultValue = 0.75;  
+            Profile.GetAttributes(ProfileCommon.Profile_01.HeaveLimit).DefaultValue = 0.75;  
         }
 
         public override void SetupProfileDefaults(bool extraDefaults)
@@ -201,21 +202,21 @@ namespace Platforms.Variant.Bellarex201
 
             // DefaultProfile
             ProfileItem item = new ProfileItem("Default - High", Profile.DefaultProfile, true);
-            item.SetValue(Profile.ProfileCommon.Profile_01.MasterFilter, 2.0);
-            item.SetValue(Profile.ProfileCommon.Profile_01.MasterPercentage, 8.000);
-            item.SetValue(Profile.ProfileCommon.Profile_01.MasterCurrentLimitPercentage, 0.8); //Inow
+            item.SetValue(ProfileCommon.Profile_01.MasterFilter, 2.0);
+            item.SetValue(ProfileCommon.Profile_01.MasterPercentage, 8.000);
+            item.SetValue(ProfileCommon.Profile_01.MasterCurrentLimitPercentage, 0.8); //Inow
             // The profile uses 0.85, which differs from the 0.8 attribute default.
-            item.SetValue(Profile.ProfileCommon.Profile_01.MasterLimitPercentage, 0.85); //L
-            item.SetValue(Profile.ProfileCommon.Profile_01.MasterCurrentPitchPercentage, 0.85); //i
-            item.SetValue(Profile.ProfileCommon.Profile_01.MasterGainPercentage, 0.95);
+            item.SetValue(ProfileCommon.Profile_01.MasterLimitPercentage, 0.85); //L
+            item.SetValue(ProfileCommon.Profile_01.MasterCurrentPitchPercentage, 0.85); //i
+            item.SetValue(ProfileCommon.Profile_01.MasterGainPercentage, 0.95);
 
-            item.SetValue(Profile.ProfileCommon.Profile_01.ScaleHeave, 0.50);
+            item.SetValue(ProfileCommon.Profile_01.ScaleHeave, 0.50);
             // The profile uses 2.00, above the 0.75 attribute default for HeaveLimit.
-            item.SetValue(Profile.ProfileCommon.Profile_01.HeaveLimit, 2.00);
-            item.SetValue(Profile.ProfileCommon.Profile_01.HeaveAcceleration, 0.95);
-            item.SetValue(Profile.ProfileCommon.Profile_01.MasterAcceleration, 0.70);
+            item.SetValue(ProfileCommon.Profile_01.HeaveLimit, 2.00);
+            item.SetValue(ProfileCommon.Profile_01.HeaveAcceleration, 0.95);
+            item.SetValue(ProfileCommon.Profile_01.MasterAcceleration, 0.70);
             // 3200 lies within the Filter2 maximum of 6000 set in SetupProfileAttributes.
-            item.SetValue(Profile.ProfileCommon.Profile_01.Filter2, 3200);
+            item.SetValue(ProfileCommon.Profile_01.Filter2, 3200);
 
             Profile.Add(item, false, true);
         }
