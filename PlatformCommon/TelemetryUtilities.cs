@@ -56,5 +56,31 @@ namespace PlatformCommon
                     writer.WriteLine(string.Join(",", values.Select(v => Convert.ToString(v.GetValue(sample), CultureInfo.InvariantCulture))));
             }
         }
+
+        /// <summary>
+        /// Reads a recording WriteTelemetryToFile wrote; the columns are matched by name.
+        /// </summary>
+        public static List<TelemetryInfo> ReadTelemetryFromFile(string path, string key, out float sampleRateMs)
+        {
+            List<TelemetryInfo> samples = new List<TelemetryInfo>();
+            using (StreamReader reader = new StreamReader(path))
+            {
+                string line = reader.ReadLine();
+                if (line == null || !line.StartsWith("SampleRateMs="))
+                    throw new InvalidDataException("Not a telemetry recording: " + path);
+                sampleRateMs = float.Parse(line.Substring("SampleRateMs=".Length), CultureInfo.InvariantCulture);
+                PropertyInfo[] columns = reader.ReadLine().Split(',').Select(name => TelemetryInfo.Values.FirstOrDefault(v => v.Name == name)).ToArray();
+                while ((line = reader.ReadLine()) != null)
+                {
+                    string[] fields = line.Split(',');
+                    TelemetryInfo sample = new TelemetryInfo(key);
+                    for (int i = 0; i < columns.Length && i < fields.Length; i++)
+                        if (columns[i] != null)
+                            columns[i].SetValue(sample, Convert.ChangeType(fields[i], columns[i].PropertyType, CultureInfo.InvariantCulture));
+                    samples.Add(sample);
+                }
+            }
+            return samples;
+        }
     }
 }

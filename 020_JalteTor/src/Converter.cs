@@ -433,7 +433,7 @@ namespace JalteTor
                 sample.PacketTime = (long)acclSamples[i].CTS;
                 // Rebuilt for each sample from orientation. The same quaternion is applied to
                 // accel, gyro, gravity and orientation, so all four share one frame.
-                Quaternion orientationQ = new Quaternion(Vector3.UnitZ, (float)TelemetryUtilities.DegToRad(orientation)); // Gravity Z Locked
+                Quaternion orientationQ = Quaternion.CreateFromAxisAngle(Vector3.UnitZ, (float)TelemetryUtilities.DegToRad(orientation)); // Gravity Z Locked
 
                 if (filterAccels)
                 {

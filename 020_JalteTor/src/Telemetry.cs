@@ -679,6 +679,14 @@ namespace JalteTor {
 
             waiting = false;
 
+            // The fetch reports a failure by its result, not by a throw: wait before the next
+            // try and leave the other players' state alone.
+            if (result == false)
+            {
+                mpcConnectWatch.Restart();
+                return;
+            }
+
             if(Options.UseAutoLoad == true)
             {
                 // Auto load file for MPC-HC and MPC-BE
