@@ -124,7 +124,7 @@ namespace PlatformCommon
         static void PollLoop()
         {
             Stopwatch detectWatch = Stopwatch.StartNew();
-            long lastDetect = -DetectRateMs;
+            long lastDetect = -DetectRateMs, lastInit = 0;
             while (running)
             {
                 try
@@ -145,9 +145,12 @@ namespace PlatformCommon
                         module = Telemetry;
                         if (module != null)
                         {
-                            if (initialized != module)
+                            // A module that is not (or no longer) initialised, e.g. one that
+                            // gave up on a game gone quiet, is initialised again now and then.
+                            if (initialized != module || (!module.IsInitialized && detectWatch.ElapsedMilliseconds - lastInit >= DetectRateMs))
                             {
                                 initialized = module;
+                                lastInit = detectWatch.ElapsedMilliseconds;
                                 module.Init(windowHandle);
                             }
                             module.Poll();

@@ -26,13 +26,14 @@ namespace ForceControl
         TabControl tabPages;
 
         /// <summary>
-        /// Every concrete platform class of the loaded assemblies.
+        /// Every concrete platform class of the loaded assemblies (interfaces asked first: see
+        /// ModuleManager.IsModuleClass).
         /// </summary>
         public static List<Type> FindPlatformTypes()
         {
             return AppDomain.CurrentDomain.GetAssemblies()
                 .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
-                .Where(t => typeof(IPlatform).IsAssignableFrom(t) && t.IsClass && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
+                .Where(t => t.GetInterfaces().Contains(typeof(IPlatform)) && t.IsClass && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
                 .OrderBy(t => t.FullName).ToList();
         }
 

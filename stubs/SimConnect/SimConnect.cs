@@ -91,7 +91,9 @@ namespace Microsoft.FlightSimulator.SimConnect
         readonly List<Request> requests = new List<Request>();
         readonly Dictionary<string, uint> systemEvents = new Dictionary<string, uint>(StringComparer.OrdinalIgnoreCase);
         readonly object sync = new object();
-        UdpClient feed;
+        // One simulator: its feed serves the newest connection; an older one reads as closed.
+        static UdpClient feed;
+        static SimConnect current;
         bool open;
 
         public SimConnect(string szName, IntPtr hWnd, uint UserEventWin32, WaitHandle hEventHandle, uint ConfigIndex)
@@ -101,13 +103,14 @@ namespace Microsoft.FlightSimulator.SimConnect
                 port = 50500;
             try
             {
-                feed = new UdpClient(new IPEndPoint(IPAddress.Loopback, port));
+                if (feed == null)
+                    feed = new UdpClient(new IPEndPoint(IPAddress.Loopback, port)) { Client = { ReceiveTimeout = 100 } };
             }
             catch (SocketException e)
             {
                 throw new COMException("SimConnect: " + e.Message, e.ErrorCode);
             }
-            feed.Client.ReceiveTimeout = 100;
+            current = this;
         }
 
         static uint Id(Enum id)
@@ -162,13 +165,14 @@ namespace Microsoft.FlightSimulator.SimConnect
         /// </summary>
         public void ReceiveMessage()
         {
-            if (feed == null)
+            UdpClient client = feed;
+            if (client == null || current != this)
                 throw new COMException("SimConnect: the connection is closed");
             string text;
             try
             {
                 IPEndPoint from = null;
-                text = Encoding.ASCII.GetString(feed.Receive(ref from)).Trim();
+                text = Encoding.ASCII.GetString(client.Receive(ref from)).Trim();
             }
             catch (SocketException)
             {
@@ -266,7 +270,10 @@ namespace Microsoft.FlightSimulator.SimConnect
 
         public void Dispose()
         {
-            feed?.Close();
+            if (current != this)
+                return;
+            current = null;
+            feed.Close();
             feed = null;
         }
     }
