@@ -124,14 +124,17 @@ namespace PlatformCommon
         static void PollLoop()
         {
             Stopwatch detectWatch = Stopwatch.StartNew();
-            long lastDetect = -DetectRateMs, lastInit = 0;
+            long lastDetect = -DetectRateMs;
             while (running)
             {
                 try
                 {
+                    bool retryInit = false;
                     if (detectWatch.ElapsedMilliseconds - lastDetect >= DetectRateMs)
                     {
                         lastDetect = detectWatch.ElapsedMilliseconds;
+                        // A module whose game was not there yet at Init stays uninitialised; Init again.
+                        retryInit = true;
                         if (!IsRunning(Telemetry))
                         {
                             IModule found = Detect();
@@ -145,12 +148,9 @@ namespace PlatformCommon
                         module = Telemetry;
                         if (module != null)
                         {
-                            // A module that is not (or no longer) initialised, e.g. one that
-                            // gave up on a game gone quiet, is initialised again now and then.
-                            if (initialized != module || (!module.IsInitialized && detectWatch.ElapsedMilliseconds - lastInit >= DetectRateMs))
+                            if (initialized != module || (retryInit && !module.IsInitialized))
                             {
                                 initialized = module;
-                                lastInit = detectWatch.ElapsedMilliseconds;
                                 module.Init(windowHandle);
                             }
                             module.Poll();
