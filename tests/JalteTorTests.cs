@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using PlatformCommon;
+using Xunit;
+
+namespace ForceControl.Tests
+{
+    public class JalteTorTests
+    {
+        [Fact]
+        public void PlaybackFollowsThePlayerPosition()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "jaltetor-test.fcr");
+            List<TelemetryInfo> samples = new List<TelemetryInfo>();
+            for (int i = 0; i < 100; i++)
+                samples.Add(new TelemetryInfo("JALTETOR") { IsOnTrack = true, PacketTime = i * 10, Lateral = i * 0.01, Pitch = -i * 0.001 });
+            TelemetryUtilities.WriteTelemetryToFile(path, samples, 10f);
+
+            typeof(Program).ToString();
+            ModuleManager.Start(IntPtr.Zero);
+            ((JalteTor.Options)ModuleManager.Get("JALTETOR").GetObject("OPTIONS")).SetTelemetryFile(path);
+            ModuleManager.Select("JALTETOR");
+            try
+            {
+                // The JalteTor VR Player sends its state and position (ms) to UDP port 7755.
+                TelemetryInfo info = Play("{\"state\":\"1\",\"position\":\"255\"}", i => i.IsOnTrack);
+                Assert.Equal(0.25, info.Lateral, 9);
+                Assert.Equal(-0.025, info.Pitch, 9);
+                info = Play("{\"state\":\"2\",\"position\":\"500\"}", i => !i.IsOnTrack);
+                Assert.Equal(0.5, info.Lateral, 9);
+            }
+            finally
+            {
+                ModuleManager.Stop();
+                File.Delete(path);
+            }
+        }
+
+        static TelemetryInfo Play(string datagram, Func<TelemetryInfo, bool> until)
+        {
+            byte[] data = Encoding.UTF8.GetBytes(datagram);
+            using (UdpClient player = new UdpClient())
+            {
+                Stopwatch watch = Stopwatch.StartNew();
+                while (watch.ElapsedMilliseconds < 3000 && !until(ModuleManager.Telemetry.Info))
+                {
+                    player.Send(data, data.Length, "127.0.0.1", 7755);
+                    Thread.Sleep(20);
+                }
+            }
+            return ModuleManager.Telemetry.Info;
+        }
+
+        [Fact]
+        public void ConverterOutputReadsBack()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "jaltetor-converter");
+            Directory.CreateDirectory(dir);
+            // Camera sensor exports: time stamp (ms), date, then the axes; the camera lies flat.
+            string accl = Path.Combine(dir, "GX01_ACCL.csv"), gyro = Path.Combine(dir, "GX01_GYRO.csv");
+            File.WriteAllText(accl, "cts,date,Accelerometer x,Accelerometer y,Accelerometer z,temperature\n");
+            File.WriteAllText(gyro, "cts,date,Gyroscope x,Gyroscope y,Gyroscope z\n");
+            for (int cts = 10; cts <= 50; cts += 10)
+            {
+                File.AppendAllText(accl, cts + ",d,9.80665,4.903325,0,30\n");
+                File.AppendAllText(gyro, cts + ",d,0.1,0.2,0.3\n");
+            }
+            string fcr = Path.Combine(dir, "GX01.fcr");
+            using (JalteTor.Converter converter = new JalteTor.Converter())
+            {
+                converter.Handle.ToString();
+                typeof(JalteTor.Converter).GetMethod("LoadJalteTor", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(converter, new object[] { Path.Combine(dir, "GX01_GPS5.csv"), Path.Combine(dir, "GX01_CORI.csv"), accl, gyro, Path.Combine(dir, "GX01_GRAV.csv") });
+                converter.ExportFCR(fcr);
+            }
+
+            float rate;
+            List<TelemetryInfo> samples = TelemetryUtilities.ReadTelemetryFromFile(fcr, "JALTETOR", out rate);
+            Directory.Delete(dir, true);
+            Assert.Equal(10f, rate);
+            Assert.Equal(5, samples.Count);
+            Assert.Equal(30, samples[2].PacketTime);
+            Assert.True(samples[2].IsOnTrack);
+            // Device Y is lateral, X vertical (1 g at rest reads 0), the spins turn the same way.
+            Assert.Equal(0.5, samples[2].Lateral, 5);
+            Assert.Equal(0, samples[2].Vertical, 5);
+            Assert.Equal(-0.2, samples[2].SpinX, 5);
+            Assert.Equal(0.1, samples[2].SpinZ, 5);
+        }
+    }
+}
