@@ -146,5 +146,25 @@ namespace ForceControl.Tests
                 }
             }
         }
+
+        [Fact]
+        public void SupermodelFindsTheEmulatedRamButReadsNoTitleOnMono()
+        {
+            Program.LoadSettings();
+            using (StandInGame.FromImage("Supermodel", "037_Supermodel.txt"))
+            {
+                ModuleManager.Start(IntPtr.Zero);
+                try
+                {
+                    Assert.NotNull(WaitForInfo(i => ModuleManager.Telemetry.Key == "MODEL3"));
+                    Assert.NotNull(WaitForStatus(s => s.Contains("Pointer Locked: True")));
+                    Assert.False(ModuleManager.Telemetry.Info.IsOnTrack);
+                }
+                finally
+                {
+                    ModuleManager.Stop();
+                }
+            }
+        }
     }
 }
