@@ -166,5 +166,21 @@ namespace ForceControl.Tests
                 }
             }
         }
+
+        [Fact]
+        public void NFSSEFindsTheGuestRamOfDOSBox()
+        {
+            TelemetryInfo[] s = Run("DOSBox", "029_NFSSE.txt", "NFSSE",
+                i => Near(0, i.Yaw) && Near(10, i.PositionX), i => Near(-Math.PI / 6, i.Yaw) && Near(11, i.PositionX));
+            Assert.Equal(20, s[0].PositionY, 3);
+            Assert.Equal(30, s[0].VelocityY, 3);
+            Assert.Equal(30, s[0].Speed, 3);
+            Assert.Equal(Math.PI / 18, s[0].SpinZ, 3);
+            Assert.Equal(-1, s[0].Lateral, 3);
+            Assert.Equal(3000, s[0].RPM);
+            Assert.Equal(3, s[0].Gear);
+            Assert.Equal(0.5, s[0].Throttle);
+            Assert.Equal(0.25, s[0].Steering);
+        }
     }
 }
