@@ -1,8 +1,10 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using PlatformCommon;
+using PlatformCommon.ProcessMemory;
 using Xunit;
 
 namespace ForceControl.Tests
@@ -39,17 +41,24 @@ namespace ForceControl.Tests
         /// </summary>
         static TelemetryInfo[] Run(string processName, string image, string key, params Func<TelemetryInfo, bool>[] samples)
         {
+            return Run(processName, image, key, null, samples);
+        }
+
+        /// <summary>As above; started runs once the module has attached to the game.</summary>
+        static TelemetryInfo[] Run(string processName, string image, string key, Action started, params Func<TelemetryInfo, bool>[] samples)
+        {
             Program.LoadSettings();
             TelemetryInfo[] found = new TelemetryInfo[samples.Length];
-            StandInGame game = StandInGame.FromImage(processName, image);
+            StandInGame game = image.EndsWith(".txt") ? StandInGame.FromImage(processName, image) : new StandInGame(processName, image);
             ModuleManager.Start(IntPtr.Zero);
             try
             {
                 Assert.NotNull(WaitForInfo(i => ModuleManager.Telemetry.Key == key));
+                started?.Invoke();
                 for (int n = 0; n < samples.Length; n++)
                     Assert.NotNull(found[n] = WaitForInfo(i => ModuleManager.Telemetry.Key == key && i.IsOnTrack && samples[n](i)));
                 game.Dispose();
-                Assert.NotNull(WaitForInfo(i => !i.IsOnTrack && !PlatformCommon.ProcessMemory.ProcessMemory.IsRunning));
+                Assert.NotNull(WaitForInfo(i => !i.IsOnTrack && !ProcessMemory.IsRunning));
             }
             finally
             {
@@ -181,6 +190,24 @@ namespace ForceControl.Tests
             Assert.Equal(3, s[0].Gear);
             Assert.Equal(0.5, s[0].Throttle);
             Assert.Equal(0.25, s[0].Steering);
+        }
+
+        [Fact]
+        public void OffRoadDriveScansAgainUntilItFindsItsSignature()
+        {
+            // the game starts without the signature, which appears after the module has scanned
+            byte[] signature = { 0x8D, 0x04, 0x90, 0x85, 0xC0, 0x74, 0x0A, 0x83, 0xC0, 0x04, 0x74, 0x05, 0x8B, 0x00 };
+            string image = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "images", "030_OFFROADDRIVE.txt"));
+            TelemetryInfo[] s = Run("ShippingPC-PP3WorkGame", image.Replace("0x10000104 hex", "# 0x10000104 hex"), "OFFROADDRIVE", () =>
+                {
+                    Assert.NotNull(WaitForInfo(i => ProcessMemory.IsRunning));
+                    Thread.Sleep(500);
+                    ProcessMemory.SetBytes(0x10000104, signature, signature.Length);
+                },
+                i => Near(0, i.Yaw) && Near(Math.PI, i.PositionX), i => Near(0.5, i.Yaw) && Near(2 * Math.PI, i.PositionX));
+            Assert.Equal(Math.PI / 2, s[0].PositionY, 3);
+            Assert.Equal(10, s[0].VelocityX, 3);
+            Assert.Equal(5, s[0].VelocityY, 3);
         }
     }
 }

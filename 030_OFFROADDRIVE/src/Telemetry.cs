@@ -82,10 +82,8 @@ namespace OFFROADDRIVE {
                         if (scanResult > 0) {
                             //the player struct address is 4 bytes behind the key we search
                             mScanPointer = ProcessMemory.GetInt(scanResult - 4);
+                            mScanSuccess = true;
                         }
-                        // This is set even when the scan found nothing, so the scan only runs
-                        // again after the process is lost.
-                        mScanSuccess = true;
                     } else {
                         newInfo.IsOnTrack = true;
                         //code to read poll game's memory, we'll start by getting the vehicle coordinates
