@@ -209,5 +209,21 @@ namespace ForceControl.Tests
             Assert.Equal(10, s[0].VelocityX, 3);
             Assert.Equal(5, s[0].VelocityY, 3);
         }
+
+        [Fact]
+        public void RideReadsTheBikeOfRide4()
+        {
+            TelemetryInfo[] s = Run("ride4-Win64-Shipping", "034_RIDE.txt", "RIDE",
+                i => Near(-0.5, i.Yaw) && Near(10, i.PositionX), i => Near(-0.1, i.Roll) && Near(11, i.PositionX));
+            Assert.Equal(3, s[0].PositionZ, 3);
+            Assert.Equal(20, s[0].VelocityX, 3);
+            Assert.Equal(-0.3, s[0].SpinZ, 3);
+            Assert.Equal(0, s[0].Vertical, 3);
+            Assert.Equal(0.7, s[0].Throttle, 3);
+            Assert.Equal(9000, s[0].RPM);
+            Assert.Equal(4, s[0].Gear);
+            Assert.Equal(50, s[0].Speed, 3);
+            Assert.Equal(1, s[0].ABS);
+        }
     }
 }
