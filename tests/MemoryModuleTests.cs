@@ -225,5 +225,24 @@ namespace ForceControl.Tests
             Assert.Equal(50, s[0].Speed, 3);
             Assert.Equal(1, s[0].ABS);
         }
+
+        [Fact]
+        public void SpintiresReadsSnowRunnerAndAveragesTheRearWheels()
+        {
+            TelemetryInfo[] s = Run("SnowRunner", "036_Spintires.txt", "SPINTIRES",
+                i => Near(-0.5, i.Yaw) && Near(10, i.PositionX), i => Near(-0.1, i.Roll) && Near(11, i.PositionX));
+            Assert.Equal(20, s[0].PositionY, 3);
+            Assert.Equal(4, s[0].VelocityY, 3);
+            Assert.Equal(5, s[0].Speed, 3);
+            Assert.Equal(-0.3, s[0].SpinY, 3);
+            Assert.Equal(11, s[0].WheelSpeedFL, 3);
+            Assert.Equal(13, s[0].WheelSpeedRR, 3);
+            Assert.Equal(14.5, s[0].WheelSpeedRL, 3);
+            Assert.Equal(0.3, s[0].SuspensionRR, 3);
+            Assert.Equal(0.4, s[0].SuspensionRL, 3);
+            Assert.Equal(0.6, s[0].Throttle, 3);
+            Assert.Equal(3, s[0].Gear);
+            Assert.Equal(2500, s[0].RPM);
+        }
     }
 }

@@ -647,13 +647,13 @@ namespace Spintires
 
                             mNewInfo.WheelSpeedFR = ProcessMemory.GetFloat((long)(mWheelPointer[0] + reserveOffset), false);
                             mNewInfo.WheelSpeedFL = ProcessMemory.GetFloat((long)(mWheelPointer[1] + reserveOffset), false);
-                            mNewInfo.WheelSpeedRR = ProcessMemory.GetFloat((long)(mWheelPointer[2] + reserveOffset), false) + ProcessMemory.GetFloat((long)(mWheelPointer[4] + reserveOffset), false) / 2;
-                            mNewInfo.WheelSpeedRL = ProcessMemory.GetFloat((long)(mWheelPointer[3] + reserveOffset), false) + ProcessMemory.GetFloat((long)(mWheelPointer[5] + reserveOffset), false) / 2;
+                            mNewInfo.WheelSpeedRR = (ProcessMemory.GetFloat((long)(mWheelPointer[2] + reserveOffset), false) + ProcessMemory.GetFloat((long)(mWheelPointer[4] + reserveOffset), false)) / 2;
+                            mNewInfo.WheelSpeedRL = (ProcessMemory.GetFloat((long)(mWheelPointer[3] + reserveOffset), false) + ProcessMemory.GetFloat((long)(mWheelPointer[5] + reserveOffset), false)) / 2;
 
                             mNewInfo.SuspensionFR = ProcessMemory.GetFloat((long)(mWheelPointer[0] + mRideHeightOffset), false) * (double)mReverseModifier1;
                             mNewInfo.SuspensionFL = ProcessMemory.GetFloat((long)(mWheelPointer[1] + mRideHeightOffset), false) * (double)mReverseModifier1;
-                            mNewInfo.SuspensionRR = (ProcessMemory.GetFloat((long)(mWheelPointer[2] + mRideHeightOffset), false) + ProcessMemory.GetFloat((long)(mWheelPointer[4] + mRideHeightOffset), false) / 2) * (double)mReverseModifier1;
-                            mNewInfo.SuspensionRL = (ProcessMemory.GetFloat((long)(mWheelPointer[3] + mRideHeightOffset), false) + ProcessMemory.GetFloat((long)(mWheelPointer[5] + mRideHeightOffset), false) / 2) * (double)mReverseModifier1;
+                            mNewInfo.SuspensionRR = ((ProcessMemory.GetFloat((long)(mWheelPointer[2] + mRideHeightOffset), false) + ProcessMemory.GetFloat((long)(mWheelPointer[4] + mRideHeightOffset), false)) / 2) * (double)mReverseModifier1;
+                            mNewInfo.SuspensionRL = ((ProcessMemory.GetFloat((long)(mWheelPointer[3] + mRideHeightOffset), false) + ProcessMemory.GetFloat((long)(mWheelPointer[5] + mRideHeightOffset), false)) / 2) * (double)mReverseModifier1;
 
                             // The controls block is re-read through the session pointer on every
                             // poll, not cached with the chain.
@@ -747,13 +747,13 @@ namespace Spintires
 
                             mNewInfo.WheelSpeedFR = ProcessMemory.GetFloat((long)(mWheelPointer[0] + reserveOffset), false);
                             mNewInfo.WheelSpeedFL = ProcessMemory.GetFloat((long)(mWheelPointer[1] + reserveOffset), false);
-                            mNewInfo.WheelSpeedRR = ProcessMemory.GetFloat((long)(mWheelPointer[2] + reserveOffset), false) + ProcessMemory.GetFloat((long)(mWheelPointer[4] + reserveOffset), false) / 2;
-                            mNewInfo.WheelSpeedRL = ProcessMemory.GetFloat((long)(mWheelPointer[3] + reserveOffset), false) + ProcessMemory.GetFloat((long)(mWheelPointer[5] + reserveOffset), false) / 2;
+                            mNewInfo.WheelSpeedRR = (ProcessMemory.GetFloat((long)(mWheelPointer[2] + reserveOffset), false) + ProcessMemory.GetFloat((long)(mWheelPointer[4] + reserveOffset), false)) / 2;
+                            mNewInfo.WheelSpeedRL = (ProcessMemory.GetFloat((long)(mWheelPointer[3] + reserveOffset), false) + ProcessMemory.GetFloat((long)(mWheelPointer[5] + reserveOffset), false)) / 2;
 
                             mNewInfo.SuspensionFR = ProcessMemory.GetFloat((long)(mWheelPointer[0] + mWheelOffset1), false) * (double)mReverseModifier1;
                             mNewInfo.SuspensionFL = ProcessMemory.GetFloat((long)(mWheelPointer[1] + mWheelOffset1), false) * (double)mReverseModifier1;
-                            mNewInfo.SuspensionRR = (ProcessMemory.GetFloat((long)(mWheelPointer[2] + mWheelOffset1), false) + ProcessMemory.GetFloat((long)(mWheelPointer[4] + mWheelOffset1), false) / 2) * (double)mReverseModifier1;
-                            mNewInfo.SuspensionRL = (ProcessMemory.GetFloat((long)(mWheelPointer[3] + mWheelOffset1), false) + ProcessMemory.GetFloat((long)(mWheelPointer[5] + mWheelOffset1), false) / 2) * (double)mReverseModifier1;
+                            mNewInfo.SuspensionRR = ((ProcessMemory.GetFloat((long)(mWheelPointer[2] + mWheelOffset1), false) + ProcessMemory.GetFloat((long)(mWheelPointer[4] + mWheelOffset1), false)) / 2) * (double)mReverseModifier1;
+                            mNewInfo.SuspensionRL = ((ProcessMemory.GetFloat((long)(mWheelPointer[3] + mWheelOffset1), false) + ProcessMemory.GetFloat((long)(mWheelPointer[5] + mWheelOffset1), false)) / 2) * (double)mReverseModifier1;
 
                             mNewInfo.Speed = mCarInfo3.Velocity.ToVector3D().Length;
                         }
@@ -825,13 +825,13 @@ namespace Spintires
 
                             mNewInfo.WheelSpeedFR = ProcessMemory.GetFloat((long)(mWheelPointer[0] + mWheelOffset1), false);
                             mNewInfo.WheelSpeedFL = ProcessMemory.GetFloat((long)(mWheelPointer[1] + mWheelOffset1), false);
-                            mNewInfo.WheelSpeedRR = ProcessMemory.GetFloat((long)(mWheelPointer[2] + mWheelOffset1), false) + ProcessMemory.GetFloat((long)(mWheelPointer[4] + mWheelOffset1), false) / 2;
-                            mNewInfo.WheelSpeedRL = ProcessMemory.GetFloat((long)(mWheelPointer[3] + mWheelOffset1), false) + ProcessMemory.GetFloat((long)(mWheelPointer[5] + mWheelOffset1), false) / 2;
+                            mNewInfo.WheelSpeedRR = (ProcessMemory.GetFloat((long)(mWheelPointer[2] + mWheelOffset1), false) + ProcessMemory.GetFloat((long)(mWheelPointer[4] + mWheelOffset1), false)) / 2;
+                            mNewInfo.WheelSpeedRL = (ProcessMemory.GetFloat((long)(mWheelPointer[3] + mWheelOffset1), false) + ProcessMemory.GetFloat((long)(mWheelPointer[5] + mWheelOffset1), false)) / 2;
 
                             mNewInfo.SuspensionFR = ProcessMemory.GetFloat((long)(mWheelPointer[0] + mRideHeightOffset), false) * (double)mReverseModifier1;
                             mNewInfo.SuspensionFL = ProcessMemory.GetFloat((long)(mWheelPointer[1] + mRideHeightOffset), false) * (double)mReverseModifier1;
-                            mNewInfo.SuspensionRR = (ProcessMemory.GetFloat((long)(mWheelPointer[2] + mRideHeightOffset), false) + ProcessMemory.GetFloat((long)(mWheelPointer[4] + mRideHeightOffset), false) / 2) * (double)mReverseModifier1;
-                            mNewInfo.SuspensionRL = (ProcessMemory.GetFloat((long)(mWheelPointer[3] + mRideHeightOffset), false) + ProcessMemory.GetFloat((long)(mWheelPointer[5] + mRideHeightOffset), false) / 2) * (double)mReverseModifier1;
+                            mNewInfo.SuspensionRR = ((ProcessMemory.GetFloat((long)(mWheelPointer[2] + mRideHeightOffset), false) + ProcessMemory.GetFloat((long)(mWheelPointer[4] + mRideHeightOffset), false)) / 2) * (double)mReverseModifier1;
+                            mNewInfo.SuspensionRL = ((ProcessMemory.GetFloat((long)(mWheelPointer[3] + mRideHeightOffset), false) + ProcessMemory.GetFloat((long)(mWheelPointer[5] + mRideHeightOffset), false)) / 2) * (double)mReverseModifier1;
 
                             mNewInfo.Steering = ProcessMemory.GetFloat((long)(mResultControl + 36), false);
 
