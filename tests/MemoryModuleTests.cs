@@ -1,8 +1,10 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using PlatformCommon;
+using PlatformCommon.ProcessMemory;
 using Xunit;
 
 namespace ForceControl.Tests
@@ -39,17 +41,24 @@ namespace ForceControl.Tests
         /// </summary>
         static TelemetryInfo[] Run(string processName, string image, string key, params Func<TelemetryInfo, bool>[] samples)
         {
+            return Run(processName, image, key, null, samples);
+        }
+
+        /// <summary>As above; started runs once the module has attached to the game.</summary>
+        static TelemetryInfo[] Run(string processName, string image, string key, Action started, params Func<TelemetryInfo, bool>[] samples)
+        {
             Program.LoadSettings();
             TelemetryInfo[] found = new TelemetryInfo[samples.Length];
-            StandInGame game = StandInGame.FromImage(processName, image);
+            StandInGame game = image.EndsWith(".txt") ? StandInGame.FromImage(processName, image) : new StandInGame(processName, image);
             ModuleManager.Start(IntPtr.Zero);
             try
             {
                 Assert.NotNull(WaitForInfo(i => ModuleManager.Telemetry.Key == key));
+                started?.Invoke();
                 for (int n = 0; n < samples.Length; n++)
                     Assert.NotNull(found[n] = WaitForInfo(i => ModuleManager.Telemetry.Key == key && i.IsOnTrack && samples[n](i)));
                 game.Dispose();
-                Assert.NotNull(WaitForInfo(i => !i.IsOnTrack && !PlatformCommon.ProcessMemory.ProcessMemory.IsRunning));
+                Assert.NotNull(WaitForInfo(i => !i.IsOnTrack && !ProcessMemory.IsRunning));
             }
             finally
             {
@@ -145,6 +154,95 @@ namespace ForceControl.Tests
                     ModuleManager.Stop();
                 }
             }
+        }
+
+        [Fact]
+        public void SupermodelFindsTheEmulatedRamButReadsNoTitleOnMono()
+        {
+            Program.LoadSettings();
+            using (StandInGame.FromImage("Supermodel", "037_Supermodel.txt"))
+            {
+                ModuleManager.Start(IntPtr.Zero);
+                try
+                {
+                    Assert.NotNull(WaitForInfo(i => ModuleManager.Telemetry.Key == "MODEL3"));
+                    Assert.NotNull(WaitForStatus(s => s.Contains("Pointer Locked: True")));
+                    Assert.False(ModuleManager.Telemetry.Info.IsOnTrack);
+                }
+                finally
+                {
+                    ModuleManager.Stop();
+                }
+            }
+        }
+
+        [Fact]
+        public void NFSSEFindsTheGuestRamOfDOSBox()
+        {
+            TelemetryInfo[] s = Run("DOSBox", "029_NFSSE.txt", "NFSSE",
+                i => Near(0, i.Yaw) && Near(10, i.PositionX), i => Near(-Math.PI / 6, i.Yaw) && Near(11, i.PositionX));
+            Assert.Equal(20, s[0].PositionY, 3);
+            Assert.Equal(30, s[0].VelocityY, 3);
+            Assert.Equal(30, s[0].Speed, 3);
+            Assert.Equal(Math.PI / 18, s[0].SpinZ, 3);
+            Assert.Equal(-1, s[0].Lateral, 3);
+            Assert.Equal(3000, s[0].RPM);
+            Assert.Equal(3, s[0].Gear);
+            Assert.Equal(0.5, s[0].Throttle);
+            Assert.Equal(0.25, s[0].Steering);
+        }
+
+        [Fact]
+        public void OffRoadDriveScansAgainUntilItFindsItsSignature()
+        {
+            // the game starts without the signature, which appears after the module has scanned
+            byte[] signature = { 0x8D, 0x04, 0x90, 0x85, 0xC0, 0x74, 0x0A, 0x83, 0xC0, 0x04, 0x74, 0x05, 0x8B, 0x00 };
+            string image = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "images", "030_OFFROADDRIVE.txt"));
+            TelemetryInfo[] s = Run("ShippingPC-PP3WorkGame", image.Replace("0x10000104 hex", "# 0x10000104 hex"), "OFFROADDRIVE", () =>
+                {
+                    Assert.NotNull(WaitForInfo(i => ProcessMemory.IsRunning));
+                    Thread.Sleep(500);
+                    ProcessMemory.SetBytes(0x10000104, signature, signature.Length);
+                },
+                i => Near(0, i.Yaw) && Near(Math.PI, i.PositionX), i => Near(0.5, i.Yaw) && Near(2 * Math.PI, i.PositionX));
+            Assert.Equal(Math.PI / 2, s[0].PositionY, 3);
+            Assert.Equal(10, s[0].VelocityX, 3);
+            Assert.Equal(5, s[0].VelocityY, 3);
+        }
+
+        [Fact]
+        public void RideReadsTheBikeOfRide4()
+        {
+            TelemetryInfo[] s = Run("ride4-Win64-Shipping", "034_RIDE.txt", "RIDE",
+                i => Near(-0.5, i.Yaw) && Near(10, i.PositionX), i => Near(-0.1, i.Roll) && Near(11, i.PositionX));
+            Assert.Equal(3, s[0].PositionZ, 3);
+            Assert.Equal(20, s[0].VelocityX, 3);
+            Assert.Equal(-0.3, s[0].SpinZ, 3);
+            Assert.Equal(0, s[0].Vertical, 3);
+            Assert.Equal(0.7, s[0].Throttle, 3);
+            Assert.Equal(9000, s[0].RPM);
+            Assert.Equal(4, s[0].Gear);
+            Assert.Equal(50, s[0].Speed, 3);
+            Assert.Equal(1, s[0].ABS);
+        }
+
+        [Fact]
+        public void SpintiresReadsSnowRunnerAndAveragesTheRearWheels()
+        {
+            TelemetryInfo[] s = Run("SnowRunner", "036_Spintires.txt", "SPINTIRES",
+                i => Near(-0.5, i.Yaw) && Near(10, i.PositionX), i => Near(-0.1, i.Roll) && Near(11, i.PositionX));
+            Assert.Equal(20, s[0].PositionY, 3);
+            Assert.Equal(4, s[0].VelocityY, 3);
+            Assert.Equal(5, s[0].Speed, 3);
+            Assert.Equal(-0.3, s[0].SpinY, 3);
+            Assert.Equal(11, s[0].WheelSpeedFL, 3);
+            Assert.Equal(13, s[0].WheelSpeedRR, 3);
+            Assert.Equal(14.5, s[0].WheelSpeedRL, 3);
+            Assert.Equal(0.3, s[0].SuspensionRR, 3);
+            Assert.Equal(0.4, s[0].SuspensionRL, 3);
+            Assert.Equal(0.6, s[0].Throttle, 3);
+            Assert.Equal(3, s[0].Gear);
+            Assert.Equal(2500, s[0].RPM);
         }
     }
 }
