@@ -1,0 +1,150 @@
+using System;
+using System.Diagnostics;
+using System.Threading;
+using System.Windows.Forms;
+using PlatformCommon;
+using Xunit;
+
+namespace ForceControl.Tests
+{
+    /// <summary>
+    /// The process-memory game modules, selected by ModuleManager when the stand-in game runs
+    /// under the game's process name with an image of the game's memory.
+    /// </summary>
+    public class MemoryModuleTests
+    {
+        /// <summary>The selected module's Info once it meets the condition, or null after 15 s.</summary>
+        static TelemetryInfo WaitForInfo(Func<TelemetryInfo, bool> condition)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < 15000)
+            {
+                TelemetryInfo info = ModuleManager.Telemetry?.Info;
+                if (info != null && condition(info))
+                    return info;
+                Thread.Sleep(5);
+            }
+            return null;
+        }
+
+        static bool Near(double expected, double actual)
+        {
+            return Math.Abs(expected - actual) < 1e-3;
+        }
+
+        /// <summary>
+        /// Starts the stand-in and ModuleManager, checks that the module with this key is selected,
+        /// returns the first Info meeting each condition, and checks the module reports off track
+        /// once the game ends.
+        /// </summary>
+        static TelemetryInfo[] Run(string processName, string image, string key, params Func<TelemetryInfo, bool>[] samples)
+        {
+            Program.LoadSettings();
+            TelemetryInfo[] found = new TelemetryInfo[samples.Length];
+            StandInGame game = StandInGame.FromImage(processName, image);
+            ModuleManager.Start(IntPtr.Zero);
+            try
+            {
+                Assert.NotNull(WaitForInfo(i => ModuleManager.Telemetry.Key == key));
+                for (int n = 0; n < samples.Length; n++)
+                    Assert.NotNull(found[n] = WaitForInfo(i => ModuleManager.Telemetry.Key == key && i.IsOnTrack && samples[n](i)));
+                game.Dispose();
+                Assert.NotNull(WaitForInfo(i => !i.IsOnTrack && !PlatformCommon.ProcessMemory.ProcessMemory.IsRunning));
+            }
+            finally
+            {
+                game.Dispose();
+                ModuleManager.Stop();
+            }
+            return found;
+        }
+
+        /// <summary>The status text the module's Options shows once it meets the condition, or null after 15 s.</summary>
+        static string WaitForStatus(Func<string, bool> condition)
+        {
+            Control options = (Control)ModuleManager.Telemetry.GetObject("OPTIONS");
+            IntPtr handle = options.Handle;
+            Stopwatch watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < 15000)
+            {
+                Application.DoEvents();
+                if (condition(options.Controls[0].Text))
+                    return options.Controls[0].Text;
+                Thread.Sleep(5);
+            }
+            return null;
+        }
+
+        [Fact]
+        public void Cyberpunk2077ReadsTheCarFromTheGamesMemory()
+        {
+            TelemetryInfo[] s = Run("Cyberpunk2077", "005_Cyberpunk2077.txt", "CYBERPUNK2077",
+                i => Near(0.5, i.Yaw) && i.PositionX == 100, i => Near(0.1, i.Pitch) && i.PositionX == 101);
+            Assert.Equal(200, s[0].PositionY, 3);
+            Assert.Equal(202, s[1].PositionY, 3);
+            Assert.Equal(-Math.Sin(0.5), s[0].Lateral, 3);
+            Assert.Equal(Math.Cos(0.5), s[0].Longitudinal, 3);
+            Assert.Equal(20, s[0].VelocityY, 3);
+            Assert.Equal(-0.1, s[0].SpinX, 3);
+            Assert.Equal(13.5, s[0].WheelSpeedRR, 3);
+            Assert.Equal(0.08, s[0].SuspensionFL, 3);
+            Assert.Equal(3500, s[0].RPM);
+            Assert.Equal(3, s[0].Gear);
+            Assert.Equal(25, s[0].Speed);
+            Assert.Equal(0.8, s[0].Throttle, 3);
+            Assert.Equal(0.25, s[0].Steering, 3);
+        }
+
+        [Fact]
+        public void Drift21ReadsTheCarThroughUnityPlayer()
+        {
+            TelemetryInfo[] s = Run("Drift21", "007_Drift21.txt", "DRIFT21",
+                i => Near(-0.5, i.Yaw) && i.PositionX == 50, i => Near(-0.1, i.Pitch) && i.PositionX == 51);
+            Assert.Equal(60, s[0].PositionZ, 3);
+            Assert.Equal(21, s[1].VelocityY, 3);
+            Assert.Equal(Math.Sqrt(1 + 21 * 21), s[1].Speed, 3);
+            Assert.Equal(-0.3, s[0].SpinY, 3);
+            Assert.Equal(5000, s[0].RPM);
+            Assert.Equal(3, s[0].Gear);
+            Assert.Equal(14, s[0].WheelSpeedRR, 3);
+            Assert.Equal(0.15, s[0].SuspensionFL, 3);
+        }
+
+        [Fact]
+        public void JDMReadsTheCarFromTheGamesMemory()
+        {
+            TelemetryInfo[] s = Run("JDM-Win64-Shipping", "022_JDM.txt", "JDM",
+                i => Near(-0.5, i.Yaw) && Near(50, i.PositionX), i => Near(-0.1, i.Roll) && Near(51, i.PositionX));
+            Assert.Equal(7, s[0].PositionZ, 3);
+            Assert.Equal(25, s[0].VelocityX, 3);
+            Assert.Equal(-0.2, s[0].SpinX, 3);
+            Assert.Equal(1, s[0].Longitudinal, 3);
+            Assert.Equal(6000, s[0].RPM);
+            Assert.Equal(4, s[0].Gear);
+            Assert.Equal(25, s[0].Speed, 3);
+            Assert.Equal(24, s[0].WheelSpeedRR, 3);
+            Assert.Equal(0.2, s[0].SuspensionFL, 3);
+        }
+
+        [Fact]
+        public void Model2FindsTheEmulatedRamButReadsNoTitleOnMono()
+        {
+            Program.LoadSettings();
+            using (StandInGame.FromImage("emulator", "026_Model2.txt"))
+            {
+                ModuleManager.Start(IntPtr.Zero);
+                try
+                {
+                    Assert.NotNull(WaitForInfo(i => ModuleManager.Telemetry.Key == "MODEL2"));
+                    Assert.NotNull(WaitForStatus(s => s.Contains("Main Pointer: 20000000")));
+                    // Mono gives no window title, so the Daytona USA check keeps the module off track
+                    Assert.False(ModuleManager.Telemetry.Info.IsOnTrack);
+                }
+                finally
+                {
+                    ModuleManager.Stop();
+                }
+            }
+        }
+    }
+}
