@@ -1,9 +1,9 @@
 namespace PlatformCommon
 {
     /// <summary>
-    /// The cueing state the platform's motion logic reads and sets (rates, strut arrays, run and
-    /// pause flags, clip flags). The cueing calculation itself (telemetry to pose) belongs to the
-    /// platform's PollCueing.
+    /// The cueing state the platform's motion logic reads and sets (rates, the pose and its strut
+    /// positions, run and pause flags, clip flags). The cueing calculation itself (telemetry to
+    /// pose) belongs to the platform's PollCueing.
     /// </summary>
     public class CueingManager
     {
@@ -12,6 +12,8 @@ namespace PlatformCommon
         public double GeometryPeriod_ms { get; private set; }
         public double Period_ms { get; private set; }
 
+        /// <summary>The pose cueing commands (after the geometry's limits).</summary>
+        public GeometryInfo Info { get; set; } = new GeometryInfo();
         public double[] StrutPosition { get; set; }
         public double[] StrutGeometryEncoder { get; set; }
         public double[] StrutGeometryReference { get; set; }

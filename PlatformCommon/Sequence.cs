@@ -14,6 +14,7 @@ namespace PlatformCommon
         long delayMs;
         bool retry;
         bool running = true;
+        bool restarted;
 
         public string Tag { get; private set; }
         public int Step { get; private set; }
@@ -29,12 +30,19 @@ namespace PlatformCommon
             IsComplete = false;
             IsError = false;
             running = true;
+            restarted = false;
             watch.Restart();
         }
 
+        /// <summary>
+        /// Starts again; a Complete before the next Increment belongs to the step that ran before
+        /// (a state step that requests the next state and then completes its own sequence) and
+        /// leaves the restarted sequence running.
+        /// </summary>
         public void Restart()
         {
             Start();
+            restarted = true;
         }
 
         public void Stop()
@@ -45,7 +53,8 @@ namespace PlatformCommon
 
         public void Complete()
         {
-            IsComplete = true;
+            if (!restarted)
+                IsComplete = true;
         }
 
         public void Error()
@@ -79,6 +88,7 @@ namespace PlatformCommon
         {
             Tag = tag;
             Step = 0;
+            restarted = false;
             if (!running || IsComplete || watch.ElapsedMilliseconds < delayMs)
                 return;
             if (!retry)

@@ -313,7 +313,7 @@ namespace Platforms.Base.K01
             StatisticItem statTempMax = this.Statistics.Get("MAXTMP");
 
             double totalDistance = 0.0;
-            const double INCH_TO_METER = 1E-6;
+            const double INCH_TO_METER = 0.0254;
             foreach (BellarexServoItem servo in this.Servo.Items)
             {
                 // Per-axis keys are the base code plus the axis letter, e.g. "TTLDSTM" + letter.

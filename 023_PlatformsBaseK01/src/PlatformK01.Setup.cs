@@ -56,6 +56,10 @@ namespace Platforms.Base.K01
                 SetupBellarex();
                 Command = new CommandManager();
                 SetupCueing();
+                UpdateCueingSettings();
+                UpdateServoTuning();
+                UpdateGeometryRelay();
+                UpdateAudio();
 
                 SetupActions();
 
@@ -275,70 +279,5 @@ namespace Platforms.Base.K01
             LoadPreferredProfiles();
             Log.Add("Preferred Profile Manager Initialized");
         }
-
-        #region Motion (the motion issue gives these their work)
-
-        // Cueing from telemetry to a pose, geometry and servo polling are the motion issue's; here
-        // cueing only keeps its run/pause state so the state steps can wait on it.
-
-        void PollCueing()
-        {
-            if (ModuleManager.Telemetry?.Info != null)
-                PollTelemetry();
-        }
-
-        void PollGeometry()
-        {
-        }
-
-        void PollServo()
-        {
-        }
-
-        void StartCueing()
-        {
-            Cueing.IsRunning = true;
-            ResumeCueing();
-        }
-
-        void ResumeCueing()
-        {
-            Cueing.RequestPause = false;
-            Cueing.IsPaused = false;
-        }
-
-        void PauseCueing()
-        {
-            Cueing.RequestPause = true;
-            Cueing.IsPaused = true;
-        }
-
-        void StopCueing()
-        {
-            Cueing.IsRunning = false;
-            ResumeCueing();
-        }
-
-        void UpdateCueingProfile()
-        {
-        }
-
-        void UpdateCueingSettings()
-        {
-        }
-
-        void UpdateServoTuning()
-        {
-        }
-
-        void UpdateGeometryRelay()
-        {
-        }
-
-        void UpdateAudio()
-        {
-        }
-
-        #endregion
     }
 }

@@ -6,13 +6,20 @@ namespace System.Speech.Synthesis
 {
     public class SpeechSynthesizer : IDisposable
     {
+        string voice;
+
+        public void SelectVoice(string name)
+        {
+            voice = name;
+        }
+
         public void SetOutputToDefaultAudioDevice()
         {
         }
 
         public void SpeakAsync(string textToSpeak)
         {
-            Console.WriteLine("SPEECH: " + textToSpeak);
+            Console.WriteLine("SPEECH: " + (voice != null ? "(" + voice + ") " : "") + textToSpeak);
         }
 
         public void Dispose()

@@ -1,0 +1,159 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using PlatformCommon;
+using Xunit;
+
+namespace ForceControl.Tests
+{
+    /// <summary>
+    /// The K01 platform's motion: a BraviLia connected to the stand-in drives, calibrated, then
+    /// moved by a game's telemetry through ModuleManager and its cueing.
+    /// </summary>
+    public class MotionTests
+    {
+        Platforms.Variant.BraviLia.Platform platform;
+        StateManager state;
+        ActionManager actions;
+
+        /// <summary>Starts the platform with the drives of the server, connects and calibrates.</summary>
+        void StartCalibrated(string name, int port)
+        {
+            SettingsManager settings = new SettingsManager();
+            settings.GenerateAttributes(typeof(Platforms.Base.K01.SettingsK01));
+            settings.GenerateDefaultSettings();
+            settings.SetValue(Platforms.Base.K01.SettingsK01.AutoConnect, false, false);
+            settings.SetValue(Platforms.Base.K01.SettingsK01.GeometryOutputEnabled, false, false);
+            settings.SetValue(Platforms.Base.K01.SettingsK01.TimeoutRampMode, 0f, false);
+            settings.SaveToFile(Path.Combine("Platforms", name), "Settings");
+            platform = new Platforms.Variant.BraviLia.Platform { Name = name };
+            var initClose = (InitCloseManager)platform.GetObject("InitClose");
+            initClose.Init();
+            Assert.True(PollUntil(() => initClose.IsInitComplete, 5000));
+            ((BellarexManager)platform.GetObject("Bellarex")).Port = port;
+            state = (StateManager)platform.GetObject("State");
+            actions = (ActionManager)platform.GetObject("Action");
+
+            actions.ExecuteAction("connect", "");
+            Assert.True(PollUntil(() => platform.IsConnected && state.MainSequence.IsComplete, 10000));
+            actions.ExecuteAction("calibrate", "");
+            Assert.True(PollUntil(() => state.IsState(StateType.Disable) && state.MainSequence.IsComplete, 15000));
+            Assert.True(((BellarexServoManager)platform.GetObject("Servo")).IsAllLinearReferenceFound());
+        }
+
+        bool PollUntil(Func<bool> done, int timeoutMs, Action each = null)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < timeoutMs)
+            {
+                platform.Poll();
+                each?.Invoke();
+                Thread.Sleep(1);
+            }
+            return done();
+        }
+
+        /// <summary>A game whose telemetry the test sets: selected through ModuleManager as the host selects a module.</summary>
+        class StepGame : PlatformCommon.Interface.IModule
+        {
+            public string Key { get { return "MOTIONTEST"; } }
+            public string Name { get { return Key; } }
+            public string Description { get { return ""; } }
+            public string[] ProcessName { get { return null; } }
+            public string[] WindowClass { get { return null; } }
+            public string[] WindowTitle { get { return null; } }
+            public TelemetryInfo Info { get; } = new TelemetryInfo("MOTIONTEST") { IsOnTrack = true };
+            public TelemetryInfo NewInfo { get { return Info; } }
+            public bool IsInitialized { get { return true; } }
+            public void Init(IntPtr hWnd) { }
+            public void Close() { }
+            public void Poll() { }
+            public object GetObject(string name) { return null; }
+        }
+
+        void Stop()
+        {
+            actions.ExecuteAction("disconnect", "");
+            PollUntil(() => state.CurrentState == StateType.CLOSED, 10000);
+        }
+
+        [Fact]
+        public void MotionOnGoesThroughCenterAndReadyToActiveAndMotionOffParks()
+        {
+            using (var server = new ICSC.Server(4, 47621))
+            {
+                server.Start();
+                try
+                {
+                    StartCalibrated("MotionTestActive", 47621);
+                    var visited = new System.Collections.Generic.List<StateType>();
+                    state.StateChanged += e => visited.Add(e.CurrentState);
+
+                    actions.ExecuteAction("motionon", "");
+                    Assert.True(PollUntil(() => state.IsState(StateType.Active) && state.StateSequence.IsComplete, 20000));
+                    Assert.Equal(new[] { StateType.Center, StateType.Ready, StateType.Active }, visited.ToArray());
+                    var cueing = (CueingManager)platform.GetObject("Cueing");
+                    Assert.True(cueing.IsRunning);
+                    Assert.Single(((SessionManager)platform.GetObject("Session")).Items);
+
+                    // Parked, the park timeout (0 minutes by default) disables the drives.
+                    actions.ExecuteAction("motionoff", "");
+                    Assert.True(PollUntil(() => state.IsState(StateType.Disable) && state.MainSequence.IsComplete, 20000));
+                    Assert.Equal(new[] { StateType.Park, StateType.Disable }, visited.Skip(3).ToArray());
+                    Assert.False(cueing.IsRunning);
+                }
+                finally
+                {
+                    Stop();
+                }
+            }
+        }
+
+        [Fact]
+        public void CueingFollowsAPitchStepOfTheTelemetryToTheDrives()
+        {
+            using (var server = new ICSC.Server(4, 47622))
+            {
+                server.Start();
+                try
+                {
+                    // The program's modules are found first (Start), without the poll thread that
+                    // would select a running game by itself.
+                    ModuleManager.Start(IntPtr.Zero);
+                    ModuleManager.Stop();
+                    var game = (StepGame)ModuleManager.Modules.FirstOrDefault(m => m is StepGame);
+                    if (game == null)
+                        ModuleManager.Modules.Add(game = new StepGame());
+                    ModuleManager.Select(game.Key);
+                    StartCalibrated("MotionTestCueing", 47622);
+                    actions.ExecuteAction("motionon", "");
+                    Assert.True(PollUntil(() => state.IsState(StateType.Active) && state.StateSequence.IsComplete, 20000));
+                    var cueing = (CueingManager)platform.GetObject("Cueing");
+                    var servo = (BellarexServoManager)platform.GetObject("Servo");
+                    PollUntil(() => false, 500);
+                    Assert.InRange(cueing.Info.PitchDegrees, -0.01, 0.01);
+                    long left = servo.Get("LEFT").Output.Position, rear = servo.Get("REAR").Output.Position;
+
+                    // The nose goes up 0.1 rad: the pitch rises at its rate limit to a steady tilt,
+                    // and the front and rear struts move apart.
+                    var pitches = new System.Collections.Generic.List<double>();
+                    game.Info.Pitch = 0.1;
+                    PollUntil(() => false, 3000, () => pitches.Add(cueing.Info.PitchDegrees));
+                    double settled = pitches.Last();
+                    Assert.InRange(settled, 1.0, 15.0);
+                    Assert.True(pitches.Zip(pitches.Skip(1), (a, b) => b >= a - 1e-9).All(up => up));
+                    Assert.Equal(settled, pitches[pitches.Count - 200], 3);
+                    long leftMove = servo.Get("LEFT").Output.Position - left, rearMove = servo.Get("REAR").Output.Position - rear;
+                    Assert.True(Math.Abs(leftMove) > 1000 && Math.Abs(rearMove) > 1000 && Math.Sign(leftMove) != Math.Sign(rearMove), leftMove + " " + rearMove);
+                    Assert.True(state.IsState(StateType.Active));
+                }
+                finally
+                {
+                    Stop();
+                }
+            }
+        }
+    }
+}
