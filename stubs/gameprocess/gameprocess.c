@@ -12,6 +12,8 @@
  *                                      i64 u64 f32 f64; with a '+' (f32+) each value is added
  *   sample MS                          the lines after it form a sample written MS ms after the
  *                                      previous one
+ *   window CLASS [TITLE]               an X11 window of this class (WM_CLASS) and title on $DISPLAY,
+ *                                      owned by this process (_NET_WM_PID), as a game's window
  */
 #define _GNU_SOURCE
 #include <stdio.h>
@@ -21,6 +23,7 @@
 #include <fcntl.h>
 #include <unistd.h>
 #include <sys/mman.h>
+#include <dlfcn.h>
 
 #define MAX_LINES 4096
 #define PAGE 4096UL
@@ -65,7 +68,34 @@ static void put(uintptr_t address, const char *type, char *values)
     }
 }
 
-/* Runs one line: a map or a row of values. */
+/* An X11 window of this class and title (Xlib is loaded at run time). */
+static void window(const char *className, const char *title)
+{
+    void *x11 = dlopen("libX11.so.6", RTLD_NOW);
+    void *(*open)(const char *) = x11 ? dlsym(x11, "XOpenDisplay") : NULL;
+    void *display = open ? open(NULL) : NULL;
+    if (!display)
+    {
+        fprintf(stderr, "no X display for the window\n");
+        exit(2);
+    }
+    unsigned long (*root)(void *) = dlsym(x11, "XDefaultRootWindow");
+    unsigned long (*create)(void *, unsigned long, int, int, unsigned, unsigned, unsigned, unsigned long, unsigned long) = dlsym(x11, "XCreateSimpleWindow");
+    int (*setClass)(void *, unsigned long, char **) = dlsym(x11, "XSetClassHint");
+    int (*storeName)(void *, unsigned long, const char *) = dlsym(x11, "XStoreName");
+    unsigned long (*atom)(void *, const char *, int) = dlsym(x11, "XInternAtom");
+    int (*change)(void *, unsigned long, unsigned long, unsigned long, int, int, const void *, int) = dlsym(x11, "XChangeProperty");
+    int (*flush)(void *) = dlsym(x11, "XFlush");
+    unsigned long w = create(display, root(display), 0, 0, 64, 48, 0, 0, 0);
+    char *hint[2] = { (char *)className, (char *)className };
+    long pid = getpid();
+    setClass(display, w, hint);
+    storeName(display, w, title);
+    change(display, w, atom(display, "_NET_WM_PID", 0), 6 /* XA_CARDINAL */, 32, 0 /* PropModeReplace */, &pid, 1);
+    flush(display);
+}
+
+/* Runs one line: a map, a window or a row of values. */
 static void run(const char *text)
 {
     char line[4096], cmd[64], type[16], prot[256] = "rw", file[256] = "";
@@ -75,6 +105,13 @@ static void run(const char *text)
     line[sizeof line - 1] = 0;
     if (sscanf(line, "%63s", cmd) != 1 || cmd[0] == '#')
         return;
+    if (!strcmp(cmd, "window"))
+    {
+        char className[256] = "", title[256] = "";
+        sscanf(line, "window %255s %255[^\r\n]", className, title);
+        window(className, title);
+        return;
+    }
     if (!strcmp(cmd, "map"))
     {
         sscanf(line, "map %llx %llx %255s %255s", &address, &size, prot, file);
