@@ -82,16 +82,7 @@ namespace PlatformCommon.ProcessMemory
         /// <summary>Attaches to the process owning the window with this class (and title, if not null).</summary>
         public static bool Find(string windowClass, string windowTitle)
         {
-            IntPtr window;
-            try
-            {
-                window = FindWindow(windowClass, windowTitle);
-            }
-            catch (EntryPointNotFoundException)
-            {
-                // Off Windows there are no Win32 windows to find.
-                return false;
-            }
+            IntPtr window = FindWindow(windowClass, windowTitle);
             if (window == IntPtr.Zero)
                 return false;
             GetWindowThreadProcessId(window, out int processId);
