@@ -244,5 +244,31 @@ namespace ForceControl.Tests
             Assert.Equal(3, s[0].Gear);
             Assert.Equal(2500, s[0].RPM);
         }
+
+        [Fact]
+        public void ForzaReadsHorizon5InMemoryMode()
+        {
+            Program.LoadSettings();
+            ModuleManager.Start(IntPtr.Zero);
+            Forza.Options options = (Forza.Options)ModuleManager.Get("FORZA").GetObject("OPTIONS");
+            options.ListenMode = 1;
+            try
+            {
+                TelemetryInfo[] s = Run("ForzaHorizon5", "019_Forza.txt", "FORZA",
+                    i => Near(0, i.Yaw) && Near(30, i.Speed), i => Near(-0.5, i.Yaw) && Near(32, i.Speed));
+                Assert.Equal(25, s[0].VelocityX, 3);
+                Assert.Equal(0.3, s[0].SpinX, 3);
+                Assert.Equal(1, s[0].Vertical, 3);
+                Assert.Equal(6500, s[0].RPM);
+                Assert.Equal(4, s[0].Gear);
+                Assert.Equal(0.9, s[0].Throttle, 3);
+                Assert.Equal(0.4, s[0].SuspensionRR, 3);
+                Assert.Equal(24, s[0].WheelSpeedRR, 3);
+            }
+            finally
+            {
+                options.ListenMode = 0;
+            }
+        }
     }
 }
