@@ -270,5 +270,51 @@ namespace ForceControl.Tests
                 options.ListenMode = 0;
             }
         }
+
+        [Fact]
+        public void ObdatoFindsDirt3ByItsWindowAndPatchesItsCode()
+        {
+            // DiRT 3's code with the instruction the patch removes, and its window
+            const string image = @"
+window EGO_WindowClass DiRT 3
+map 0x10000000 0x1000 rx
+0x10000100 hex 5E C3 8B 88 0C 01 00 00 51 F3 0F 11 44 24 10 C3
+";
+            Program.LoadSettings();
+            using (new StandInGame("dirt3_game", image))
+            {
+                ModuleManager.Start(IntPtr.Zero);
+                try
+                {
+                    ModuleManager.Select("OBDATO");
+                    Assert.NotNull(WaitForInfo(i => ProcessMemory.IsRunning && ProcessMemory.ProcessFileName == "dirt3_game" && ProcessMemory.GetByte(0x1000010E) == 0x90));
+                    for (long address = 0x10000108; address < 0x1000010F; address++)
+                        Assert.Equal(0x90, ProcessMemory.GetByte(address));
+                    Assert.Equal(0xC3, ProcessMemory.GetByte(0x1000010F));
+
+                    // the game's legacy datagrams then feed the telemetry, two samples
+                    for (int n = 1; n <= 2; n++)
+                    {
+                        float[] legacy = new float[38];
+                        legacy[0] = n;
+                        legacy[7] = 20 * n;
+                        legacy[33] = 3;
+                        legacy[37] = 300;
+                        byte[] datagram = new byte[legacy.Length * 4];
+                        Buffer.BlockCopy(legacy, 0, datagram, 0, datagram.Length);
+                        using (System.Net.Sockets.UdpClient game = new System.Net.Sockets.UdpClient())
+                            game.Send(datagram, datagram.Length, new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 11050));
+                        TelemetryInfo info = WaitForInfo(i => i.Speed == 20 * n);
+                        Assert.NotNull(info);
+                        Assert.Equal(3000, info.RPM);
+                        Assert.Equal("DIRT", info.Variant);
+                    }
+                }
+                finally
+                {
+                    ModuleManager.Stop();
+                }
+            }
+        }
     }
 }
