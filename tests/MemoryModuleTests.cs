@@ -274,14 +274,8 @@ namespace ForceControl.Tests
         [Fact]
         public void ObdatoFindsDirt3ByItsWindowAndPatchesItsCode()
         {
-            // DiRT 3's code with the instruction the patch removes, and its window
-            const string image = @"
-window EGO_WindowClass DiRT 3
-map 0x10000000 0x1000 rx
-0x10000100 hex 5E C3 8B 88 0C 01 00 00 51 F3 0F 11 44 24 10 C3
-";
             Program.LoadSettings();
-            using (new StandInGame("dirt3_game", image))
+            using (StandInGame.FromImage("dirt3_game", "004_Obdato_DiRT3.txt"))
             {
                 ModuleManager.Start(IntPtr.Zero);
                 try
