@@ -29,6 +29,12 @@ namespace ForceControl
             FormClosed += (s, e) => SaveState(false);
         }
 
+        /// <summary>The main window's hotkeys work here too.</summary>
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            return (Owner is MainForm main && main.RunHotKey(keyData)) || base.ProcessCmdKey(ref msg, keyData);
+        }
+
         /// <summary>Whether the window of this type was open when the settings were saved.</summary>
         public static bool WasOpen(PageWindowType type)
         {

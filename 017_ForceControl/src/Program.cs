@@ -16,6 +16,8 @@ namespace ForceControl
         {
             Settings = new SettingsManager();
             Settings.GenerateAttributes(typeof(ForceControlSettings));
+            // The hotkeys' bindings, kept under their members' names (none stored: the default keys).
+            Settings.GenerateAttributes(typeof(ForceControlHotKey));
             Settings.GenerateDefaultSettings();
             Settings.AddExtraType(typeof(Rectangle));
             Settings.AddExtraType(typeof(FormWindowState));
