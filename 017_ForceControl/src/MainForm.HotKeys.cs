@@ -25,7 +25,7 @@ namespace ForceControl
             menuView.DropDownItems.Add(new ToolStripMenuItem("&Input", null, (s, e) => ShowInputWindow()));
             if (PageWindow.WasOpen(PageWindowType.Input))
                 Shown += (s, e) => ShowInputWindow();
-            // After SaveLayout (the window closes with the main window, as closed).
+            // Runs after SaveLayout: the window is kept as open, then closes with the main window.
             FormClosing += (s, e) =>
             {
                 if (!e.Cancel && inputWindow != null && !inputWindow.IsDisposed)
