@@ -50,6 +50,10 @@ namespace PlatformCommon
                     .Where(t => IsModuleClass(t))
                     .Select(t => (IModule)Activator.CreateInstance(t))
                     .OrderBy(m => m.Name).ToList();
+            // The attract loop runs regardless of any game: it is the module until a game is chosen
+            // or detected, so that a platform always has telemetry to read.
+            if (Telemetry == null)
+                Select("ATTRACT");
             if (pollThread == null)
             {
                 running = true;
