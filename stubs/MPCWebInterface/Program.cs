@@ -38,6 +38,7 @@ namespace MPCWebInterface
             int port = args.Length > 2 ? int.Parse(args[2]) : 13579;
             HttpListener listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Prefixes.Add("http://localhost:" + port + "/");
             listener.Start();
             Console.WriteLine("MPC web interface stand-in on http://127.0.0.1:" + port + "/ playing " + file);
             while (true)
