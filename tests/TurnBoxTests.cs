@@ -8,6 +8,7 @@ using PlatformCommon;
 using PlatformCommon.Interface;
 using Platforms.Base.TurnBox;
 using Platforms.Base.TurnBox.Forms;
+using Joysticks;
 using Wheel;
 using Xunit;
 
@@ -102,8 +103,8 @@ namespace ForceControl.Tests
         }
 
         /// <summary>
-        /// Runs the firmware dialog on a file; every message box it opens is answered with its
-        /// first button and its text is kept.
+        /// Runs the firmware dialog on a file until it closes itself; every message box it opens is
+        /// answered with its first button and its text is kept.
         /// </summary>
         static List<string> UpdateFirmware(IPlatform platform, byte[] image)
         {
@@ -125,7 +126,7 @@ namespace ForceControl.Tests
                 frm.Show();
                 frm.Controls.Find("textFileName", true)[0].Text = path;
                 ((Button)frm.Controls.Find("buttonUpdate", true)[0]).PerformClick();
-                PollUntil(platform, () => frm.IsDisposed || !frm.Visible, 10000);
+                PollUntil(platform, () => frm.IsDisposed, 10000);
             }
             return texts;
         }
@@ -165,6 +166,60 @@ namespace ForceControl.Tests
 
             Assert.Contains(texts, t => t.Contains("Firmware update failed"));
             Assert.Null(wheel.Firmware);
+        }
+
+        static string Details(Form frm, G27.INPUTS input)
+        {
+            return frm.Controls.Find("DETAILS", true).First(c => ((JoystickInput)c.Parent.Tag).ID == (int)input).Text;
+        }
+
+        static void Click(Form frm, string name, G27.INPUTS input)
+        {
+            ((Button)frm.Controls.Find(name, true).First(c => ((JoystickInput)c.Tag).ID == (int)input)).PerformClick();
+        }
+
+        [Fact]
+        public void G27MapAssignedInTheDialogFeedsTheWheelAndIsSaved()
+        {
+            var pedals = new JoystickDevice();
+            JoystickHost.Devices.Add(pedals);
+            try
+            {
+                var wheel = new WheelDevice();
+                var platform = Start(wheel);
+                using (var frm = new frmG27(platform))
+                {
+                    frm.Show();
+                    Click(frm, "ASSIGN", G27.INPUTS.BRAKE);
+                    Assert.Equal("Listening...", Details(frm, G27.INPUTS.BRAKE));
+                    pedals.Axes[(int)DIINPUTID.Z] = 40000;
+                    PollUntil(platform, () => Details(frm, G27.INPUTS.BRAKE).EndsWith("+Z"), 2000);
+                    Click(frm, "CLEAR", G27.INPUTS.BRAKE);
+                    Assert.Equal("Empty", Details(frm, G27.INPUTS.BRAKE));
+                    pedals.Axes[(int)DIINPUTID.Z] = 0;
+                    Click(frm, "ASSIGN", G27.INPUTS.BRAKE);
+                    pedals.Axes[(int)DIINPUTID.Z] = 40000;
+                    PollUntil(platform, () => Details(frm, G27.INPUTS.BRAKE).EndsWith("+Z"), 2000);
+                    ((Button)frm.Controls.Find("buttonOK", true)[0]).PerformClick();
+                }
+
+                // The brake goes to the wheel inverted (40000 of 65535 gives 99); the clutch is unmapped.
+                PollUntil(platform, () => wheel.Config.ContainsKey(30) && wheel.Config[30][1] == 99, 1000);
+                Assert.Equal(255, wheel.Config[30][0]);
+                Assert.Contains(JoystickHost.Virtual, d => d.VendorId == 0x046D && d.ProductId == 0xC29B);
+
+                var initClose = (InitCloseManager)platform.GetObject("InitClose");
+                initClose.Close();
+                PollUntil(platform, () => initClose.IsCloseComplete, 3000);
+                var mapper = new JoystickMapper(new List<int> { (int)G27.INPUTS.BRAKE }, IntPtr.Zero);
+                mapper.LoadFromFile("TurnBoxTest");
+                Assert.Equal(pedals.Guid, mapper.Map.Inputs[0].Guid);
+                Assert.Equal((int)DIINPUTID.Z, mapper.Map.Inputs[0].Axis);
+            }
+            finally
+            {
+                JoystickHost.Devices.Remove(pedals);
+            }
         }
     }
 }
