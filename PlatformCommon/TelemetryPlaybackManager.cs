@@ -21,8 +21,6 @@ namespace PlatformCommon
         /// <summary>A new object every poll: the module scales it in place.</summary>
         public static TelemetryInfo Info { get; private set; } = new TelemetryInfo("JALTETOR");
 
-        public static string FilePath { get; private set; }
-
         /// <summary>
         /// Loads the recording; the one loaded before stays if this one cannot be read.
         /// </summary>
@@ -34,7 +32,6 @@ namespace PlatformCommon
             {
                 samples = loaded;
                 sampleRateMs = rate;
-                FilePath = path;
             }
         }
 

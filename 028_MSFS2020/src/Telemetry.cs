@@ -146,19 +146,19 @@ namespace MSFS2020
         /// </summary>
         private void StartSim()
         {
-                this.sim = new Sim();
+            this.sim = new Sim();
 
-                if (this.sim != null)
-                {
-                    // With no window handle, replies are pulled by the receive thread from
-                    // sim.Start rather than posted to a window.
-                    this.sim.Connect(IntPtr.Zero);
+            if (this.sim != null)
+            {
+                // With no window handle, replies are pulled by the receive thread from
+                // sim.Start rather than posted to a window.
+                this.sim.Connect(IntPtr.Zero);
 
-                    sim.AddVehInfoRequest();
-                    sim.Start();
+                sim.AddVehInfoRequest();
+                sim.Start();
 
-                    isInitialized = true;
-                }
+                isInitialized = true;
+            }
         }
 
         public void PollData()
