@@ -17,6 +17,7 @@ namespace ForceControl.Tests
     public class UdpModuleTests
     {
         const double G = 9.80665;
+        static readonly int DetectRateMs = ModuleManager.DetectRateMs;
 
         [Fact]
         public void BeamNgReadsTheCarRecordAndClearsItAfterASecondWithout()
@@ -58,7 +59,7 @@ namespace ForceControl.Tests
             }
             finally
             {
-                ModuleManager.Stop();
+                Stop();
             }
         }
 
@@ -128,7 +129,7 @@ namespace ForceControl.Tests
             }
             finally
             {
-                ModuleManager.Stop();
+                Stop();
             }
         }
 
@@ -155,7 +156,7 @@ namespace ForceControl.Tests
             }
             finally
             {
-                ModuleManager.Stop();
+                Stop();
             }
         }
 
@@ -186,7 +187,7 @@ namespace ForceControl.Tests
             }
             finally
             {
-                ModuleManager.Stop();
+                Stop();
             }
         }
 
@@ -228,12 +229,12 @@ namespace ForceControl.Tests
             }
             finally
             {
-                ModuleManager.Stop();
+                Stop();
             }
         }
 
         [Fact]
-        public void LfsReadsOutSimAndOutGaugeAndRecoversFromATornDatagram()
+        public void LfsReadsOutSimAndOutGaugeAndKeepsListeningAfterATornDatagram()
         {
             try
             {
@@ -267,22 +268,23 @@ namespace ForceControl.Tests
                 info = WaitFor(i => i.RPM == 4500);
                 Assert.Equal(new[] { 25.0, 4, 0.75, 0.5, 1 }, new[] { info.Speed, info.Gear, info.Throttle, info.Brake, info.ABS });
 
-                // A motion datagram too short to hold its tag stops the module; ModuleManager starts
-                // it again and the old OutSim format (68 bytes) is read.
+                // A motion datagram too short to hold its tag marks the module uninitialised; its
+                // sockets stay open: the old OutSim format (68 bytes) and the gauges are still read.
                 Send(32002, new byte[3]);
                 Assert.True(WaitUntil(() => !ModuleManager.Telemetry.IsInitialized));
-                Assert.True(WaitUntil(() => ModuleManager.Telemetry.IsInitialized));
                 byte[] legacy = new byte[68];
                 Put(legacy, 0, 900);
                 Put(legacy, 16, 0f, 0.1f, 0.2f);
                 Put(legacy, 52, 0, 65536 * 5, 0);
-                Assert.True(WaitUntil(() => { Send(32002, legacy); return ModuleManager.Telemetry.Info.PacketTime == 900; }));
-                info = ModuleManager.Telemetry.Info;
+                Send(32002, legacy);
+                Put(outGauge, 16, 5000f);
+                Send(32003, outGauge);
+                info = WaitFor(i => i.PacketTime == 900 && i.RPM == 5000);
                 Assert.Equal(new[] { 0.1, 0.2, 5 }, new[] { Math.Round(info.Pitch, 5), Math.Round(info.Roll, 5), info.PositionY });
             }
             finally
             {
-                ModuleManager.Stop();
+                Stop();
             }
         }
 
@@ -313,14 +315,27 @@ namespace ForceControl.Tests
                 game.Send(datagram, datagram.Length, new IPEndPoint(IPAddress.Loopback, port));
         }
 
-        /// <summary>Selects the module and waits until it listens.</summary>
+        /// <summary>
+        /// Selects the module and waits until it listens. ModuleManager looks for running games
+        /// only once, at its start: a game process that some other program runs may take over
+        /// then, and the module is selected again.
+        /// </summary>
         static void Select(string key)
         {
             GC.KeepAlive(typeof(Program));
+            ModuleManager.DetectRateMs = int.MaxValue;
             ModuleManager.Start(IntPtr.Zero);
-            ModuleManager.Select(key);
-            Assert.Equal(key, ModuleManager.Telemetry.Key);
-            Assert.True(WaitUntil(() => ModuleManager.Telemetry.IsInitialized), key + " never listened");
+            Assert.True(WaitUntil(() =>
+            {
+                ModuleManager.Select(key);
+                return ModuleManager.Telemetry.IsInitialized;
+            }), key + " never listened");
+        }
+
+        static void Stop()
+        {
+            ModuleManager.Stop();
+            ModuleManager.DetectRateMs = DetectRateMs;
         }
 
         static bool WaitUntil(Func<bool> condition)
@@ -334,7 +349,7 @@ namespace ForceControl.Tests
         /// <summary>Waits until the selected module's published Info passes the check.</summary>
         static TelemetryInfo WaitFor(Func<TelemetryInfo, bool> check)
         {
-            Assert.True(WaitUntil(() => check(ModuleManager.Telemetry.Info)), "the module's Info never showed the datagram");
+            Assert.True(WaitUntil(() => check(ModuleManager.Telemetry.Info)), ModuleManager.Telemetry.Key + "'s Info never showed the datagram");
             return ModuleManager.Telemetry.Info;
         }
     }
