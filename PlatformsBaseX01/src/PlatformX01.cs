@@ -36,5 +36,16 @@ namespace Platforms.Base.X01
             linear.InchesForwardLimit = Configuration.HasLimits ? linear.InchesMax - offset : 0;
             linear.InchesReverseLimit = Configuration.HasLimits ? linear.InchesMin + offset : 0;
         }
+
+        /// <summary>
+        /// Reports the struts' stroke and limit switches as the variant left them.
+        /// </summary>
+        public override void SetupServos()
+        {
+            base.SetupServos();
+
+            var linear = Configuration.ServoLinearBase;
+            Log.Add("Struts: " + linear.InchesMin + " to " + linear.InchesMax + " Inches, " + (linear.HasForwardLimit || linear.HasReverseLimit ? "Limit Switches at " + linear.InchesReverseLimit + " and " + linear.InchesForwardLimit + " Inches" : "No Limits"));
+        }
     }
 }
