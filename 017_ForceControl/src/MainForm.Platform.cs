@@ -26,13 +26,14 @@ namespace ForceControl
         TabControl tabPages;
 
         /// <summary>
-        /// Every concrete platform class of the loaded assemblies.
+        /// Every concrete platform class of the loaded assemblies (interfaces asked first: see
+        /// ModuleManager.IsModuleClass).
         /// </summary>
         public static List<Type> FindPlatformTypes()
         {
             return AppDomain.CurrentDomain.GetAssemblies()
                 .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
-                .Where(t => typeof(IPlatform).IsAssignableFrom(t) && t.IsClass && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
+                .Where(t => t.GetInterfaces().Contains(typeof(IPlatform)) && t.IsClass && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
                 .OrderBy(t => t.FullName).ToList();
         }
 
@@ -211,6 +212,7 @@ namespace ForceControl
                         tabPages.TabPages.Add(tab);
                 }
             splitContainer2.Panel1.Controls.Add(tabPages);
+            tabPages.BringToFront();
 
             var actions = platform.GetObject("Action") as ActionManager;
             if (actions != null)
@@ -246,6 +248,8 @@ namespace ForceControl
                 }
                 control.Dock = DockStyle.Fill;
                 parent.Controls.Add(control);
+                // In front, so it fills what the strips docked beside it leave.
+                control.BringToFront();
                 return true;
             }
             catch (Exception e)
