@@ -71,14 +71,14 @@ namespace ForceControl.Tests
         [Fact]
         public void QuabetixHasNoRotationServoAndConnectsToThreeDrives()
         {
-            using (var server = new ICSC.Server(3, 47621))
+            using (var server = new ICSC.Server(3, 47631))
             {
                 server.Start();
                 var platform = Start<Platforms.Variant.Quabetix.Platform>("VariantTestQuabetix");
 
                 Assert.Null(platform.Servo.Get("ROTATION"));
                 Assert.Equal(0, platform.Servo.GetCountByType(BellarexServoType.Rotation));
-                Assert.Equal(ConnectResult.SUCCESS, Connect(platform, 47621));
+                Assert.Equal(ConnectResult.SUCCESS, Connect(platform, 47631));
                 Assert.Equal(3, platform.Bellarex.DeviceCount);
             }
         }
@@ -86,7 +86,7 @@ namespace ForceControl.Tests
         [Fact]
         public void X01NoLimitsVariantHasTheFixedRangeAndNoLimitSwitches()
         {
-            using (var server = new ICSC.Server(4, 47622))
+            using (var server = new ICSC.Server(4, 47632))
             {
                 server.Start();
                 // ForceCalibration asks for another range, which the fixed range does not take.
@@ -98,7 +98,7 @@ namespace ForceControl.Tests
                 Assert.Same(platform.ServoConfigurationLinearBase, platform.Servo.Get("LEFT").Configuration);
                 Assert.Same(platform.Configuration.ServoLinearBase, platform.Servo.Get("LEFT").Configuration);
 
-                Assert.Equal(ConnectResult.SUCCESS, Connect(platform, 47622));
+                Assert.Equal(ConnectResult.SUCCESS, Connect(platform, 47632));
                 Assert.Equal(16.5, platform.Configuration.StrutCalibrationInches);
                 platform.Servo.SetAllPosTest(true);
                 Assert.Equal(165000, platform.Servo.Get("REAR").TargetCounts);
