@@ -65,6 +65,12 @@ namespace PlatformCommon
                 extraTypes.Add(type);
         }
 
+        /// <summary>The settings' keys, in their enum's order.</summary>
+        public List<string> Keys
+        {
+            get { return attributes.Keys.ToList(); }
+        }
+
         public SettingsAttributes GetAttributes(object key)
         {
             attributes.TryGetValue(key.ToString(), out SettingsAttributes attribute);

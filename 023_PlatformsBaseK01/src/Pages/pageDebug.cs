@@ -1,18 +1,16 @@
-using System.Windows.Forms;
 using PlatformCommon.Interface;
 
 namespace Platforms.Base.K01.Pages
 {
     /// <summary>
-    /// K01's debug page. Its real form is the pages issue's; for now it shows its title.
+    /// The poll tasks' timing and the log: the page PlatformCommon.Pages.pageDebugCommon serves K01 and TurnBox with.
     /// </summary>
     [System.ComponentModel.DesignTimeVisible(false)]
-    public class pageDebug : UserControl
+    public class pageDebug : PlatformCommon.Pages.pageDebugCommon
     {
         public pageDebug(IPlatform platform)
+            : base(platform)
         {
-            Text = "Debug";
-            Controls.Add(new Label { Text = "Debug", Dock = DockStyle.Top, AutoSize = false, Height = 24 });
         }
     }
 }

@@ -1,18 +1,16 @@
-using System.Windows.Forms;
 using PlatformCommon.Interface;
 
 namespace Platforms.Base.K01.Pages
 {
     /// <summary>
-    /// K01's settings page. Its real form is the pages issue's; for now it shows its title.
+    /// The platform's settings: the page PlatformCommon.Pages.pageSettingsCommon serves K01 and TurnBox with.
     /// </summary>
     [System.ComponentModel.DesignTimeVisible(false)]
-    public class pageSettings : UserControl
+    public class pageSettings : PlatformCommon.Pages.pageSettingsCommon
     {
         public pageSettings(IPlatform platform)
+            : base(platform)
         {
-            Text = "Settings";
-            Controls.Add(new Label { Text = "Settings", Dock = DockStyle.Top, AutoSize = false, Height = 24 });
         }
     }
 }

@@ -1,18 +1,16 @@
-using System.Windows.Forms;
 using PlatformCommon.Interface;
 
 namespace Platforms.Base.K01.Panels
 {
     /// <summary>
-    /// K01's navigation panel. Its real form is the pages issue's; for now it shows its title.
+    /// The pages to pick from: the panel PlatformCommon.Pages.panelTreeCommon serves K01 and TurnBox with.
     /// </summary>
     [System.ComponentModel.DesignTimeVisible(false)]
-    public class panelTree : UserControl
+    public class panelTree : PlatformCommon.Pages.panelTreeCommon
     {
         public panelTree(IPlatform platform)
+            : base(platform)
         {
-            Text = "Pages";
-            Controls.Add(new Label { Text = "Pages", Dock = DockStyle.Top, AutoSize = false, Height = 24 });
         }
     }
 }
