@@ -369,7 +369,7 @@ namespace DSPACE
                     // Reset Data
                     if (packetWatch.Elapsed > TimeSpan.FromSeconds(1))
                     {
-                        info.Reset();
+                        newInfo.Reset();
                         newInfo.IsOnTrack = false;
                     }
                 }
@@ -378,8 +378,8 @@ namespace DSPACE
             {
                 // Any receive or parse failure clears the data and marks the module uninitialised;
                 // the socket is left as is.
-                info.Reset();
-                info.IsOnTrack = false;
+                newInfo.Reset();
+                newInfo.IsOnTrack = false;
                 isInitialized = false;
             }
         }

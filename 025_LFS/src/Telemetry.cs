@@ -473,7 +473,7 @@ namespace LFS
                         // Nothing to receive in > 1 second.
                         // So reset old info and wait
 
-                        info.Reset();
+                        newInfo.Reset();
                         newInfo.IsOnTrack = false;
                     }
                 }
@@ -482,8 +482,8 @@ namespace LFS
             {
                 // Any motion-side failure, such as a short datagram or a socket error, clears
                 // isInitialized. The gauge socket is still read below.
-                info.Reset();
-                info.IsOnTrack = false;
+                newInfo.Reset();
+                newInfo.IsOnTrack = false;
                 isInitialized = false;
             }
 

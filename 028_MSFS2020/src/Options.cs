@@ -1,61 +1,10 @@
-using System;
-using System.Windows.Forms;
-
 namespace MSFS2020
 {
     /// <summary>
-    /// Shows the connection status the telemetry reports through UpdateData.
+    /// The module's options page: it shows the connection status the telemetry reports.
     /// </summary>
     [System.ComponentModel.DesignTimeVisible(false)]
-    public class Options : UserControl
+    public class Options : PlatformCommon.Controls.StatusPanel
     {
-        private string data = string.Empty;
-        private Label labelStatus;
-
-        public Options()
-        {
-            InitializeComponent();
-        }
-
-        /// <summary>
-        /// Called from the poll thread on every poll; the label changes only when the text does.
-        /// </summary>
-        public void UpdateData(string text)
-        {
-            if (text == data)
-                return;
-            data = text;
-            if (IsHandleCreated)
-                BeginInvoke(new Action(() => labelStatus.Text = data));
-        }
-
-        private void Options_Load(object sender, EventArgs e)
-        {
-            labelStatus.Text = data;
-        }
-
-        private void InitializeComponent()
-        {
-            this.labelStatus = new System.Windows.Forms.Label();
-            this.SuspendLayout();
-            // 
-            // labelStatus
-            // 
-            this.labelStatus.AutoSize = true;
-            this.labelStatus.Location = new System.Drawing.Point(3, 3);
-            this.labelStatus.Name = "labelStatus";
-            this.labelStatus.Size = new System.Drawing.Size(0, 13);
-            this.labelStatus.TabIndex = 0;
-            // 
-            // Options
-            // 
-            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Inherit;
-            this.Controls.Add(this.labelStatus);
-            this.Name = "Options";
-            this.Size = new System.Drawing.Size(386, 248);
-            this.Load += new System.EventHandler(this.Options_Load);
-            this.ResumeLayout(false);
-            this.PerformLayout();
-        }
     }
 }
