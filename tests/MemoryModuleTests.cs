@@ -277,9 +277,14 @@ namespace ForceControl.Tests
             Program.LoadSettings();
             using (StandInGame.FromImage("dirt3_game", "004_Obdato_DiRT3.txt"))
             {
+                // selected by hand, as DiRT 3 is no process name of the module: no detection after
+                // the first, which runs as the poll thread starts
+                int detectRate = ModuleManager.DetectRateMs;
+                ModuleManager.DetectRateMs = int.MaxValue / 2;
                 ModuleManager.Start(IntPtr.Zero);
                 try
                 {
+                    Thread.Sleep(500);
                     ModuleManager.Select("OBDATO");
                     Assert.NotNull(WaitForInfo(i => ProcessMemory.IsRunning && ProcessMemory.ProcessFileName == "dirt3_game" && ProcessMemory.GetByte(0x1000010E) == 0x90));
                     for (long address = 0x10000108; address < 0x1000010F; address++)
@@ -307,6 +312,7 @@ namespace ForceControl.Tests
                 finally
                 {
                     ModuleManager.Stop();
+                    ModuleManager.DetectRateMs = detectRate;
                 }
             }
         }
