@@ -291,8 +291,9 @@ namespace ForceControl.Tests
                         Assert.Equal(0x90, ProcessMemory.GetByte(address));
                     Assert.Equal(0xC3, ProcessMemory.GetByte(0x1000010F));
 
-                    // the game's legacy datagrams then feed the telemetry, two samples
-                    for (int n = 1; n <= 2; n++)
+                    // the game's legacy datagrams then feed the telemetry, two samples; a first one
+                    // at game time 0 starts the module's clock (it keeps the last time it saw)
+                    for (int n = 0; n <= 2; n++)
                     {
                         float[] legacy = new float[38];
                         legacy[0] = n;
@@ -303,6 +304,11 @@ namespace ForceControl.Tests
                         Buffer.BlockCopy(legacy, 0, datagram, 0, datagram.Length);
                         using (System.Net.Sockets.UdpClient game = new System.Net.Sockets.UdpClient())
                             game.Send(datagram, datagram.Length, new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 11050));
+                        if (n == 0)
+                        {
+                            Thread.Sleep(200);
+                            continue;
+                        }
                         TelemetryInfo info = WaitForInfo(i => i.Speed == 20 * n);
                         Assert.NotNull(info);
                         Assert.Equal(3000, info.RPM);
