@@ -35,7 +35,7 @@ namespace PlatformCommon.Pages
             this.listPerformance.Dock = System.Windows.Forms.DockStyle.Top;
             this.listPerformance.FullRowSelect = true;
             this.listPerformance.Name = "listPerformance";
-            this.listPerformance.Size = new System.Drawing.Size(537, 180);
+            this.listPerformance.Size = new System.Drawing.Size(537, 120);
             this.listPerformance.TabIndex = 0;
             this.listPerformance.UseCompatibleStateImageBehavior = false;
             this.listPerformance.View = System.Windows.Forms.View.Details;

@@ -32,7 +32,9 @@ namespace PlatformCommon.Pages
             this.labelDescription.Font = new System.Drawing.Font("Microsoft Sans Serif", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.labelDescription.Location = new System.Drawing.Point(13, 0);
             this.labelDescription.Name = "labelDescription";
-            this.labelDescription.Size = new System.Drawing.Size(500, 40);
+            this.labelDescription.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+            | System.Windows.Forms.AnchorStyles.Right)));
+            this.labelDescription.Size = new System.Drawing.Size(530, 40);
             this.labelDescription.TabIndex = 0;
             this.labelDescription.Text = "Platform";
             this.labelDescription.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;

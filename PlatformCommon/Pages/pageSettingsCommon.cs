@@ -100,7 +100,7 @@ namespace PlatformCommon.Pages
             }
             catch (Exception)
             {
-                labelMessage.Text = key + ": \"" + text.Text + "\" refused, it must be a " + type.Name + ".";
+                labelMessage.Text = key + ": \"" + text.Text + "\" refused, it must be a value of type " + type.Name + ".";
                 text.Text = Convert.ToString(current, CultureInfo.CurrentCulture);
                 return;
             }

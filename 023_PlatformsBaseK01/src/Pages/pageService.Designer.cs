@@ -50,7 +50,7 @@ namespace Platforms.Base.K01.Pages
             // 
             // buttonCalibrate
             // 
-            this.buttonCalibrate.Location = new System.Drawing.Point(13, 80);
+            this.buttonCalibrate.Location = new System.Drawing.Point(13, 70);
             this.buttonCalibrate.Name = "buttonCalibrate";
             this.buttonCalibrate.Size = new System.Drawing.Size(140, 26);
             this.buttonCalibrate.TabIndex = 2;
@@ -61,7 +61,7 @@ namespace Platforms.Base.K01.Pages
             // 
             // buttonSettle
             // 
-            this.buttonSettle.Location = new System.Drawing.Point(13, 110);
+            this.buttonSettle.Location = new System.Drawing.Point(13, 100);
             this.buttonSettle.Name = "buttonSettle";
             this.buttonSettle.Size = new System.Drawing.Size(140, 26);
             this.buttonSettle.TabIndex = 3;
@@ -72,7 +72,7 @@ namespace Platforms.Base.K01.Pages
             // 
             // buttonForcePark
             // 
-            this.buttonForcePark.Location = new System.Drawing.Point(13, 140);
+            this.buttonForcePark.Location = new System.Drawing.Point(13, 130);
             this.buttonForcePark.Name = "buttonForcePark";
             this.buttonForcePark.Size = new System.Drawing.Size(140, 26);
             this.buttonForcePark.TabIndex = 4;
@@ -83,7 +83,7 @@ namespace Platforms.Base.K01.Pages
             // 
             // buttonFreeRotate
             // 
-            this.buttonFreeRotate.Location = new System.Drawing.Point(13, 170);
+            this.buttonFreeRotate.Location = new System.Drawing.Point(160, 70);
             this.buttonFreeRotate.Name = "buttonFreeRotate";
             this.buttonFreeRotate.Size = new System.Drawing.Size(140, 26);
             this.buttonFreeRotate.TabIndex = 5;
@@ -94,7 +94,7 @@ namespace Platforms.Base.K01.Pages
             // 
             // buttonRebootAll
             // 
-            this.buttonRebootAll.Location = new System.Drawing.Point(13, 200);
+            this.buttonRebootAll.Location = new System.Drawing.Point(160, 100);
             this.buttonRebootAll.Name = "buttonRebootAll";
             this.buttonRebootAll.Size = new System.Drawing.Size(140, 26);
             this.buttonRebootAll.TabIndex = 6;
@@ -105,7 +105,7 @@ namespace Platforms.Base.K01.Pages
             // 
             // buttonFanRelay
             // 
-            this.buttonFanRelay.Location = new System.Drawing.Point(13, 230);
+            this.buttonFanRelay.Location = new System.Drawing.Point(160, 130);
             this.buttonFanRelay.Name = "buttonFanRelay";
             this.buttonFanRelay.Size = new System.Drawing.Size(140, 26);
             this.buttonFanRelay.TabIndex = 7;
@@ -117,7 +117,7 @@ namespace Platforms.Base.K01.Pages
             // labelFanRelay
             // 
             this.labelFanRelay.AutoSize = true;
-            this.labelFanRelay.Location = new System.Drawing.Point(160, 236);
+            this.labelFanRelay.Location = new System.Drawing.Point(160, 162);
             this.labelFanRelay.Name = "labelFanRelay";
             this.labelFanRelay.Size = new System.Drawing.Size(60, 13);
             this.labelFanRelay.TabIndex = 8;
@@ -125,9 +125,9 @@ namespace Platforms.Base.K01.Pages
             // 
             // labelCalibration
             // 
-            this.labelCalibration.Location = new System.Drawing.Point(13, 270);
+            this.labelCalibration.Location = new System.Drawing.Point(320, 70);
             this.labelCalibration.Name = "labelCalibration";
-            this.labelCalibration.Size = new System.Drawing.Size(400, 70);
+            this.labelCalibration.Size = new System.Drawing.Size(320, 70);
             this.labelCalibration.TabIndex = 9;
             // 
             // timerGUI
