@@ -611,7 +611,7 @@ namespace Platforms.Base.K01
                         // Expiry parks with DisableAfterPark set. Clearing the running flag stops
                         // a repeat park request on the following cycles.
                         LogicDEACTIVATEMOTION(true);
-                        Log.Add($"State changed to {StateType.Park} after {Parameter.MotionTimeoutOffTrackSeconds.ToString()} Minute(s) {StateType.Active}");
+                        Log.Add($"State changed to {StateType.Park} after {Parameter.MotionTimeoutOffTrackSeconds.ToString()} Second(s) {StateType.Active}");
 
                         Parameter.MotionTimeoutOffTrackRunning = false;
                     }
