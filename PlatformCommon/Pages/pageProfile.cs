@@ -45,12 +45,15 @@ namespace PlatformCommon.Pages
         {
             panelValues.SuspendLayout();
             panelValues.Controls.Clear();
+            string category = null;
             foreach (ProfileAttribute attribute in profile.Attributes)
             {
                 if (!attribute.Visible || (profile.SimpleMode && !attribute.Simple && !attribute.Header))
                     continue;
+                if (attribute.Category != category)
+                    AddHeading(category = attribute.Category, System.Drawing.FontStyle.Bold);
                 if (attribute.Header && !String.IsNullOrEmpty(attribute.HeaderText))
-                    panelValues.Controls.Add(new Label { Text = attribute.HeaderText, Font = new System.Drawing.Font(Font, System.Drawing.FontStyle.Bold), Width = 450, Height = 22, TextAlign = System.Drawing.ContentAlignment.BottomLeft });
+                    AddHeading(attribute.HeaderText, System.Drawing.FontStyle.Italic);
 
                 Label label = new Label { Text = attribute.Name, Width = 200, TextAlign = System.Drawing.ContentAlignment.MiddleLeft };
                 TextBox text = new TextBox { Name = attribute.Key, Width = 80, Tag = attribute };
@@ -67,6 +70,11 @@ namespace PlatformCommon.Pages
             }
             panelValues.ResumeLayout();
             ShowValues();
+        }
+
+        void AddHeading(string text, System.Drawing.FontStyle style)
+        {
+            panelValues.Controls.Add(new Label { Text = text, Font = new System.Drawing.Font(Font, style), Width = 450, Height = 22, TextAlign = System.Drawing.ContentAlignment.BottomLeft });
         }
 
         void ShowValues()

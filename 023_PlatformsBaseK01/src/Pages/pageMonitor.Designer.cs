@@ -69,7 +69,7 @@ namespace Platforms.Base.K01.Pages
             this.listServo.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.listServo.FullRowSelect = true;
             this.listServo.Name = "listServo";
-            this.listServo.Size = new System.Drawing.Size(537, 130);
+            this.listServo.Size = new System.Drawing.Size(537, 100);
             this.listServo.TabIndex = 1;
             this.listServo.UseCompatibleStateImageBehavior = false;
             this.listServo.View = System.Windows.Forms.View.Details;
