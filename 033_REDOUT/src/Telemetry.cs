@@ -43,9 +43,6 @@ namespace REDOUT
                 isInitialized = IsRunning();
                 checkWatch.Restart();
             }
-            newInfo.Reset();
-            newInfo.IsOnTrack = false;
-            info = new TelemetryInfo(newInfo);
         }
 
         public void ShutDown()
