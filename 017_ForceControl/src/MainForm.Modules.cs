@@ -112,7 +112,6 @@ namespace ForceControl
         class ModuleItem
         {
             public IModule Module;
-            public string Name { get { return Module.Name; } }
             public override string ToString() { return Module.Name; }
         }
 
