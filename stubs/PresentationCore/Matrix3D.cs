@@ -40,10 +40,6 @@ namespace System.Windows.Media.Media3D
         public double OffsetZ { get { return offsetZ; } set { offsetZ = value; } }
         public double M44 { get { return m44 + 1; } set { m44 = value - 1; } }
 
-        public bool IsIdentity { get { return this == Identity; } }
-        public bool HasInverse { get { return Determinant != 0; } }
-        public double Determinant { get { double[,] a = ToArray(); return Inverse(a, out a); } }
-
         double[,] ToArray()
         {
             return new double[,] { { M11, M12, M13, M14 }, { M21, M22, M23, M24 }, { M31, M32, M33, M34 }, { OffsetX, OffsetY, OffsetZ, M44 } };
@@ -117,10 +113,6 @@ namespace System.Windows.Media.Media3D
                         r[i, j] += x[i, k] * y[k, j];
             return FromArray(r);
         }
-
-        public static Matrix3D Multiply(Matrix3D a, Matrix3D b) { return a * b; }
-        public void Append(Matrix3D m) { this = this * m; }
-        public void Prepend(Matrix3D m) { this = m * this; }
 
         public void Rotate(Quaternion q) { this = this * CreateRotation(q); }
 

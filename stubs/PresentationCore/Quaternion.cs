@@ -37,7 +37,6 @@ namespace System.Windows.Media.Media3D
         public double Y { get { return y; } set { y = value; } }
         public double Z { get { return z; } set { z = value; } }
         public double W { get { return wLessOne + 1; } set { wLessOne = value - 1; } }
-        public bool IsIdentity { get { return x == 0 && y == 0 && z == 0 && wLessOne == 0; } }
 
         public void Conjugate()
         {

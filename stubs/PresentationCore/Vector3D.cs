@@ -20,21 +20,6 @@ namespace System.Windows.Media.Media3D
         public double Length { get { return Math.Sqrt(LengthSquared); } }
         public double LengthSquared { get { return X * X + Y * Y + Z * Z; } }
 
-        public void Normalize()
-        {
-            this /= Length;
-        }
-
-        public static double DotProduct(Vector3D a, Vector3D b)
-        {
-            return a.X * b.X + a.Y * b.Y + a.Z * b.Z;
-        }
-
-        public static Vector3D CrossProduct(Vector3D a, Vector3D b)
-        {
-            return new Vector3D(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
-        }
-
         public static Vector3D operator +(Vector3D a, Vector3D b) { return new Vector3D(a.X + b.X, a.Y + b.Y, a.Z + b.Z); }
         public static Vector3D operator -(Vector3D a, Vector3D b) { return new Vector3D(a.X - b.X, a.Y - b.Y, a.Z - b.Z); }
         public static Vector3D operator -(Vector3D a) { return new Vector3D(-a.X, -a.Y, -a.Z); }
