@@ -7,20 +7,18 @@ namespace DSPACE
 {
     /// <summary>
     /// The port the model's datagrams are received on, kept in Modules/DSPACE, and the connection
-    /// state the telemetry reports.
+    /// state the telemetry reports (through StatusPanel.UpdateData).
     /// </summary>
     [System.ComponentModel.DesignTimeVisible(false)]
-    public class Options : UserControl
+    public class Options : PlatformCommon.Controls.StatusPanel
     {
         private SettingsManager Settings;
-        private string statusText = "";
 
         public int ListenPort = 20000;
 
         private Label label1;
         private NumericUpDown numericUpDownPort;
         private Button buttonApply;
-        private Label labelStatus;
 
         public enum SettingsDSPACE
         {
@@ -33,7 +31,6 @@ namespace DSPACE
         public Options()
         {
             InitializeComponent();
-            HandleCreated += delegate { labelStatus.Text = statusText; };
 
             try
             {
@@ -49,19 +46,6 @@ namespace DSPACE
             catch (Exception)
             {
             }
-        }
-
-        /// <summary>
-        /// Called by the telemetry on every poll, from the poll thread; the label changes on the UI
-        /// thread and only when the text does.
-        /// </summary>
-        public void UpdateData(string text)
-        {
-            if (text == statusText)
-                return;
-            statusText = text;
-            if (IsHandleCreated)
-                BeginInvoke(new Action(() => labelStatus.Text = statusText));
         }
 
         // Apply
@@ -85,7 +69,6 @@ namespace DSPACE
             this.label1 = new Label();
             this.numericUpDownPort = new NumericUpDown();
             this.buttonApply = new Button();
-            this.labelStatus = new Label();
             ((System.ComponentModel.ISupportInitialize)(this.numericUpDownPort)).BeginInit();
             this.SuspendLayout();
             // 
@@ -118,14 +101,11 @@ namespace DSPACE
             // 
             // labelStatus
             // 
-            this.labelStatus.AutoSize = true;
             this.labelStatus.Location = new Point(3, 48);
-            this.labelStatus.Name = "labelStatus";
             // 
             // Options
             // 
             this.AutoScaleMode = AutoScaleMode.Inherit;
-            this.Controls.Add(this.labelStatus);
             this.Controls.Add(this.buttonApply);
             this.Controls.Add(this.numericUpDownPort);
             this.Controls.Add(this.label1);

@@ -5,13 +5,14 @@ namespace PlatformCommon.Controls
 {
     /// <summary>
     /// A module options page that shows the status text its telemetry reports through UpdateData
-    /// (the process-memory modules' Options derive from it).
+    /// (modules' Options derive from it).
     /// </summary>
     [System.ComponentModel.DesignTimeVisible(false)]
     public class StatusPanel : UserControl
     {
         private string data = string.Empty;
-        private Label labelStatus;
+        /// <summary>Placed by a derived page that lays out controls of its own above it.</summary>
+        protected Label labelStatus;
 
         public StatusPanel()
         {
