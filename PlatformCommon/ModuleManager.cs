@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using PlatformCommon.Interface;
 
@@ -112,17 +113,27 @@ namespace PlatformCommon
         }
 
         /// <summary>
-        /// The module whose game process (or window class, where one is given) is found running.
+        /// The module whose game process is found running, else one whose window class has a
+        /// window open.
         /// </summary>
         public static IModule Detect()
         {
             HashSet<string> names = new HashSet<string>(Process.GetProcesses().Select(p => { try { return p.ProcessName.ToLowerInvariant(); } catch (Exception) { return ""; } }));
-            return Modules.FirstOrDefault(m => m.ProcessName != null && m.ProcessName.Any(n => names.Contains(n.ToLowerInvariant())));
+            return Modules.FirstOrDefault(m => m.ProcessName != null && m.ProcessName.Any(n => names.Contains(n.ToLowerInvariant())))
+                ?? Modules.FirstOrDefault(HasWindow);
         }
 
         static bool IsRunning(IModule module)
         {
-            return module != null && module.ProcessName != null && module.ProcessName.Any(n => Process.GetProcessesByName(n).Length > 0);
+            return module != null && ((module.ProcessName != null && module.ProcessName.Any(n => Process.GetProcessesByName(n).Length > 0)) || HasWindow(module));
+        }
+
+        [DllImport("user32", CharSet = CharSet.Unicode)]
+        static extern IntPtr FindWindow(string className, string windowName);
+
+        static bool HasWindow(IModule module)
+        {
+            return module.WindowClass != null && module.WindowClass.Any(c => FindWindow(c, null) != IntPtr.Zero);
         }
 
         static void PollLoop()

@@ -79,5 +79,24 @@ namespace ForceControl.Tests
                 ModuleManager.Stop();
             }
         }
+
+        [Fact]
+        public void ModuleOfARunningGameWindowIsSelected()
+        {
+            Program.LoadSettings();
+            // Euro Truck Simulator 2 is known by its window class only.
+            using (new StandInGame("eurotrucks2", "window prism3d Euro Truck Simulator 2\n"))
+            {
+                ModuleManager.Start(IntPtr.Zero);
+                try
+                {
+                    Assert.True(WaitFor(() => ModuleManager.Telemetry?.Key == "ETS2"));
+                }
+                finally
+                {
+                    ModuleManager.Stop();
+                }
+            }
+        }
     }
 }
