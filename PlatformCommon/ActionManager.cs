@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 
 namespace PlatformCommon
 {
@@ -31,6 +32,24 @@ namespace PlatformCommon
                 return false;
             item.Handler(args ?? "");
             return true;
+        }
+
+        /// <summary>
+        /// Runs the action on a pool thread (some wait on the drives), logging what it throws.
+        /// </summary>
+        public void QueueAction(string key, string args, LogManager log)
+        {
+            ThreadPool.QueueUserWorkItem(_ =>
+            {
+                try
+                {
+                    ExecuteAction(key, args);
+                }
+                catch (Exception e)
+                {
+                    log?.Add(key + ": " + e.Message, LogType.Error);
+                }
+            });
         }
     }
 }

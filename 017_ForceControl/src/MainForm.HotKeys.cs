@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using PlatformCommon;
 using PlatformCommon.Interface;
@@ -95,17 +94,7 @@ namespace ForceControl
             var actions = p.GetObject("Action") as ActionManager;
             if (item == null || actions?.Get(item.ActionKey) == null)
                 return false;
-            ThreadPool.QueueUserWorkItem(_ =>
-            {
-                try
-                {
-                    actions.ExecuteAction(item.ActionKey, item.ActionArgs);
-                }
-                catch (Exception e)
-                {
-                    (p.GetObject("Log") as LogManager)?.Add(item.ActionKey + ": " + e.Message, LogType.Error);
-                }
-            });
+            actions.QueueAction(item.ActionKey, item.ActionArgs, p.GetObject("Log") as LogManager);
             return true;
         }
 

@@ -279,17 +279,7 @@ namespace ForceControl
                     args = text.Text;
                 }
             }
-            ThreadPool.QueueUserWorkItem(_ =>
-            {
-                try
-                {
-                    actions.ExecuteAction(action.Key, args);
-                }
-                catch (Exception e)
-                {
-                    (platform.GetObject("Log") as LogManager)?.Add(action.Key + ": " + e.Message, LogType.Error);
-                }
-            });
+            actions.QueueAction(action.Key, args, platform.GetObject("Log") as LogManager);
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 using System.Windows.Forms;
 using PlatformCommon;
 using PlatformCommon.Interface;
@@ -41,18 +40,7 @@ namespace Platforms.Base.K01.Pages
         /// </summary>
         private void buttonAction_Click(object sender, EventArgs e)
         {
-            string key = (string)((Button)sender).Tag;
-            ThreadPool.QueueUserWorkItem(_ =>
-            {
-                try
-                {
-                    actions.ExecuteAction(key, "");
-                }
-                catch (Exception ex)
-                {
-                    ((LogManager)_platform.GetObject("Log")).Add(key + ": " + ex.Message, LogType.Error);
-                }
-            });
+            actions.QueueAction((string)((Button)sender).Tag, "", (LogManager)_platform.GetObject("Log"));
         }
 
         private void timerGUI_Tick(object sender, EventArgs e)

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using PlatformCommon;
 using PlatformCommon.Interface;
@@ -40,17 +39,7 @@ namespace Platforms.Base.K01.Panels
         /// </summary>
         void Execute(string key, string args)
         {
-            ThreadPool.QueueUserWorkItem(_ =>
-            {
-                try
-                {
-                    actions.ExecuteAction(key, args);
-                }
-                catch (Exception ex)
-                {
-                    ((LogManager)_platform.GetObject("Log")).Add(key + ": " + ex.Message, LogType.Error);
-                }
-            });
+            actions.QueueAction(key, args, (LogManager)_platform.GetObject("Log"));
         }
 
         private void buttonMotionOn_Click(object sender, EventArgs e)
