@@ -1,10 +1,9 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using PlatformCommon;
 using Xunit;
+using static ForceControl.Tests.VariantTests;
 
 namespace ForceControl.Tests
 {
@@ -18,30 +17,7 @@ namespace ForceControl.Tests
         {
             Program.LoadSettings();
             Program.Settings.GenerateDefaultSettings();
-            string folder = SettingsManager.GetFolderPath(Path.Combine("Platforms", name));
-            if (Directory.Exists(folder))
-                Directory.Delete(folder, true);
-            var settings = new SettingsManager();
-            settings.GenerateAttributes(typeof(Platforms.Base.K01.SettingsK01));
-            settings.GenerateDefaultSettings();
-            settings.SetValue(Platforms.Base.K01.SettingsK01.AutoConnect, false, false);
-            settings.SaveToFile(Path.Combine("Platforms", name), "Settings");
-            var platform = new Platforms.Variant.BraviLia.Platform { Name = name };
-            var initClose = (InitCloseManager)platform.GetObject("InitClose");
-            initClose.Init();
-            Assert.True(PollUntil(platform, () => initClose.IsInitComplete, 5000));
-            return platform;
-        }
-
-        static bool PollUntil(Platforms.Base.K01.PlatformK01 platform, Func<bool> done, int timeoutMs)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < timeoutMs)
-            {
-                platform.Poll();
-                System.Threading.Thread.Sleep(1);
-            }
-            return done();
+            return VariantTests.Start<Platforms.Variant.BraviLia.Platform>(name);
         }
 
         [Fact]

@@ -1,53 +1,20 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using PlatformCommon;
 using Xunit;
+using static ForceControl.Tests.VariantTests;
+using BraviLia = Platforms.Variant.BraviLia.Platform;
 
 namespace ForceControl.Tests
 {
     public class K01Tests
     {
-        /// <summary>
-        /// A BraviLia as the main window runs it: named, its InitRequest raised and polled.
-        /// </summary>
-        static Platforms.Variant.BraviLia.Platform Start(string name, bool autoConnect = false)
-        {
-            string folder = SettingsManager.GetFolderPath(Path.Combine("Platforms", name));
-            if (Directory.Exists(folder))
-                Directory.Delete(folder, true);
-            var platform = new Platforms.Variant.BraviLia.Platform { Name = name };
-            if (!autoConnect)
-            {
-                var settings = new SettingsManager();
-                settings.GenerateAttributes(typeof(Platforms.Base.K01.SettingsK01));
-                settings.GenerateDefaultSettings();
-                settings.SetValue(Platforms.Base.K01.SettingsK01.AutoConnect, false, false);
-                settings.SaveToFile(Path.Combine("Platforms", name), "Settings");
-            }
-            var initClose = (InitCloseManager)platform.GetObject("InitClose");
-            initClose.Init();
-            Assert.True(PollUntil(platform, () => initClose.IsInitComplete, 5000));
-            return platform;
-        }
-
-        static bool PollUntil(Platforms.Base.K01.PlatformK01 platform, Func<bool> done, int timeoutMs)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < timeoutMs)
-            {
-                platform.Poll();
-                System.Threading.Thread.Sleep(1);
-            }
-            return done();
-        }
-
         [Fact]
         public void InitReachesOkThroughPoll()
         {
-            var platform = Start("K01TestInit");
+            var platform = Start<BraviLia>("K01TestInit");
             var initClose = (InitCloseManager)platform.GetObject("InitClose");
             var log = (LogManager)platform.GetObject("Log");
             Assert.Equal(InitCloseResult.OK, initClose.InitResult);
@@ -62,7 +29,7 @@ namespace ForceControl.Tests
             using (var server = new ICSC.Server(4, 47611))
             {
                 server.Start();
-                var platform = Start("K01TestConnect");
+                var platform = Start<BraviLia>("K01TestConnect");
                 var network = (NetworkManager)platform.GetObject("Network");
                 var state = (StateManager)platform.GetObject("State");
                 ((BellarexManager)platform.GetObject("Bellarex")).Port = 47611;
@@ -85,7 +52,7 @@ namespace ForceControl.Tests
         [Fact]
         public void RefusedConnectionEndsInFailedAfterTheLastRetry()
         {
-            var platform = Start("K01TestRefused");
+            var platform = Start<BraviLia>("K01TestRefused");
             var network = (NetworkManager)platform.GetObject("Network");
             var log = (LogManager)platform.GetObject("Log");
             ((BellarexManager)platform.GetObject("Bellarex")).Port = 47612;
@@ -107,7 +74,7 @@ namespace ForceControl.Tests
             using (var server = new ICSC.Server(4, 47613))
             {
                 server.Start();
-                var platform = Start("K01TestEStop");
+                var platform = Start<BraviLia>("K01TestEStop");
                 ((BellarexManager)platform.GetObject("Bellarex")).Port = 47613;
                 var network = (NetworkManager)platform.GetObject("Network");
                 var state = (StateManager)platform.GetObject("State");
@@ -132,7 +99,7 @@ namespace ForceControl.Tests
         [Fact]
         public void SelectProfileTakesNameAndKeyOrKeyAndIgnoresTheRest()
         {
-            var platform = Start("K01TestProfile");
+            var platform = Start<BraviLia>("K01TestProfile");
             var actions = (ActionManager)platform.GetObject("Action");
             var profile = (ProfileManager)platform.GetObject("Profile");
 
@@ -150,7 +117,7 @@ namespace ForceControl.Tests
         [Fact]
         public void SaveLogsWritesFaultServoAndStatusCsv()
         {
-            var platform = Start("K01TestLogs");
+            var platform = Start<BraviLia>("K01TestLogs");
             string folder = Utilities.GetLogFolderPath("K01TestLogs");
             if (Directory.Exists(folder))
                 Directory.Delete(folder, true);

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -7,42 +6,12 @@ using System.Windows.Forms;
 using PlatformCommon;
 using PlatformCommon.Interface;
 using Xunit;
+using static ForceControl.Tests.VariantTests;
 
 namespace ForceControl.Tests
 {
     public class PageTests
     {
-        /// <summary>
-        /// A BraviLia with fresh files (no auto-connect), initialised through its Poll.
-        /// </summary>
-        static Platforms.Variant.BraviLia.Platform StartK01(string name)
-        {
-            string folder = SettingsManager.GetFolderPath(Path.Combine("Platforms", name));
-            if (Directory.Exists(folder))
-                Directory.Delete(folder, true);
-            var settings = new SettingsManager();
-            settings.GenerateAttributes(typeof(Platforms.Base.K01.SettingsK01));
-            settings.GenerateDefaultSettings();
-            settings.SetValue(Platforms.Base.K01.SettingsK01.AutoConnect, false, false);
-            settings.SaveToFile(Path.Combine("Platforms", name), "Settings");
-            var platform = new Platforms.Variant.BraviLia.Platform { Name = name };
-            var initClose = (InitCloseManager)platform.GetObject("InitClose");
-            initClose.Init();
-            Assert.True(PollUntil(platform, () => initClose.IsInitComplete, 5000));
-            return platform;
-        }
-
-        static bool PollUntil(IPlatform platform, Func<bool> done, int timeoutMs)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < timeoutMs)
-            {
-                platform.Poll();
-                System.Threading.Thread.Sleep(1);
-            }
-            return done();
-        }
-
         /// <summary>The pages as the main window builds them: each PageItem's type with the platform.</summary>
         static Control Page(IPlatform platform, string key)
         {
@@ -65,7 +34,7 @@ namespace ForceControl.Tests
         [Fact]
         public void K01PagesAndPanelsShowTheirManagersData()
         {
-            var platform = StartK01("PageTestK01");
+            var platform = Start<Platforms.Variant.BraviLia.Platform>("PageTestK01");
             var session = (SessionManager)platform.GetObject("Session");
             session.Add(new SessionItem("10:00:00", "00:05:00", "1", "2", "3", "4.5", "40.0"));
 
@@ -88,7 +57,7 @@ namespace ForceControl.Tests
         [Fact]
         public void ProfilePageRefusesAValueOutOfRangeAndSavesOneWithin()
         {
-            var platform = StartK01("PageTestProfile");
+            var platform = Start<Platforms.Variant.BraviLia.Platform>("PageTestProfile");
             var profile = (ProfileManager)platform.GetObject("Profile");
             var page = Page(platform, "profile");
             var key = PlatformCommon.Profile.ProfileCommon.Profile_01.ALLCLIENT_MAXCLIENTACCEL;
@@ -115,7 +84,7 @@ namespace ForceControl.Tests
         [Fact]
         public void SettingsPageRefusesTextOfAnotherTypeAndThePlatformSavesAValidOne()
         {
-            var platform = StartK01("PageTestSettings");
+            var platform = Start<Platforms.Variant.BraviLia.Platform>("PageTestSettings");
             var settings = (SettingsManager)platform.GetObject("Settings");
             var page = Page(platform, "settings");
             var text = Find<TextBox>(page, "DriverTempThreshold");

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using PlatformCommon;
+using PlatformCommon.Interface;
 using Platforms.Base.K01;
 using Xunit;
 
@@ -12,9 +13,10 @@ namespace ForceControl.Tests
     {
         /// <summary>
         /// A variant as the main window runs it: named, its InitRequest raised and polled, with
-        /// AutoConnect off (the test connects when it wants).
+        /// AutoConnect off (the test connects when it wants). The K01, hotkey and page tests start
+        /// their BraviLia here too.
         /// </summary>
-        static T Start<T>(string name, Action<SettingsManager> settings = null) where T : PlatformK01, new()
+        internal static T Start<T>(string name, Action<SettingsManager> settings = null) where T : PlatformK01, new()
         {
             string folder = SettingsManager.GetFolderPath(Path.Combine("Platforms", name));
             if (Directory.Exists(folder))
@@ -32,7 +34,7 @@ namespace ForceControl.Tests
             return platform;
         }
 
-        static bool PollUntil(PlatformK01 platform, Func<bool> done, int timeoutMs)
+        internal static bool PollUntil(IPlatform platform, Func<bool> done, int timeoutMs)
         {
             var watch = Stopwatch.StartNew();
             while (!done() && watch.ElapsedMilliseconds < timeoutMs)
