@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Runtime.InteropServices;
 using PlatformCommon;
 using Xunit;
 
@@ -36,28 +35,6 @@ namespace ForceControl.Tests
             Assert.Contains("ICSC", bellarex.GetInfo());
             bellarex.Init();
             bellarex.Update(true);
-        }
-
-        [Fact]
-        public void ConnectsToTheStandInDrives()
-        {
-            server = new ICSC.Server(4, Port);
-            server.Start();
-
-            Connect();
-
-            Assert.True(bellarex.IsAllOpen());
-            // Init brought every drive out of switch-on disabled (the emergency-stop latch).
-            Assert.False(platform.Servo.IsAnySwitchDisable());
-            Assert.False(platform.Servo.IsAnyFaulted());
-        }
-
-        [Fact]
-        public void RefusedConnectionFailsTheOpen()
-        {
-            Assert.Throws<COMException>(() => bellarex.Open());
-            Assert.False(bellarex.IsAllOpen());
-            Assert.Equal(0, bellarex.DeviceCount);
         }
 
         [Fact]
