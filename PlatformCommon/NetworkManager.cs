@@ -18,8 +18,6 @@ namespace PlatformCommon
         public event NetworkRequestEventHandler CloseRequest;
         public event ConnectCompleteEventHandler ConnectComplete;
         public event NetworkRequestEventHandler DisconnectComplete;
-        /// <summary>Raised when the drives were resynchronised after a late command.</summary>
-        public event NetworkRequestEventHandler SyncEvent;
 
         public NetworkState State { get; set; } = NetworkState.IDLE;
         public string ConnectionInfo { get; set; }
@@ -77,9 +75,12 @@ namespace PlatformCommon
             DisconnectComplete?.Invoke();
         }
 
+        /// <summary>
+        /// The drives were resynchronised after a late command; the platform counts it in its
+        /// statistics and cueing, nothing else listens.
+        /// </summary>
         public void OnSyncEvent()
         {
-            SyncEvent?.Invoke();
         }
     }
 }

@@ -3,16 +3,12 @@ using System.Linq;
 
 namespace PlatformCommon
 {
-    public delegate void SessionEventHandler(SessionItem item);
-
     /// <summary>
     /// The motion sessions of this run, newest last.
     /// </summary>
     public class SessionManager
     {
         readonly List<SessionItem> items = new List<SessionItem>();
-        public event SessionEventHandler SessionAdded;
-        public event SessionEventHandler SessionUpdated;
 
         public List<SessionItem> Items
         {
@@ -23,13 +19,14 @@ namespace PlatformCommon
         {
             lock (items)
                 items.Add(item);
-            SessionAdded?.Invoke(item);
             return item;
         }
 
+        /// <summary>
+        /// The platform changes its session in place; the sessions page reads the items as they are.
+        /// </summary>
         public void Update(SessionItem item)
         {
-            SessionUpdated?.Invoke(item);
         }
     }
 }
