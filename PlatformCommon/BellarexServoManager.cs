@@ -146,8 +146,7 @@ namespace PlatformCommon
         /// <summary>The shipping position, where the blocks go in: the struts' centre.</summary>
         public void SetAllLinearPosShip()
         {
-            foreach (var item in GetByType(BellarexServoType.Linear))
-                item.SetLinearPosInches(item.CenterInches, 0);
+            SetAllLinearPosPark(true);
         }
 
         /// <summary>Forward: every strut to the top of its travel; back: to the bottom.</summary>
