@@ -244,5 +244,83 @@ namespace ForceControl.Tests
             Assert.Equal(3, s[0].Gear);
             Assert.Equal(2500, s[0].RPM);
         }
+
+        [Fact]
+        public void ForzaReadsHorizon5InMemoryMode()
+        {
+            Program.LoadSettings();
+            ModuleManager.Start(IntPtr.Zero);
+            Forza.Options options = (Forza.Options)ModuleManager.Get("FORZA").GetObject("OPTIONS");
+            options.ListenMode = 1;
+            try
+            {
+                TelemetryInfo[] s = Run("ForzaHorizon5", "019_Forza.txt", "FORZA",
+                    i => Near(0, i.Yaw) && Near(30, i.Speed), i => Near(-0.5, i.Yaw) && Near(32, i.Speed));
+                Assert.Equal(25, s[0].VelocityX, 3);
+                Assert.Equal(0.3, s[0].SpinX, 3);
+                Assert.Equal(1, s[0].Vertical, 3);
+                Assert.Equal(6500, s[0].RPM);
+                Assert.Equal(4, s[0].Gear);
+                Assert.Equal(0.9, s[0].Throttle, 3);
+                Assert.Equal(0.4, s[0].SuspensionRR, 3);
+                Assert.Equal(24, s[0].WheelSpeedRR, 3);
+            }
+            finally
+            {
+                options.ListenMode = 0;
+            }
+        }
+
+        [Fact]
+        public void ObdatoFindsDirt3ByItsWindowAndPatchesItsCode()
+        {
+            Program.LoadSettings();
+            using (StandInGame.FromImage("dirt3_game", "004_Obdato_DiRT3.txt"))
+            {
+                // selected by hand, as DiRT 3 is no process name of the module: no detection after
+                // the first, which runs as the poll thread starts
+                int detectRate = ModuleManager.DetectRateMs;
+                ModuleManager.DetectRateMs = int.MaxValue / 2;
+                ModuleManager.Start(IntPtr.Zero);
+                try
+                {
+                    Thread.Sleep(500);
+                    ModuleManager.Select("OBDATO");
+                    Assert.NotNull(WaitForInfo(i => ProcessMemory.IsRunning && ProcessMemory.ProcessFileName == "dirt3_game" && ProcessMemory.GetByte(0x1000010E) == 0x90));
+                    for (long address = 0x10000108; address < 0x1000010F; address++)
+                        Assert.Equal(0x90, ProcessMemory.GetByte(address));
+                    Assert.Equal(0xC3, ProcessMemory.GetByte(0x1000010F));
+
+                    // the game's legacy datagrams then feed the telemetry, two samples; a first one
+                    // at game time 0 starts the module's clock (it keeps the last time it saw)
+                    for (int n = 0; n <= 2; n++)
+                    {
+                        float[] legacy = new float[38];
+                        legacy[0] = n;
+                        legacy[7] = 20 * n;
+                        legacy[33] = 3;
+                        legacy[37] = 300;
+                        byte[] datagram = new byte[legacy.Length * 4];
+                        Buffer.BlockCopy(legacy, 0, datagram, 0, datagram.Length);
+                        using (System.Net.Sockets.UdpClient game = new System.Net.Sockets.UdpClient())
+                            game.Send(datagram, datagram.Length, new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 11050));
+                        if (n == 0)
+                        {
+                            Thread.Sleep(200);
+                            continue;
+                        }
+                        TelemetryInfo info = WaitForInfo(i => i.Speed == 20 * n);
+                        Assert.NotNull(info);
+                        Assert.Equal(3000, info.RPM);
+                        Assert.Equal("DIRT", info.Variant);
+                    }
+                }
+                finally
+                {
+                    ModuleManager.Stop();
+                    ModuleManager.DetectRateMs = detectRate;
+                }
+            }
+        }
     }
 }

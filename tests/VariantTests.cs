@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using PlatformCommon;
+using PlatformCommon.Interface;
 using Platforms.Base.K01;
 using Xunit;
 
@@ -12,9 +13,10 @@ namespace ForceControl.Tests
     {
         /// <summary>
         /// A variant as the main window runs it: named, its InitRequest raised and polled, with
-        /// AutoConnect off (the test connects when it wants).
+        /// AutoConnect off (the test connects when it wants). The K01, hotkey and page tests start
+        /// their BraviLia here too.
         /// </summary>
-        static T Start<T>(string name, Action<SettingsManager> settings = null) where T : PlatformK01, new()
+        internal static T Start<T>(string name, Action<SettingsManager> settings = null) where T : PlatformK01, new()
         {
             string folder = SettingsManager.GetFolderPath(Path.Combine("Platforms", name));
             if (Directory.Exists(folder))
@@ -32,7 +34,7 @@ namespace ForceControl.Tests
             return platform;
         }
 
-        static bool PollUntil(PlatformK01 platform, Func<bool> done, int timeoutMs)
+        internal static bool PollUntil(IPlatform platform, Func<bool> done, int timeoutMs)
         {
             var watch = Stopwatch.StartNew();
             while (!done() && watch.ElapsedMilliseconds < timeoutMs)
@@ -71,14 +73,14 @@ namespace ForceControl.Tests
         [Fact]
         public void QuabetixHasNoRotationServoAndConnectsToThreeDrives()
         {
-            using (var server = new ICSC.Server(3, 47621))
+            using (var server = new ICSC.Server(3, 47631))
             {
                 server.Start();
                 var platform = Start<Platforms.Variant.Quabetix.Platform>("VariantTestQuabetix");
 
                 Assert.Null(platform.Servo.Get("ROTATION"));
                 Assert.Equal(0, platform.Servo.GetCountByType(BellarexServoType.Rotation));
-                Assert.Equal(ConnectResult.SUCCESS, Connect(platform, 47621));
+                Assert.Equal(ConnectResult.SUCCESS, Connect(platform, 47631));
                 Assert.Equal(3, platform.Bellarex.DeviceCount);
             }
         }
@@ -86,7 +88,7 @@ namespace ForceControl.Tests
         [Fact]
         public void X01NoLimitsVariantHasTheFixedRangeAndNoLimitSwitches()
         {
-            using (var server = new ICSC.Server(4, 47622))
+            using (var server = new ICSC.Server(4, 47632))
             {
                 server.Start();
                 // ForceCalibration asks for another range, which the fixed range does not take.
@@ -98,7 +100,7 @@ namespace ForceControl.Tests
                 Assert.Same(platform.ServoConfigurationLinearBase, platform.Servo.Get("LEFT").Configuration);
                 Assert.Same(platform.Configuration.ServoLinearBase, platform.Servo.Get("LEFT").Configuration);
 
-                Assert.Equal(ConnectResult.SUCCESS, Connect(platform, 47622));
+                Assert.Equal(ConnectResult.SUCCESS, Connect(platform, 47632));
                 Assert.Equal(16.5, platform.Configuration.StrutCalibrationInches);
                 platform.Servo.SetAllPosTest(true);
                 Assert.Equal(165000, platform.Servo.Get("REAR").TargetCounts);
