@@ -164,10 +164,10 @@ namespace Platforms.Base.K01
 
             var pose = new GeometryInfo
             {
-                PitchDegrees = Configuration.HasGeometry.HasFlag(ProfileGeometry.HasPitch) ? pitch + mPitchOffset : 0,
-                RollDegrees = Configuration.HasGeometry.HasFlag(ProfileGeometry.HasRoll) ? roll + mRollOffset : 0,
-                YawDegrees = Configuration.HasGeometry.HasFlag(ProfileGeometry.HasYaw) ? yaw : 0,
-                HeaveInches = (Configuration.HasGeometry.HasFlag(ProfileGeometry.HasHeave) ? heave + mHeaveOffset : 0) + Cueing.HeaveOffset
+                PitchDegrees = HasAxis(ProfileGeometry.HasPitch) ? pitch + mPitchOffset : 0,
+                RollDegrees = HasAxis(ProfileGeometry.HasRoll) ? roll + mRollOffset : 0,
+                YawDegrees = HasAxis(ProfileGeometry.HasYaw) ? yaw : 0,
+                HeaveInches = (HasAxis(ProfileGeometry.HasHeave) ? heave + mHeaveOffset : 0) + Cueing.HeaveOffset
             };
             Geometry.InverseKinematic(pose, true, true, true);
             Cueing.Info = Geometry.Info;
@@ -175,6 +175,13 @@ namespace Platforms.Base.K01
             Cueing.IsPitchLimited = Geometry.IsPitchLimited;
             Cueing.IsRollLimited = Geometry.IsRollLimited;
             Cueing.IsHeaveLimited = Geometry.IsHeaveLimited || Geometry.IsStrutLimited;
+        }
+
+        /// <summary>An axis the model has; a model whose configuration names no axes (only seat geometries) has them all.</summary>
+        bool HasAxis(ProfileGeometry axis)
+        {
+            ProfileGeometry axes = Configuration.HasGeometry & (ProfileGeometry.HasPitch | ProfileGeometry.HasRoll | ProfileGeometry.HasYaw | ProfileGeometry.HasHeave);
+            return axes == ProfileGeometry.None || axes.HasFlag(axis);
         }
 
         /// <summary>
