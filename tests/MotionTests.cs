@@ -155,5 +155,29 @@ namespace ForceControl.Tests
                 }
             }
         }
+
+        [Fact]
+        public void MotionTimeoutParksAndLeavesTheDrivesNotActive()
+        {
+            using (var server = new ICSC.Server(4, 47623))
+            {
+                server.Start();
+                try
+                {
+                    StartCalibrated("MotionTestTimeout", 47623);
+                    actions.ExecuteAction("motiontimeout", "0.03");
+                    Assert.True(PollUntil(() => state.IsState(StateType.Active) && state.StateSequence.IsComplete, 20000));
+                    var watch = Stopwatch.StartNew();
+                    Assert.True(PollUntil(() => !state.IsState(StateType.Active), 10000));
+                    Assert.InRange(watch.Elapsed.TotalSeconds, 1.0, 3.0);
+                    Assert.True(PollUntil(() => state.IsState(StateType.NotActive) && state.StateSequence.IsComplete, 20000));
+                    Assert.Equal(StateType.Park, state.LastState);
+                }
+                finally
+                {
+                    Stop();
+                }
+            }
+        }
     }
 }
