@@ -10,13 +10,9 @@ namespace PlatformCommon.Interface
     public interface IPlatform
     {
         string Name { get; set; }
-        string Key { get; }
-        string Extension { get; }
         PlatformDescription Description { get; }
         Bitmap Image { get; }
         IntPtr MainWindowHandle { get; set; }
-        bool Virtual { get; set; }
-        bool DevMode { get; set; }
         bool IsInitialized { get; }
         bool IsConnected { get; }
         int PollRate { get; }
@@ -25,6 +21,5 @@ namespace PlatformCommon.Interface
         Type TreePanel { get; }
         void Poll();
         object GetObject(string objectName);
-        object GetResource(string name);
     }
 }
