@@ -277,8 +277,8 @@ namespace ForceControl.Tests
             Program.LoadSettings();
             using (StandInGame.FromImage("dirt3_game", "004_Obdato_DiRT3.txt"))
             {
-                // selected by hand, as DiRT 3 is no process name of the module: no detection after
-                // the first, which runs as the poll thread starts
+                // selected here rather than waiting for detection by its window class: no detection
+                // after the first, which runs as the poll thread starts
                 int detectRate = ModuleManager.DetectRateMs;
                 ModuleManager.DetectRateMs = int.MaxValue / 2;
                 ModuleManager.Start(IntPtr.Zero);
