@@ -9,13 +9,13 @@ namespace Forza
 
     /// <summary>
     /// How the game is read (0 = its "Data Out" UDP datagrams, 1 = its process memory) and the UDP
-    /// port, kept in Modules/Forza, and the state the telemetry reports.
+    /// port, kept in Modules/Forza, and the state the telemetry reports (through
+    /// StatusPanel.UpdateData).
     /// </summary>
     [System.ComponentModel.DesignTimeVisible(false)]
-    public class Options : UserControl
+    public class Options : PlatformCommon.Controls.StatusPanel
     {
         private SettingsManager Settings;
-        private string statusText = "";
 
         public int ListenMode = 0;
         public int ListenPort = 5400;
@@ -25,7 +25,6 @@ namespace Forza
         private Label label2;
         private NumericUpDown numericUpDownPort;
         private Button buttonApply;
-        private Label labelStatus;
 
         public enum SettingsForza
         {
@@ -40,7 +39,6 @@ namespace Forza
         public Options()
         {
             InitializeComponent();
-            HandleCreated += delegate { labelStatus.Text = statusText; };
 
             try
             {
@@ -58,19 +56,6 @@ namespace Forza
             catch (Exception)
             {
             }
-        }
-
-        /// <summary>
-        /// Called by the telemetry on every poll, from the poll thread; the label changes on the UI
-        /// thread and only when the text does.
-        /// </summary>
-        public void UpdateData(string text)
-        {
-            if (text == statusText)
-                return;
-            statusText = text;
-            if (IsHandleCreated)
-                BeginInvoke(new Action(() => labelStatus.Text = statusText));
         }
 
         // Apply
@@ -98,7 +83,6 @@ namespace Forza
             this.label2 = new Label();
             this.numericUpDownPort = new NumericUpDown();
             this.buttonApply = new Button();
-            this.labelStatus = new Label();
             ((System.ComponentModel.ISupportInitialize)(this.numericUpDownPort)).BeginInit();
             this.SuspendLayout();
             // 
@@ -148,14 +132,11 @@ namespace Forza
             // 
             // labelStatus
             // 
-            this.labelStatus.AutoSize = true;
             this.labelStatus.Location = new Point(3, 48);
-            this.labelStatus.Name = "labelStatus";
             // 
             // Options
             // 
             this.AutoScaleMode = AutoScaleMode.Inherit;
-            this.Controls.Add(this.labelStatus);
             this.Controls.Add(this.buttonApply);
             this.Controls.Add(this.numericUpDownPort);
             this.Controls.Add(this.label2);
