@@ -32,6 +32,12 @@ namespace PlatformCommon.Controls
             if (string.IsNullOrEmpty(text))
                 return;
             Button button = new Button { Text = text, DialogResult = result, Location = new Point(x, 115), Size = new Size(76, 25) };
+            // A dialog shown without waiting is not closed by the button's DialogResult.
+            button.Click += (s, e) =>
+            {
+                if (!Modal)
+                    Close();
+            };
             Controls.Add(button);
             AcceptButton = button;
         }
