@@ -127,8 +127,8 @@ namespace ForceControl
                 return;
             }
             ListView values = new ListView { View = View.Details, FullRowSelect = true, HeaderStyle = ColumnHeaderStyle.Nonclickable };
+            values.Columns.Add("Name", 150);
             values.Columns.Add("Value", 150);
-            values.Columns.Add("", 150);
             foreach (PropertyInfo property in TelemetryInfo.Values)
                 values.Items.Add(property.Name).SubItems.Add("");
             telemetryWindow = new PageWindow(PageWindowType.Telemetry, "Telemetry", values);
