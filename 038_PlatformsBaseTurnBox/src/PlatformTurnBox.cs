@@ -158,7 +158,8 @@ namespace Platforms.Base.TurnBox
         {
             // Arguments are either "platform,profileKey", applied only when the platform equals
             // Name, or a lone profile key. With any count other than two, the first entry is taken
-            // as the key. Empty entries are dropped, so "a,,b" still counts as two.
+            // as the key, and with none (an empty argument) nothing is done. Empty entries are
+            // dropped, so "a,,b" still counts as two.
             string[] arguments = args.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
 
             if (arguments.Count() == 2)
@@ -171,7 +172,7 @@ namespace Platforms.Base.TurnBox
                 }
             }
 
-            else if (Profile.Get(arguments[0]) != null)
+            else if (arguments.Length > 0 && Profile.Get(arguments[0]) != null)
             {
                 Profile.SelectByKey(arguments[0], saveToFile: true);
 
