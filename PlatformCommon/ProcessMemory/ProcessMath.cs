@@ -136,6 +136,9 @@ namespace PlatformCommon.ProcessMemory
         /// angles about x/y/z in X/Y/Z.
         /// Myxz, myYZX: the sequence after the prefix, with the angles in the order of the
         /// sequence: X = first rotation, Y = second, Z = third.
+        /// myYZX (matrix2Euler): the rows are an object's left, forward and up axes in a world of
+        /// x left, y up, z forward: X is the yaw about up, Y the roll about forward (the left side
+        /// up positive), Z the pitch about left (the nose up positive).
         /// </summary>
         public enum RotSeq
         {
@@ -168,6 +171,20 @@ namespace PlatformCommon.ProcessMemory
         /// </summary>
         public static void matrix2Euler(Matrix3x3f m, ref Vector3f euler, RotSeq seq)
         {
+            if (seq == RotSeq.myYZX)
+            {
+                // The object's x, y, z axes are its left, up and forward rows: R = Ry Rz Rx, whose
+                // rotation about left is positive nose down.
+                double[,] lfu =
+                {
+                    { m.m11, m.m31, m.m21 },
+                    { m.m12, m.m32, m.m22 },
+                    { m.m13, m.m33, m.m23 }
+                };
+                ToEuler(lfu, ref euler, seq);
+                euler.Z = -euler.Z;
+                return;
+            }
             double[,] r =
             {
                 { m.m11, m.m21, m.m31 },
