@@ -32,9 +32,10 @@ namespace PlatformCommon
         /// <summary>Shown in simple mode as well as advanced.</summary>
         public bool Simple { get; set; }
 
+        /// <summary>A stored value within Min..Max, which are in the shown units (stored / Scale).</summary>
         public double Clamp(double value)
         {
-            return Math.Max(Min, Math.Min(Max, value));
+            return Math.Max(Min * Scale, Math.Min(Max * Scale, value));
         }
     }
 }

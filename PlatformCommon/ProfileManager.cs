@@ -195,7 +195,7 @@ namespace PlatformCommon
             ProfileAttribute attribute = GetAttributes(key);
             if (attribute == null)
                 return;
-            Selected.SetValue(key, attribute.Clamp(attribute.Min + (attribute.Max - attribute.Min) * percent * 0.01));
+            Selected.SetValue(key, attribute.Clamp((attribute.Min + (attribute.Max - attribute.Min) * percent * 0.01) * attribute.Scale));
         }
 
         /// <summary>

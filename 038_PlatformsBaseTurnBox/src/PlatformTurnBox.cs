@@ -234,8 +234,9 @@ namespace Platforms.Base.TurnBox
 
             // The ABS level is info.ABS times ABSScale, mapped from the ABSMin..ABSMax range onto
             // ABSMotorMin..ABSMotorMax and then scaled to a byte. With defaults of 1.0 scale, 0..1
-            // in and 0..1 out, an ABS reading of 0.4 gives 0.4 * 255 = 102.
-            data.ABS = Convert.ToByte(Filter.Map((info.ABS * Profile.GetValue(ProfileTurnBox.ABSScale)), Profile.GetValue(ProfileTurnBox.ABSMin), Profile.GetValue(ProfileTurnBox.ABSMax), Profile.GetValue(ProfileTurnBox.ABSMotorMin), Profile.GetValue(ProfileTurnBox.ABSMotorMax)) * 255); 
+            // in and 0..1 out, an ABS reading of 0.4 gives 0.4 * 255 = 102. Clamped to 0..1 as the
+            // fan levels below are.
+            data.ABS = Convert.ToByte(Math.Min(1, Math.Max(0.0, Filter.Map((info.ABS * Profile.GetValue(ProfileTurnBox.ABSScale)), Profile.GetValue(ProfileTurnBox.ABSMin), Profile.GetValue(ProfileTurnBox.ABSMax), Profile.GetValue(ProfileTurnBox.ABSMotorMin), Profile.GetValue(ProfileTurnBox.ABSMotorMax)))) * 255); 
 
 
             // A zero reading forces silence even when ABSMotorMin would map it above zero.

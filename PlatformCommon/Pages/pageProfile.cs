@@ -9,8 +9,9 @@ namespace PlatformCommon.Pages
     /// <summary>
     /// The platform's profiles: select, add (a copy of the selected one) and remove them, and edit
     /// the selected profile's values as ProfileManager's attributes describe them (simple mode shows
-    /// the simple and header values only). A value outside the attribute's Min..Max is refused. An
-    /// edit is applied through the profile's events and saved.
+    /// the simple and header values only). A value is shown as stored / Scale, and a typed one is
+    /// stored times Scale; a typed value outside the attribute's Min..Max is refused. An edit is
+    /// applied through the profile's events and saved.
     /// </summary>
     [System.ComponentModel.DesignTimeVisible(false)]
     public partial class pageProfile : UserControl
@@ -81,7 +82,13 @@ namespace PlatformCommon.Pages
         {
             ProfileItem selected = profile.Selected;
             foreach (TextBox text in panelValues.Controls.OfType<FlowLayoutPanel>().SelectMany(r => r.Controls.OfType<TextBox>()))
-                text.Text = selected.GetValue(text.Name).ToString(CultureInfo.CurrentCulture);
+                text.Text = Shown((ProfileAttribute)text.Tag, selected.GetValue(text.Name)).ToString(CultureInfo.CurrentCulture);
+        }
+
+        /// <summary>The stored value in the shown units (rounded, so that 0.07 shows as 7).</summary>
+        static double Shown(ProfileAttribute attribute, double stored)
+        {
+            return Math.Round(stored / attribute.Scale, 9);
         }
 
         /// <summary>
@@ -91,7 +98,7 @@ namespace PlatformCommon.Pages
         void CommitValue(TextBox text)
         {
             ProfileAttribute attribute = (ProfileAttribute)text.Tag;
-            double current = profile.Selected.GetValue(attribute.Key);
+            double current = Shown(attribute, profile.Selected.GetValue(attribute.Key));
             if (!Double.TryParse(text.Text, NumberStyles.Float, CultureInfo.CurrentCulture, out double value) || value < attribute.Min || value > attribute.Max)
             {
                 labelMessage.Text = attribute.Name + ": \"" + text.Text + "\" refused, the value must be from " + attribute.Min + " to " + attribute.Max + ".";
@@ -101,7 +108,7 @@ namespace PlatformCommon.Pages
             if (value == current)
                 return;
             labelMessage.Text = "";
-            profile.SetValue(attribute.Key, value);
+            profile.SetValue(attribute.Key, value * attribute.Scale);
             profile.Update(profile.Selected);
             ShowValues();
         }
