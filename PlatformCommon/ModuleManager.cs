@@ -13,7 +13,8 @@ namespace PlatformCommon
 
     /// <summary>
     /// Finds every game module in the program, keeps the selected one initialised and polled on
-    /// its own thread, and selects by itself a module whose game process runs.
+    /// its own thread, and selects by itself a module whose game process runs once it finds that
+    /// game; a module picked by hand or by a platform then stays while the same game runs.
     /// </summary>
     public static class ModuleManager
     {
@@ -23,6 +24,8 @@ namespace PlatformCommon
         static IntPtr windowHandle;
         static string lastVariant;
         static IModule initialized;
+        /// <summary>The module that the last detection round found (null: no game).</summary>
+        static IModule detected;
 
         public static event ModuleEventHandler ModuleChanged;
         public static event ModuleEventHandler ModuleVariantChanged;
@@ -78,6 +81,7 @@ namespace PlatformCommon
             running = false;
             pollThread?.Join(2000);
             pollThread = null;
+            detected = null;
             lock (sync)
                 CloseInitialized();
         }
@@ -153,8 +157,12 @@ namespace PlatformCommon
                         if (!IsRunning(Telemetry))
                         {
                             IModule found = Detect();
-                            if (found != null)
-                                Select(found.Key);
+                            if (found != detected)
+                            {
+                                detected = found;
+                                if (found != null)
+                                    Select(found.Key);
+                            }
                         }
                     }
                     IModule module;
