@@ -543,6 +543,8 @@ namespace JalteTor {
             }
             else
             {
+                // The pointers were the player's that has gone; the next one's are searched anew.
+                pointerFound = false;
                 if (watchProcess.Elapsed.TotalSeconds > 5)
                 {
                     // Look for it 

@@ -295,7 +295,7 @@ namespace Supermodel
             newInfo.VelocityX = velocity.X;
             newInfo.VelocityY = velocity.Y;
             newInfo.VelocityZ = velocity.Z;
-            PlatformCommon.ProcessMemory.ProcessMath.Vector3f spin = PlatformCommon.ProcessMemory.ProcessMemory.Get<PlatformCommon.ProcessMemory.ProcessMath.Vector3f>(this.resultData + 5247320);
+            PlatformCommon.ProcessMemory.ProcessMath.Vector3f spin = PlatformCommon.ProcessMemory.ProcessMemory.Get<PlatformCommon.ProcessMemory.ProcessMath.Vector3f>(this.resultData + 5247316);
             double spinScale = halfPI;
             newInfo.SpinX = spin.X * spinScale;
             newInfo.SpinY = spin.Z * spinScale;
@@ -362,6 +362,8 @@ namespace Supermodel
             newInfo.Lateral = TelemetryUtilities.MS2ToGee(latAccel) + crashRumble;
             newInfo.Longitudinal = TelemetryUtilities.MS2ToGee(longAccel) + crashRumble;
             newInfo.Vertical = TelemetryUtilities.MS2ToGee(vertAccel);
+            // RPM reads the same address as the vertical acceleration, times 10.
+            newInfo.RPM = PlatformCommon.ProcessMemory.ProcessMemory.GetFloat(this.resultData + 5247688, false) * 10f;
             newInfo.Gear = PlatformCommon.ProcessMemory.ProcessMemory.GetInt(this.resultData + 5247444) + 1;
             // 1/255 turns a 0 to 255 pedal value into 0 to 1; the steering factor is 1/32767,
             // giving -1 to 1.

@@ -10,7 +10,8 @@ namespace PlatformCommon.ProcessMemory
     /// <summary>
     /// Reads (and patches) the memory of the attached game process: attach by process name or
     /// window, find byte signatures, walk pointer chains and read values and structs.
-    /// A failed read throws; a signature or region not found gives 0 or -1.
+    /// A failed read gives zero, as the modules expect (they check for it); a failed write throws;
+    /// a signature or region not found gives 0 or -1.
     /// </summary>
     public static class ProcessMemory
     {
@@ -242,11 +243,12 @@ namespace PlatformCommon.ProcessMemory
 
         #region Reading and writing
 
+        /// <summary>The bytes at this address; zeros where they cannot be read.</summary>
         static byte[] Read(long address, int size)
         {
             byte[] buffer = new byte[size];
             if (!IsRunning || !ReadProcessMemory(handle, new IntPtr(address), buffer, new IntPtr(size), out IntPtr read))
-                throw new InvalidOperationException("Cannot read " + size + " bytes at 0x" + address.ToString("X"));
+                Array.Clear(buffer, 0, size);
             return buffer;
         }
 

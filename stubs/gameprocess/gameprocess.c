@@ -13,7 +13,8 @@
  *   sample MS                          the lines after it form a sample written MS ms after the
  *                                      previous one
  *   window CLASS [TITLE]               an X11 window of this class (WM_CLASS) and title on $DISPLAY,
- *                                      owned by this process (_NET_WM_PID), as a game's window
+ *                                      owned by this process (_NET_WM_PID), as a game's window; a
+ *                                      CLASS in double quotes may hold spaces ("Core Window Class")
  */
 #define _GNU_SOURCE
 #include <stdio.h>
@@ -108,7 +109,8 @@ static void run(const char *text)
     if (!strcmp(cmd, "window"))
     {
         char className[256] = "", title[256] = "";
-        sscanf(line, "window %255s %255[^\r\n]", className, title);
+        if (sscanf(line, "window \"%255[^\"]\" %255[^\r\n]", className, title) < 1)
+            sscanf(line, "window %255s %255[^\r\n]", className, title);
         window(className, title);
         return;
     }
