@@ -120,10 +120,11 @@ namespace PlatformCommon
         }
 
         /// <summary>
-        /// Clears the requests that chain one state to the next.
+        /// Clears the requests that chain one state to the next, and Force Park's one-shot request.
         /// </summary>
         public void ResetAutoStates()
         {
+            Parameters.CalibrateForcePark = false;
             Parameters.ActiveAfterCenter = false;
             Parameters.ActiveAfterReady = false;
             Parameters.ReadyAfterCenter = false;

@@ -30,6 +30,8 @@ namespace ICSC
         /// <summary>Mechanical travel in counts: the stops sit at physical 0 and Travel.</summary>
         public double Travel = 200000;
         double position, velocity, command;
+        /// <summary>The load's running value, unrounded; DriveIIt holds it rounded.</summary>
+        double iit;
         /// <summary>The drive rests a little above its lower stop at power-up; homing finds the stop.</summary>
         double physicalOffset = 5000;
         bool switchDisabled = true, homing, homingAttained;
@@ -56,7 +58,7 @@ namespace ICSC
             objects[HomingAcceleration] = 100000;
             objects[PositionTarget] = (long)position;
             command = position;
-            velocity = 0;
+            velocity = iit = 0;
             switchDisabled = true;
             homing = homingAttained = false;
             lastControl = 0;
@@ -203,7 +205,7 @@ namespace ICSC
 
             // The drive's load: IIt follows the speed (a holding share while enabled), the temperature follows IIt.
             double load = Enabled ? 200 + Math.Min(Math.Abs(velocity) / 100.0, 1800) : 0;
-            double iit = Get(DriveIIt) + (load - Get(DriveIIt)) * Math.Min(1, dt / 20);
+            iit += (load - iit) * Math.Min(1, dt / 20);
             objects[DriveIIt] = (long)Math.Round(iit);
             objects[DriveTemp] = 30 + (long)(iit / 100);
         }
