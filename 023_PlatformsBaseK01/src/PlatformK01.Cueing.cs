@@ -4,7 +4,6 @@ using System.Linq;
 using PlatformCommon;
 using PlatformCommon.Interface;
 using PlatformCommon.Profile;
-using P = PlatformCommon.Profile.ProfileCommon.Profile_01;
 
 namespace Platforms.Base.K01
 {
@@ -306,62 +305,60 @@ namespace Platforms.Base.K01
         /// </summary>
         void UpdateCueingProfile()
         {
-            Func<P, double> value = key => Profile.GetValue(key);
-
-            mPitchAngleScale = value(P.CUEING_PITCH_ACCELSCALE);
-            mRollAngleScale = value(P.CUEING_ROLL_ACCELSCALE);
+            mPitchAngleScale = Profile.GetValue(ProfileCommon.Profile_01.CUEING_PITCH_ACCELSCALE);
+            mRollAngleScale = Profile.GetValue(ProfileCommon.Profile_01.CUEING_ROLL_ACCELSCALE);
             mYawAngleScale = 1.0;
-            mPitchRateScale = 0.1 * value(P.CUEING_PITCHTILT_ACCELSCALE);
-            mRollRateScale = 0.1 * value(P.CUEING_ROLLTILT_ACCELSCALE);
-            mPitchAngleRateLimiter = value(P.MaxDeltaPitch);
-            mRollAngleRateLimiter = value(P.MaxDeltaRoll);
-            mYawAngleRateLimiter = value(P.RotationActiveVelocity);
+            mPitchRateScale = 0.1 * Profile.GetValue(ProfileCommon.Profile_01.CUEING_PITCHTILT_ACCELSCALE);
+            mRollRateScale = 0.1 * Profile.GetValue(ProfileCommon.Profile_01.CUEING_ROLLTILT_ACCELSCALE);
+            mPitchAngleRateLimiter = Profile.GetValue(ProfileCommon.Profile_01.MaxDeltaPitch);
+            mRollAngleRateLimiter = Profile.GetValue(ProfileCommon.Profile_01.MaxDeltaRoll);
+            mYawAngleRateLimiter = Profile.GetValue(ProfileCommon.Profile_01.RotationActiveVelocity);
 
-            mLinearSpeed = value(P.MotionActiveVelocity);
-            mLinearAccel = value(P.MotionActiveAcceleration);
-            mRotationSpeed = value(P.RotationActiveVelocity);
-            mRotationAccel = value(P.RotationActiveAcceleration);
+            mLinearSpeed = Profile.GetValue(ProfileCommon.Profile_01.MotionActiveVelocity);
+            mLinearAccel = Profile.GetValue(ProfileCommon.Profile_01.MotionActiveAcceleration);
+            mRotationSpeed = Profile.GetValue(ProfileCommon.Profile_01.RotationActiveVelocity);
+            mRotationAccel = Profile.GetValue(ProfileCommon.Profile_01.RotationActiveAcceleration);
             mFadeAccelVelocity = 1.0;
             mFadeSuspensionVelocity = 2.0;
 
             // Surge and sway tilt: the scale is the share of the full tilt an acceleration asks
             // for (0.5 g is 30 degrees of full tilt).
             mPitchLongitudinalEQEnabled = true;
-            mPitchLongitudinalScale = value(P.CUEING_X_ACCELSCALE) * value(P.ScalePitch);
+            mPitchLongitudinalScale = Profile.GetValue(ProfileCommon.Profile_01.CUEING_X_ACCELSCALE) * Profile.GetValue(ProfileCommon.Profile_01.ScalePitch);
             mPitchLongitudinalLinear = 1.0;
             mPitchLongitudinalLinearCutoff = 0.8;
             mPitchLongitudinalBias = 0;
             mPitchLongitudinalDecelBoost = 0.25;
-            mPitchLongitudinalAccelRateLimiter = value(P.PitchDefaultVelocity);
-            mPitchLongitudinalDecelRateLimiter = value(P.PitchDefaultVelocity) * 2;
+            mPitchLongitudinalAccelRateLimiter = Profile.GetValue(ProfileCommon.Profile_01.PitchDefaultVelocity);
+            mPitchLongitudinalDecelRateLimiter = Profile.GetValue(ProfileCommon.Profile_01.PitchDefaultVelocity) * 2;
             mRollLateralEQEnabled = true;
-            mRollLateralScale = value(P.CUEING_Y_ACCELSCALE) * value(P.ScaleRoll);
+            mRollLateralScale = Profile.GetValue(ProfileCommon.Profile_01.CUEING_Y_ACCELSCALE) * Profile.GetValue(ProfileCommon.Profile_01.ScaleRoll);
             mRollLateralLinear = 1.0;
             mRollLateralLinearCutoff = 0.8;
-            mRollLateralRateLimiter = value(P.RollDefaultVelocity);
+            mRollLateralRateLimiter = Profile.GetValue(ProfileCommon.Profile_01.RollDefaultVelocity);
 
             // Heave: inches per g, per inch of the car's vertical travel and per inch/s of its rate.
             mHeaveVerticalEQEnabled = true;
-            mHeaveVerticalScale = value(P.CUEING_Z_ACCELSCALE) * value(P.HeaveLimit);
+            mHeaveVerticalScale = Profile.GetValue(ProfileCommon.Profile_01.CUEING_Z_ACCELSCALE) * Profile.GetValue(ProfileCommon.Profile_01.HeaveLimit);
             mHeaveVerticalLinear = 1.0;
             mHeaveVerticalLinearCutoff = 1.0;
             mHeaveVerticalBias = 0;
             mHeaveVerticalFallBoost = 0.25;
-            mHeaveVerticalRateLimiter = value(P.VertDefaultVelocity);
-            mHeaveVerticalPositionScale = value(P.CUEING_HEAVE_ACCELSCALE) * value(P.ScaleHeave);
-            mHeaveVerticalPositionRateLimiter = value(P.VertDefaultVelocity);
-            mHeaveVerticalRateScale = 0.05 * value(P.CUEING_Z_ACCELSCALE);
-            mHeaveVerticalRateWashout = value(P.HeaveFilter);
+            mHeaveVerticalRateLimiter = Profile.GetValue(ProfileCommon.Profile_01.VertDefaultVelocity);
+            mHeaveVerticalPositionScale = Profile.GetValue(ProfileCommon.Profile_01.CUEING_HEAVE_ACCELSCALE) * Profile.GetValue(ProfileCommon.Profile_01.ScaleHeave);
+            mHeaveVerticalPositionRateLimiter = Profile.GetValue(ProfileCommon.Profile_01.VertDefaultVelocity);
+            mHeaveVerticalRateScale = 0.05 * Profile.GetValue(ProfileCommon.Profile_01.CUEING_Z_ACCELSCALE);
+            mHeaveVerticalRateWashout = Profile.GetValue(ProfileCommon.Profile_01.HeaveFilter);
 
             // Suspension: degrees per metre of deflection difference, inches per inch of travel.
             mSuspensionAngleEnabled = true;
             mSuspensionHeaveEnabled = true;
-            mSuspensionPitchAngleScale = 20 * value(P.CUEING_BUMP_ACCELSCALE);
-            mSuspensionRollAngleScale = 20 * value(P.CUEING_BUMP_ACCELSCALE);
-            mSuspensionVerticalScale = 0.5 * value(P.CUEING_BUMP_ACCELSCALE);
+            mSuspensionPitchAngleScale = 20 * Profile.GetValue(ProfileCommon.Profile_01.CUEING_BUMP_ACCELSCALE);
+            mSuspensionRollAngleScale = 20 * Profile.GetValue(ProfileCommon.Profile_01.CUEING_BUMP_ACCELSCALE);
+            mSuspensionVerticalScale = 0.5 * Profile.GetValue(ProfileCommon.Profile_01.CUEING_BUMP_ACCELSCALE);
 
             // Effects, scaled by the vibration scale: inches of heave, degrees of pitch and roll.
-            double vibration = value(P.CUEING_VIBRATION_ACCELSCALE);
+            double vibration = Profile.GetValue(ProfileCommon.Profile_01.CUEING_VIBRATION_ACCELSCALE);
             mEngineInMin = 800;
             mEngineInMax = 8000;
             mEngineOutMin = 10;

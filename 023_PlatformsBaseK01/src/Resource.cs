@@ -1,9 +1,7 @@
-using System;
 using System.Drawing;
-using System.Globalization;
 using System.IO;
-using System.Reflection;
 using System.Resources;
+using PlatformCommon;
 
 namespace Platforms.Base.K01
 {
@@ -51,29 +49,6 @@ namespace Platforms.Base.K01
                 writer.Write((byte)0x80);
             stream.Position = 0;
             return stream;
-        }
-
-        /// <summary>
-        /// Answers GetObject(name) with the static property of that name.
-        /// </summary>
-        class PropertyResourceManager : ResourceManager
-        {
-            readonly Type type;
-
-            public PropertyResourceManager(Type type)
-            {
-                this.type = type;
-            }
-
-            public override object GetObject(string name, CultureInfo culture)
-            {
-                return type.GetProperty(name, BindingFlags.Public | BindingFlags.Static)?.GetValue(null);
-            }
-
-            public override object GetObject(string name)
-            {
-                return GetObject(name, null);
-            }
         }
     }
 }

@@ -1,21 +1,15 @@
 using System.Drawing;
+using System.Resources;
+using PlatformCommon;
 
 namespace Platforms.Base.TurnBox
 {
     /// <summary>
-    /// The TurnBox images, blank placeholders; ResourceManager finds them by name.
+    /// The TurnBox images, blank placeholders; ResourceManager gives them by name.
     /// </summary>
     internal static class Resource
     {
-        public class Lookup
-        {
-            public object GetObject(string name)
-            {
-                return typeof(Resource).GetProperty(name)?.GetValue(null);
-            }
-        }
-
-        public static Lookup ResourceManager { get; } = new Lookup();
+        public static ResourceManager ResourceManager { get; } = new PropertyResourceManager(typeof(Resource));
 
         static Bitmap Blank()
         {
