@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using PlatformCommon;
 using Xunit;
-using static ForceControl.Tests.VariantTests;
+using static ForceControl.Tests.TestSetup;
 
 namespace ForceControl.Tests
 {
@@ -17,7 +17,7 @@ namespace ForceControl.Tests
         {
             Program.LoadSettings();
             Program.Settings.GenerateDefaultSettings();
-            return VariantTests.Start<Platforms.Variant.BraviLia.Platform>(name);
+            return TestSetup.Start<Platforms.Variant.BraviLia.Platform>(name);
         }
 
         [Fact]

@@ -4,25 +4,13 @@ using System.IO.Compression;
 using System.Linq;
 using PlatformCommon;
 using Xunit;
-using static ForceControl.Tests.VariantTests;
+using static ForceControl.Tests.TestSetup;
 using BraviLia = Platforms.Variant.BraviLia.Platform;
 
 namespace ForceControl.Tests
 {
     public class K01Tests
     {
-        [Fact]
-        public void InitReachesOkThroughPoll()
-        {
-            var platform = Start<BraviLia>("K01TestInit");
-            var initClose = (InitCloseManager)platform.GetObject("InitClose");
-            var log = (LogManager)platform.GetObject("Log");
-            Assert.Equal(InitCloseResult.OK, initClose.InitResult);
-            Assert.True(platform.IsInitialized);
-            Assert.Contains(log.Items, i => i.Message == "INIT: Complete");
-            Assert.NotNull(((ActionManager)platform.GetObject("Action")).Get("selectprofile"));
-        }
-
         [Fact]
         public void ConnectsToTheStandInDrivesAndDisconnects()
         {

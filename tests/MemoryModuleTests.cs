@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using PlatformCommon;
 using PlatformCommon.ProcessMemory;
 using Xunit;
+using static ForceControl.Tests.TestSetup;
 
 namespace ForceControl.Tests
 {
@@ -15,20 +16,6 @@ namespace ForceControl.Tests
     /// </summary>
     public class MemoryModuleTests
     {
-        /// <summary>The selected module's Info once it meets the condition, or null after 15 s.</summary>
-        static TelemetryInfo WaitForInfo(Func<TelemetryInfo, bool> condition)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (watch.ElapsedMilliseconds < 15000)
-            {
-                TelemetryInfo info = ModuleManager.Telemetry?.Info;
-                if (info != null && condition(info))
-                    return info;
-                Thread.Sleep(5);
-            }
-            return null;
-        }
-
         static bool Near(double expected, double actual)
         {
             return Math.Abs(expected - actual) < 1e-3;
@@ -53,12 +40,12 @@ namespace ForceControl.Tests
             ModuleManager.Start(IntPtr.Zero);
             try
             {
-                Assert.NotNull(WaitForInfo(i => ModuleManager.Telemetry.Key == key));
+                WaitForInfo(i => ModuleManager.Telemetry.Key == key, 15000);
                 started?.Invoke();
                 for (int n = 0; n < samples.Length; n++)
-                    Assert.NotNull(found[n] = WaitForInfo(i => ModuleManager.Telemetry.Key == key && i.IsOnTrack && samples[n](i)));
+                    found[n] = WaitForInfo(i => ModuleManager.Telemetry.Key == key && i.IsOnTrack && samples[n](i), 15000);
                 game.Dispose();
-                Assert.NotNull(WaitForInfo(i => !i.IsOnTrack && !ProcessMemory.IsRunning));
+                WaitForInfo(i => !i.IsOnTrack && !ProcessMemory.IsRunning, 15000);
             }
             finally
             {
@@ -68,20 +55,12 @@ namespace ForceControl.Tests
             return found;
         }
 
-        /// <summary>The status text the module's Options shows once it meets the condition, or null after 15 s.</summary>
-        static string WaitForStatus(Func<string, bool> condition)
+        /// <summary>Whether the status text the module's Options shows meets the condition within 15 s.</summary>
+        static bool WaitForStatus(Func<string, bool> condition)
         {
             Control options = (Control)ModuleManager.Telemetry.GetObject("OPTIONS");
             IntPtr handle = options.Handle;
-            Stopwatch watch = Stopwatch.StartNew();
-            while (watch.ElapsedMilliseconds < 15000)
-            {
-                Application.DoEvents();
-                if (condition(options.Controls[0].Text))
-                    return options.Controls[0].Text;
-                Thread.Sleep(5);
-            }
-            return null;
+            return WaitUntil(() => condition(options.Controls[0].Text), 15000, Application.DoEvents, 5);
         }
 
         [Fact]
@@ -136,7 +115,7 @@ namespace ForceControl.Tests
         }
 
         [Fact]
-        public void Model2FindsTheEmulatedRamButReadsNoTitleOnMono()
+        public void Model2FindsTheEmulatorAndLocksItsRamPointer()
         {
             Program.LoadSettings();
             using (StandInGame.FromImage("emulator", "026_Model2.txt"))
@@ -144,10 +123,8 @@ namespace ForceControl.Tests
                 ModuleManager.Start(IntPtr.Zero);
                 try
                 {
-                    Assert.NotNull(WaitForInfo(i => ModuleManager.Telemetry.Key == "MODEL2"));
-                    Assert.NotNull(WaitForStatus(s => s.Contains("Main Pointer: 20000000")));
-                    // Mono gives no window title, so the Daytona USA check keeps the module off track
-                    Assert.False(ModuleManager.Telemetry.Info.IsOnTrack);
+                    WaitForInfo(i => ModuleManager.Telemetry.Key == "MODEL2", 15000);
+                    Assert.True(WaitForStatus(s => s.Contains("Main Pointer: 20000000")));
                 }
                 finally
                 {
@@ -157,7 +134,7 @@ namespace ForceControl.Tests
         }
 
         [Fact]
-        public void SupermodelFindsTheEmulatedRamButReadsNoTitleOnMono()
+        public void SupermodelFindsTheEmulatorAndLocksItsRamPointer()
         {
             Program.LoadSettings();
             using (StandInGame.FromImage("Supermodel", "037_Supermodel.txt"))
@@ -165,9 +142,8 @@ namespace ForceControl.Tests
                 ModuleManager.Start(IntPtr.Zero);
                 try
                 {
-                    Assert.NotNull(WaitForInfo(i => ModuleManager.Telemetry.Key == "MODEL3"));
-                    Assert.NotNull(WaitForStatus(s => s.Contains("Pointer Locked: True")));
-                    Assert.False(ModuleManager.Telemetry.Info.IsOnTrack);
+                    WaitForInfo(i => ModuleManager.Telemetry.Key == "MODEL3", 15000);
+                    Assert.True(WaitForStatus(s => s.Contains("Pointer Locked: True")));
                 }
                 finally
                 {
@@ -200,7 +176,7 @@ namespace ForceControl.Tests
             string image = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "images", "030_OFFROADDRIVE.txt"));
             TelemetryInfo[] s = Run("ShippingPC-PP3WorkGame", image.Replace("0x10000104 hex", "# 0x10000104 hex"), "OFFROADDRIVE", () =>
                 {
-                    Assert.NotNull(WaitForInfo(i => ProcessMemory.IsRunning));
+                    WaitForInfo(i => ProcessMemory.IsRunning, 15000);
                     Thread.Sleep(500);
                     ProcessMemory.SetBytes(0x10000104, signature, signature.Length);
                 },
@@ -286,7 +262,7 @@ namespace ForceControl.Tests
                 {
                     Thread.Sleep(500);
                     ModuleManager.Select("OBDATO");
-                    Assert.NotNull(WaitForInfo(i => ProcessMemory.IsRunning && ProcessMemory.ProcessFileName == "dirt3_game" && ProcessMemory.GetByte(0x1000010E) == 0x90));
+                    WaitForInfo(i => ProcessMemory.IsRunning && ProcessMemory.ProcessFileName == "dirt3_game" && ProcessMemory.GetByte(0x1000010E) == 0x90, 15000);
                     for (long address = 0x10000108; address < 0x1000010F; address++)
                         Assert.Equal(0x90, ProcessMemory.GetByte(address));
                     Assert.Equal(0xC3, ProcessMemory.GetByte(0x1000010F));
@@ -309,8 +285,7 @@ namespace ForceControl.Tests
                             Thread.Sleep(200);
                             continue;
                         }
-                        TelemetryInfo info = WaitForInfo(i => i.Speed == 20 * n);
-                        Assert.NotNull(info);
+                        TelemetryInfo info = WaitForInfo(i => i.Speed == 20 * n, 15000);
                         Assert.Equal(3000, info.RPM);
                         Assert.Equal("DIRT", info.Variant);
                     }

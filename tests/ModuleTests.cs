@@ -4,6 +4,7 @@ using System.Threading;
 using PlatformCommon;
 using PlatformCommon.Interface;
 using Xunit;
+using static ForceControl.Tests.TestSetup;
 
 namespace ForceControl.Tests
 {
@@ -30,14 +31,6 @@ namespace ForceControl.Tests
 
     public class ModuleTests
     {
-        static bool WaitFor(Func<bool> condition)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!condition() && watch.ElapsedMilliseconds < 8000)
-                Thread.Sleep(20);
-            return condition();
-        }
-
         [Fact]
         public void AttractSelectedThroughModuleManagerMovesItsInfo()
         {
@@ -47,9 +40,9 @@ namespace ForceControl.Tests
             {
                 ModuleManager.Select("ATTRACT");
                 Assert.True(ModuleManager.IsAttract);
-                Assert.True(WaitFor(() => ModuleManager.Telemetry.IsInitialized && ModuleManager.Telemetry.Info.IsOnTrack));
+                Assert.True(WaitUntil(() => ModuleManager.Telemetry.IsInitialized && ModuleManager.Telemetry.Info.IsOnTrack));
                 double pitch = ModuleManager.Telemetry.Info.Pitch, roll = ModuleManager.Telemetry.Info.Roll;
-                Assert.True(WaitFor(() => ModuleManager.Telemetry.Info.Pitch != pitch && ModuleManager.Telemetry.Info.Roll != roll));
+                Assert.True(WaitUntil(() => ModuleManager.Telemetry.Info.Pitch != pitch && ModuleManager.Telemetry.Info.Roll != roll));
             }
             finally
             {
@@ -58,25 +51,29 @@ namespace ForceControl.Tests
         }
 
         [Fact]
-        public void ModuleOfARunningProcessIsSelectedAndClosedWhenAnotherIs()
+        public void ModuleOfARunningProcessIsSelectedAndAChoiceByHandHoldsWhileItRuns()
         {
             Program.LoadSettings();
             ProcessTestModule.Names = new[] { Process.GetCurrentProcess().ProcessName };
+            int detectRate = ModuleManager.DetectRateMs;
+            ModuleManager.DetectRateMs = 50;
             ModuleManager.Start(IntPtr.Zero);
             try
             {
-                Assert.True(WaitFor(() => ModuleManager.Telemetry?.Key == "PROCESSTEST"));
+                Assert.True(WaitUntil(() => ModuleManager.Telemetry?.Key == "PROCESSTEST"));
                 var module = (ProcessTestModule)ModuleManager.Telemetry;
-                Assert.True(WaitFor(() => module.InitCount == 1 && module.PollCount > 1));
-                ProcessTestModule.Names = null;
+                Assert.True(WaitUntil(() => module.InitCount == 1 && module.PollCount > 1));
                 ModuleManager.Select("ATTRACT");
                 Assert.Equal(1, module.CloseCount);
+                // Several detection rounds later the game still runs, and the choice holds.
+                Thread.Sleep(500);
                 Assert.True(ModuleManager.IsAttract);
             }
             finally
             {
                 ProcessTestModule.Names = null;
                 ModuleManager.Stop();
+                ModuleManager.DetectRateMs = detectRate;
             }
         }
 
@@ -90,7 +87,7 @@ namespace ForceControl.Tests
                 ModuleManager.Start(IntPtr.Zero);
                 try
                 {
-                    Assert.True(WaitFor(() => ModuleManager.Telemetry?.Key == "ETS2"));
+                    Assert.True(WaitUntil(() => ModuleManager.Telemetry?.Key == "ETS2"));
                 }
                 finally
                 {

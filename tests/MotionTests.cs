@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using PlatformCommon;
 using Xunit;
+using static ForceControl.Tests.TestSetup;
 
 namespace ForceControl.Tests
 {
@@ -21,38 +22,20 @@ namespace ForceControl.Tests
         /// <summary>Starts the platform with the drives of the server, connects and calibrates.</summary>
         void StartCalibrated(string name, int port)
         {
-            SettingsManager settings = new SettingsManager();
-            settings.GenerateAttributes(typeof(Platforms.Base.K01.SettingsK01));
-            settings.GenerateDefaultSettings();
-            settings.SetValue(Platforms.Base.K01.SettingsK01.AutoConnect, false, false);
-            settings.SetValue(Platforms.Base.K01.SettingsK01.GeometryOutputEnabled, false, false);
-            settings.SetValue(Platforms.Base.K01.SettingsK01.TimeoutRampMode, 0f, false);
-            settings.SaveToFile(Path.Combine("Platforms", name), "Settings");
-            platform = new Platforms.Variant.BraviLia.Platform { Name = name };
-            var initClose = (InitCloseManager)platform.GetObject("InitClose");
-            initClose.Init();
-            Assert.True(PollUntil(() => initClose.IsInitComplete, 5000));
+            platform = Start<Platforms.Variant.BraviLia.Platform>(name, settings =>
+            {
+                settings.SetValue(Platforms.Base.K01.SettingsK01.GeometryOutputEnabled, false, false);
+                settings.SetValue(Platforms.Base.K01.SettingsK01.TimeoutRampMode, 0f, false);
+            });
             ((BellarexManager)platform.GetObject("Bellarex")).Port = port;
             state = (StateManager)platform.GetObject("State");
             actions = (ActionManager)platform.GetObject("Action");
 
             actions.ExecuteAction("connect", "");
-            Assert.True(PollUntil(() => platform.IsConnected && state.MainSequence.IsComplete, 10000));
+            Assert.True(PollUntil(platform, () => platform.IsConnected && state.MainSequence.IsComplete, 10000));
             actions.ExecuteAction("calibrate", "");
-            Assert.True(PollUntil(() => state.IsState(StateType.Disable) && state.MainSequence.IsComplete, 15000));
+            Assert.True(PollUntil(platform, () => state.IsState(StateType.Disable) && state.MainSequence.IsComplete, 15000));
             Assert.True(((BellarexServoManager)platform.GetObject("Servo")).IsAllLinearReferenceFound());
-        }
-
-        bool PollUntil(Func<bool> done, int timeoutMs, Action each = null)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < timeoutMs)
-            {
-                platform.Poll();
-                each?.Invoke();
-                Thread.Sleep(1);
-            }
-            return done();
         }
 
         /// <summary>A game whose telemetry the test sets: selected through ModuleManager as the host selects a module.</summary>
@@ -76,7 +59,7 @@ namespace ForceControl.Tests
         void Stop()
         {
             actions.ExecuteAction("disconnect", "");
-            PollUntil(() => state.CurrentState == StateType.CLOSED, 10000);
+            PollUntil(platform, () => state.CurrentState == StateType.CLOSED, 10000);
         }
 
         [Fact]
@@ -92,7 +75,7 @@ namespace ForceControl.Tests
                     state.StateChanged += e => visited.Add(e.CurrentState);
 
                     actions.ExecuteAction("motionon", "");
-                    Assert.True(PollUntil(() => state.IsState(StateType.Active) && state.StateSequence.IsComplete, 20000));
+                    Assert.True(PollUntil(platform, () => state.IsState(StateType.Active) && state.StateSequence.IsComplete, 20000));
                     Assert.Equal(new[] { StateType.Center, StateType.Ready, StateType.Active }, visited.ToArray());
                     var cueing = (CueingManager)platform.GetObject("Cueing");
                     Assert.True(cueing.IsRunning);
@@ -100,7 +83,7 @@ namespace ForceControl.Tests
 
                     // Parked, the park timeout (0 minutes by default) disables the drives.
                     actions.ExecuteAction("motionoff", "");
-                    Assert.True(PollUntil(() => state.IsState(StateType.Disable) && state.MainSequence.IsComplete, 20000));
+                    Assert.True(PollUntil(platform, () => state.IsState(StateType.Disable) && state.MainSequence.IsComplete, 20000));
                     Assert.Equal(new[] { StateType.Park, StateType.Disable }, visited.Skip(3).ToArray());
                     Assert.False(cueing.IsRunning);
                 }
@@ -129,10 +112,10 @@ namespace ForceControl.Tests
                     ModuleManager.Select(game.Key);
                     StartCalibrated("MotionTestCueing", 47622);
                     actions.ExecuteAction("motionon", "");
-                    Assert.True(PollUntil(() => state.IsState(StateType.Active) && state.StateSequence.IsComplete, 20000));
+                    Assert.True(PollUntil(platform, () => state.IsState(StateType.Active) && state.StateSequence.IsComplete, 20000));
                     var cueing = (CueingManager)platform.GetObject("Cueing");
                     var servo = (BellarexServoManager)platform.GetObject("Servo");
-                    PollUntil(() => false, 500);
+                    PollUntil(platform, () => false, 500);
                     Assert.InRange(cueing.Info.PitchDegrees, -0.01, 0.01);
                     long left = servo.Get("LEFT").Output.Position, rear = servo.Get("REAR").Output.Position;
 
@@ -140,7 +123,7 @@ namespace ForceControl.Tests
                     // and the front and rear struts move apart.
                     var pitches = new System.Collections.Generic.List<double>();
                     game.Info.Pitch = 0.1;
-                    PollUntil(() => false, 3000, () => pitches.Add(cueing.Info.PitchDegrees));
+                    PollUntil(platform, () => false, 3000, () => pitches.Add(cueing.Info.PitchDegrees));
                     double settled = pitches.Last();
                     Assert.InRange(settled, 1.0, 15.0);
                     Assert.True(pitches.Zip(pitches.Skip(1), (a, b) => b >= a - 1e-9).All(up => up));
@@ -166,12 +149,40 @@ namespace ForceControl.Tests
                 {
                     StartCalibrated("MotionTestTimeout", 47623);
                     actions.ExecuteAction("motiontimeout", "0.03");
-                    Assert.True(PollUntil(() => state.IsState(StateType.Active) && state.StateSequence.IsComplete, 20000));
+                    Assert.True(PollUntil(platform, () => state.IsState(StateType.Active) && state.StateSequence.IsComplete, 20000));
                     var watch = Stopwatch.StartNew();
-                    Assert.True(PollUntil(() => !state.IsState(StateType.Active), 10000));
+                    Assert.True(PollUntil(platform, () => !state.IsState(StateType.Active), 10000));
                     Assert.InRange(watch.Elapsed.TotalSeconds, 1.0, 3.0);
-                    Assert.True(PollUntil(() => state.IsState(StateType.NotActive) && state.StateSequence.IsComplete, 20000));
+                    Assert.True(PollUntil(platform, () => state.IsState(StateType.NotActive) && state.StateSequence.IsComplete, 20000));
                     Assert.Equal(StateType.Park, state.LastState);
+                }
+                finally
+                {
+                    Stop();
+                }
+            }
+        }
+
+        [Fact]
+        public void ForceParkParksWithoutCalibratingAndALaterMotionOnCalibratesDrivesThatLostTheirReference()
+        {
+            using (var server = new ICSC.Server(4, 47624))
+            {
+                server.Start();
+                try
+                {
+                    StartCalibrated("MotionTestForcePark", 47624);
+                    var log = (LogManager)platform.GetObject("Log");
+                    var servo = (BellarexServoManager)platform.GetObject("Servo");
+                    actions.ExecuteAction("forcepark", "");
+                    Assert.True(PollUntil(platform, () => !state.IsState(StateType.Disable), 2000));
+                    Assert.True(PollUntil(platform, () => state.IsState(StateType.Disable) && state.MainSequence.IsComplete, 20000));
+                    Assert.DoesNotContain(log.Items, i => i.Message.Contains("Calibrating Lower Limits"));
+
+                    actions.ExecuteAction("rebootall", "");
+                    Assert.True(PollUntil(platform, () => !servo.IsAllLinearReferenceFound(), 5000));
+                    actions.ExecuteAction("motionon", "");
+                    Assert.True(PollUntil(platform, () => log.Items.Any(i => i.Message.Contains("Calibrating Lower Limits")), 5000));
                 }
                 finally
                 {

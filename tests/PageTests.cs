@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using PlatformCommon;
 using PlatformCommon.Interface;
 using Xunit;
-using static ForceControl.Tests.VariantTests;
+using static ForceControl.Tests.TestSetup;
 
 namespace ForceControl.Tests
 {
@@ -114,6 +114,12 @@ namespace ForceControl.Tests
             Assert.Contains(Find<ListView>(Page(platform, "debug"), "listPerformance").Items.Cast<ListViewItem>(), i => i.Text == "Main");
             var tree = (Control)Activator.CreateInstance(platform.TreePanel, platform);
             Assert.Contains(Find<TreeView>(tree, "treePages").Nodes[0].Nodes.Cast<TreeNode>(), n => n.Name == "profile");
+
+            // A value is shown and typed in its attribute's Scale (0.01): the stored 1.0 shows 100, a typed 50 stores 0.5.
+            TextBox motorMax = Find<TextBox>(Page(platform, "profile"), "ABSMotorMax");
+            Assert.Equal("100", motorMax.Text);
+            Type(motorMax, "50");
+            Assert.Equal(0.5, ((ProfileManager)platform.GetObject("Profile")).GetValue(Platforms.Base.TurnBox.PlatformTurnBox.ProfileTurnBox.ABSMotorMax));
         }
     }
 }

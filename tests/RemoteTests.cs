@@ -1,23 +1,14 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
-using System.Threading;
 using PlatformCommon.Remote;
 using Xunit;
+using static ForceControl.Tests.TestSetup;
 
 namespace ForceControl.Tests
 {
     public class RemoteTests
     {
-        static bool WaitFor(Func<bool> condition)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!condition() && watch.ElapsedMilliseconds < 8000)
-                Thread.Sleep(20);
-            return condition();
-        }
-
         [Fact]
         public void MessageReachesAConnectedRemoteAndGoesWhenDismissed()
         {
@@ -26,11 +17,11 @@ namespace ForceControl.Tests
             RemoteHostManager.Start(new List<RemoteHostItem> { host });
             try
             {
-                Assert.True(WaitFor(() => host.IsConnected && host.HostName == "Test Host"));
+                Assert.True(WaitUntil(() => host.IsConnected && host.HostName == "Test Host"));
                 RemoteServerManager.ShowMessage("Insert Shipping Blocks Then Restart Settle Procedure");
-                Assert.True(WaitFor(() => host.Message == "Insert Shipping Blocks Then Restart Settle Procedure"));
+                Assert.True(WaitUntil(() => host.Message == "Insert Shipping Blocks Then Restart Settle Procedure"));
                 RemoteServerManager.DismissMessage();
-                Assert.True(WaitFor(() => host.Message == null));
+                Assert.True(WaitUntil(() => host.Message == null));
             }
             finally
             {

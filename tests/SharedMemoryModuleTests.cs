@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Threading;
 using PlatformCommon;
 using Xunit;
+using static ForceControl.Tests.TestSetup;
 
 namespace ForceControl.Tests
 {
@@ -48,7 +49,7 @@ namespace ForceControl.Tests
                     graphics.Write(4, 2); // AC_LIVE
                     graphics.Write(0, 1);
                     Select("ASSETTOCORSA");
-                    TelemetryInfo info = WaitFor(i => i.PacketTime == 3 && i.IsOnTrack);
+                    TelemetryInfo info = WaitForInfo(i => i.PacketTime == 3 && i.IsOnTrack);
                     Assert.Equal(10, info.Speed, 5);
                     Assert.Equal(0.7, info.Throttle, 5);
                     Assert.Equal(3, info.Gear);
@@ -65,7 +66,7 @@ namespace ForceControl.Tests
                     byte[] car = new byte[328];
                     car[21] = 1;
                     game.Send(car, car.Length, module);
-                    WaitFor(i => i.ABS == 1);
+                    WaitForInfo(i => i.ABS == 1);
 
                     // Second sample, with the game paused.
                     physics.Write(28, 72f);
@@ -73,7 +74,7 @@ namespace ForceControl.Tests
                     physics.Write(0, 2);
                     graphics.Write(4, 3); // AC_PAUSE
                     graphics.Write(0, 2);
-                    info = WaitFor(i => i.PacketTime == 6 && !i.IsOnTrack);
+                    info = WaitForInfo(i => i.PacketTime == 6 && !i.IsOnTrack);
                     Assert.Equal(20, info.Speed, 5);
                     Assert.Equal(new[] { 1.0, -0.05, -0.25 }, new[] { Math.Round(info.Yaw, 5), Math.Round(info.Pitch, 5), Math.Round(info.Roll, 5) });
 
@@ -102,7 +103,7 @@ namespace ForceControl.Tests
         {
             // With no map the module publishes empty, off-track records.
             TelemetryInfo before = Select("HYDROSIM");
-            TelemetryInfo info = WaitFor(i => i != before);
+            TelemetryInfo info = WaitForInfo(i => i != before);
             Assert.False(info.IsOnTrack);
             Assert.Equal(0, info.RPM);
             ModuleManager.Stop();
@@ -121,7 +122,7 @@ namespace ForceControl.Tests
                     view.Write(176, 12f);
                     WriteFloats(view, 184, 0.9f, 0.3f, -0.4f); // throttle, canard, rudder
                     Select("HYDROSIM");
-                    info = WaitFor(i => i.PacketTime == 3000);
+                    info = WaitForInfo(i => i.PacketTime == 3000);
                     Assert.True(info.IsOnTrack);
                     Assert.Equal(new[] { 10.0, 10, -5 }, new[] { Math.Round(info.Pitch * 180 / Math.PI, 4), Math.Round(info.Yaw * 180 / Math.PI, 4), Math.Round(info.Roll * 180 / Math.PI, 4) });
                     Assert.Equal(new[] { 1.0, -2, -1 }, new[] { Math.Round(info.Lateral, 5), Math.Round(info.Vertical, 5), Math.Round(info.Longitudinal, 5) });
@@ -132,7 +133,7 @@ namespace ForceControl.Tests
 
                     view.Write(36, 170f);
                     view.Write(0, 101u);
-                    info = WaitFor(i => i.PacketTime == 3030);
+                    info = WaitForInfo(i => i.PacketTime == 3030);
                     Assert.Equal(-10, Math.Round(info.Yaw * 180 / Math.PI, 4));
                 }
                 finally
@@ -148,7 +149,7 @@ namespace ForceControl.Tests
         {
             // With no map the module publishes empty, off-track records.
             TelemetryInfo before = Select("MSFS");
-            TelemetryInfo info = WaitFor(i => i != before);
+            TelemetryInfo info = WaitForInfo(i => i != before);
             Assert.False(info.IsOnTrack);
             Assert.Equal(0, info.PositionZ);
             ModuleManager.Stop();
@@ -162,7 +163,7 @@ namespace ForceControl.Tests
                     double[] sample = { 0.1, 0.2, 0.5, 47.5, 8.5, 1200, G, 2 * G, -G, 60, 1, 2, 0.01, 0.02, 0.03, 12.3456 };
                     view.WriteArray(0, sample, 0, sample.Length);
                     Select("MSFS");
-                    info = WaitFor(i => i.PacketTime == 12345);
+                    info = WaitForInfo(i => i.PacketTime == 12345);
                     Assert.True(info.IsOnTrack);
                     Assert.Equal(new[] { 47.5, 8.5, 1200 }, new[] { info.PositionX, info.PositionY, info.PositionZ });
                     Assert.Equal(new[] { -0.1, -0.2, Math.PI - 0.5 }, new[] { info.Pitch, info.Roll, info.Yaw });
@@ -172,7 +173,7 @@ namespace ForceControl.Tests
 
                     view.Write(16, -1.0);
                     view.Write(120, 13.0);
-                    info = WaitFor(i => i.PacketTime == 13000);
+                    info = WaitForInfo(i => i.PacketTime == 13000);
                     Assert.Equal(Math.PI + 1, info.Yaw);
                 }
                 finally
@@ -206,7 +207,7 @@ namespace ForceControl.Tests
                     WriteFloats(view, 7040, 11f, 12f, 13f, 14f); // mTyreRPS
                     WriteFloats(view, 6920, 30f); // mLocalVelocity, the new-frame mark, last
                     Select("PCARS");
-                    TelemetryInfo info = WaitFor(i => i.RPM == 5000);
+                    TelemetryInfo info = WaitForInfo(i => i.RPM == 5000);
                     Assert.True(info.IsOnTrack);
                     Assert.Equal(new[] { 0.8, 0.1, 0.2, -0.5 }, new[] { Math.Round(info.Throttle, 5), Math.Round(info.Brake, 5), Math.Round(info.Clutch, 5), Math.Round(info.Steering, 5) });
                     Assert.Equal(new[] { 30.0, 3, 1 }, new[] { info.Speed, info.Gear, info.ABS });
@@ -220,13 +221,13 @@ namespace ForceControl.Tests
                     WriteFloats(view, 6848, 20f, 3000f);
                     view.Write(6876, -1); // reverse
                     WriteFloats(view, 6920, 20f);
-                    info = WaitFor(i => i.RPM == 3000);
+                    info = WaitForInfo(i => i.RPM == 3000);
                     Assert.Equal(new[] { 20.0, 0 }, new[] { info.Speed, info.Gear });
 
                     // An unchanged frame mark keeps the last values; the pause takes the car off track.
                     WriteFloats(view, 6848, 10f, 1000f);
                     view.Write(8, 3); // GAME_INGAME_PAUSED
-                    info = WaitFor(i => !i.IsOnTrack);
+                    info = WaitForInfo(i => !i.IsOnTrack);
                     Assert.Equal(3000, info.RPM);
                 }
                 finally
@@ -238,10 +239,12 @@ namespace ForceControl.Tests
         }
 
         [Fact]
-        public void PibosoReadsThePluginRecord()
+        public void PibosoIsFoundByItsWindowAndReadsThePluginRecord()
         {
             MemoryMappedFile map;
             using (MemoryMappedViewAccessor view = CreateMap("KRProExportData", 112, out map))
+            // The game is found by its window class, which holds spaces.
+            using (StandInGame.FromImage("mxbikes", "032_Piboso.txt"))
             {
                 try
                 {
@@ -250,8 +253,9 @@ namespace ForceControl.Tests
                     view.Write(88, 4);
                     WriteFloats(view, 92, 1f, 0f, 0f, 0.25f, 12.5f);
                     view.Write(0, (byte)1);
-                    Select("PIBOSO");
-                    TelemetryInfo info = WaitFor(i => i.PacketTime == 12500);
+                    GC.KeepAlive(typeof(Program));
+                    ModuleManager.Start(IntPtr.Zero);
+                    TelemetryInfo info = WaitForInfo(i => ModuleManager.Telemetry.Key == "PIBOSO" && i.PacketTime == 12500);
                     Assert.True(info.IsOnTrack);
                     Assert.Equal(new[] { -0.5, 0.3, 0.2 }, new[] { Math.Round(info.Lateral, 5), Math.Round(info.Longitudinal, 5), Math.Round(info.Vertical, 5) });
                     Assert.Equal(new[] { -10.0, 20, -90 }, new[] { Math.Round(info.Pitch * 180 / Math.PI, 4), Math.Round(info.Roll * 180 / Math.PI, 4), Math.Round(info.Yaw * 180 / Math.PI, 4) });
@@ -261,11 +265,11 @@ namespace ForceControl.Tests
 
                     view.Write(88, 5);
                     view.Write(108, 13f);
-                    info = WaitFor(i => i.PacketTime == 13000);
+                    info = WaitForInfo(i => i.PacketTime == 13000);
                     Assert.Equal(5, info.Gear);
 
                     view.Write(0, (byte)0); // back in the pits
-                    WaitFor(i => !i.IsOnTrack);
+                    WaitForInfo(i => !i.IsOnTrack);
                 }
                 finally
                 {
@@ -291,7 +295,7 @@ namespace ForceControl.Tests
                     view.Write(140, 7);
                     view.Write(16, 5000000L); // raw_simulation_timestamp, µs
                     Select("ETS2");
-                    TelemetryInfo info = WaitFor(i => i.PacketTime == 5000);
+                    TelemetryInfo info = WaitForInfo(i => i.PacketTime == 5000);
                     Assert.True(info.IsOnTrack);
                     Assert.Equal(new[] { 0.0, 2, 3 }, new[] { Math.Round(info.Yaw * 180 / Math.PI, 4), Math.Round(info.Pitch * 180 / Math.PI, 4), Math.Round(info.Roll * 180 / Math.PI, 4) });
                     Assert.Equal(new[] { 10.0, 20, 0.5 }, new[] { Math.Round(info.VelocityX, 5), Math.Round(info.VelocityY, 5), Math.Round(info.VelocityZ, 5) });
@@ -302,11 +306,11 @@ namespace ForceControl.Tests
                     // Heading 90 degrees turns the world velocity into the truck's frame.
                     view.Write(36, 90f);
                     view.Write(16, 6000000L);
-                    info = WaitFor(i => i.PacketTime == 6000);
+                    info = WaitForInfo(i => i.PacketTime == 6000);
                     Assert.Equal(new[] { -90.0, 20, -10 }, new[] { Math.Round(info.Yaw * 180 / Math.PI, 4), Math.Round(info.VelocityX, 4), Math.Round(info.VelocityY, 4) });
 
                     view.Write(120, 10f); // engine off: rpm under 30
-                    WaitFor(i => !i.IsOnTrack);
+                    WaitForInfo(i => !i.IsOnTrack);
                 }
                 finally
                 {
@@ -325,20 +329,6 @@ namespace ForceControl.Tests
             ModuleManager.Select(key);
             Assert.Equal(key, ModuleManager.Telemetry.Key);
             return before;
-        }
-
-        /// <summary>Waits until the selected module's published Info passes the check.</summary>
-        static TelemetryInfo WaitFor(Func<TelemetryInfo, bool> check)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            TelemetryInfo info = ModuleManager.Telemetry.Info;
-            while (!check(info) && watch.ElapsedMilliseconds < 3000)
-            {
-                Thread.Sleep(5);
-                info = ModuleManager.Telemetry.Info;
-            }
-            Assert.True(check(info), "the module's Info never showed the written sample");
-            return info;
         }
     }
 }

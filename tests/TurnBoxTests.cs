@@ -11,6 +11,7 @@ using Platforms.Base.TurnBox.Forms;
 using Joysticks;
 using Wheel;
 using Xunit;
+using static ForceControl.Tests.TestSetup;
 
 namespace ForceControl.Tests
 {
@@ -53,20 +54,8 @@ namespace ForceControl.Tests
 
             var platform = new Platforms.Variant.TurnBox.Platform { Name = "TurnBoxTest" };
             ((InitCloseManager)platform.GetObject("InitClose")).Init();
-            PollUntil(platform, () => platform.IsConnected, 5000);
+            Assert.True(PollUntil(platform, () => platform.IsConnected, 5000));
             return platform;
-        }
-
-        static void PollUntil(IPlatform platform, Func<bool> done, int timeoutMS)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!done())
-            {
-                Assert.True(watch.ElapsedMilliseconds < timeoutMS, "timed out");
-                platform.Poll();
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(1);
-            }
         }
 
         [Fact]
@@ -78,7 +67,7 @@ namespace ForceControl.Tests
 
             actions.ExecuteAction("selectprofile", "TurnBoxTest,Default - 900");
             wheel.Profile = null;
-            PollUntil(platform, () => wheel.Profile != null, 3000);
+            Assert.True(PollUntil(platform, () => wheel.Profile != null, 3000));
 
             // Degrees (short), Force, Damping, Spring, ForceLimit, Velocity, Linearity (+50),
             // LPScale, LPFilter, HPScale, HPFilter, DynDamper, ForceSpring, ForceDamper, ForceEffects.
@@ -92,14 +81,22 @@ namespace ForceControl.Tests
             var platform = Start(wheel);
 
             TurnBoxTestModule.Telemetry = new TelemetryInfo { IsOnTrack = true, ABS = 0.4, Speed = 50 };
-            PollUntil(platform, () => wheel.Config.ContainsKey(CONFIG_ABS) && wheel.Config[CONFIG_ABS][1] != 0, 1000);
+            Assert.True(PollUntil(platform, () => wheel.Config.ContainsKey(CONFIG_ABS) && wheel.Config[CONFIG_ABS][1] != 0, 1000));
             // On track, ABS 0.4 of 255, ABS frequency 8, both fans at half speed.
             Assert.Equal(new byte[] { 1, 102, 8, 128, 128 }, wheel.Config[CONFIG_ABS]);
 
             // An ABS reading that holds still for more than 2 s stops the vibration.
             var watch = Stopwatch.StartNew();
-            PollUntil(platform, () => watch.ElapsedMilliseconds > 2100, 3000);
+            Assert.True(PollUntil(platform, () => watch.ElapsedMilliseconds > 2100, 3000));
             Assert.Equal(0, wheel.Config[CONFIG_ABS][1]);
+
+            // ABS Max at half the range maps a full ABS reading past the top: the level stays 255
+            // and the poll goes on (a later reading still reaches the wheel).
+            ((ProfileManager)platform.GetObject("Profile")).SetValue(PlatformTurnBox.ProfileTurnBox.ABSMax, 0.5);
+            TurnBoxTestModule.Telemetry = new TelemetryInfo { IsOnTrack = true, ABS = 1, Speed = 50 };
+            Assert.True(PollUntil(platform, () => wheel.Config[CONFIG_ABS][1] == 255, 1000));
+            TurnBoxTestModule.Telemetry = new TelemetryInfo { IsOnTrack = true, ABS = 0.2, Speed = 50 };
+            Assert.True(PollUntil(platform, () => wheel.Config[CONFIG_ABS][1] == 102, 1000));
         }
 
         /// <summary>
@@ -126,7 +123,7 @@ namespace ForceControl.Tests
                 frm.Show();
                 frm.Controls.Find("textFileName", true)[0].Text = path;
                 ((Button)frm.Controls.Find("buttonUpdate", true)[0]).PerformClick();
-                PollUntil(platform, () => frm.IsDisposed, 10000);
+                Assert.True(PollUntil(platform, () => frm.IsDisposed, 10000));
             }
             return texts;
         }
@@ -153,7 +150,7 @@ namespace ForceControl.Tests
             Assert.Contains(texts, t => t.Contains("Firmware update successful"));
             Assert.Equal(image, wheel.Firmware);
             // The wheel restarted and is connected again.
-            PollUntil(platform, () => platform.IsConnected, 5000);
+            Assert.True(PollUntil(platform, () => platform.IsConnected, 5000));
         }
 
         [Fact]
@@ -193,24 +190,24 @@ namespace ForceControl.Tests
                     Click(frm, "ASSIGN", G27.INPUTS.BRAKE);
                     Assert.Equal("Listening...", Details(frm, G27.INPUTS.BRAKE));
                     pedals.Axes[(int)DIINPUTID.Z] = 40000;
-                    PollUntil(platform, () => Details(frm, G27.INPUTS.BRAKE).EndsWith("+Z"), 2000);
+                    Assert.True(PollUntil(platform, () => Details(frm, G27.INPUTS.BRAKE).EndsWith("+Z"), 2000));
                     Click(frm, "CLEAR", G27.INPUTS.BRAKE);
                     Assert.Equal("Empty", Details(frm, G27.INPUTS.BRAKE));
                     pedals.Axes[(int)DIINPUTID.Z] = 0;
                     Click(frm, "ASSIGN", G27.INPUTS.BRAKE);
                     pedals.Axes[(int)DIINPUTID.Z] = 40000;
-                    PollUntil(platform, () => Details(frm, G27.INPUTS.BRAKE).EndsWith("+Z"), 2000);
+                    Assert.True(PollUntil(platform, () => Details(frm, G27.INPUTS.BRAKE).EndsWith("+Z"), 2000));
                     ((Button)frm.Controls.Find("buttonOK", true)[0]).PerformClick();
                 }
 
                 // The brake goes to the wheel inverted (40000 of 65535 gives 99); the clutch is unmapped.
-                PollUntil(platform, () => wheel.Config.ContainsKey(30) && wheel.Config[30][1] == 99, 1000);
+                Assert.True(PollUntil(platform, () => wheel.Config.ContainsKey(30) && wheel.Config[30][1] == 99, 1000));
                 Assert.Equal(255, wheel.Config[30][0]);
                 Assert.Contains(JoystickHost.Virtual, d => d.VendorId == 0x046D && d.ProductId == 0xC29B);
 
                 var initClose = (InitCloseManager)platform.GetObject("InitClose");
                 initClose.Close();
-                PollUntil(platform, () => initClose.IsCloseComplete, 3000);
+                Assert.True(PollUntil(platform, () => initClose.IsCloseComplete, 3000));
                 var mapper = new JoystickMapper(new List<int> { (int)G27.INPUTS.BRAKE }, IntPtr.Zero);
                 mapper.LoadFromFile("TurnBoxTest");
                 Assert.Equal(pedals.Guid, mapper.Map.Inputs[0].Guid);

@@ -6,6 +6,7 @@ using System.Text;
 using System.Threading;
 using PlatformCommon;
 using Xunit;
+using static ForceControl.Tests.TestSetup;
 
 namespace ForceControl.Tests
 {
@@ -36,7 +37,7 @@ namespace ForceControl.Tests
                 Put(car, 132, 1024, 1024);
                 Put(car, 140, 0.5f, 0.25f, 1f);
                 Send(32002, car);
-                TelemetryInfo info = WaitFor(i => i.PacketTime == 100);
+                TelemetryInfo info = WaitForInfo(i => i.PacketTime == 100);
                 Assert.True(info.IsOnTrack);
                 Assert.Equal(new[] { 0.5, 0.1, 0.2 }, new[] { Math.Round(info.Yaw, 5), Math.Round(info.Pitch, 5), Math.Round(info.Roll, 5) });
                 Assert.Equal(new[] { 1.0, 2.0, 1.0 }, new[] { Math.Round(info.Lateral, 5), Math.Round(info.Longitudinal, 5), Math.Round(info.Vertical, 5) });
@@ -47,14 +48,14 @@ namespace ForceControl.Tests
                 byte[] shortCar = new byte[12];
                 Put(shortCar, 0, 200);
                 Send(32002, shortCar);
-                info = WaitFor(i => i.PacketTime == 200);
+                info = WaitForInfo(i => i.PacketTime == 200);
                 Assert.Equal(new[] { 0.0, 0, 0 }, new[] { info.Speed, info.RPM, info.ABS });
 
                 // A second without records clears the values and takes the car off track.
                 Send(32002, car);
-                WaitFor(i => i.PacketTime == 100);
+                WaitForInfo(i => i.PacketTime == 100);
                 Thread.Sleep(1100);
-                info = WaitFor(i => !i.IsOnTrack);
+                info = WaitForInfo(i => !i.IsOnTrack);
                 Assert.Equal(new[] { 0.0, 0, 0, 0 }, new[] { info.Speed, info.RPM, info.Yaw, (double)info.PacketTime });
             }
             finally
@@ -76,7 +77,7 @@ namespace ForceControl.Tests
                 Put(motion, 29 + 60, 1f, 2f, 3f, 4f, 5f, 6f);
                 Put(motion, 29 + 60 + 36, 0.5f, -0.25f, 1.1f, 0.3f, 0.02f, -0.01f);
                 Send(11050, motion);
-                TelemetryInfo info = WaitFor(i => i.PacketTime == 12500);
+                TelemetryInfo info = WaitForInfo(i => i.PacketTime == 12500);
                 Assert.True(info.IsOnTrack);
                 Assert.Equal(new[] { 1.0, 3, 2, 4, 6, 5 }, new[] { info.PositionX, info.PositionY, info.PositionZ, info.VelocityX, info.VelocityY, info.VelocityZ });
                 Assert.Equal(new[] { 0.5, -0.25, 1.1, 0.3, 0.02, -0.01 }, new[] { Math.Round(info.Lateral, 5), Math.Round(info.Longitudinal, 5), Math.Round(info.Vertical, 5), Math.Round(info.Yaw, 5), Math.Round(info.Pitch, 5), Math.Round(info.Roll, 5) });
@@ -90,7 +91,7 @@ namespace ForceControl.Tests
                 telemetry[29 + 60 + 15] = 3;
                 Put(telemetry, 29 + 60 + 16, (short)11000);
                 Send(11050, telemetry);
-                info = WaitFor(i => i.PacketTime == 12600 && i.RPM > 0);
+                info = WaitForInfo(i => i.PacketTime == 12600 && i.RPM > 0);
                 Assert.Equal(new[] { 50.0, 4, 11000, 0.8, -0.5, 0.1, 1 }, new[] { Math.Round(info.Speed, 5), info.Gear, info.RPM, Math.Round(info.Throttle, 5), info.Steering, Math.Round(info.Brake, 5), info.Clutch });
 
                 // Motion Ex: suspension (RL, RR, FL, FR), wheel speeds, angular velocity at 29+4*32+16.
@@ -99,7 +100,7 @@ namespace ForceControl.Tests
                 Put(motionEx, 29 + 48, 10f, 11f, 12f, 13f);
                 Put(motionEx, 29 + 128 + 16, 0.1f, 0.2f, 0.3f);
                 Send(11050, motionEx);
-                info = WaitFor(i => i.PacketTime == 12700 && i.WheelSpeedFR != 0);
+                info = WaitForInfo(i => i.PacketTime == 12700 && i.WheelSpeedFR != 0);
                 Assert.Equal(new[] { 0.32, 0, 0.82, -0.18 }, new[] { Math.Round(info.SuspensionRL, 5), Math.Round(info.SuspensionFL, 5), Math.Round(info.SuspensionFR, 5), Math.Round(info.SuspensionRR, 5) });
                 Assert.Equal(new[] { 10.0, 11, 12, 13 }, new[] { info.WheelSpeedRL, info.WheelSpeedRR, info.WheelSpeedFL, info.WheelSpeedFR });
                 Assert.Equal(new[] { 0.1, 0.3, 0.2 }, new[] { Math.Round(info.SpinX, 5), Math.Round(info.SpinY, 5), Math.Round(info.SpinZ, 5) });
@@ -113,9 +114,10 @@ namespace ForceControl.Tests
                 Put(wrc, 85, 1f, 0f, 0f, 0f, 0f, 1f, 0f, 1f, 0f);
                 Put(wrc, 193, 4000f, 0.6f, 0.2f, 0f, 0.1f);
                 Send(11050, wrc);
-                info = WaitFor(i => i.PacketTime == 20000);
+                info = WaitForInfo(i => i.PacketTime == 20000);
                 Assert.Equal(new[] { 4.0, 4000, 25, 0.6, 0.2, 0.1 }, new[] { info.Gear, info.RPM, info.Speed, Math.Round(info.Throttle, 5), Math.Round(info.Brake, 5), Math.Round(info.Steering, 5) });
                 Assert.Equal(new[] { 7.0, 9, 8 }, new[] { info.PositionX, info.PositionY, info.PositionZ });
+                Assert.Equal(new[] { 0.0, 0, 0 }, new[] { Math.Round(info.Pitch, 5), Math.Round(info.Roll, 5), Math.Round(info.Yaw, 5) });
 
                 // A packet whose game time did not advance is dropped; a later one is read.
                 Put(wrc, 41, 99f);
@@ -124,8 +126,11 @@ namespace ForceControl.Tests
                 Assert.Equal(25, ModuleManager.Telemetry.Info.Speed);
                 Put(wrc, 8, 20.5f);
                 Put(wrc, 41, 30f);
+                // The nose 0.3 rad up: forward (0, sin, cos), up (0, cos, -sin).
+                Put(wrc, 85 + 12, 0f, (float)Math.Sin(0.3), (float)Math.Cos(0.3), 0f, (float)Math.Cos(0.3), -(float)Math.Sin(0.3));
                 Send(11050, wrc);
-                Assert.Equal(30, WaitFor(i => i.PacketTime == 20500).Speed);
+                info = WaitForInfo(i => i.PacketTime == 20500);
+                Assert.Equal(new[] { 30, 0.3, 0, 0 }, new[] { info.Speed, Math.Round(info.Pitch, 5), Math.Round(info.Roll, 5), Math.Round(info.Yaw, 5) });
             }
             finally
             {
@@ -141,7 +146,7 @@ namespace ForceControl.Tests
                 Select("DCS");
                 // time, altRad, altBar, pos xyz, pitch, bank, yaw, acc xyz, vel xyz, spin xyz, altVel, tas
                 Send(8080, Encoding.ASCII.GetBytes("1.5,100,200,10,20,30,0.1,0.2,3.0,0.5,1.25,0.75,40,1,2,0.01,0.02,0.03,1,120.5"));
-                TelemetryInfo info = WaitFor(i => i.PacketTime == 1500);
+                TelemetryInfo info = WaitForInfo(i => i.PacketTime == 1500);
                 Assert.True(info.IsOnTrack);
                 Assert.Equal(new[] { 0.1, 0.2, Math.Round(Math.PI - 3.0, 5) }, new[] { info.Pitch, info.Roll, Math.Round(info.Yaw, 5) });
                 Assert.Equal(new[] { 30.0, 10, 20 }, new[] { info.PositionX, info.PositionY, info.PositionZ });
@@ -151,7 +156,7 @@ namespace ForceControl.Tests
 
                 // A second line whose airspeed does not parse keeps the last one.
                 Send(8080, Encoding.ASCII.GetBytes("2,100,200,11,20,30,0.1,0.2,3.0,0.5,1.25,0.75,40,1,2,0.01,0.02,0.03,1,n/a"));
-                info = WaitFor(i => i.PacketTime == 2000);
+                info = WaitForInfo(i => i.PacketTime == 2000);
                 Assert.Equal(new[] { 120.5, 11 }, new[] { info.Speed, info.PositionY });
             }
             finally
@@ -171,7 +176,7 @@ namespace ForceControl.Tests
                 // velocity (km/h), wheel speeds, suspension, speed, rpm, steer, pedals, gear, time.
                 float[] record = { 10, 20, 90, 0, 0, 0, 1, 2, 5, (float)G, (float)(2 * G), 0, 36, 72, 0, 0, 0, 0, 0, 0, 0, 0, 0, 108, 3000, 90, 50, 25, 0, 3, 1 };
                 Send(port, Floats(record));
-                TelemetryInfo info = WaitFor(i => i.PacketTime == 1000);
+                TelemetryInfo info = WaitForInfo(i => i.PacketTime == 1000);
                 Assert.True(info.IsOnTrack);
                 Assert.Equal(new[] { Math.Round(Math.PI / 18, 5), Math.Round(-Math.PI / 9, 5), Math.Round(Math.PI / 2, 5) }, new[] { Math.Round(info.Roll, 5), Math.Round(info.Pitch, 5), Math.Round(info.Yaw, 5) });
                 Assert.Equal(new[] { 2.0, 1, -10, -20, 30 }, new[] { Math.Round(info.Lateral, 5), Math.Round(info.Longitudinal, 5), Math.Round(info.VelocityX, 5), Math.Round(info.VelocityY, 5), Math.Round(info.Speed, 5) });
@@ -182,7 +187,7 @@ namespace ForceControl.Tests
                 Send(port, new byte[100]);
                 record[8] = 7; record[30] = 1.5f;
                 Send(port, Floats(record));
-                info = WaitFor(i => i.PacketTime == 1500);
+                info = WaitForInfo(i => i.PacketTime == 1500);
                 Assert.Equal(4, info.VelocityZ, 4);
             }
             finally
@@ -207,7 +212,7 @@ namespace ForceControl.Tests
                 Put(dash, 232, 1f, 2f, 3f, 30f);
                 dash[303] = 255; dash[304] = 51; dash[307] = 3;
                 Send(port, dash);
-                TelemetryInfo info = WaitFor(i => i.PacketTime == 1000);
+                TelemetryInfo info = WaitForInfo(i => i.PacketTime == 1000);
                 Assert.True(info.IsOnTrack);
                 Assert.Equal(new[] { -1.0, 2, -1 }, new[] { Math.Round(info.Lateral, 5), Math.Round(info.Longitudinal, 5), Math.Round(info.Vertical, 5) });
                 Assert.Equal(new[] { -0.4, -0.5, -0.6 }, new[] { Math.Round(info.Yaw, 5), Math.Round(info.Pitch, 5), Math.Round(info.Roll, 5) });
@@ -224,7 +229,7 @@ namespace ForceControl.Tests
                 Put(horizon, 244, 4f, 5f, 6f, 40f);
                 horizon[307 + 12] = 0;
                 Send(port, horizon);
-                info = WaitFor(i => i.PacketTime == 2000);
+                info = WaitForInfo(i => i.PacketTime == 2000);
                 Assert.Equal(new[] { 6000.0, 40, 4, 6, 5, 0 }, new[] { info.RPM, info.Speed, info.PositionX, info.PositionY, info.PositionZ, info.Gear });
             }
             finally
@@ -250,7 +255,7 @@ namespace ForceControl.Tests
                 for (int wheel = 0; wheel < 4; wheel++)
                     Put(outSim, 112 + wheel * 40, 0.01f * (wheel + 1), 0f, 0f, 0f, 0f, 10f * (wheel + 1));
                 Send(32002, outSim);
-                TelemetryInfo info = WaitFor(i => i.PacketTime == 500);
+                TelemetryInfo info = WaitForInfo(i => i.PacketTime == 500);
                 Assert.True(info.IsOnTrack);
                 Assert.Equal(new[] { 0.05, -0.05, 0 }, new[] { Math.Round(info.Pitch, 5), Math.Round(info.Roll, 5), info.Yaw });
                 Assert.Equal(new[] { 0.0, 1, -1 }, new[] { Math.Round(info.Lateral, 5), Math.Round(info.Longitudinal, 5), Math.Round(info.Vertical, 5) });
@@ -265,7 +270,7 @@ namespace ForceControl.Tests
                 Put(outGauge, 40, 1024, 1024);
                 Put(outGauge, 48, 0.75f, 0.5f, 0f);
                 Send(32003, outGauge);
-                info = WaitFor(i => i.RPM == 4500);
+                info = WaitForInfo(i => i.RPM == 4500);
                 Assert.Equal(new[] { 25.0, 4, 0.75, 0.5, 1 }, new[] { info.Speed, info.Gear, info.Throttle, info.Brake, info.ABS });
 
                 // A motion datagram too short to hold its tag marks the module uninitialised; its
@@ -279,7 +284,7 @@ namespace ForceControl.Tests
                 Send(32002, legacy);
                 Put(outGauge, 16, 5000f);
                 Send(32003, outGauge);
-                info = WaitFor(i => i.PacketTime == 900 && i.RPM == 5000);
+                info = WaitForInfo(i => i.PacketTime == 900 && i.RPM == 5000);
                 Assert.Equal(new[] { 0.1, 0.2, 5 }, new[] { Math.Round(info.Pitch, 5), Math.Round(info.Roll, 5), info.PositionY });
             }
             finally
@@ -336,21 +341,6 @@ namespace ForceControl.Tests
         {
             ModuleManager.Stop();
             ModuleManager.DetectRateMs = DetectRateMs;
-        }
-
-        static bool WaitUntil(Func<bool> condition)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!condition() && watch.ElapsedMilliseconds < 6000)
-                Thread.Sleep(20);
-            return condition();
-        }
-
-        /// <summary>Waits until the selected module's published Info passes the check.</summary>
-        static TelemetryInfo WaitFor(Func<TelemetryInfo, bool> check)
-        {
-            Assert.True(WaitUntil(() => check(ModuleManager.Telemetry.Info)), ModuleManager.Telemetry.Key + "'s Info never showed the datagram");
-            return ModuleManager.Telemetry.Info;
         }
     }
 }

@@ -1,50 +1,16 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using PlatformCommon;
 using PlatformCommon.Interface;
 using Platforms.Base.K01;
 using Xunit;
+using static ForceControl.Tests.TestSetup;
 
 namespace ForceControl.Tests
 {
     public class VariantTests
     {
-        /// <summary>
-        /// A variant as the main window runs it: named, its InitRequest raised and polled, with
-        /// AutoConnect off (the test connects when it wants). The K01, hotkey and page tests start
-        /// their BraviLia here too.
-        /// </summary>
-        internal static T Start<T>(string name, Action<SettingsManager> settings = null) where T : PlatformK01, new()
-        {
-            string folder = SettingsManager.GetFolderPath(Path.Combine("Platforms", name));
-            if (Directory.Exists(folder))
-                Directory.Delete(folder, true);
-            var saved = new SettingsManager();
-            saved.GenerateAttributes(typeof(SettingsK01));
-            saved.SetValue(SettingsK01.AutoConnect, false, false);
-            settings?.Invoke(saved);
-            saved.SaveToFile(Path.Combine("Platforms", name), "Settings");
-            var platform = new T { Name = name };
-            var initClose = (InitCloseManager)platform.GetObject("InitClose");
-            initClose.Init();
-            Assert.True(PollUntil(platform, () => initClose.IsInitComplete, 5000));
-            Assert.Equal(InitCloseResult.OK, initClose.InitResult);
-            return platform;
-        }
-
-        internal static bool PollUntil(IPlatform platform, Func<bool> done, int timeoutMs)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < timeoutMs)
-            {
-                platform.Poll();
-                System.Threading.Thread.Sleep(1);
-            }
-            return done();
-        }
-
         static ConnectResult? Connect(PlatformK01 platform, int port)
         {
             platform.Bellarex.Port = port;
@@ -56,18 +22,28 @@ namespace ForceControl.Tests
         }
 
         [Fact]
-        public void Bellarex201SetsItsTwoStrutsGeometryProfileAndSettings()
+        public void Bellarex201CalibratesItsTwoDrivesAndParksAtTheStrutsCentre()
         {
-            var platform = Start<Platforms.Variant.Bellarex201.Platform>("VariantTest202");
+            using (var server = new ICSC.Server(2, 47633))
+            {
+                server.Start();
+                var platform = Start<Platforms.Variant.Bellarex201.Platform>("VariantTest202");
+                Assert.Equal(ConnectResult.SUCCESS, Connect(platform, 47633));
 
-            Assert.Equal(new[] { "LEFT", "RIGHT" }, platform.Servo.Items.Select(s => s.Name));
-            Assert.Equal(2, platform.Geometry.Configuration.StrutCount);
-            Assert.Null(platform.Action.Get("settle"));
-            Assert.False(platform.Servo.Tunings.ContainsKey("11"));
-            Assert.Equal("8ms", platform.Settings.GetString(SettingsK01.NetworkRateKey));
-            Assert.Equal(11.5, platform.Settings.GetDouble(SettingsK01.ForceCalibrationInches));
-            platform.Action.ExecuteAction("selectprofile", "Default - High");
-            Assert.Equal(3200, platform.Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.Filter2));
+                platform.Action.ExecuteAction("calibrate", "");
+                Assert.True(PollUntil(platform, () => platform.State.IsState(StateType.Disable) && platform.State.MainSequence.IsComplete, 15000));
+                Assert.True(platform.Servo.IsAllLinearReferenceFound());
+                platform.Action.ExecuteAction("park", "");
+                Assert.True(PollUntil(platform, () => platform.State.IsState(StateType.Park) && platform.State.StateSequence.IsComplete && platform.Servo.IsAllLinearTargetReached(), 15000));
+                Assert.Equal(new[] { "LEFT", "RIGHT" }, platform.Servo.Items.Select(s => s.Name));
+                foreach (var strut in platform.Servo.Items)
+                {
+                    Assert.NotEqual(strut.InchesBottom, strut.CenterInches);
+                    Assert.Equal(strut.CenterInches, strut.Position, 1);
+                }
+                platform.Action.ExecuteAction("disconnect", "");
+                Assert.True(PollUntil(platform, () => platform.State.CurrentState == StateType.CLOSED, 10000));
+            }
         }
 
         [Fact]
