@@ -8,24 +8,35 @@ using System.Text;
 using System.Threading;
 using PlatformCommon;
 using Xunit;
+using static ForceControl.Tests.TestSetup;
 
 namespace ForceControl.Tests
 {
     public class JalteTorTests
     {
-        [Fact]
-        public void PlaybackFollowsThePlayerPosition()
+        /// <summary>
+        /// Writes a recording of one sample each rateMs (Lateral: the sample's time in s, Pitch:
+        /// a thousandth of its index, negative) and selects the module with it, as its options do.
+        /// </summary>
+        static string SelectWithRecording(string name, int count, float rateMs)
         {
-            string path = Path.Combine(Path.GetTempPath(), "jaltetor-test.fcr");
+            string path = Path.Combine(Path.GetTempPath(), name + ".fcr");
             List<TelemetryInfo> samples = new List<TelemetryInfo>();
-            for (int i = 0; i < 100; i++)
-                samples.Add(new TelemetryInfo("JALTETOR") { IsOnTrack = true, PacketTime = i * 10, Lateral = i * 0.01, Pitch = -i * 0.001 });
-            TelemetryUtilities.WriteTelemetryToFile(path, samples, 10f);
+            for (int i = 0; i < count; i++)
+                samples.Add(new TelemetryInfo("JALTETOR") { IsOnTrack = true, PacketTime = (long)(i * rateMs), Lateral = i * rateMs / 1000, Pitch = -i * 0.001 });
+            TelemetryUtilities.WriteTelemetryToFile(path, samples, rateMs);
 
             typeof(Program).ToString();
             ModuleManager.Start(IntPtr.Zero);
             ((JalteTor.Options)ModuleManager.Get("JALTETOR").GetObject("OPTIONS")).SetTelemetryFile(path);
             ModuleManager.Select("JALTETOR");
+            return path;
+        }
+
+        [Fact]
+        public void PlaybackFollowsThePlayerPosition()
+        {
+            string path = SelectWithRecording("jaltetor-test", 100, 10f);
             try
             {
                 // The JalteTor VR Player sends its state and position (ms) to UDP port 7755.
@@ -39,6 +50,49 @@ namespace ForceControl.Tests
             {
                 ModuleManager.Stop();
                 File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void APlayerStartedAfterAnotherHasGoneDrivesThePlayback()
+        {
+            string path = SelectWithRecording("jaltetor-players", 600, 100f);
+            try
+            {
+                // The SteamVR Media Player's video is at 2 s on; the VR-X Player's, at 30 s on, lies
+                // elsewhere in its memory than the first player's.
+                using (StandInGame.FromImage("steamvr_media_player", "020_SteamVRMediaPlayer.txt"))
+                    WaitForInfo(i => i.IsOnTrack && i.Lateral >= 2, 15000);
+                using (StandInGame.FromImage("VR-X Player", "020_VRXPlayer.txt"))
+                    WaitForInfo(i => i.IsOnTrack && i.Lateral >= 30, 15000);
+            }
+            finally
+            {
+                ModuleManager.Stop();
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void AVideoClosedInTheMemoryPlayerStopsThePlayback()
+        {
+            // 8 s after the player's start its video is closed: the pointer chain then leads
+            // through unmapped memory, which reads as zero.
+            string image = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "images", "020_SteamVRMediaPlayer.txt"))
+                + "\nsample 8000\n0x10001000 i64 0\n";
+            using (new StandInGame("steamvr_media_player", image))
+            {
+                string path = SelectWithRecording("jaltetor-closed", 600, 100f);
+                try
+                {
+                    WaitForInfo(i => i.IsOnTrack && i.Lateral >= 2, 8000);
+                    WaitForInfo(i => !i.IsOnTrack, 10000);
+                }
+                finally
+                {
+                    ModuleManager.Stop();
+                    File.Delete(path);
+                }
             }
         }
 

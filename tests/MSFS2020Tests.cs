@@ -64,8 +64,8 @@ namespace ForceControl.Tests
         }
 
         /// <summary>
-        /// Runs the body in an application domain with an entry assembly beside the tests, as the
-        /// module finds its library beside the program's.
+        /// Runs the body in an application domain with an entry assembly beside the tests, so that the
+        /// module loads the SimConnect stand-in from 3rdParty/simconnect beside it, as beside ForceControl.exe.
         /// </summary>
         static void RunAsProgram(CrossAppDomainDelegate body)
         {

@@ -180,8 +180,8 @@ namespace ForceControl.Tests
                     Thread.Sleep(500);
                     ProcessMemory.SetBytes(0x10000104, signature, signature.Length);
                 },
-                i => Near(0, i.Yaw) && Near(Math.PI, i.PositionX), i => Near(0.5, i.Yaw) && Near(2 * Math.PI, i.PositionX));
-            Assert.Equal(Math.PI / 2, s[0].PositionY, 3);
+                // (the position's Y too: a read while the stand-in writes its first sample may hold X alone)
+                i => Near(0, i.Yaw) && Near(Math.PI, i.PositionX) && Near(Math.PI / 2, i.PositionY), i => Near(0.5, i.Yaw) && Near(2 * Math.PI, i.PositionX));
             Assert.Equal(10, s[0].VelocityX, 3);
             Assert.Equal(5, s[0].VelocityY, 3);
         }
