@@ -16,11 +16,12 @@ namespace ForceControl.Tests
     {
         /// <summary>
         /// Writes a recording of one sample each rateMs (Lateral: the sample's time in s, Pitch:
-        /// a thousandth of its index, negative) and selects the module with it, as its options do.
+        /// a thousandth of its index, negative), selects the module with it, as its options do, and
+        /// plays.
         /// </summary>
-        static string SelectWithRecording(string name, int count, float rateMs)
+        static void PlayRecording(int count, float rateMs, Action play)
         {
-            string path = Path.Combine(Path.GetTempPath(), name + ".fcr");
+            string path = Path.Combine(Path.GetTempPath(), "jaltetor-test.fcr");
             List<TelemetryInfo> samples = new List<TelemetryInfo>();
             for (int i = 0; i < count; i++)
                 samples.Add(new TelemetryInfo("JALTETOR") { IsOnTrack = true, PacketTime = (long)(i * rateMs), Lateral = i * rateMs / 1000, Pitch = -i * 0.001 });
@@ -30,14 +31,21 @@ namespace ForceControl.Tests
             ModuleManager.Start(IntPtr.Zero);
             ((JalteTor.Options)ModuleManager.Get("JALTETOR").GetObject("OPTIONS")).SetTelemetryFile(path);
             ModuleManager.Select("JALTETOR");
-            return path;
+            try
+            {
+                play();
+            }
+            finally
+            {
+                ModuleManager.Stop();
+                File.Delete(path);
+            }
         }
 
         [Fact]
         public void PlaybackFollowsThePlayerPosition()
         {
-            string path = SelectWithRecording("jaltetor-test", 100, 10f);
-            try
+            PlayRecording(100, 10f, () =>
             {
                 // The JalteTor VR Player sends its state and position (ms) to UDP port 7755.
                 TelemetryInfo info = Play("{\"state\":\"1\",\"position\":\"255\"}", i => i.IsOnTrack);
@@ -45,19 +53,13 @@ namespace ForceControl.Tests
                 Assert.Equal(-0.025, info.Pitch, 9);
                 info = Play("{\"state\":\"2\",\"position\":\"500\"}", i => !i.IsOnTrack);
                 Assert.Equal(0.5, info.Lateral, 9);
-            }
-            finally
-            {
-                ModuleManager.Stop();
-                File.Delete(path);
-            }
+            });
         }
 
         [Fact]
         public void APlayerStartedAfterAnotherHasGoneDrivesThePlayback()
         {
-            string path = SelectWithRecording("jaltetor-players", 600, 100f);
-            try
+            PlayRecording(600, 100f, () =>
             {
                 // The SteamVR Media Player's video is at 2 s on; the VR-X Player's, at 30 s on, lies
                 // elsewhere in its memory than the first player's.
@@ -65,12 +67,7 @@ namespace ForceControl.Tests
                     WaitForInfo(i => i.IsOnTrack && i.Lateral >= 2, 15000);
                 using (StandInGame.FromImage("VR-X Player", "020_VRXPlayer.txt"))
                     WaitForInfo(i => i.IsOnTrack && i.Lateral >= 30, 15000);
-            }
-            finally
-            {
-                ModuleManager.Stop();
-                File.Delete(path);
-            }
+            });
         }
 
         [Fact]
@@ -81,19 +78,11 @@ namespace ForceControl.Tests
             string image = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "images", "020_SteamVRMediaPlayer.txt"))
                 + "\nsample 8000\n0x10001000 i64 0\n";
             using (new StandInGame("steamvr_media_player", image))
-            {
-                string path = SelectWithRecording("jaltetor-closed", 600, 100f);
-                try
+                PlayRecording(600, 100f, () =>
                 {
                     WaitForInfo(i => i.IsOnTrack && i.Lateral >= 2, 8000);
                     WaitForInfo(i => !i.IsOnTrack, 10000);
-                }
-                finally
-                {
-                    ModuleManager.Stop();
-                    File.Delete(path);
-                }
-            }
+                });
         }
 
         static TelemetryInfo Play(string datagram, Func<TelemetryInfo, bool> until)

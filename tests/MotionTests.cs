@@ -38,24 +38,6 @@ namespace ForceControl.Tests
             Assert.True(((BellarexServoManager)platform.GetObject("Servo")).IsAllLinearReferenceFound());
         }
 
-        /// <summary>A game whose telemetry the test sets: selected through ModuleManager as the host selects a module.</summary>
-        class StepGame : PlatformCommon.Interface.IModule
-        {
-            public string Key { get { return "MOTIONTEST"; } }
-            public string Name { get { return Key; } }
-            public string Description { get { return ""; } }
-            public string[] ProcessName { get { return null; } }
-            public string[] WindowClass { get { return null; } }
-            public string[] WindowTitle { get { return null; } }
-            public TelemetryInfo Info { get; } = new TelemetryInfo("MOTIONTEST") { IsOnTrack = true };
-            public TelemetryInfo NewInfo { get { return Info; } }
-            public bool IsInitialized { get { return true; } }
-            public void Init(IntPtr hWnd) { }
-            public void Close() { }
-            public void Poll() { }
-            public object GetObject(string name) { return null; }
-        }
-
         void Stop()
         {
             actions.ExecuteAction("disconnect", "");
@@ -106,10 +88,8 @@ namespace ForceControl.Tests
                     // would select a running game by itself.
                     ModuleManager.Start(IntPtr.Zero);
                     ModuleManager.Stop();
-                    var game = (StepGame)ModuleManager.Modules.FirstOrDefault(m => m is StepGame);
-                    if (game == null)
-                        ModuleManager.Modules.Add(game = new StepGame());
-                    ModuleManager.Select(game.Key);
+                    TestGame.Telemetry = new TelemetryInfo("TESTGAME") { IsOnTrack = true };
+                    ModuleManager.Select("TESTGAME");
                     StartCalibrated("MotionTestCueing", 47622);
                     actions.ExecuteAction("motionon", "");
                     Assert.True(PollUntil(platform, () => state.IsState(StateType.Active) && state.StateSequence.IsComplete, 20000));
@@ -122,7 +102,7 @@ namespace ForceControl.Tests
                     // The nose goes up 0.1 rad: the pitch rises at its rate limit to a steady tilt,
                     // and the front and rear struts move apart.
                     var pitches = new System.Collections.Generic.List<double>();
-                    game.Info.Pitch = 0.1;
+                    TestGame.Telemetry.Pitch = 0.1;
                     PollUntil(platform, () => false, 3000, () => pitches.Add(cueing.Info.PitchDegrees));
                     double settled = pitches.Last();
                     Assert.InRange(settled, 1.0, 15.0);

@@ -102,12 +102,7 @@ namespace ForceControl.Tests
         [Fact]
         public void TurnBoxSharedPagesShowItsManagers()
         {
-            string folder = SettingsManager.GetFolderPath(Path.Combine("Platforms", "PageTestTurnBox"));
-            if (Directory.Exists(folder))
-                Directory.Delete(folder, true);
-            var platform = new Platforms.Variant.TurnBox.Platform { Name = "PageTestTurnBox" };
-            ((InitCloseManager)platform.GetObject("InitClose")).Init();
-            Assert.True(PollUntil(platform, () => platform.IsInitialized, 5000));
+            var platform = TurnBoxTests.Start(new Wheel.WheelDevice());
 
             var settings = (SettingsManager)platform.GetObject("Settings");
             Assert.Equal(settings.Keys.Count, Find<FlowLayoutPanel>(Page(platform, "settings"), "panelSettings").Controls.Count);

@@ -13,6 +13,25 @@ using Xunit;
 
 namespace ForceControl.Tests
 {
+    /// <summary>A game module whose telemetry the test sets, selected through ModuleManager as the host selects a module.</summary>
+    class TestGame : IModule
+    {
+        public static TelemetryInfo Telemetry = new TelemetryInfo();
+        public string Key { get { return "TESTGAME"; } }
+        public string Name { get { return "Test Game"; } }
+        public string Description { get { return ""; } }
+        public string[] ProcessName { get { return null; } }
+        public string[] WindowClass { get { return null; } }
+        public string[] WindowTitle { get { return null; } }
+        public TelemetryInfo Info { get { return Telemetry; } }
+        public TelemetryInfo NewInfo { get { return Telemetry; } }
+        public bool IsInitialized { get { return true; } }
+        public void Init(IntPtr hWnd) { }
+        public void Close() { }
+        public void Poll() { }
+        public object GetObject(string name) { return null; }
+    }
+
     /// <summary>What the tests share: a K01 variant started as the main window starts it, and the waits.</summary>
     static class TestSetup
     {

@@ -15,25 +15,6 @@ using static ForceControl.Tests.TestSetup;
 
 namespace ForceControl.Tests
 {
-    /// <summary>A game module whose telemetry the test sets.</summary>
-    class TurnBoxTestModule : IModule
-    {
-        public static TelemetryInfo Telemetry = new TelemetryInfo();
-        public string Key { get { return "TURNBOXTEST"; } }
-        public string Name { get { return "TurnBox Test"; } }
-        public string Description { get { return ""; } }
-        public string[] ProcessName { get { return null; } }
-        public string[] WindowClass { get { return null; } }
-        public string[] WindowTitle { get { return null; } }
-        public TelemetryInfo Info { get { return Telemetry; } }
-        public TelemetryInfo NewInfo { get { return Telemetry; } }
-        public bool IsInitialized { get { return true; } }
-        public void Init(IntPtr hWnd) { }
-        public void Close() { }
-        public void Poll() { }
-        public object GetObject(string name) { return null; }
-    }
-
     public class TurnBoxTests
     {
         const byte CONFIG_ABS = (byte)ConfigType.CONFIG_ABS;
@@ -42,15 +23,15 @@ namespace ForceControl.Tests
         /// A TurnBox platform with fresh files, initialised through its Poll and connected to a
         /// fresh stand-in wheel, with the test module selected.
         /// </summary>
-        static Platforms.Variant.TurnBox.Platform Start(WheelDevice wheel)
+        internal static Platforms.Variant.TurnBox.Platform Start(WheelDevice wheel)
         {
             string folder = SettingsManager.GetFolderPath(Path.Combine("Platforms", "TurnBoxTest"));
             if (Directory.Exists(folder))
                 Directory.Delete(folder, true);
             WheelDevice.Attached = wheel;
-            TurnBoxTestModule.Telemetry = new TelemetryInfo();
+            TestGame.Telemetry = new TelemetryInfo();
             ModuleManager.Start(IntPtr.Zero);
-            ModuleManager.Select("TURNBOXTEST");
+            ModuleManager.Select("TESTGAME");
 
             var platform = new Platforms.Variant.TurnBox.Platform { Name = "TurnBoxTest" };
             ((InitCloseManager)platform.GetObject("InitClose")).Init();
@@ -80,7 +61,7 @@ namespace ForceControl.Tests
             var wheel = new WheelDevice();
             var platform = Start(wheel);
 
-            TurnBoxTestModule.Telemetry = new TelemetryInfo { IsOnTrack = true, ABS = 0.4, Speed = 50 };
+            TestGame.Telemetry = new TelemetryInfo { IsOnTrack = true, ABS = 0.4, Speed = 50 };
             Assert.True(PollUntil(platform, () => wheel.Config.ContainsKey(CONFIG_ABS) && wheel.Config[CONFIG_ABS][1] != 0, 1000));
             // On track, ABS 0.4 of 255, ABS frequency 8, both fans at half speed.
             Assert.Equal(new byte[] { 1, 102, 8, 128, 128 }, wheel.Config[CONFIG_ABS]);
@@ -93,9 +74,9 @@ namespace ForceControl.Tests
             // ABS Max at half the range maps a full ABS reading past the top: the level stays 255
             // and the poll goes on (a later reading still reaches the wheel).
             ((ProfileManager)platform.GetObject("Profile")).SetValue(PlatformTurnBox.ProfileTurnBox.ABSMax, 0.5);
-            TurnBoxTestModule.Telemetry = new TelemetryInfo { IsOnTrack = true, ABS = 1, Speed = 50 };
+            TestGame.Telemetry = new TelemetryInfo { IsOnTrack = true, ABS = 1, Speed = 50 };
             Assert.True(PollUntil(platform, () => wheel.Config[CONFIG_ABS][1] == 255, 1000));
-            TurnBoxTestModule.Telemetry = new TelemetryInfo { IsOnTrack = true, ABS = 0.2, Speed = 50 };
+            TestGame.Telemetry = new TelemetryInfo { IsOnTrack = true, ABS = 0.2, Speed = 50 };
             Assert.True(PollUntil(platform, () => wheel.Config[CONFIG_ABS][1] == 102, 1000));
         }
 
