@@ -431,7 +431,7 @@ namespace Obdato
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
     public struct PacketCarTelemetryData2020
     {
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 20)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 22)]
         public CarTelemetryData2020[] m_carTelemetryData;
         public uint m_buttonStatus;
         /// <summary>
@@ -450,7 +450,7 @@ namespace Obdato
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
     public struct PacketCarTelemetryData2021
     {
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 20)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 22)]
         public CarTelemetryData2021[] m_carTelemetryData;
         //uint no longer present
         public byte m_mfdPanelIndex;
@@ -462,7 +462,7 @@ namespace Obdato
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
     public struct PacketCarTelemetryData2022
     {
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 20)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 22)]
         public CarTelemetryData2022[] m_carTelemetryData;
         public byte m_mfdPanelIndex;
         public byte m_mfdPanelIndexSecondaryPlayer;
