@@ -274,6 +274,7 @@ namespace ForceControl.Tests
                         float[] legacy = new float[38];
                         legacy[0] = n;
                         legacy[7] = 20 * n;
+                        legacy[8] = 1; legacy[10] = 10; // world velocity: 10 forward, 1 to the side (y is up)
                         legacy[33] = 3;
                         legacy[37] = 300;
                         byte[] datagram = new byte[legacy.Length * 4];
@@ -287,6 +288,7 @@ namespace ForceControl.Tests
                         }
                         TelemetryInfo info = WaitForInfo(i => i.Speed == 20 * n, 15000);
                         Assert.Equal(3000, info.RPM);
+                        Assert.Equal(-Math.Atan2(1, 10), info.SlipAngle, 5);
                         Assert.Equal("DIRT", info.Variant);
                     }
                 }

@@ -1154,7 +1154,7 @@ namespace Obdato
                             // of speed; at 4 it is 0.4.
                             var blending = Math.Min(1, v * 0.1);
 
-                            var a = -TelemetryUtilities.SubractRadian(this.newInfo.Yaw, Math.Atan2(nx, nz));
+                            var a = -TelemetryUtilities.SubractRadian(this.newInfo.Yaw, Math.Atan2(nx, ny));
 
                             // Below speed 1, or when the car moves more than a quarter turn off
                             // its heading, such as when reversing, slip is forced to zero.
