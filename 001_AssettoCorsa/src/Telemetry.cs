@@ -419,9 +419,8 @@ namespace AssettoCorsa
             }
             catch (Exception)
             {
-                if (udpClient != null)
-                    udpClient.Close();
-                udpClient = null;
+                // Releases the socket and any mapping opened before the one that failed.
+                ShutDown();
 
                 isInitialized = false;
             }
@@ -675,6 +674,14 @@ namespace AssettoCorsa
                 if (fileMapView != null)
                     fileMapView.Dispose();
                 fileMapView = null;
+
+                if (fileMapGFX != null)
+                    fileMapGFX.Dispose();
+                fileMapGFX = null;
+
+                if (fileMapViewGFX != null)
+                    fileMapViewGFX.Dispose();
+                fileMapViewGFX = null;
             }
             catch (Exception)
             {
