@@ -589,12 +589,14 @@ namespace AssettoCorsa
             try
             {
                 // Only one datagram is read per poll. A datagram shorter than the RTCarInfo size
-                // makes Marshal.Copy throw, and the empty catch below drops that frame.
+                // is dropped before any buffer is taken for it.
                 if (udpClient.Available > 0)
                 {
                     size = Marshal.SizeOf(carInfo);
 
                     data = udpClient.Receive(ref endPoint);
+                    if (data.Length < size)
+                        return;
 
                     buffer = Marshal.AllocHGlobal(size);
 
