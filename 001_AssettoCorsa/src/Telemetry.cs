@@ -462,6 +462,9 @@ namespace AssettoCorsa
                         // Each new physics packet id is taken as 3 ms of simulation time, so
                         // packet id 1000 gives a PacketTime of 3000.
                         newInfo.PacketTime = (long)(physInfo.packetId * 3.0);
+                        // The first packet counts as one step, not as all the time since id 0.
+                        if (lastPacketTime == 0)
+                            lastPacketTime = newInfo.PacketTime - 3;
 
                         // This is the packet rate per second, not a duration. A step of one id is
                         // 3 ms, giving 1000 / 3 ≈ 333.3.
