@@ -166,7 +166,9 @@ namespace HydroSim
 
         public void ShutDown()
         {
-            // References are dropped without Dispose; StartUp must run again before data returns.
+            // StartUp must run again before data returns.
+            fileMapView?.Dispose();
+            fileMap?.Dispose();
             fileMap = null;
             fileMapView = null;
             isInitialized = false;
