@@ -1092,9 +1092,7 @@ namespace Forza {
               newInfo.IsOnTrack = false;
             }
           } catch (Exception ex) {
-            if (Options != null) {
-              Options.UpdateData("Exception: " + ex.Message);
-            }
+            strInfo += "Exception: " + ex.Message + Environment.NewLine;
             newInfo.IsOnTrack = false;
           }
         } else {
