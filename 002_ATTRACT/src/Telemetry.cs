@@ -208,8 +208,7 @@ namespace ATTRACT
             else
                 info.PositionZ = 0;
 
-            // Computed and lastTime updated on every call, but the continuous yaw below does not
-            // use delta.
+            // Milliseconds since the last call; the continuous yaw below turns by it.
             var delta = watch.ElapsedMilliseconds - lastTime;
             lastTime = watch.ElapsedMilliseconds;
 
@@ -217,10 +216,10 @@ namespace ATTRACT
             {
                 if (Options.Members.Continuous)
                 {
-                    // Continuous yaw adds a fixed amount per poll rather than per elapsed time, so
-                    // its speed follows the poll rate; wrapping at 2π and subtracting π keeps the
-                    // output within -π to π.
-                    lastYaw = (lastYaw + Options.Members.YawFrequency * 0.000000025) % (2 * Math.PI);
+                    // Continuous yaw turns by an amount per elapsed millisecond, so its speed does
+                    // not follow the poll rate; wrapping at 2π and subtracting π keeps the output
+                    // within -π to π.
+                    lastYaw = (lastYaw + Options.Members.YawFrequency * 0.000000025 * delta) % (2 * Math.PI);
                     info.Yaw = lastYaw - Math.PI;
                 }
                 else
