@@ -63,15 +63,14 @@ namespace Obdato
                 Settings.LoadFromFile("Modules", "Obdato");
                 Settings.VerifySettings();
 
-                // If the stored port is outside the spinner's 1..65535 range, setting Value
-                // throws. The forward list is then left as the empty default.
                 ListenPort = Settings.GetInt(SettingsObdato.ListenPort);
-                // This replaces the designer's 20777. If loading fails before this line, the box
-                // shows 20777 while ListenPort keeps 11050.
-                numericUpDownPort.Value = ListenPort;
-
                 ForwardAddresses = (string[])Settings.GetValue(SettingsObdato.ForwardAddresses);
                 RefreshListBox();
+
+                // This replaces the designer's 20777. If loading fails before this line, or the
+                // stored port is outside the spinner's 1..65535 range so that setting Value
+                // throws, the box shows 20777.
+                numericUpDownPort.Value = ListenPort;
             }
             catch (Exception ex)
             {
