@@ -88,6 +88,7 @@ namespace Obdato
             }
             catch (Exception ex)
             {
+                BetterDialog.ShowDialog(ParentForm, "Failed", ex.Message, "", "", "OK", ResourceCommon.Security_Shields_Critical_32xLG_color);
             }
         }
 
