@@ -106,9 +106,16 @@ namespace Obdato
             {
                 foreach (string file in Directory.GetFiles(path, "hardware_settings_config*.xml"))
                 {
-                    // Reset Read-Only Flag
-                    File.SetAttributes(file, FileAttributes.Normal);
-                    UpdateXML(file);
+                    try
+                    {
+                        // Reset Read-Only Flag
+                        File.SetAttributes(file, FileAttributes.Normal);
+                        UpdateXML(file);
+                    }
+                    catch (Exception)
+                    {
+                        failedCount++;
+                    }
                 }
 
                 UpdateAllXML(path);
@@ -125,7 +132,7 @@ namespace Obdato
             bool game2018 = path.Contains("F1 2018");
 
             // Load sits outside the layout attempts below, so an unreadable or malformed file
-            // throws out through UpdateAllXML and ends the whole scan.
+            // throws out to UpdateAllXML, which counts it as failed.
             XDocument doc = XDocument.Load(path);
 
             // Setup new UDPMotionPlatform
@@ -270,15 +277,16 @@ namespace Obdato
 
             try
             {
-                // If the XML scan throws, the WRC update below is skipped for this click.
                 UpdateAllXML(myGamesPath);
-
-                // Try 2023
-                UpdateWRC2023();
             }
             catch (Exception ex)
             {
+                // An unreadable folder ends the XML scan and counts as a failure.
+                failedCount++;
             }
+
+            // Try 2023
+            UpdateWRC2023();
 
             if (modifyCount > 0 || failedCount > 0)
                 BetterDialog.ShowDialog(ParentForm, "XML Auto Configure", (modifyCount > 0 ? modifyCount.ToString() + " file(s) update success\n" : "") + (failedCount > 0 ? failedCount.ToString() + " file(s) update fail\n" : ""), "", "", "OK", ResourceCommon.StatusAnnotations_Information_32xLG_color);
