@@ -317,6 +317,7 @@ namespace Obdato
                 // Raised only after the new list has been saved.
                 SettingsChanged?.Invoke();
             }
+            addressInput.Dispose();
         }
 
         private void buttonRemove_Click(object sender, EventArgs e)
