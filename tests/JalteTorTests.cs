@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
@@ -105,26 +106,20 @@ namespace ForceControl.Tests
         {
             string dir = Path.Combine(Path.GetTempPath(), "jaltetor-converter");
             Directory.CreateDirectory(dir);
-            // Camera sensor exports: time stamp (ms), date, then the axes; the camera lies flat.
+            // Camera sensor exports: time stamp (ms), date, then the axes; the camera lies flat. The
+            // gyro's last row is missing.
             string accl = Path.Combine(dir, "GX01_ACCL.csv"), gyro = Path.Combine(dir, "GX01_GYRO.csv");
             File.WriteAllText(accl, "cts,date,Accelerometer x,Accelerometer y,Accelerometer z,temperature\n");
             File.WriteAllText(gyro, "cts,date,Gyroscope x,Gyroscope y,Gyroscope z\n");
             for (int cts = 10; cts <= 50; cts += 10)
             {
                 File.AppendAllText(accl, cts + ",d,9.80665,4.903325,0,30\n");
-                File.AppendAllText(gyro, cts + ",d,0.1,0.2,0.3\n");
-            }
-            string fcr = Path.Combine(dir, "GX01.fcr");
-            using (JalteTor.Converter converter = new JalteTor.Converter())
-            {
-                converter.Handle.ToString();
-                typeof(JalteTor.Converter).GetMethod("LoadJalteTor", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(converter, new object[] { Path.Combine(dir, "GX01_GPS5.csv"), Path.Combine(dir, "GX01_CORI.csv"), accl, gyro, Path.Combine(dir, "GX01_GRAV.csv") });
-                converter.ExportFCR(fcr);
+                if (cts < 50)
+                    File.AppendAllText(gyro, cts + ",d,0.1,0.2,0.3\n");
             }
 
             float rate;
-            List<TelemetryInfo> samples = TelemetryUtilities.ReadTelemetryFromFile(fcr, "JALTETOR", out rate);
+            List<TelemetryInfo> samples = ConvertExports(dir, out rate);
             Directory.Delete(dir, true);
             Assert.Equal(10f, rate);
             Assert.Equal(5, samples.Count);
@@ -135,6 +130,23 @@ namespace ForceControl.Tests
             Assert.Equal(0, samples[2].Vertical, 5);
             Assert.Equal(-0.2, samples[2].SpinX, 5);
             Assert.Equal(0.1, samples[2].SpinZ, 5);
+        }
+
+        /// <summary>
+        /// Converts the camera exports GX01_*.csv in dir as the Converter's Import CSV... does, writes
+        /// the .fcr and reads it back.
+        /// </summary>
+        static List<TelemetryInfo> ConvertExports(string dir, out float rate)
+        {
+            string fcr = Path.Combine(dir, "GX01.fcr");
+            using (JalteTor.Converter converter = new JalteTor.Converter())
+            {
+                converter.Handle.ToString();
+                typeof(JalteTor.Converter).GetMethod("LoadJalteTor", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(converter, new[] { "GPS5", "CORI", "ACCL", "GYRO", "GRAV" }.Select(name => Path.Combine(dir, "GX01_" + name + ".csv")).ToArray());
+                converter.ExportFCR(fcr);
+            }
+            return TelemetryUtilities.ReadTelemetryFromFile(fcr, "JALTETOR", out rate);
         }
     }
 }

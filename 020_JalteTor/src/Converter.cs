@@ -459,7 +459,8 @@ namespace JalteTor
                 
 
                 //We are building the spin data 1 a time, so there's no need to interpolate, but might be nice for smoother spin rates between samples
-                Vector3 spinData = new Vector3((float)gyroSamples[i].X, (float)gyroSamples[i].Y, (float)gyroSamples[i].Z);
+                // A sample past the gyro's last row (or with no gyro file) has no spin.
+                Vector3 spinData = i < gyroSamples.Count ? new Vector3((float)gyroSamples[i].X, (float)gyroSamples[i].Y, (float)gyroSamples[i].Z) : Vector3.Zero;
                 spinData = Vector3.Transform(spinData, orientationQ);
 
                 // Spin axes reuse the roll, yaw and pitch inversion flags rather than having flags
