@@ -107,15 +107,20 @@ namespace ForceControl.Tests
             string dir = Path.Combine(Path.GetTempPath(), "jaltetor-converter");
             Directory.CreateDirectory(dir);
             // Camera sensor exports: time stamp (ms), date, then the axes; the camera lies flat. The
-            // gyro's last row is missing.
+            // gyro's last row is missing. Gravity is level (along Y), the orientation unturned.
             string accl = Path.Combine(dir, "GX01_ACCL.csv"), gyro = Path.Combine(dir, "GX01_GYRO.csv");
+            string grav = Path.Combine(dir, "GX01_GRAV.csv"), cori = Path.Combine(dir, "GX01_CORI.csv");
             File.WriteAllText(accl, "cts,date,Accelerometer x,Accelerometer y,Accelerometer z,temperature\n");
             File.WriteAllText(gyro, "cts,date,Gyroscope x,Gyroscope y,Gyroscope z\n");
+            File.WriteAllText(grav, "cts,date,Gravity x,Gravity y,Gravity z\n");
+            File.WriteAllText(cori, "cts,date,w,x,y,z\n");
             for (int cts = 10; cts <= 50; cts += 10)
             {
                 File.AppendAllText(accl, cts + ",d,9.80665,4.903325,0,30\n");
                 if (cts < 50)
                     File.AppendAllText(gyro, cts + ",d,0.1,0.2,0.3\n");
+                File.AppendAllText(grav, cts + ",d,0,1,0\n");
+                File.AppendAllText(cori, cts + ",d,1,0,0,0\n");
             }
 
             float rate;
@@ -130,6 +135,8 @@ namespace ForceControl.Tests
             Assert.Equal(0, samples[2].Vertical, 5);
             Assert.Equal(-0.2, samples[2].SpinX, 5);
             Assert.Equal(0.1, samples[2].SpinZ, 5);
+            Assert.Equal(0, samples[2].Roll, 5);
+            Assert.Equal(0, samples[2].Pitch, 5);
         }
 
         /// <summary>

@@ -33,6 +33,8 @@ namespace JalteTor
             // The cross product gives an axis perpendicular to both UnitY and the vector, so
             // rotating UnitY about it by that angle turns it toward the vector.
             Vector3 rotationAxis = Vector3.Normalize(Vector3.Cross(Vector3.UnitY, vector));
+            // Along UnitY (or against it) the cross product is zero: any axis across UnitY will do.
+            if (float.IsNaN(rotationAxis.X)) rotationAxis = Vector3.UnitX;
 
             Quaternion result = Quaternion.CreateFromAxisAngle(rotationAxis, rotationAngle);
 
