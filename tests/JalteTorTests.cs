@@ -107,7 +107,8 @@ namespace ForceControl.Tests
             string dir = Path.Combine(Path.GetTempPath(), "jaltetor-converter");
             Directory.CreateDirectory(dir);
             // Camera sensor exports: time stamp (ms), date, then the axes; the camera lies flat. The
-            // gyro's last row is missing. Gravity is level (along Y), the orientation unturned.
+            // gyro's last row is missing. Gravity is level (along Y) at 30 ms only, the orientation
+            // unturned; all times count from each stream's first row.
             string accl = Path.Combine(dir, "GX01_ACCL.csv"), gyro = Path.Combine(dir, "GX01_GYRO.csv");
             string grav = Path.Combine(dir, "GX01_GRAV.csv"), cori = Path.Combine(dir, "GX01_CORI.csv");
             File.WriteAllText(accl, "cts,date,Accelerometer x,Accelerometer y,Accelerometer z,temperature\n");
@@ -119,7 +120,7 @@ namespace ForceControl.Tests
                 File.AppendAllText(accl, cts + ",d,9.80665,4.903325,0,30\n");
                 if (cts < 50)
                     File.AppendAllText(gyro, cts + ",d,0.1,0.2,0.3\n");
-                File.AppendAllText(grav, cts + ",d,0,1,0\n");
+                File.AppendAllText(grav, cts + (cts == 30 ? ",d,0,1,0\n" : ",d,0.5,0.866,0\n"));
                 File.AppendAllText(cori, cts + ",d,1,0,0,0\n");
             }
 
@@ -128,7 +129,7 @@ namespace ForceControl.Tests
             Directory.Delete(dir, true);
             Assert.Equal(10f, rate);
             Assert.Equal(5, samples.Count);
-            Assert.Equal(30, samples[2].PacketTime);
+            Assert.Equal(20, samples[2].PacketTime);
             Assert.True(samples[2].IsOnTrack);
             // Device Y is lateral, X vertical (1 g at rest reads 0), the spins turn the same way.
             Assert.Equal(0.5, samples[2].Lateral, 5);

@@ -389,6 +389,13 @@ namespace JalteTor
             // Average throws when there are fewer than two accel rows. That exception ends the
             // load before any telemetry list is built.
             telemetrySampleRate = timeDeltas.Average();
+
+            //Reset to a zero basis as the other streams are, so the times compare with theirs
+            double acclStart = acclSamples[0].CTS;
+            for (int i = 0; i < acclSamples.Count; i++)
+            {
+                acclSamples[i].CTS -= acclStart;
+            }
             telemetrySamples = new List<TelemetryInfo>();
 
             //For time comparison
