@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using PlatformCommon;
 using Xunit;
 using static ForceControl.Tests.TestSetup;
@@ -125,7 +126,9 @@ namespace ForceControl.Tests
             }
 
             float rate;
-            List<TelemetryInfo> samples = ConvertExports(dir, out rate);
+            List<TelemetryInfo> samples = ConvertExports(dir, 0, out rate);
+            // The camera mounted the other way round (Orientation 180 Deg): lateral turns with it.
+            Assert.Equal(-0.5, ConvertExports(dir, 180, out rate)[2].Lateral, 5);
             Directory.Delete(dir, true);
             Assert.Equal(10f, rate);
             Assert.Equal(5, samples.Count);
@@ -141,15 +144,16 @@ namespace ForceControl.Tests
         }
 
         /// <summary>
-        /// Converts the camera exports GX01_*.csv in dir as the Converter's Import CSV... does, writes
-        /// the .fcr and reads it back.
+        /// Converts the camera exports GX01_*.csv in dir as the Converter's Import CSV... does, with
+        /// the Orientation set, writes the .fcr and reads it back.
         /// </summary>
-        static List<TelemetryInfo> ConvertExports(string dir, out float rate)
+        static List<TelemetryInfo> ConvertExports(string dir, decimal orientation, out float rate)
         {
             string fcr = Path.Combine(dir, "GX01.fcr");
             using (JalteTor.Converter converter = new JalteTor.Converter())
             {
                 converter.Handle.ToString();
+                ((NumericUpDown)typeof(JalteTor.Converter).GetField("numericUpDown1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(converter)).Value = orientation;
                 typeof(JalteTor.Converter).GetMethod("LoadJalteTor", BindingFlags.NonPublic | BindingFlags.Instance)
                     .Invoke(converter, new[] { "GPS5", "CORI", "ACCL", "GYRO", "GRAV" }.Select(name => Path.Combine(dir, "GX01_" + name + ".csv")).ToArray());
                 converter.ExportFCR(fcr);

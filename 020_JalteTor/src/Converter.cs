@@ -899,6 +899,11 @@ namespace JalteTor
             rollOffset = (double)numericUpDown2.Value;
         }
 
+        private void numericUpDown1_ValueChanged(object sender, EventArgs e)
+        {
+            orientation = (double)numericUpDown1.Value;
+        }
+
         private void checkBox1_CheckedChanged(object sender, EventArgs e)
         {
             filterAccels = checkBox1.Checked;
@@ -1465,6 +1470,7 @@ namespace JalteTor
             this.numericUpDown1.Name = "numericUpDown1";
             this.numericUpDown1.Size = new System.Drawing.Size(52, 20);
             this.numericUpDown1.TabIndex = 47;
+            this.numericUpDown1.ValueChanged += new System.EventHandler(this.numericUpDown1_ValueChanged);
             // 
             // checkBox2
             // 
