@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
@@ -145,18 +146,28 @@ namespace ForceControl.Tests
 
         /// <summary>
         /// Converts the camera exports GX01_*.csv in dir as the Converter's Import CSV... does, with
-        /// the Orientation set, writes the .fcr and reads it back.
+        /// the Orientation set, on a machine that writes a decimal comma (the exports' is a point);
+        /// writes the .fcr and reads it back.
         /// </summary>
         static List<TelemetryInfo> ConvertExports(string dir, decimal orientation, out float rate)
         {
             string fcr = Path.Combine(dir, "GX01.fcr");
-            using (JalteTor.Converter converter = new JalteTor.Converter())
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
             {
-                converter.Handle.ToString();
-                ((NumericUpDown)typeof(JalteTor.Converter).GetField("numericUpDown1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(converter)).Value = orientation;
-                typeof(JalteTor.Converter).GetMethod("LoadJalteTor", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(converter, new[] { "GPS5", "CORI", "ACCL", "GYRO", "GRAV" }.Select(name => Path.Combine(dir, "GX01_" + name + ".csv")).ToArray());
-                converter.ExportFCR(fcr);
+                using (JalteTor.Converter converter = new JalteTor.Converter())
+                {
+                    converter.Handle.ToString();
+                    ((NumericUpDown)typeof(JalteTor.Converter).GetField("numericUpDown1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(converter)).Value = orientation;
+                    typeof(JalteTor.Converter).GetMethod("LoadJalteTor", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(converter, new[] { "GPS5", "CORI", "ACCL", "GYRO", "GRAV" }.Select(name => Path.Combine(dir, "GX01_" + name + ".csv")).ToArray());
+                    converter.ExportFCR(fcr);
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
             }
             return TelemetryUtilities.ReadTelemetryFromFile(fcr, "JALTETOR", out rate);
         }

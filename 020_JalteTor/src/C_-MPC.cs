@@ -1,6 +1,7 @@
 using JalteTor;
 using System;
 using System.Dynamic;
+using System.Globalization;
 using System.Numerics;
 using System.Threading.Tasks;
 using System.Net.Http;
@@ -189,7 +190,7 @@ namespace JalteTor
         private float ExtractFloatValue(string line)
         {
             var parts = line.Split('>');
-            return float.TryParse(parts[1].Trim().Split('<')[0], out float value) ? value : 0f;
+            return float.TryParse(parts[1].Trim().Split('<')[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float value) ? value : 0f;
         }
 
         private string ExtractStringValue(string line)

@@ -181,12 +181,12 @@ namespace JalteTor
                     //Parse CTS - tTme Stamp
                     string[] values = line.Replace("\"", "").Split(',');
                     var sample = new JalteTorGPS();
-                    sample.CTS = Double.Parse(values[0]);
-                    sample.Lat = Double.Parse(values[2]);
-                    sample.Long = Double.Parse(values[3]);
-                    sample.Alt = Double.Parse(values[4]);
-                    sample.Speed2D = Double.Parse(values[5]);
-                    sample.Speed3D = Double.Parse(values[6]);
+                    sample.CTS = Double.Parse(values[0], CultureInfo.InvariantCulture);
+                    sample.Lat = Double.Parse(values[2], CultureInfo.InvariantCulture);
+                    sample.Long = Double.Parse(values[3], CultureInfo.InvariantCulture);
+                    sample.Alt = Double.Parse(values[4], CultureInfo.InvariantCulture);
+                    sample.Speed2D = Double.Parse(values[5], CultureInfo.InvariantCulture);
+                    sample.Speed3D = Double.Parse(values[6], CultureInfo.InvariantCulture);
                     // The first GPS row has no predecessor, so its VX, VY and VZ keep their
                     // defaults.
                     if(prevGPS_Sample != null)
@@ -235,13 +235,13 @@ namespace JalteTor
                     var sampleEuler = new JalteTorOriEuler();
                     // sample and sampleEuler get the same CTS, so the loop below must shift both
                     // lists by the same start value to keep them index-aligned.
-                    sample.CTS = Double.Parse(values[0]);
-                    sample.W = Double.Parse(values[2]);
-                    sample.X = Double.Parse(values[3]);
+                    sample.CTS = Double.Parse(values[0], CultureInfo.InvariantCulture);
+                    sample.W = Double.Parse(values[2], CultureInfo.InvariantCulture);
+                    sample.X = Double.Parse(values[3], CultureInfo.InvariantCulture);
                     // Column 4 goes into Z and column 5 into Y, so the Euler angles below come out
                     // of this mapping and not the file's column order.
-                    sample.Z = Double.Parse(values[4]);
-                    sample.Y = Double.Parse(values[5]);
+                    sample.Z = Double.Parse(values[4], CultureInfo.InvariantCulture);
+                    sample.Y = Double.Parse(values[5], CultureInfo.InvariantCulture);
 
                     Quaternionf q = new Quaternionf();
                     q.W = (float)sample.W;
@@ -283,11 +283,11 @@ namespace JalteTor
                     //Parse CTS - tTme Stamp
                     string[] values = line.Replace("\"", "").Split(',');
                     var sample = new JalteTorAccel();
-                    sample.CTS = Double.Parse(values[0]);
-                    sample.X = Double.Parse(values[2]);
-                    sample.Y = Double.Parse(values[3]);
-                    sample.Z = Double.Parse(values[4]);
-                    sample.Temp = Double.Parse(values[5]);
+                    sample.CTS = Double.Parse(values[0], CultureInfo.InvariantCulture);
+                    sample.X = Double.Parse(values[2], CultureInfo.InvariantCulture);
+                    sample.Y = Double.Parse(values[3], CultureInfo.InvariantCulture);
+                    sample.Z = Double.Parse(values[4], CultureInfo.InvariantCulture);
+                    sample.Temp = Double.Parse(values[5], CultureInfo.InvariantCulture);
 
                     acclSamples.Add(sample);
                 }
@@ -324,10 +324,10 @@ namespace JalteTor
                     //Parse CTS - tTme Stamp
                     string[] values = line.Replace("\"", "").Split(',');
                     var sample = new JalteTorGravity();
-                    sample.CTS = Double.Parse(values[0]);
-                    sample.X = Double.Parse(values[2]);
-                    sample.Y = Double.Parse(values[3]);
-                    sample.Z = Double.Parse(values[4]);
+                    sample.CTS = Double.Parse(values[0], CultureInfo.InvariantCulture);
+                    sample.X = Double.Parse(values[2], CultureInfo.InvariantCulture);
+                    sample.Y = Double.Parse(values[3], CultureInfo.InvariantCulture);
+                    sample.Z = Double.Parse(values[4], CultureInfo.InvariantCulture);
 
                     gravSamples.Add(sample);
                 }
@@ -354,10 +354,10 @@ namespace JalteTor
                     //Parse CTS - tTme Stamp
                     string[] values = line.Replace("\"", "").Split(',');
                     var sample = new JalteTorGyro();
-                    sample.CTS = Double.Parse(values[0]);
-                    sample.X = Double.Parse(values[2]);
-                    sample.Y = Double.Parse(values[3]);
-                    sample.Z = Double.Parse(values[4]);
+                    sample.CTS = Double.Parse(values[0], CultureInfo.InvariantCulture);
+                    sample.X = Double.Parse(values[2], CultureInfo.InvariantCulture);
+                    sample.Y = Double.Parse(values[3], CultureInfo.InvariantCulture);
+                    sample.Z = Double.Parse(values[4], CultureInfo.InvariantCulture);
 
                     gyroSamples.Add(sample);
                 }
@@ -713,7 +713,7 @@ namespace JalteTor
             {
                 if (frameRate[0] != "FRAMERATE")
                     throw new Exception("Invalid File");
-                motionFPS = Double.Parse(frameRate[1]);
+                motionFPS = Double.Parse(frameRate[1], CultureInfo.InvariantCulture);
             }
             else
                 throw new Exception("Invalid File");
@@ -725,7 +725,7 @@ namespace JalteTor
             {
                 if (channelCount[0] != "CHANNELCOUNT")
                     throw new Exception("Invalid File");
-                cnt = Double.Parse(channelCount[1]);
+                cnt = Double.Parse(channelCount[1], CultureInfo.InvariantCulture);
             }
             else
                 throw new Exception("Invalid File");
@@ -1075,22 +1075,22 @@ namespace JalteTor
                     switch (header[i].Trim())
                     {
                         case "Px":
-                            gX = Double.Parse(value[i].Trim());
+                            gX = Double.Parse(value[i].Trim(), CultureInfo.InvariantCulture);
                             break;
                         case "Py":
-                            gY = Double.Parse(value[i].Trim());
+                            gY = Double.Parse(value[i].Trim(), CultureInfo.InvariantCulture);
                             break;
                         case "Pz":
-                            gZ = Double.Parse(value[i].Trim());
+                            gZ = Double.Parse(value[i].Trim(), CultureInfo.InvariantCulture);
                             break;
                         case "Pan":
-                            gPan = Double.Parse(value[i].Trim());
+                            gPan = Double.Parse(value[i].Trim(), CultureInfo.InvariantCulture);
                             break;
                         case "Tilt":
-                            gTilt = Double.Parse(value[i].Trim());
+                            gTilt = Double.Parse(value[i].Trim(), CultureInfo.InvariantCulture);
                             break;
                         case "Roll":
-                            gRoll = Double.Parse(value[i].Trim());
+                            gRoll = Double.Parse(value[i].Trim(), CultureInfo.InvariantCulture);
                             break;
                     }
                 }
@@ -1130,32 +1130,32 @@ namespace JalteTor
                     switch (header[i])
                     {
                         case "X":
-                            gX = Double.Parse(value[i]);
+                            gX = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "Y":
-                            gY = Double.Parse(value[i]);
+                            gY = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "Z":
-                            gZ = Double.Parse(value[i]);
+                            gZ = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
 
                         case "FL":
-                            gFL = Double.Parse(value[i]);
+                            gFL = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "FR":
-                            gFR = Double.Parse(value[i]);
+                            gFR = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "FC":
-                            gFC = Double.Parse(value[i]);
+                            gFC = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "LFE":
-                            gLFE = Double.Parse(value[i]);
+                            gLFE = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "RL":
-                            gRL = Double.Parse(value[i]);
+                            gRL = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "RR":
-                            gRR = Double.Parse(value[i]);
+                            gRR = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                     }
                 }
@@ -1202,44 +1202,44 @@ namespace JalteTor
                             Time = DateTime.ParseExact(value[i], @"hh:mm:ss:fff", CultureInfo.InvariantCulture);
                             break;
                         case "Azimuth":
-                            Azimuth = Double.Parse(value[i]);
+                            Azimuth = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "Pitch":
-                            Pitch = Double.Parse(value[i]);
+                            Pitch = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "Roll":
-                            Roll = Double.Parse(value[i]);
+                            Roll = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
 
 
                         case "gFx":
-                            gFx = Double.Parse(value[i]);
+                            gFx = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "gFy":
-                            gFy = Double.Parse(value[i]);
+                            gFy = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "gFz":
-                            gFz = Double.Parse(value[i]);
+                            gFz = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "ax":
-                            ax = Double.Parse(value[i]);
+                            ax = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "ay":
-                            ay = Double.Parse(value[i]);
+                            ay = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "az":
-                            az = Double.Parse(value[i]);
+                            az = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
 
 
                         case "wx":
-                            wx = Double.Parse(value[i]);
+                            wx = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "wy":
-                            wy = Double.Parse(value[i]);
+                            wy = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "wz":
-                            wz = Double.Parse(value[i]);
+                            wz = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                     }
                 }
