@@ -59,8 +59,9 @@ namespace JalteTor
         {
             Quaternion deltaOrientation = q1 * Quaternion.Inverse(q2);
             // Alpha weights the stored orientation and 1 - alpha the new one. With alpha at 0.98,
-            // each call keeps 98% of q and adds 2% of q2 turned by the q1-to-q2 difference.
-            q = Quaternion.Multiply(q, alpha) + Quaternion.Multiply(q2, 1.0f - alpha) * deltaOrientation;
+            // each call keeps 98% of q and adds 2% of q2 turned by the q1-to-q2 difference; the sum
+            // is brought back to unit length, so q stays a rotation.
+            q = Quaternion.Normalize(Quaternion.Multiply(q, alpha) + Quaternion.Multiply(q2, 1.0f - alpha) * deltaOrientation);
         }
 
         /// <summary>
