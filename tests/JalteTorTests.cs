@@ -68,8 +68,20 @@ namespace ForceControl.Tests
                 // elsewhere in its memory than the first player's.
                 using (StandInGame.FromImage("steamvr_media_player", "020_SteamVRMediaPlayer.txt"))
                     WaitForInfo(i => i.IsOnTrack && i.Lateral >= 2, 15000);
-                using (StandInGame.FromImage("VR-X Player", "020_VRXPlayer.txt"))
+                using (StandInGame first = StandInGame.FromImage("VR-X Player", "020_VRXPlayer.txt"))
+                {
                     WaitForInfo(i => i.IsOnTrack && i.Lateral >= 30, 15000);
+                    // Opened anew before the first is closed, the player keeps its video (at 25 s)
+                    // elsewhere; where the first one's lay, other data (state 1, 10 s on).
+                    string image = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "images", "020_VRXPlayer.txt"))
+                        .Replace("0x10104060 i64 0x10105000", "0x10104060 i64 0x10106000\n0x10106068 u8 1\n0x10106080 f64 25").Replace("f64 30", "f64 10");
+                    using (new StandInGame("VR-X Player", image))
+                    {
+                        Thread.Sleep(7000);
+                        first.Dispose();
+                        Assert.Equal(25, WaitForInfo(i => i.IsOnTrack && i.Lateral < 30, 15000).Lateral, 1);
+                    }
+                }
             });
         }
 

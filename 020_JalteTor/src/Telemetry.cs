@@ -543,8 +543,10 @@ namespace JalteTor {
             }
             else
             {
-                // The pointers were the player's that has gone; the next one's are searched anew.
+                // The pointers and the chain's ends were the player's that has gone; the next one's are
+                // searched anew, and until its chain is read it reads as stopped.
                 pointerFound = false;
+                resultMain = resultLoad = resultPause = 0;
                 if (watchProcess.Elapsed.TotalSeconds > 5)
                 {
                     // Look for it 
