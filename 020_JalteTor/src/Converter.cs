@@ -167,7 +167,7 @@ namespace JalteTor
 
             try
             {
-                StreamReader sr = new StreamReader(gpsPath);
+                using StreamReader sr = new StreamReader(gpsPath);
 
                 string line;
                 // The header row is read only to skip it. Column 1 is never read in any of the
@@ -220,7 +220,7 @@ namespace JalteTor
 
             try
             {
-                StreamReader sr = new StreamReader(oriPath);
+                using StreamReader sr = new StreamReader(oriPath);
 
                 string line;
                 string[] header = sr.ReadLine().Replace("\"", "").Split(',');
@@ -273,7 +273,7 @@ namespace JalteTor
 
             try
             {
-                StreamReader sr = new StreamReader(acclPath);
+                using StreamReader sr = new StreamReader(acclPath);
 
                 string line;
                 string[] header = sr.ReadLine().Replace("\"", "").Split(',');
@@ -315,11 +315,11 @@ namespace JalteTor
 
                 // Gravity is read inside the accelerometer try block. If the accel file fails,
                 // gravity is never loaded, and the orientation block below is then skipped.
-                sr = new StreamReader(gravPath);
+                using StreamReader gravReader = new StreamReader(gravPath);
 
-                header = sr.ReadLine().Replace("\"", "").Split(',');
+                header = gravReader.ReadLine().Replace("\"", "").Split(',');
 
-                while ((line = sr.ReadLine()) != null)
+                while ((line = gravReader.ReadLine()) != null)
                 {
                     //Parse CTS - tTme Stamp
                     string[] values = line.Replace("\"", "").Split(',');
@@ -344,7 +344,7 @@ namespace JalteTor
 
             try
             {
-                StreamReader sr = new StreamReader(gyroPath);
+                using StreamReader sr = new StreamReader(gyroPath);
 
                 string line;
                 string[] header = sr.ReadLine().Replace("\"", "").Split(',');
@@ -633,7 +633,7 @@ namespace JalteTor
 
 
 
-            StreamReader streamReader = new StreamReader(path);
+            using StreamReader streamReader = new StreamReader(path);
             string inputLine;
 
             // Read Header
@@ -705,7 +705,7 @@ namespace JalteTor
         {
             motionSamples = new List<MotionFlow>();
 
-            StreamReader streamReader = new StreamReader(path);
+            using StreamReader streamReader = new StreamReader(path);
 
             //Read Version Header
             string[] frameRate = streamReader.ReadLine().Split(new[] { " " }, StringSplitOptions.RemoveEmptyEntries);
@@ -815,7 +815,7 @@ namespace JalteTor
         {
             ptbSamples = new List<PhysicsToolBox>();
 
-            StreamReader streamReader = new StreamReader(path);
+            using StreamReader streamReader = new StreamReader(path);
             string inputLine;
 
             //Read Name
