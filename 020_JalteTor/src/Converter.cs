@@ -8,6 +8,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Numerics;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Quaternion = System.Numerics.Quaternion;
@@ -76,12 +77,12 @@ namespace JalteTor
                 string acclPath = oriPath.Replace("CORI", "ACCL");
                 string gravPath = oriPath.Replace("CORI", "GRAV");
                 string gyroPath = oriPath.Replace("CORI", "GYRO");
-                // Loading runs off the UI thread. Exceptions thrown by the loader stay on the
-                // returned Task, which is not awaited.
+                // Loading runs off the UI thread. An exception thrown by the loader is shown in the
+                // CSV Info box.
                 Task.Factory.StartNew(() =>
                 {
                     LoadJalteTor(gpsPath, oriPath, acclPath, gyroPath, gravPath);
-                });
+                }).ContinueWith(t => label1.Text = "Cannot load: " + t.Exception.InnerException.Message, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
             }
         }
 
@@ -959,7 +960,7 @@ namespace JalteTor
                 Task.Factory.StartNew(() =>
                 {
                     LoadSynthEyes(ofd.FileName);
-                });
+                }).ContinueWith(t => label1.Text = "Cannot load: " + t.Exception.InnerException.Message, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
             }
         }
 
@@ -978,7 +979,7 @@ namespace JalteTor
                 Task.Factory.StartNew(() =>
                 {
                     LoadMotion(ofd.FileName);
-                });
+                }).ContinueWith(t => label1.Text = "Cannot load: " + t.Exception.InnerException.Message, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
             }
         }
 
