@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using PlatformCommon;
 using Xunit;
 using static ForceControl.Tests.TestSetup;
@@ -65,8 +68,20 @@ namespace ForceControl.Tests
                 // elsewhere in its memory than the first player's.
                 using (StandInGame.FromImage("steamvr_media_player", "020_SteamVRMediaPlayer.txt"))
                     WaitForInfo(i => i.IsOnTrack && i.Lateral >= 2, 15000);
-                using (StandInGame.FromImage("VR-X Player", "020_VRXPlayer.txt"))
+                using (StandInGame first = StandInGame.FromImage("VR-X Player", "020_VRXPlayer.txt"))
+                {
                     WaitForInfo(i => i.IsOnTrack && i.Lateral >= 30, 15000);
+                    // Opened anew before the first is closed, the player keeps its video (at 25 s)
+                    // elsewhere; where the first one's lay, other data (state 1, 10 s on).
+                    string image = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "images", "020_VRXPlayer.txt"))
+                        .Replace("0x10104060 i64 0x10105000", "0x10104060 i64 0x10106000\n0x10106068 u8 1\n0x10106080 f64 25").Replace("f64 30", "f64 10");
+                    using (new StandInGame("VR-X Player", image))
+                    {
+                        Thread.Sleep(7000);
+                        first.Dispose();
+                        Assert.Equal(25, WaitForInfo(i => i.IsOnTrack && i.Lateral < 30, 15000).Lateral, 1);
+                    }
+                }
             });
         }
 
@@ -105,36 +120,68 @@ namespace ForceControl.Tests
         {
             string dir = Path.Combine(Path.GetTempPath(), "jaltetor-converter");
             Directory.CreateDirectory(dir);
-            // Camera sensor exports: time stamp (ms), date, then the axes; the camera lies flat.
+            // Camera sensor exports: time stamp (ms), date, then the axes; the camera lies flat. The
+            // gyro's last row is missing. Gravity is level (along Y) at 30 ms only, the orientation
+            // unturned; all times count from each stream's first row.
             string accl = Path.Combine(dir, "GX01_ACCL.csv"), gyro = Path.Combine(dir, "GX01_GYRO.csv");
+            string grav = Path.Combine(dir, "GX01_GRAV.csv"), cori = Path.Combine(dir, "GX01_CORI.csv");
             File.WriteAllText(accl, "cts,date,Accelerometer x,Accelerometer y,Accelerometer z,temperature\n");
             File.WriteAllText(gyro, "cts,date,Gyroscope x,Gyroscope y,Gyroscope z\n");
+            File.WriteAllText(grav, "cts,date,Gravity x,Gravity y,Gravity z\n");
+            File.WriteAllText(cori, "cts,date,w,x,y,z\n");
             for (int cts = 10; cts <= 50; cts += 10)
             {
                 File.AppendAllText(accl, cts + ",d,9.80665,4.903325,0,30\n");
-                File.AppendAllText(gyro, cts + ",d,0.1,0.2,0.3\n");
-            }
-            string fcr = Path.Combine(dir, "GX01.fcr");
-            using (JalteTor.Converter converter = new JalteTor.Converter())
-            {
-                converter.Handle.ToString();
-                typeof(JalteTor.Converter).GetMethod("LoadJalteTor", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(converter, new object[] { Path.Combine(dir, "GX01_GPS5.csv"), Path.Combine(dir, "GX01_CORI.csv"), accl, gyro, Path.Combine(dir, "GX01_GRAV.csv") });
-                converter.ExportFCR(fcr);
+                if (cts < 50)
+                    File.AppendAllText(gyro, cts + ",d,0.1,0.2,0.3\n");
+                File.AppendAllText(grav, cts + (cts == 30 ? ",d,0,1,0\n" : ",d,0.5,0.866,0\n"));
+                File.AppendAllText(cori, cts + ",d,1,0,0,0\n");
             }
 
             float rate;
-            List<TelemetryInfo> samples = TelemetryUtilities.ReadTelemetryFromFile(fcr, "JALTETOR", out rate);
+            List<TelemetryInfo> samples = ConvertExports(dir, 0, out rate);
+            // The camera mounted the other way round (Orientation 180 Deg): lateral turns with it.
+            Assert.Equal(-0.5, ConvertExports(dir, 180, out rate)[2].Lateral, 5);
             Directory.Delete(dir, true);
             Assert.Equal(10f, rate);
             Assert.Equal(5, samples.Count);
-            Assert.Equal(30, samples[2].PacketTime);
+            Assert.Equal(20, samples[2].PacketTime);
             Assert.True(samples[2].IsOnTrack);
             // Device Y is lateral, X vertical (1 g at rest reads 0), the spins turn the same way.
             Assert.Equal(0.5, samples[2].Lateral, 5);
             Assert.Equal(0, samples[2].Vertical, 5);
             Assert.Equal(-0.2, samples[2].SpinX, 5);
             Assert.Equal(0.1, samples[2].SpinZ, 5);
+            Assert.Equal(0, samples[2].Roll, 5);
+            Assert.Equal(0, samples[2].Pitch, 5);
+        }
+
+        /// <summary>
+        /// Converts the camera exports GX01_*.csv in dir as the Converter's Import CSV... does, with
+        /// the Orientation set, on a machine that writes a decimal comma (the exports' is a point);
+        /// writes the .fcr and reads it back.
+        /// </summary>
+        static List<TelemetryInfo> ConvertExports(string dir, decimal orientation, out float rate)
+        {
+            string fcr = Path.Combine(dir, "GX01.fcr");
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using (JalteTor.Converter converter = new JalteTor.Converter())
+                {
+                    converter.Handle.ToString();
+                    ((NumericUpDown)typeof(JalteTor.Converter).GetField("numericUpDown1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(converter)).Value = orientation;
+                    typeof(JalteTor.Converter).GetMethod("LoadJalteTor", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(converter, new[] { "GPS5", "CORI", "ACCL", "GYRO", "GRAV" }.Select(name => Path.Combine(dir, "GX01_" + name + ".csv")).ToArray());
+                    converter.ExportFCR(fcr);
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+            return TelemetryUtilities.ReadTelemetryFromFile(fcr, "JALTETOR", out rate);
         }
     }
 }

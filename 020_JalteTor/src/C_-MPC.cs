@@ -1,6 +1,7 @@
 using JalteTor;
 using System;
 using System.Dynamic;
+using System.Globalization;
 using System.Numerics;
 using System.Threading.Tasks;
 using System.Net.Http;
@@ -33,6 +34,8 @@ namespace JalteTor
             // The cross product gives an axis perpendicular to both UnitY and the vector, so
             // rotating UnitY about it by that angle turns it toward the vector.
             Vector3 rotationAxis = Vector3.Normalize(Vector3.Cross(Vector3.UnitY, vector));
+            // Along UnitY (or against it) the cross product is zero: any axis across UnitY will do.
+            if (float.IsNaN(rotationAxis.X)) rotationAxis = Vector3.UnitX;
 
             Quaternion result = Quaternion.CreateFromAxisAngle(rotationAxis, rotationAngle);
 
@@ -56,8 +59,9 @@ namespace JalteTor
         {
             Quaternion deltaOrientation = q1 * Quaternion.Inverse(q2);
             // Alpha weights the stored orientation and 1 - alpha the new one. With alpha at 0.98,
-            // each call keeps 98% of q and adds 2% of q2 turned by the q1-to-q2 difference.
-            q = Quaternion.Multiply(q, alpha) + Quaternion.Multiply(q2, 1.0f - alpha) * deltaOrientation;
+            // each call keeps 98% of q and adds 2% of q2 turned by the q1-to-q2 difference; the sum
+            // is brought back to unit length, so q stays a rotation.
+            q = Quaternion.Normalize(Quaternion.Multiply(q, alpha) + Quaternion.Multiply(q2, 1.0f - alpha) * deltaOrientation);
         }
 
         /// <summary>
@@ -187,7 +191,7 @@ namespace JalteTor
         private float ExtractFloatValue(string line)
         {
             var parts = line.Split('>');
-            return float.TryParse(parts[1].Trim().Split('<')[0], out float value) ? value : 0f;
+            return float.TryParse(parts[1].Trim().Split('<')[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float value) ? value : 0f;
         }
 
         private string ExtractStringValue(string line)

@@ -8,6 +8,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Numerics;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Quaternion = System.Numerics.Quaternion;
@@ -76,12 +77,12 @@ namespace JalteTor
                 string acclPath = oriPath.Replace("CORI", "ACCL");
                 string gravPath = oriPath.Replace("CORI", "GRAV");
                 string gyroPath = oriPath.Replace("CORI", "GYRO");
-                // Loading runs off the UI thread. Exceptions thrown by the loader stay on the
-                // returned Task, which is not awaited.
+                // Loading runs off the UI thread. An exception thrown by the loader is shown in the
+                // CSV Info box.
                 Task.Factory.StartNew(() =>
                 {
                     LoadJalteTor(gpsPath, oriPath, acclPath, gyroPath, gravPath);
-                });
+                }).ContinueWith(t => label1.Text = "Cannot load: " + t.Exception.InnerException.Message, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
             }
         }
 
@@ -167,7 +168,7 @@ namespace JalteTor
 
             try
             {
-                StreamReader sr = new StreamReader(gpsPath);
+                using StreamReader sr = new StreamReader(gpsPath);
 
                 string line;
                 // The header row is read only to skip it. Column 1 is never read in any of the
@@ -181,12 +182,12 @@ namespace JalteTor
                     //Parse CTS - tTme Stamp
                     string[] values = line.Replace("\"", "").Split(',');
                     var sample = new JalteTorGPS();
-                    sample.CTS = Double.Parse(values[0]);
-                    sample.Lat = Double.Parse(values[2]);
-                    sample.Long = Double.Parse(values[3]);
-                    sample.Alt = Double.Parse(values[4]);
-                    sample.Speed2D = Double.Parse(values[5]);
-                    sample.Speed3D = Double.Parse(values[6]);
+                    sample.CTS = Double.Parse(values[0], CultureInfo.InvariantCulture);
+                    sample.Lat = Double.Parse(values[2], CultureInfo.InvariantCulture);
+                    sample.Long = Double.Parse(values[3], CultureInfo.InvariantCulture);
+                    sample.Alt = Double.Parse(values[4], CultureInfo.InvariantCulture);
+                    sample.Speed2D = Double.Parse(values[5], CultureInfo.InvariantCulture);
+                    sample.Speed3D = Double.Parse(values[6], CultureInfo.InvariantCulture);
                     // The first GPS row has no predecessor, so its VX, VY and VZ keep their
                     // defaults.
                     if(prevGPS_Sample != null)
@@ -220,7 +221,7 @@ namespace JalteTor
 
             try
             {
-                StreamReader sr = new StreamReader(oriPath);
+                using StreamReader sr = new StreamReader(oriPath);
 
                 string line;
                 string[] header = sr.ReadLine().Replace("\"", "").Split(',');
@@ -235,13 +236,13 @@ namespace JalteTor
                     var sampleEuler = new JalteTorOriEuler();
                     // sample and sampleEuler get the same CTS, so the loop below must shift both
                     // lists by the same start value to keep them index-aligned.
-                    sample.CTS = Double.Parse(values[0]);
-                    sample.W = Double.Parse(values[2]);
-                    sample.X = Double.Parse(values[3]);
+                    sample.CTS = Double.Parse(values[0], CultureInfo.InvariantCulture);
+                    sample.W = Double.Parse(values[2], CultureInfo.InvariantCulture);
+                    sample.X = Double.Parse(values[3], CultureInfo.InvariantCulture);
                     // Column 4 goes into Z and column 5 into Y, so the Euler angles below come out
                     // of this mapping and not the file's column order.
-                    sample.Z = Double.Parse(values[4]);
-                    sample.Y = Double.Parse(values[5]);
+                    sample.Z = Double.Parse(values[4], CultureInfo.InvariantCulture);
+                    sample.Y = Double.Parse(values[5], CultureInfo.InvariantCulture);
 
                     Quaternionf q = new Quaternionf();
                     q.W = (float)sample.W;
@@ -273,7 +274,7 @@ namespace JalteTor
 
             try
             {
-                StreamReader sr = new StreamReader(acclPath);
+                using StreamReader sr = new StreamReader(acclPath);
 
                 string line;
                 string[] header = sr.ReadLine().Replace("\"", "").Split(',');
@@ -283,11 +284,11 @@ namespace JalteTor
                     //Parse CTS - tTme Stamp
                     string[] values = line.Replace("\"", "").Split(',');
                     var sample = new JalteTorAccel();
-                    sample.CTS = Double.Parse(values[0]);
-                    sample.X = Double.Parse(values[2]);
-                    sample.Y = Double.Parse(values[3]);
-                    sample.Z = Double.Parse(values[4]);
-                    sample.Temp = Double.Parse(values[5]);
+                    sample.CTS = Double.Parse(values[0], CultureInfo.InvariantCulture);
+                    sample.X = Double.Parse(values[2], CultureInfo.InvariantCulture);
+                    sample.Y = Double.Parse(values[3], CultureInfo.InvariantCulture);
+                    sample.Z = Double.Parse(values[4], CultureInfo.InvariantCulture);
+                    sample.Temp = Double.Parse(values[5], CultureInfo.InvariantCulture);
 
                     acclSamples.Add(sample);
                 }
@@ -315,19 +316,19 @@ namespace JalteTor
 
                 // Gravity is read inside the accelerometer try block. If the accel file fails,
                 // gravity is never loaded, and the orientation block below is then skipped.
-                sr = new StreamReader(gravPath);
+                using StreamReader gravReader = new StreamReader(gravPath);
 
-                header = sr.ReadLine().Replace("\"", "").Split(',');
+                header = gravReader.ReadLine().Replace("\"", "").Split(',');
 
-                while ((line = sr.ReadLine()) != null)
+                while ((line = gravReader.ReadLine()) != null)
                 {
                     //Parse CTS - tTme Stamp
                     string[] values = line.Replace("\"", "").Split(',');
                     var sample = new JalteTorGravity();
-                    sample.CTS = Double.Parse(values[0]);
-                    sample.X = Double.Parse(values[2]);
-                    sample.Y = Double.Parse(values[3]);
-                    sample.Z = Double.Parse(values[4]);
+                    sample.CTS = Double.Parse(values[0], CultureInfo.InvariantCulture);
+                    sample.X = Double.Parse(values[2], CultureInfo.InvariantCulture);
+                    sample.Y = Double.Parse(values[3], CultureInfo.InvariantCulture);
+                    sample.Z = Double.Parse(values[4], CultureInfo.InvariantCulture);
 
                     gravSamples.Add(sample);
                 }
@@ -344,7 +345,7 @@ namespace JalteTor
 
             try
             {
-                StreamReader sr = new StreamReader(gyroPath);
+                using StreamReader sr = new StreamReader(gyroPath);
 
                 string line;
                 string[] header = sr.ReadLine().Replace("\"", "").Split(',');
@@ -354,10 +355,10 @@ namespace JalteTor
                     //Parse CTS - tTme Stamp
                     string[] values = line.Replace("\"", "").Split(',');
                     var sample = new JalteTorGyro();
-                    sample.CTS = Double.Parse(values[0]);
-                    sample.X = Double.Parse(values[2]);
-                    sample.Y = Double.Parse(values[3]);
-                    sample.Z = Double.Parse(values[4]);
+                    sample.CTS = Double.Parse(values[0], CultureInfo.InvariantCulture);
+                    sample.X = Double.Parse(values[2], CultureInfo.InvariantCulture);
+                    sample.Y = Double.Parse(values[3], CultureInfo.InvariantCulture);
+                    sample.Z = Double.Parse(values[4], CultureInfo.InvariantCulture);
 
                     gyroSamples.Add(sample);
                 }
@@ -389,6 +390,13 @@ namespace JalteTor
             // Average throws when there are fewer than two accel rows. That exception ends the
             // load before any telemetry list is built.
             telemetrySampleRate = timeDeltas.Average();
+
+            //Reset to a zero basis as the other streams are, so the times compare with theirs
+            double acclStart = acclSamples[0].CTS;
+            for (int i = 0; i < acclSamples.Count; i++)
+            {
+                acclSamples[i].CTS -= acclStart;
+            }
             telemetrySamples = new List<TelemetryInfo>();
 
             //For time comparison
@@ -459,7 +467,8 @@ namespace JalteTor
                 
 
                 //We are building the spin data 1 a time, so there's no need to interpolate, but might be nice for smoother spin rates between samples
-                Vector3 spinData = new Vector3((float)gyroSamples[i].X, (float)gyroSamples[i].Y, (float)gyroSamples[i].Z);
+                // A sample past the gyro's last row (or with no gyro file) has no spin.
+                Vector3 spinData = i < gyroSamples.Count ? new Vector3((float)gyroSamples[i].X, (float)gyroSamples[i].Y, (float)gyroSamples[i].Z) : Vector3.Zero;
                 spinData = Vector3.Transform(spinData, orientationQ);
 
                 // Spin axes reuse the roll, yaw and pitch inversion flags rather than having flags
@@ -625,7 +634,7 @@ namespace JalteTor
 
 
 
-            StreamReader streamReader = new StreamReader(path);
+            using StreamReader streamReader = new StreamReader(path);
             string inputLine;
 
             // Read Header
@@ -697,7 +706,7 @@ namespace JalteTor
         {
             motionSamples = new List<MotionFlow>();
 
-            StreamReader streamReader = new StreamReader(path);
+            using StreamReader streamReader = new StreamReader(path);
 
             //Read Version Header
             string[] frameRate = streamReader.ReadLine().Split(new[] { " " }, StringSplitOptions.RemoveEmptyEntries);
@@ -705,7 +714,7 @@ namespace JalteTor
             {
                 if (frameRate[0] != "FRAMERATE")
                     throw new Exception("Invalid File");
-                motionFPS = Double.Parse(frameRate[1]);
+                motionFPS = Double.Parse(frameRate[1], CultureInfo.InvariantCulture);
             }
             else
                 throw new Exception("Invalid File");
@@ -717,7 +726,7 @@ namespace JalteTor
             {
                 if (channelCount[0] != "CHANNELCOUNT")
                     throw new Exception("Invalid File");
-                cnt = Double.Parse(channelCount[1]);
+                cnt = Double.Parse(channelCount[1], CultureInfo.InvariantCulture);
             }
             else
                 throw new Exception("Invalid File");
@@ -807,7 +816,7 @@ namespace JalteTor
         {
             ptbSamples = new List<PhysicsToolBox>();
 
-            StreamReader streamReader = new StreamReader(path);
+            using StreamReader streamReader = new StreamReader(path);
             string inputLine;
 
             //Read Name
@@ -891,6 +900,11 @@ namespace JalteTor
             rollOffset = (double)numericUpDown2.Value;
         }
 
+        private void numericUpDown1_ValueChanged(object sender, EventArgs e)
+        {
+            orientation = (double)numericUpDown1.Value;
+        }
+
         private void checkBox1_CheckedChanged(object sender, EventArgs e)
         {
             filterAccels = checkBox1.Checked;
@@ -946,7 +960,7 @@ namespace JalteTor
                 Task.Factory.StartNew(() =>
                 {
                     LoadSynthEyes(ofd.FileName);
-                });
+                }).ContinueWith(t => label1.Text = "Cannot load: " + t.Exception.InnerException.Message, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
             }
         }
 
@@ -965,7 +979,7 @@ namespace JalteTor
                 Task.Factory.StartNew(() =>
                 {
                     LoadMotion(ofd.FileName);
-                });
+                }).ContinueWith(t => label1.Text = "Cannot load: " + t.Exception.InnerException.Message, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
             }
         }
 
@@ -1062,22 +1076,22 @@ namespace JalteTor
                     switch (header[i].Trim())
                     {
                         case "Px":
-                            gX = Double.Parse(value[i].Trim());
+                            gX = Double.Parse(value[i].Trim(), CultureInfo.InvariantCulture);
                             break;
                         case "Py":
-                            gY = Double.Parse(value[i].Trim());
+                            gY = Double.Parse(value[i].Trim(), CultureInfo.InvariantCulture);
                             break;
                         case "Pz":
-                            gZ = Double.Parse(value[i].Trim());
+                            gZ = Double.Parse(value[i].Trim(), CultureInfo.InvariantCulture);
                             break;
                         case "Pan":
-                            gPan = Double.Parse(value[i].Trim());
+                            gPan = Double.Parse(value[i].Trim(), CultureInfo.InvariantCulture);
                             break;
                         case "Tilt":
-                            gTilt = Double.Parse(value[i].Trim());
+                            gTilt = Double.Parse(value[i].Trim(), CultureInfo.InvariantCulture);
                             break;
                         case "Roll":
-                            gRoll = Double.Parse(value[i].Trim());
+                            gRoll = Double.Parse(value[i].Trim(), CultureInfo.InvariantCulture);
                             break;
                     }
                 }
@@ -1117,32 +1131,32 @@ namespace JalteTor
                     switch (header[i])
                     {
                         case "X":
-                            gX = Double.Parse(value[i]);
+                            gX = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "Y":
-                            gY = Double.Parse(value[i]);
+                            gY = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "Z":
-                            gZ = Double.Parse(value[i]);
+                            gZ = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
 
                         case "FL":
-                            gFL = Double.Parse(value[i]);
+                            gFL = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "FR":
-                            gFR = Double.Parse(value[i]);
+                            gFR = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "FC":
-                            gFC = Double.Parse(value[i]);
+                            gFC = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "LFE":
-                            gLFE = Double.Parse(value[i]);
+                            gLFE = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "RL":
-                            gRL = Double.Parse(value[i]);
+                            gRL = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "RR":
-                            gRR = Double.Parse(value[i]);
+                            gRR = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                     }
                 }
@@ -1189,44 +1203,44 @@ namespace JalteTor
                             Time = DateTime.ParseExact(value[i], @"hh:mm:ss:fff", CultureInfo.InvariantCulture);
                             break;
                         case "Azimuth":
-                            Azimuth = Double.Parse(value[i]);
+                            Azimuth = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "Pitch":
-                            Pitch = Double.Parse(value[i]);
+                            Pitch = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "Roll":
-                            Roll = Double.Parse(value[i]);
+                            Roll = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
 
 
                         case "gFx":
-                            gFx = Double.Parse(value[i]);
+                            gFx = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "gFy":
-                            gFy = Double.Parse(value[i]);
+                            gFy = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "gFz":
-                            gFz = Double.Parse(value[i]);
+                            gFz = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "ax":
-                            ax = Double.Parse(value[i]);
+                            ax = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "ay":
-                            ay = Double.Parse(value[i]);
+                            ay = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "az":
-                            az = Double.Parse(value[i]);
+                            az = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
 
 
                         case "wx":
-                            wx = Double.Parse(value[i]);
+                            wx = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "wy":
-                            wy = Double.Parse(value[i]);
+                            wy = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                         case "wz":
-                            wz = Double.Parse(value[i]);
+                            wz = Double.Parse(value[i], CultureInfo.InvariantCulture);
                             break;
                     }
                 }
@@ -1457,6 +1471,7 @@ namespace JalteTor
             this.numericUpDown1.Name = "numericUpDown1";
             this.numericUpDown1.Size = new System.Drawing.Size(52, 20);
             this.numericUpDown1.TabIndex = 47;
+            this.numericUpDown1.ValueChanged += new System.EventHandler(this.numericUpDown1_ValueChanged);
             // 
             // checkBox2
             // 
