@@ -3,6 +3,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using PlatformCommon;
+using Platforms.Base.K01;
 using Xunit;
 using static ForceControl.Tests.TestSetup;
 using BraviLia = Platforms.Variant.BraviLia.Platform;
@@ -100,6 +101,24 @@ namespace ForceControl.Tests
             actions.ExecuteAction("selectprofile", "No Such Profile");
             Assert.Equal("Default - Low", profile.SelectedProfileKey);
             Assert.Equal(40.0, profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.ALLCLIENT_MAXCLIENTACCEL));
+        }
+
+        [Fact]
+        public void APromptAskedForWhileAnotherIsSpokenFollowsIt()
+        {
+            TextWriter console = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                AudioManager.PlaySpeak("Seatbelt Door.");
+                AudioManager.PlayEmergencyStop();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.Contains("SPEECH: Check Emergency Stop switch.", output.ToString());
         }
 
         [Fact]

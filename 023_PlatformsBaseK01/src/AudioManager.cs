@@ -25,9 +25,10 @@ namespace Platforms.Base.K01
             {
                 // VoiceWatch marks the time of the most recent spoken prompt.
                 VoiceWatch.Restart();
-                // Output is re-bound on every call, so whatever is the current default device gets
-                // used.
-                synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
+                // Output is re-bound on every call made while nothing is spoken (it cannot change
+                // while a prompt is), so whatever is the current default device gets used.
+                if (synth.State == SynthesizerState.Ready)
+                    synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
                 synth.SpeakAsync(message);
                 IsDoorAjarPlaying = false;
             }
@@ -39,7 +40,8 @@ namespace Platforms.Base.K01
             try
             {
                 VoiceWatch.Restart();
-                synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
+                if (synth.State == SynthesizerState.Ready)
+                    synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
                 synth.SpeakAsync("Out of time. Stand Clear.");
             }
             catch (Exception) { }
@@ -50,7 +52,8 @@ namespace Platforms.Base.K01
             try
             {
                 VoiceWatch.Restart();
-                synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
+                if (synth.State == SynthesizerState.Ready)
+                    synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
                 synth.SpeakAsync("Session ended. Stand Clear.");
             }
             catch (Exception) { }
@@ -61,7 +64,8 @@ namespace Platforms.Base.K01
             try
             {
                 VoiceWatch.Restart();
-                synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
+                if (synth.State == SynthesizerState.Ready)
+                    synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
                 synth.SpeakAsync("Check seatbelt and door.");
                 IsDoorAjarPlaying = false;
             }
@@ -73,7 +77,8 @@ namespace Platforms.Base.K01
             try
             {
                 VoiceWatch.Restart();
-                synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
+                if (synth.State == SynthesizerState.Ready)
+                    synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
                 synth.SpeakAsync("Check Emergency Stop latch.");
                 IsDoorAjarPlaying = false;
             }
@@ -85,7 +90,8 @@ namespace Platforms.Base.K01
             try
             {
                 VoiceWatch.Restart();
-                synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
+                if (synth.State == SynthesizerState.Ready)
+                    synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
                 synth.SpeakAsync("Check Emergency Stop switch.");
                 IsDoorAjarPlaying = false;
             }
