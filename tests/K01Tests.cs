@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Threading;
 using PlatformCommon;
 using Platforms.Base.K01;
 using Xunit;
@@ -119,6 +120,29 @@ namespace ForceControl.Tests
                 Console.SetOut(console);
             }
             Assert.Contains("SPEECH: Check Emergency Stop switch.", output.ToString());
+        }
+
+        [Fact]
+        public void APromptOrTheWarningBeepEndsTheDoorAjarLoop()
+        {
+            // Its flag and watch say so, so PollAudio starts it again while the door stays open
+            // and does not leave it sounding once the door is shut. The loop's state is set as
+            // PlayDoorAjarLoop sets it: Mono, with no sound card here, plays a sound until it is
+            // stopped, on a pool thread that can undo a Stop made before it has started (so the
+            // beep is stopped a few times over).
+            AudioManager.DoorAjarWatch.Restart();
+            AudioManager.IsDoorAjarPlaying = true;
+            AudioManager.PlaySeatBeltDoor();
+            Assert.False(AudioManager.DoorAjarWatch.IsRunning);
+            AudioManager.DoorAjarWatch.Restart();
+            AudioManager.IsDoorAjarPlaying = true;
+            AudioManager.PlayWarning();
+            Assert.False(AudioManager.IsDoorAjarPlaying);
+            for (int i = 0; i < 5; i++)
+            {
+                Thread.Sleep(100);
+                AudioManager.StopDoorAjarLoop();
+            }
         }
 
         [Fact]

@@ -23,14 +23,16 @@ namespace Platforms.Base.K01
         {
             try
             {
-                // VoiceWatch marks the time of the most recent spoken prompt.
+                // VoiceWatch marks the time of the most recent spoken prompt (or warning beep).
                 VoiceWatch.Restart();
                 // Output is re-bound on every call made while nothing is spoken (it cannot change
                 // while a prompt is), so whatever is the current default device gets used.
                 if (synth.State == SynthesizerState.Ready)
                     synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
                 synth.SpeakAsync(message);
-                IsDoorAjarPlaying = false;
+                // The prompt ends the door-ajar loop; PollAudio starts it again 5 s later while the
+                // door stays open.
+                StopDoorAjarLoop();
             }
             catch (Exception) { }
         }
@@ -67,7 +69,7 @@ namespace Platforms.Base.K01
                 if (synth.State == SynthesizerState.Ready)
                     synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
                 synth.SpeakAsync("Check seatbelt and door.");
-                IsDoorAjarPlaying = false;
+                StopDoorAjarLoop();
             }
             catch (Exception) { }
         }
@@ -80,7 +82,7 @@ namespace Platforms.Base.K01
                 if (synth.State == SynthesizerState.Ready)
                     synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
                 synth.SpeakAsync("Check Emergency Stop latch.");
-                IsDoorAjarPlaying = false;
+                StopDoorAjarLoop();
             }
             catch (Exception) { }
         }
@@ -93,7 +95,7 @@ namespace Platforms.Base.K01
                 if (synth.State == SynthesizerState.Ready)
                     synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
                 synth.SpeakAsync("Check Emergency Stop switch.");
-                IsDoorAjarPlaying = false;
+                StopDoorAjarLoop();
             }
             catch (Exception) { }
         }
@@ -114,8 +116,10 @@ namespace Platforms.Base.K01
 
         public static void PlayWarning()
         {
-            // This shares the player with the door-ajar loop. The beep ends that loop but leaves
-            // IsDoorAjarPlaying unchanged.
+            // This shares the player with the door-ajar loop, so the beep ends that loop; as after a
+            // prompt, PollAudio starts it again 5 s later.
+            StopDoorAjarLoop();
+            VoiceWatch.Restart();
             soundplayer.Stream = Resource.beep;
             soundplayer.Play();
         }
