@@ -82,9 +82,10 @@ namespace ForceControl.Tests
 
         /// <summary>
         /// Runs the firmware dialog on a file until it closes itself; every message box it opens is
-        /// answered with its first button and its text is kept.
+        /// answered with its first button and its text is kept. With goneOnce the file is gone once
+        /// the first update is confirmed, and is back for a second click when that one has failed.
         /// </summary>
-        static List<string> UpdateFirmware(IPlatform platform, byte[] image)
+        static List<string> UpdateFirmware(IPlatform platform, byte[] image, bool goneOnce = false)
         {
             string path = Path.Combine(Path.GetTempPath(), "turnbox-test.bin");
             File.WriteAllBytes(path, image);
@@ -97,6 +98,8 @@ namespace ForceControl.Tests
                     foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f != frm && f.Modal).ToList())
                     {
                         texts.Add(string.Join(" ", AllControls(dialog).Select(c => c.Text)));
+                        if (goneOnce && texts.Count == 1)
+                            File.Delete(path);
                         dialog.DialogResult = DialogResult.OK;
                     }
                 };
@@ -104,6 +107,14 @@ namespace ForceControl.Tests
                 frm.Show();
                 frm.Controls.Find("textFileName", true)[0].Text = path;
                 ((Button)frm.Controls.Find("buttonUpdate", true)[0]).PerformClick();
+                if (goneOnce)
+                {
+                    var device = (DeviceManager)platform.GetObject("Device");
+                    Assert.True(PollUntil(platform, () => texts.Count == 2 && !device.FirmwareUpdating, 5000));
+                    Assert.False(frm.UseWaitCursor);
+                    File.WriteAllBytes(path, image);
+                    ((Button)frm.Controls.Find("buttonUpdate", true)[0]).PerformClick();
+                }
                 Assert.True(PollUntil(platform, () => frm.IsDisposed, 10000));
             }
             return texts;
@@ -126,8 +137,10 @@ namespace ForceControl.Tests
             var platform = Start(wheel);
             byte[] image = Enumerable.Range(0, 1000).Select(i => (byte)(i * 7)).ToArray();
 
-            var texts = UpdateFirmware(platform, image);
+            // The first try cannot read its file: the error leaves the form ready for the next.
+            var texts = UpdateFirmware(platform, image, true);
 
+            Assert.Contains("Firmware update error", texts[1]);
             Assert.Contains(texts, t => t.Contains("Firmware update successful"));
             Assert.Equal(image, wheel.Firmware);
             // The wheel restarted and is connected again.

@@ -30,8 +30,8 @@ namespace Platforms.Base.TurnBox.Forms
             InitializeComponent();
             Utilities.FixChildControls(this, true, true, true, true);
 
-            // Created once here and started from buttonUpdate_Click, so the polling loops never
-            // block the UI thread.
+            // Created anew and started by each buttonUpdate_Click, so the polling loops never block
+            // the UI thread.
             updateThread = new Thread(UpdateFirmware);
         }
 
@@ -62,7 +62,7 @@ namespace Platforms.Base.TurnBox.Forms
 
             if (BetterDialog.ShowDialog(this, "Update Firmware", "Continue with update?", "Please do not power off device or computer while firmware update is in progress.", "Yes", "No", ResourceCommon.StatusAnnotations_Help_and_inconclusive_32xLG_color) == DialogResult.OK)
             {
-                updateThread.Start();
+                (updateThread = new Thread(UpdateFirmware)).Start();
             }
         }
 
@@ -308,6 +308,8 @@ namespace Platforms.Base.TurnBox.Forms
 
             catch (Exception x)
             {
+                _device.FirmwareUpdating = false;
+
                 // Showing the dialog can throw if the form is already gone. The exception is
                 // swallowed because an unhandled exception on a worker thread ends the process.
                 try
@@ -317,6 +319,7 @@ namespace Platforms.Base.TurnBox.Forms
                         BetterDialog.ShowDialog(this, "Error", "Firmware update error", x.Message, "", "OK", ResourceCommon.StatusAnnotations_Critical_32xLG_color);
 
                     });
+                    Utilities.ThreadSafe(this, () => { UseWaitCursor = false; });
                 }
                 catch (Exception)
                 {
