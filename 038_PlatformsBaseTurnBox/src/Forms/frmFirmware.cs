@@ -161,10 +161,11 @@ namespace Platforms.Base.TurnBox.Forms
                         });
 
                         // This path returns early and skips the cleanup at the end of the method,
-                        // so the flag is cleared here.
+                        // so the flag and the cursor are cleared here.
                         _device.SetConfig(ConfigType.CONFIG_RESTART, new byte[1], true);
-                      
+                        _device.OnDisconnect();
                         _device.FirmwareUpdating = false;
+                        Utilities.ThreadSafe(this, () => { UseWaitCursor = false; });
 
                         return;
                     }
