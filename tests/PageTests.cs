@@ -55,6 +55,25 @@ namespace ForceControl.Tests
         }
 
         [Fact]
+        public void DataPageWhoseDriveReadFailsLogsItAndEndsItsPass()
+        {
+            using (var server = new ICSC.Server(4, 47641))
+            {
+                server.Start();
+                var platform = Start<Platforms.Variant.BraviLia.Platform>("PageTestData");
+                ((BellarexManager)platform.GetObject("Bellarex")).Port = 47641;
+                ((ActionManager)platform.GetObject("Action")).ExecuteAction("connect", "");
+                Assert.True(PollUntil(platform, () => platform.IsConnected, 10000));
+                var page = Page(platform, "data");
+
+                server.Dispose();
+                Find<Button>(page, "button1").PerformClick();
+                Assert.Equal(0, Find<ProgressBar>(page, "progressBar1").Value);
+                Assert.Contains(((LogManager)platform.GetObject("Log")).Items, i => i.Type == LogType.ERROR && i.Message.StartsWith("DATA: "));
+            }
+        }
+
+        [Fact]
         public void ProfilePageRefusesAValueOutOfRangeAndSavesOneWithin()
         {
             var platform = Start<Platforms.Variant.BraviLia.Platform>("PageTestProfile");

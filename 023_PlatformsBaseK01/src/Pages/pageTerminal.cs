@@ -149,8 +149,8 @@ namespace Platforms.Base.K01.Pages
         /// </summary>
         public void UpdateList()
         {
-            // Any failure ends the pass. Rows already read keep their new values and later rows
-            // stay as they were.
+            // Any failure ends the pass and is logged. Rows already read keep their new values and
+            // later rows stay as they were.
             try
             {
 
@@ -227,8 +227,11 @@ namespace Platforms.Base.K01.Pages
                 listGalil.EndUpdate();
                 progressBar1.Value = 0;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                listGalil.EndUpdate();
+                progressBar1.Value = 0;
+                ((LogManager)mPlatform.GetObject("Log")).Add("DATA: Read Failed (" + ex.Message + ")", LogType.ERROR);
             }
         }
 
