@@ -42,7 +42,7 @@ namespace Platforms.Base.K01
         [FaultAttributes(DisplayName = "Servo Fault", Abbreviation = "FAULT", Description = "Servo drive encountered a fault", AutoClear = false)]
         Fault,
 
-        [FaultAttributes(DisplayName = "Servo Thermal", Abbreviation = "FAULT", Description = "Servo drive resistors overheated", AutoClear = false)]
+        [FaultAttributes(DisplayName = "Servo Thermal", Abbreviation = "THERM", Description = "Servo drive resistors overheated", AutoClear = false)]
         Thermal,
     }
 }
