@@ -207,8 +207,8 @@ namespace Platforms.Base.K01
 
                 // Saving comes after all the sub-updates. An exception anywhere above skips both
                 // the save and the completion log.
-                this.SaveSettings();
-                this.Log.Add("SETTINGS: Update and Save Complete");
+                if (this.SaveSettings())
+                    this.Log.Add("SETTINGS: Update and Save Complete");
             }
             catch (Exception)
             {
@@ -228,14 +228,17 @@ namespace Platforms.Base.K01
             }
         }
 
-        public void SaveSettings()
+        public bool SaveSettings()
         {
             try
             {
                 this.Settings.SaveToFile(Path.Combine("Platforms", this.Name), "Settings");
+                return true;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                this.Log.Add("SETTINGS: Save Failed (" + ex.Message + ")", LogType.ERROR);
+                return false;
             }
         }
 
