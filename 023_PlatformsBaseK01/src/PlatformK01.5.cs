@@ -83,7 +83,7 @@ namespace Platforms.Base.K01
             {
                 //Wait for DataRecord timestep, wihtout polling - allows for other objects to continue polling
                 //Added so this poll doesn't occur before an attempted Reconnect on Timeout
-                new ManualResetEvent(false).WaitOne((int)this.Configuration.DataRecord_ms-1);
+                Thread.Sleep((int)this.Configuration.DataRecord_ms-1);
                 return;
             }
 
