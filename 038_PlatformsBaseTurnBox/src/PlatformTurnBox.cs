@@ -107,14 +107,17 @@ namespace Platforms.Base.TurnBox
         {
 
             // Queued closures run on the poll thread, in the order they were added, then the whole
-            // list is cleared. PollAction is only reached while connected and not updating
-            // firmware, so entries wait until then.
-            foreach (System.Action item in actionQueue)
+            // list is cleared, all under the lock the actions' threads take to add. PollAction is
+            // only reached while connected and not updating firmware, so entries wait until then.
+            lock (actionQueue)
             {
-                item.Invoke();
-            }
+                foreach (System.Action item in actionQueue)
+                {
+                    item.Invoke();
+                }
 
-            actionQueue.Clear();
+                actionQueue.Clear();
+            }
 
         }
         public void Action_Center(string args)
@@ -130,7 +133,7 @@ namespace Platforms.Base.TurnBox
                 {
                     // Connection is checked when the request is made, not when it runs. A request
                     // made while disconnected is dropped, not queued.
-                    actionQueue.Add(() =>
+                    lock (actionQueue) actionQueue.Add(() =>
                     {
                         Device.SetConfig(ConfigType.CONFIG_SETCENTER, data, true);
 
@@ -146,7 +149,7 @@ namespace Platforms.Base.TurnBox
         {
             if (Device.IsConnected)
             {
-                actionQueue.Add(() =>
+                lock (actionQueue) actionQueue.Add(() =>
                 {
                     Device.SetConfig(ConfigType.CONFIG_RESTART, new byte[1], true);
 
