@@ -1520,7 +1520,7 @@ namespace Platforms.Base.TurnBox
                 data.ForceDamper = Convert.ToByte(Profile.GetValue(ProfileTurnBox.ForceDamperScale)); 
                 data.ForceEffects = Convert.ToByte(Profile.GetValue(ProfileTurnBox.ForceEffectsScale));
 
-                // Exceptions are swallowed here. The watch was already reset by PollProfile, so a
+                // Exceptions are logged here. The watch was already reset by PollProfile, so a
                 // failed send is not repeated until the next change or reconnect.
                 Device.SetProfile(data, true);
 
@@ -1529,7 +1529,7 @@ namespace Platforms.Base.TurnBox
             }
             catch (Exception e)
             {
-
+                Log.Add("Profile Update Failed (" + e.Message + ")", LogType.ERROR, false);
             }
         }
 
@@ -1643,7 +1643,7 @@ namespace Platforms.Base.TurnBox
             }
             catch (Exception e)
             {
-
+                Log.Add("SETTINGS: Update Failed (" + e.Message + ")", LogType.ERROR, false);
             }
         }
 
