@@ -2,7 +2,9 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Threading;
 using PlatformCommon;
+using Platforms.Base.K01;
 using Xunit;
 using static ForceControl.Tests.TestSetup;
 using BraviLia = Platforms.Variant.BraviLia.Platform;
@@ -100,6 +102,47 @@ namespace ForceControl.Tests
             actions.ExecuteAction("selectprofile", "No Such Profile");
             Assert.Equal("Default - Low", profile.SelectedProfileKey);
             Assert.Equal(40.0, profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.ALLCLIENT_MAXCLIENTACCEL));
+        }
+
+        [Fact]
+        public void APromptAskedForWhileAnotherIsSpokenFollowsIt()
+        {
+            TextWriter console = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                AudioManager.PlaySpeak("Seatbelt Door.");
+                AudioManager.PlayEmergencyStop();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.Contains("SPEECH: Check Emergency Stop switch.", output.ToString());
+        }
+
+        [Fact]
+        public void APromptOrTheWarningBeepEndsTheDoorAjarLoop()
+        {
+            // Its flag and watch say so, so PollAudio starts it again while the door stays open
+            // and does not leave it sounding once the door is shut. The loop's state is set as
+            // PlayDoorAjarLoop sets it: Mono, with no sound card here, plays a sound until it is
+            // stopped, on a pool thread that can undo a Stop made before it has started (so the
+            // beep is stopped a few times over).
+            AudioManager.DoorAjarWatch.Restart();
+            AudioManager.IsDoorAjarPlaying = true;
+            AudioManager.PlaySeatBeltDoor();
+            Assert.False(AudioManager.DoorAjarWatch.IsRunning);
+            AudioManager.DoorAjarWatch.Restart();
+            AudioManager.IsDoorAjarPlaying = true;
+            AudioManager.PlayWarning();
+            Assert.False(AudioManager.IsDoorAjarPlaying);
+            for (int i = 0; i < 5; i++)
+            {
+                Thread.Sleep(100);
+                AudioManager.StopDoorAjarLoop();
+            }
         }
 
         [Fact]

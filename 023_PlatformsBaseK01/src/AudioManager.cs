@@ -23,13 +23,16 @@ namespace Platforms.Base.K01
         {
             try
             {
-                // VoiceWatch marks the time of the most recent spoken prompt.
+                // VoiceWatch marks the time of the most recent spoken prompt (or warning beep).
                 VoiceWatch.Restart();
-                // Output is re-bound on every call, so whatever is the current default device gets
-                // used.
-                synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
+                // Output is re-bound on every call made while nothing is spoken (it cannot change
+                // while a prompt is), so whatever is the current default device gets used.
+                if (synth.State == SynthesizerState.Ready)
+                    synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
                 synth.SpeakAsync(message);
-                IsDoorAjarPlaying = false;
+                // The prompt ends the door-ajar loop; PollAudio starts it again 5 s later while the
+                // door stays open.
+                StopDoorAjarLoop();
             }
             catch (Exception) { }
         }
@@ -39,7 +42,8 @@ namespace Platforms.Base.K01
             try
             {
                 VoiceWatch.Restart();
-                synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
+                if (synth.State == SynthesizerState.Ready)
+                    synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
                 synth.SpeakAsync("Out of time. Stand Clear.");
             }
             catch (Exception) { }
@@ -50,7 +54,8 @@ namespace Platforms.Base.K01
             try
             {
                 VoiceWatch.Restart();
-                synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
+                if (synth.State == SynthesizerState.Ready)
+                    synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
                 synth.SpeakAsync("Session ended. Stand Clear.");
             }
             catch (Exception) { }
@@ -61,9 +66,10 @@ namespace Platforms.Base.K01
             try
             {
                 VoiceWatch.Restart();
-                synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
+                if (synth.State == SynthesizerState.Ready)
+                    synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
                 synth.SpeakAsync("Check seatbelt and door.");
-                IsDoorAjarPlaying = false;
+                StopDoorAjarLoop();
             }
             catch (Exception) { }
         }
@@ -73,9 +79,10 @@ namespace Platforms.Base.K01
             try
             {
                 VoiceWatch.Restart();
-                synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
+                if (synth.State == SynthesizerState.Ready)
+                    synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
                 synth.SpeakAsync("Check Emergency Stop latch.");
-                IsDoorAjarPlaying = false;
+                StopDoorAjarLoop();
             }
             catch (Exception) { }
         }
@@ -85,9 +92,10 @@ namespace Platforms.Base.K01
             try
             {
                 VoiceWatch.Restart();
-                synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
+                if (synth.State == SynthesizerState.Ready)
+                    synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
                 synth.SpeakAsync("Check Emergency Stop switch.");
-                IsDoorAjarPlaying = false;
+                StopDoorAjarLoop();
             }
             catch (Exception) { }
         }
@@ -108,8 +116,10 @@ namespace Platforms.Base.K01
 
         public static void PlayWarning()
         {
-            // This shares the player with the door-ajar loop. The beep ends that loop but leaves
-            // IsDoorAjarPlaying unchanged.
+            // This shares the player with the door-ajar loop, so the beep ends that loop; as after a
+            // prompt, PollAudio starts it again 5 s later.
+            StopDoorAjarLoop();
+            VoiceWatch.Restart();
             soundplayer.Stream = Resource.beep;
             soundplayer.Play();
         }
