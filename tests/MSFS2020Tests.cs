@@ -26,21 +26,7 @@ namespace ForceControl.Tests
                 ModuleManager.Select("MSFS2020");
                 try
                 {
-                    using (var sim = new UdpClient())
-                    {
-                        Stopwatch watch = Stopwatch.StartNew();
-                        double time = 100;
-                        while (watch.ElapsedMilliseconds < 5000 && !ModuleManager.Telemetry.Info.IsOnTrack)
-                        {
-                            Send(sim, "Sim 1");
-                            Send(sim, "Pause 0");
-                            // pitch bank heading, lat long alt, accel body x y z, velocity world
-                            // x y z, rotation body x y z, vertical speed, ground speed, zulu time
-                            Send(sim, "0.1 0.2 0.3 47.5 8.5 1200 9.80665 0 0 3 4 0 0.5 0 0 0 5 " + time);
-                            time += 0.02;
-                            Thread.Sleep(20);
-                        }
-                    }
+                    Fly(() => ModuleManager.Telemetry.Info.IsOnTrack);
                     TelemetryInfo info = ModuleManager.Telemetry.Info;
                     Assert.True(info.IsOnTrack);
                     Assert.Equal(-0.1, info.Pitch, 6);
@@ -55,6 +41,56 @@ namespace ForceControl.Tests
                     ModuleManager.Stop();
                 }
             });
+        }
+
+        [Fact]
+        public void SimvarRequestsAreAnsweredBesideTheVehicleInfo()
+        {
+            RunAsProgram(() =>
+            {
+                Environment.SetEnvironmentVariable("SIMCONNECT_STANDIN_PORT", Port.ToString());
+                Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "3rdParty", "simconnect", "Microsoft.FlightSimulator.SimConnect.dll"));
+                RequestSimvars();
+            });
+        }
+
+        static void RequestSimvars()
+        {
+            MSFS2020.Sim sim = new MSFS2020.Sim();
+            sim.Connect(IntPtr.Zero);
+            sim.AddVehInfoRequest();
+            sim.AddRequest("PLANE PITCH DEGREES", "degrees");
+            sim.AddRequest("PLANE BANK DEGREES", "degrees");
+            sim.Start();
+            Fly(() => sim.GetValue("PLANE PITCH DEGREES") != 0, sim.OnTick);
+            // a simvar's definition of one value takes the sample's first value
+            Assert.Equal(0.1, sim.GetValue("PLANE PITCH DEGREES"), 6);
+            Assert.Equal(1200, sim.vehInfo.Altitude, 6);
+            sim.Disconnect();
+        }
+
+        /// <summary>
+        /// Plays the simulator flying (running, not paused, its clock advancing) until done, at most 5 s;
+        /// each runs before every sample.
+        /// </summary>
+        static void Fly(Func<bool> done, Action each = null)
+        {
+            using (var sim = new UdpClient())
+            {
+                Stopwatch watch = Stopwatch.StartNew();
+                double time = 100;
+                while (watch.ElapsedMilliseconds < 5000 && !done())
+                {
+                    each?.Invoke();
+                    Send(sim, "Sim 1");
+                    Send(sim, "Pause 0");
+                    // pitch bank heading, lat long alt, accel body x y z, velocity world
+                    // x y z, rotation body x y z, vertical speed, ground speed, zulu time
+                    Send(sim, "0.1 0.2 0.3 47.5 8.5 1200 9.80665 0 0 3 4 0 0.5 0 0 0 5 " + time);
+                    time += 0.02;
+                    Thread.Sleep(20);
+                }
+            }
         }
 
         static void Send(UdpClient client, string text)

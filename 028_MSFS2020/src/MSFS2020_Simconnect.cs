@@ -170,10 +170,10 @@ namespace MSFS2020
         //is the simulator FSX or not
         private bool m_bFSXcompatible;
 
-        //id used to define definition
-        private uint m_iCurrentDefinition = 0;
+        //id used to define definition (after VehInfo's)
+        private uint m_iCurrentDefinition = (uint)DEFINITION.VehInfo + 1;
         //id used to request requests
-        private uint m_iCurrentRequest = 0;
+        private uint m_iCurrentRequest = (uint)REQUEST.VehInfo + 1;
 
         /// <summary>
         /// WM_USER (0x0400) + 2.
@@ -425,6 +425,7 @@ namespace MSFS2020
 
             /// Listen to data
             this.m_oSimConnect.OnRecvSimobjectData += new SimConnect.RecvSimobjectDataEventHandler(SimConnect_OnRecvSimobjectData);            
+            this.m_oSimConnect.OnRecvSimobjectDataBytype += new SimConnect.RecvSimobjectDataBytypeEventHandler(SimConnect_OnRecvSimobjectDataBytype);
 
             /// Listen event
             this.m_oSimConnect.OnRecvEvent += new SimConnect.RecvEventEventHandler(SimConnect_OnRecvEvent);
