@@ -7,6 +7,7 @@ using System.Reflection.Emit;
 using System.Text;
 using System.Threading;
 using PlatformCommon;
+using PlatformCommon.Interface;
 using Xunit;
 
 namespace ForceControl.Tests
@@ -39,6 +40,28 @@ namespace ForceControl.Tests
                 finally
                 {
                     ModuleManager.Stop();
+                }
+            });
+        }
+
+        [Fact]
+        public void ModuleStartedLongAfterItWasMadeWaitsForTheSimToOpen()
+        {
+            RunAsProgram(() =>
+            {
+                Environment.SetEnvironmentVariable("SIMCONNECT_STANDIN_PORT", Port.ToString());
+                IModule module = (IModule)Activator.CreateInstance(typeof(Program).Assembly.GetType("MSFS2020.Module"));
+                Thread.Sleep(5100);
+                module.Init(IntPtr.Zero);
+                try
+                {
+                    // the first poll comes before the simulator's open message
+                    Fly(() => module.Info.IsOnTrack, module.Poll);
+                    Assert.True(module.Info.IsOnTrack);
+                }
+                finally
+                {
+                    module.Close();
                 }
             });
         }

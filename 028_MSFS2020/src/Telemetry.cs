@@ -158,6 +158,7 @@ namespace MSFS2020
                 sim.Start();
 
                 isInitialized = true;
+                watch.Restart();
             }
         }
 
