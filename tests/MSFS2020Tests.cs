@@ -108,7 +108,7 @@ namespace ForceControl.Tests
                     Send(sim, "Sim 1");
                     Send(sim, "Pause 0");
                     // pitch bank heading, lat long alt, accel body x y z, velocity world
-                    // x y z, rotation body x y z, vertical speed, ground speed, zulu time
+                    // x y z, rotation body x y z, vertical speed, ground speed, local time
                     Send(sim, "0.1 0.2 0.3 47.5 8.5 1200 9.80665 0 0 3 4 0 0.5 0 0 0 5 " + time);
                     time += 0.02;
                     Thread.Sleep(20);

@@ -360,12 +360,12 @@ namespace MSFS2020
             this.m_oSimConnect.AddToDataDefinition(DEFINITION.VehInfo, "SURFACE RELATIVE GROUND SPEED",
                 string.Empty, SIMCONNECT_DATATYPE.FLOAT64, 0.0f, SimConnect.SIMCONNECT_UNUSED);
 
-            //ZuluTime
-            this.m_oSimConnect.AddToDataDefinition(DEFINITION.VehInfo, "ZULU TIME",
-                string.Empty, SIMCONNECT_DATATYPE.FLOAT64, 0.0f, SimConnect.SIMCONNECT_UNUSED);
-
             //LocalTime
             this.m_oSimConnect.AddToDataDefinition(DEFINITION.VehInfo, "LOCAL TIME",
+                string.Empty, SIMCONNECT_DATATYPE.FLOAT64, 0.0f, SimConnect.SIMCONNECT_UNUSED);
+
+            //ZuluTime
+            this.m_oSimConnect.AddToDataDefinition(DEFINITION.VehInfo, "ZULU TIME",
                 string.Empty, SIMCONNECT_DATATYPE.FLOAT64, 0.0f, SimConnect.SIMCONNECT_UNUSED);
 
             //UserInput
