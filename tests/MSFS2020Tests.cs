@@ -27,7 +27,7 @@ namespace ForceControl.Tests
                 ModuleManager.Select("MSFS2020");
                 try
                 {
-                    Fly(() => ModuleManager.Telemetry.Info.IsOnTrack);
+                    Fly(() => ModuleManager.Telemetry.Info.PositionZ == 1200);
                     TelemetryInfo info = ModuleManager.Telemetry.Info;
                     Assert.True(info.IsOnTrack);
                     Assert.Equal(-0.1, info.Pitch, 6);
