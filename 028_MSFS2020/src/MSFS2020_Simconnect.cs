@@ -455,6 +455,7 @@ namespace MSFS2020
         }
         public void Disconnect()
         {
+            this.Stop();
             if (this.m_oSimConnect != null)
             {
                 /// Dispose serves the same purpose as SimConnect_Close()

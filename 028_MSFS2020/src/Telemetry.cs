@@ -146,6 +146,7 @@ namespace MSFS2020
         /// </summary>
         private void StartSim()
         {
+            this.sim?.Disconnect();
             this.sim = new Sim();
 
             if (this.sim != null)
