@@ -560,6 +560,7 @@ namespace MSFS2020
                 }
                 catch (COMException)
                 {
+                    this.bConnected = false;
                     // A COM failure ends the loop but leaves m_bReceiving true. A later Start then
                     // calls Stop, which joins the finished thread.
                     break;
