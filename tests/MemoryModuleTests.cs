@@ -174,16 +174,16 @@ namespace ForceControl.Tests
             // the game starts without the signature, which appears after the module has scanned
             byte[] signature = { 0x8D, 0x04, 0x90, 0x85, 0xC0, 0x74, 0x0A, 0x83, 0xC0, 0x04, 0x74, 0x05, 0x8B, 0x00 };
             string image = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "images", "030_OFFROADDRIVE.txt"));
-            TelemetryInfo[] s = Run("ShippingPC-PP3WorkGame", image.Replace("0x10000104 hex", "# 0x10000104 hex"), "OFFROADDRIVE", () =>
+            Run("ShippingPC-PP3WorkGame", image.Replace("0x10000104 hex", "# 0x10000104 hex"), "OFFROADDRIVE", () =>
                 {
                     WaitForInfo(i => ProcessMemory.IsRunning, 15000);
                     Thread.Sleep(500);
                     ProcessMemory.SetBytes(0x10000104, signature, signature.Length);
                 },
                 // (the position's Y too: a read while the stand-in writes its first sample may hold X alone)
-                i => Near(0, i.Yaw) && Near(Math.PI, i.PositionX) && Near(Math.PI / 2, i.PositionY), i => Near(0.5, i.Yaw) && Near(2 * Math.PI, i.PositionX));
-            Assert.Equal(10, s[0].VelocityX, 3);
-            Assert.Equal(5, s[0].VelocityY, 3);
+                // (its Info is the object it writes, which reads zero once the game has gone: the velocity is checked here)
+                i => Near(0, i.Yaw) && Near(180, i.PositionX) && Near(90, i.PositionY) && Near(10, i.VelocityX) && Near(5, i.VelocityY),
+                i => Near(0.5, i.Yaw) && Near(360, i.PositionX));
         }
 
         [Fact]

@@ -146,12 +146,9 @@ namespace OFFROADDRIVE {
                         newInfo.Pitch = Math.Atan2(mCarInfo.matrix.m13, Math.Sqrt((mCarInfo.matrix.m11 * mCarInfo.matrix.m11) + (mCarInfo.matrix.m12  * mCarInfo.matrix.m12)));
                         newInfo.Roll = -Math.Atan2(mCarInfo.matrix.m23, Math.Sqrt( (mCarInfo.matrix.m21 * mCarInfo.matrix.m21) + (mCarInfo.matrix.m22 * mCarInfo.matrix.m22)));
 
-                        double d2r = Math.PI / 180.0;
-                        // These values are scaled by pi/180 even though they are positions, so a
-                        // raw value of 180 becomes about 3.14.
-                        newInfo.PositionX = mCarInfo.matrix.m41 * d2r;
-                        newInfo.PositionY = mCarInfo.matrix.m42 * d2r;
-                        newInfo.PositionZ = mCarInfo.matrix.m43 * d2r;
+                        newInfo.PositionX = mCarInfo.matrix.m41;
+                        newInfo.PositionY = mCarInfo.matrix.m42;
+                        newInfo.PositionZ = mCarInfo.matrix.m43;
 
                         double velScale = 0.1;
                         newInfo.VelocityX = mCarInfo.vel.X * velScale;
