@@ -293,8 +293,8 @@ namespace Supermodel
             double velocityScale = halfPI;
             Vector3D velocity = PlatformCommon.ProcessMemory.ProcessMemory.Get<PlatformCommon.ProcessMemory.ProcessMath.Vector3f>(this.resultData + 5247308).ToVector3D() * velocityScale;
             newInfo.VelocityX = velocity.X;
-            newInfo.VelocityY = velocity.Y;
-            newInfo.VelocityZ = velocity.Z;
+            newInfo.VelocityY = velocity.Z;
+            newInfo.VelocityZ = velocity.Y;
             PlatformCommon.ProcessMemory.ProcessMath.Vector3f spin = PlatformCommon.ProcessMemory.ProcessMemory.Get<PlatformCommon.ProcessMemory.ProcessMath.Vector3f>(this.resultData + 5247316);
             double spinScale = halfPI;
             newInfo.SpinX = spin.X * spinScale;
