@@ -42,6 +42,8 @@ namespace SCS
 
                     var x64Folder = System.IO.Path.Combine(openDialog.SelectedPath, "bin", "win_x64");
                     var x86Folder = System.IO.Path.Combine(openDialog.SelectedPath, "bin", "win_x86");
+                    if (!System.IO.Directory.Exists(x64Folder) && !System.IO.Directory.Exists(x86Folder))
+                        throw new System.IO.DirectoryNotFoundException("Neither bin\\win_x64 nor bin\\win_x86 is in " + openDialog.SelectedPath);
 
                     if (System.IO.Directory.Exists(x64Folder))
                     {
