@@ -177,7 +177,8 @@ namespace MSFS {
     }
 
     public void ShutDown() {
-      // References are only dropped here; the map and view are not disposed.
+      fileMapView?.Dispose();
+      fileMap?.Dispose();
       fileMap = null;
       fileMapView = null;
   	  isInitialized = false;

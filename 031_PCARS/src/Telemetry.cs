@@ -330,12 +330,10 @@ namespace PCARS
 			info = new TelemetryInfo(newInfo);
 		}
 
-		/// <summary>
-		/// The references are dropped without being disposed, so the map handles stay open until
-		/// collected.
-		/// </summary>
 		public void ShutDown()
 		{
+			fileMapView?.Dispose();
+			fileMap?.Dispose();
 			fileMap = null;
 			fileMapView = null;
 			isInitialized = false;

@@ -201,6 +201,8 @@ namespace Piboso
 
         public void ShutDown()
         {
+            fileMapView?.Dispose();
+            fileMap?.Dispose();
             // Dropping the references sends later PollData calls down the reset path.
             fileMap = null;
             fileMapView = null;

@@ -240,11 +240,12 @@ namespace SCS
         }
 
         /// <summary>
-        /// Only the references are dropped. PollData then takes the reset path until StartUp runs
-        /// again.
+        /// Later PollData calls take the reset path until StartUp runs again.
         /// </summary>
         public void ShutDown()
         {
+            fileMapView?.Dispose();
+            fileMap?.Dispose();
             fileMap = null;
             fileMapView = null;
             isInitialized = false;
