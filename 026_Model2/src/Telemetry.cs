@@ -147,6 +147,8 @@ namespace Model2 {
                             long val = ptr + ProcessMemory.HexLen(key);
                             dataPointer = ProcessMemory.GetInt(val - 4);
                             pointerLocked = true;
+                            // drops a base read from an earlier process; the next refresh reads it anew
+                            resultData = 0;
                         }
                     } else {
                         // The base behind the pointer is only refreshed every five seconds;
