@@ -170,10 +170,10 @@ namespace MSFS2020
         //is the simulator FSX or not
         private bool m_bFSXcompatible;
 
-        //id used to define definition
-        private uint m_iCurrentDefinition = 0;
+        //id used to define definition (after VehInfo's)
+        private uint m_iCurrentDefinition = (uint)DEFINITION.VehInfo + 1;
         //id used to request requests
-        private uint m_iCurrentRequest = 0;
+        private uint m_iCurrentRequest = (uint)REQUEST.VehInfo + 1;
 
         /// <summary>
         /// WM_USER (0x0400) + 2.
@@ -360,12 +360,12 @@ namespace MSFS2020
             this.m_oSimConnect.AddToDataDefinition(DEFINITION.VehInfo, "SURFACE RELATIVE GROUND SPEED",
                 string.Empty, SIMCONNECT_DATATYPE.FLOAT64, 0.0f, SimConnect.SIMCONNECT_UNUSED);
 
-            //ZuluTime
-            this.m_oSimConnect.AddToDataDefinition(DEFINITION.VehInfo, "ZULU TIME",
-                string.Empty, SIMCONNECT_DATATYPE.FLOAT64, 0.0f, SimConnect.SIMCONNECT_UNUSED);
-
             //LocalTime
             this.m_oSimConnect.AddToDataDefinition(DEFINITION.VehInfo, "LOCAL TIME",
+                string.Empty, SIMCONNECT_DATATYPE.FLOAT64, 0.0f, SimConnect.SIMCONNECT_UNUSED);
+
+            //ZuluTime
+            this.m_oSimConnect.AddToDataDefinition(DEFINITION.VehInfo, "ZULU TIME",
                 string.Empty, SIMCONNECT_DATATYPE.FLOAT64, 0.0f, SimConnect.SIMCONNECT_UNUSED);
 
             //UserInput
@@ -425,6 +425,7 @@ namespace MSFS2020
 
             /// Listen to data
             this.m_oSimConnect.OnRecvSimobjectData += new SimConnect.RecvSimobjectDataEventHandler(SimConnect_OnRecvSimobjectData);            
+            this.m_oSimConnect.OnRecvSimobjectDataBytype += new SimConnect.RecvSimobjectDataBytypeEventHandler(SimConnect_OnRecvSimobjectDataBytype);
 
             /// Listen event
             this.m_oSimConnect.OnRecvEvent += new SimConnect.RecvEventEventHandler(SimConnect_OnRecvEvent);
@@ -454,6 +455,7 @@ namespace MSFS2020
         }
         public void Disconnect()
         {
+            this.Stop();
             if (this.m_oSimConnect != null)
             {
                 /// Dispose serves the same purpose as SimConnect_Close()
@@ -558,6 +560,7 @@ namespace MSFS2020
                 }
                 catch (COMException)
                 {
+                    this.bConnected = false;
                     // A COM failure ends the loop but leaves m_bReceiving true. A later Start then
                     // calls Stop, which joins the finished thread.
                     break;
