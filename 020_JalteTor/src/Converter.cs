@@ -79,10 +79,10 @@ namespace JalteTor
                 string gyroPath = oriPath.Replace("CORI", "GYRO");
                 // Loading runs off the UI thread. An exception thrown by the loader is shown in the
                 // CSV Info box.
-                Task.Factory.StartNew(() =>
+                ShowIfFailed(Task.Factory.StartNew(() =>
                 {
                     LoadJalteTor(gpsPath, oriPath, acclPath, gyroPath, gravPath);
-                }).ContinueWith(t => label1.Text = "Cannot load: " + t.Exception.InnerException.Message, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
+                }));
             }
         }
 
@@ -957,11 +957,19 @@ namespace JalteTor
 
             if (ofd.ShowDialog() == DialogResult.OK)
             {
-                Task.Factory.StartNew(() =>
+                ShowIfFailed(Task.Factory.StartNew(() =>
                 {
                     LoadSynthEyes(ofd.FileName);
-                }).ContinueWith(t => label1.Text = "Cannot load: " + t.Exception.InnerException.Message, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
+                }));
             }
+        }
+
+        /// <summary>
+        /// Shows in the CSV Info box the exception that ends an import run off the UI thread.
+        /// </summary>
+        private void ShowIfFailed(Task load)
+        {
+            load.ContinueWith(t => label1.Text = "Cannot load: " + t.Exception.InnerException.Message, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         private void button3_Click(object sender, EventArgs e)
@@ -976,10 +984,10 @@ namespace JalteTor
 
             if (ofd.ShowDialog() == DialogResult.OK)
             {
-                Task.Factory.StartNew(() =>
+                ShowIfFailed(Task.Factory.StartNew(() =>
                 {
                     LoadMotion(ofd.FileName);
-                }).ContinueWith(t => label1.Text = "Cannot load: " + t.Exception.InnerException.Message, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
+                }));
             }
         }
 
