@@ -19,16 +19,25 @@ namespace Platforms.Base.K01
         public static Stopwatch VoiceWatch = Stopwatch.StartNew();
         public static Stopwatch DoorAjarWatch = new Stopwatch();
 
+        /// <summary>
+        /// Binds the output to the default audio device unless a prompt is being spoken, while which
+        /// the output cannot change (the prompt asked for then is queued behind it).
+        /// </summary>
+        static void SetOutputWhileReady()
+        {
+            if (synth.State == SynthesizerState.Ready)
+                synth.SetOutputToDefaultAudioDevice();
+        }
+
         public static void PlaySpeak(string message)
         {
             try
             {
                 // VoiceWatch marks the time of the most recent spoken prompt (or warning beep).
                 VoiceWatch.Restart();
-                // Output is re-bound on every call made while nothing is spoken (it cannot change
-                // while a prompt is), so whatever is the current default device gets used.
-                if (synth.State == SynthesizerState.Ready)
-                    synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
+                // Output is re-bound on every call made while nothing is spoken, so whatever is the
+                // current default device gets used.
+                SetOutputWhileReady();  // Set the synthesizer to output to the default audio device.
                 synth.SpeakAsync(message);
                 // The prompt ends the door-ajar loop; PollAudio starts it again 5 s later while the
                 // door stays open.
@@ -42,8 +51,7 @@ namespace Platforms.Base.K01
             try
             {
                 VoiceWatch.Restart();
-                if (synth.State == SynthesizerState.Ready)
-                    synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
+                SetOutputWhileReady();  // Set the synthesizer to output to the default audio device.
                 synth.SpeakAsync("Out of time. Stand Clear.");
             }
             catch (Exception) { }
@@ -54,8 +62,7 @@ namespace Platforms.Base.K01
             try
             {
                 VoiceWatch.Restart();
-                if (synth.State == SynthesizerState.Ready)
-                    synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
+                SetOutputWhileReady();  // Set the synthesizer to output to the default audio device.
                 synth.SpeakAsync("Session ended. Stand Clear.");
             }
             catch (Exception) { }
@@ -66,8 +73,7 @@ namespace Platforms.Base.K01
             try
             {
                 VoiceWatch.Restart();
-                if (synth.State == SynthesizerState.Ready)
-                    synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
+                SetOutputWhileReady();  // Set the synthesizer to output to the default audio device.
                 synth.SpeakAsync("Check seatbelt and door.");
                 StopDoorAjarLoop();
             }
@@ -79,8 +85,7 @@ namespace Platforms.Base.K01
             try
             {
                 VoiceWatch.Restart();
-                if (synth.State == SynthesizerState.Ready)
-                    synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
+                SetOutputWhileReady();  // Set the synthesizer to output to the default audio device.
                 synth.SpeakAsync("Check Emergency Stop latch.");
                 StopDoorAjarLoop();
             }
@@ -92,8 +97,7 @@ namespace Platforms.Base.K01
             try
             {
                 VoiceWatch.Restart();
-                if (synth.State == SynthesizerState.Ready)
-                    synth.SetOutputToDefaultAudioDevice();  // Set the synthesizer to output to the default audio device.
+                SetOutputWhileReady();  // Set the synthesizer to output to the default audio device.
                 synth.SpeakAsync("Check Emergency Stop switch.");
                 StopDoorAjarLoop();
             }
