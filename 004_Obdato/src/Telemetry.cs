@@ -1148,7 +1148,6 @@ namespace Obdato
                             var v = Math.Sqrt(this.newInfo.VelocityX * this.newInfo.VelocityX + this.newInfo.VelocityY * this.newInfo.VelocityY + this.newInfo.VelocityZ * this.newInfo.VelocityZ);
                             var nx = this.newInfo.VelocityX / v;
                             var ny = this.newInfo.VelocityY / v;
-                            var nz = this.newInfo.VelocityZ / v;
 
                             // Blending scales the slip angle from zero at rest to full at 10 units
                             // of speed; at 4 it is 0.4.
