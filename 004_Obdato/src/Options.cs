@@ -104,21 +104,29 @@ namespace Obdato
             // touched. The search recurses through the whole tree below it.
             foreach (string path in Directory.GetDirectories(pathStart))
             {
-                foreach (string file in Directory.GetFiles(path, "hardware_settings_config*.xml"))
+                try
                 {
-                    try
+                    foreach (string file in Directory.GetFiles(path, "hardware_settings_config*.xml"))
                     {
-                        // Reset Read-Only Flag
-                        File.SetAttributes(file, FileAttributes.Normal);
-                        UpdateXML(file);
+                        try
+                        {
+                            // Reset Read-Only Flag
+                            File.SetAttributes(file, FileAttributes.Normal);
+                            UpdateXML(file);
+                        }
+                        catch (Exception)
+                        {
+                            failedCount++;
+                        }
                     }
-                    catch (Exception)
-                    {
-                        failedCount++;
-                    }
-                }
 
-                UpdateAllXML(path);
+                    UpdateAllXML(path);
+                }
+                catch (Exception)
+                {
+                    // An unreadable folder counts as a failure and the scan goes on with the next.
+                    failedCount++;
+                }
             }
         }
 
@@ -281,7 +289,7 @@ namespace Obdato
             }
             catch (Exception ex)
             {
-                // An unreadable folder ends the XML scan and counts as a failure.
+                // An unreadable or missing My Games folder ends the XML scan and counts as a failure.
                 failedCount++;
             }
 
