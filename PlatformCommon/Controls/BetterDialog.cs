@@ -21,7 +21,8 @@ namespace PlatformCommon.Controls
             StartPosition = FormStartPosition.CenterParent;
             ClientSize = new Size(420, 150);
             Controls.Add(new PictureBox { Image = icon, Location = new Point(12, 12), Size = new Size(32, 32), SizeMode = PictureBoxSizeMode.CenterImage });
-            Controls.Add(new Label { Text = heading, Font = new Font(Font, FontStyle.Bold), Location = new Point(56, 12), Size = new Size(352, 20) });
+            // Without a text the heading takes its room too, so a heading of several lines shows whole.
+            Controls.Add(new Label { Text = heading, Font = new Font(Font, FontStyle.Bold), Location = new Point(56, 12), Size = new Size(352, string.IsNullOrEmpty(text) ? 94 : 20) });
             Controls.Add(new Label { Text = text, Location = new Point(56, 36), Size = new Size(352, 70) });
             AddButton(button2, DialogResult.Cancel, 332);
             AddButton(button1, DialogResult.OK, 250);
