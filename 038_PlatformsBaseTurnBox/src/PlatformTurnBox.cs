@@ -1475,7 +1475,7 @@ namespace Platforms.Base.TurnBox
 
             // Debounce: the profile is written only once more than 1 s has passed since the last
             // change. Reset stops the watch at zero, so each burst of edits produces one write.
-            // Until a change or a connect starts the watch, nothing is written.
+            // Until a change, a connect or a failed write starts the watch, nothing is written.
             if (mProfileWatch.ElapsedMilliseconds > 1000)
             {
                 // Clear watch
@@ -1520,8 +1520,8 @@ namespace Platforms.Base.TurnBox
                 data.ForceDamper = Convert.ToByte(Profile.GetValue(ProfileTurnBox.ForceDamperScale)); 
                 data.ForceEffects = Convert.ToByte(Profile.GetValue(ProfileTurnBox.ForceEffectsScale));
 
-                // Exceptions are logged here. The watch was already reset by PollProfile, so a
-                // failed send is not repeated until the next change or reconnect.
+                // Exceptions are logged here and restart the watch that PollProfile reset, so a
+                // failed send is repeated a second later.
                 Device.SetProfile(data, true);
 
                 Log.Add("Profile Update Sent", LogType.INFO, false);
@@ -1530,6 +1530,7 @@ namespace Platforms.Base.TurnBox
             catch (Exception e)
             {
                 Log.Add("Profile Update Failed (" + e.Message + ")", LogType.ERROR, false);
+                mProfileWatch.Restart();
             }
         }
 
@@ -1635,7 +1636,8 @@ namespace Platforms.Base.TurnBox
                 Device.SetConfig(ConfigType.CONFIG_FFB, ffb, true);
 
                 // Settings are saved only after every config has been sent. An exception part-way
-                // skips both the save and the log line.
+                // skips both the save and the log line, and restarts the watch that PollSettings
+                // reset, so the whole update is tried again a second later.
                 SaveSettings();
 
                 Log.Add("SETTINGS: Update and Save Complete", LogType.COMMENT, false);
@@ -1644,6 +1646,7 @@ namespace Platforms.Base.TurnBox
             catch (Exception e)
             {
                 Log.Add("SETTINGS: Update Failed (" + e.Message + ")", LogType.ERROR, false);
+                mSettingsWatch.Restart();
             }
         }
 
