@@ -223,8 +223,7 @@ namespace ForceControl
                     var menu = new ToolStripMenuItem(category.Key.Substring(0, 1).ToUpper() + category.Key.Substring(1)) { Name = "menuActions_" + category.Key };
                     foreach (ActionItem action in category)
                     {
-                        ActionItem a = action;
-                        menu.DropDownItems.Add(new ToolStripMenuItem(a.Text + (a.HasArgs ? "..." : ""), null, (s, e) => RunAction(actions, a)) { Name = "menuAction_" + a.Key });
+                        menu.DropDownItems.Add(new ToolStripMenuItem(action.Text + (action.HasArgs ? "..." : ""), null, (s, e) => RunAction(actions, action)) { Name = "menuAction_" + action.Key });
                     }
                     menuPlatform.DropDownItems.Add(menu);
                 }
