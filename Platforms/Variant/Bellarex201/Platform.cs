@@ -225,10 +225,8 @@ namespace Platforms.Variant.Bellarex201
         {
             base.SetupActions();
 
-            ActionItem action;
             // The settle action is taken out of the list, so it is not offered on this model.
-            action = Action.Get("settle");
-            Action.Items.Remove(action);
+            Action.Items.Remove(Action.Get("settle"));
         }
     }
 }
