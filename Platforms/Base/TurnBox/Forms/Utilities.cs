@@ -8,9 +8,9 @@ namespace Platforms.Base.TurnBox.Forms
     /// </summary>
     static class Utilities
     {
-        public static void FixChildControls(Control control, bool a, bool b, bool c, bool d)
+        public static void FixChildControls(Control control, bool labels, bool buttons, bool textBoxes, bool lists)
         {
-            PlatformCommon.Utilities.FixChildControls(control, a, b, c, d);
+            PlatformCommon.Utilities.FixChildControls(control, labels, buttons, textBoxes, lists);
         }
 
         /// <summary>
