@@ -194,15 +194,15 @@ namespace Platforms.Base.TurnBox
             // names apart.
             String filename = String.Format("Log_{0:yyyy-MM-dd_hh-mm-ss-tt}.zip", DateTime.Now);
 
-            String _folderPath = Path.Combine(Utilities.GetLogFolderPath(this._name), filename);
+            String zipPath = Path.Combine(Utilities.GetLogFolderPath(this._name), filename);
 
 
-            if (!Directory.Exists(Path.GetDirectoryName(_folderPath)))
-                Directory.CreateDirectory(Path.GetDirectoryName(_folderPath));
+            if (!Directory.Exists(Path.GetDirectoryName(zipPath)))
+                Directory.CreateDirectory(Path.GetDirectoryName(zipPath));
 
             // Only the status log is written, as a single Status.csv entry inside a new zip per
             // call.
-            Utilities.ZipCreateEntry(_folderPath, @"Status.csv", Log.GetLogCSV());
+            Utilities.ZipCreateEntry(zipPath, @"Status.csv", Log.GetLogCSV());
 
 
             if (Log != null)
