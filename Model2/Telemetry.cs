@@ -102,10 +102,7 @@ namespace Model2 {
 
         string ptrSearch = String.Empty;
 
-        /// <summary>
-        /// Despite the name this is the radians-to-degrees factor, about 57.2958.
-        /// </summary>
-        private double halfPI = 180.0d / Math.PI;
+        private double radiansToDegrees = 180.0d / Math.PI;
 
         public struct RTCarInfo {
             public ProcessMath.Quaternionf Quat;
@@ -203,9 +200,7 @@ namespace Model2 {
 
                         newInfo.IsOnTrack = onTrackRPM && onTrackSpeed && !onTrackMenu && !onTrackStart;
 
-                        // Holds seconds, not milliseconds, since it is a difference of two seconds
-                        // values.
-                        double timeMilliseconds = time - sessionTimeLast;
+                        double deltaSeconds = time - sessionTimeLast;
                         sessionTimeLast = time;
 
                         newInfo.PacketTime = (long)(time * 1000);
@@ -215,7 +210,7 @@ namespace Model2 {
 
                         // A zero step would divide by zero in the rate calculations below, so the
                         // poll ends without updating motion values.
-                        if (timeMilliseconds == 0) {
+                        if (deltaSeconds == 0) {
                             if (Options != null) {
                                 Options.UpdateData(str);
                             }
@@ -248,7 +243,7 @@ namespace Model2 {
 
                         // Finite differences: position change over the time step gives velocity,
                         // and that velocity's change gives acceleration.
-                        Vector3D posC = (position.ToVector3D() - lastPos) / timeMilliseconds;
+                        Vector3D posC = (position.ToVector3D() - lastPos) / deltaSeconds;
                         lastPos = position.ToVector3D();
 
                         double scalePos = 64;
@@ -258,7 +253,7 @@ namespace Model2 {
                         newInfo.VelocityZ = velocity3f.Y * scalePos;
 
                         double scaleVel = 64;
-                        Vector3D velC = (posC - lastSpd) / timeMilliseconds;
+                        Vector3D velC = (posC - lastSpd) / deltaSeconds;
                         lastSpd = posC;
 
                         Transform3DGroup group = new Transform3DGroup();
@@ -284,7 +279,7 @@ namespace Model2 {
                         float speedRaw = ProcessMemory.GetFloat(resultData + 0x005051B4, false);
 
                         // Previous minus current, so braking gives a positive value.
-                        double wheelSpinLonChange = (lastLonSpd - speedRaw) / timeMilliseconds;
+                        double wheelSpinLonChange = (lastLonSpd - speedRaw) / deltaSeconds;
                         lastLonSpd = speedRaw;
                         
                         newInfo.Lateral = TelemetryUtilities.MS2ToGee(wheelSpinLat * 0.005);
