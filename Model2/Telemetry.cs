@@ -141,8 +141,7 @@ namespace Model2 {
                         if (ptr > 0) {
                             // The last four bytes of the pattern are the wildcard operand, so the
                             // pointer is read four bytes before the end of the match.
-                            long val = ptr + ProcessMemory.HexLen(key);
-                            dataPointer = ProcessMemory.GetInt(val - 4);
+                            dataPointer = ProcessMemory.GetInt(ptr + ProcessMemory.HexLen(key) - 4);
                             pointerLocked = true;
                             // drops a base read from an earlier process; the next refresh reads it anew
                             resultData = 0;
@@ -152,8 +151,7 @@ namespace Model2 {
                         // between refreshes the cached value is reused.
                         if (resultWatch.Elapsed.TotalSeconds > 5) {
                             long carPtr = ProcessMemory.GetLong(dataPointer);
-                            long dat1 = ProcessMemory.GetLong(carPtr + 0x500);
-                            resultData = dat1;
+                            resultData = ProcessMemory.GetLong(carPtr + 0x500);
                             ptrSearch = String.Empty;
                             ptrSearch += "Main Pointer: " + resultData.ToString("X") + Environment.NewLine;
 
