@@ -167,12 +167,12 @@ namespace OFFROADDRIVE {
                             mCarInfo.matrix.m21 * acceleration.X + mCarInfo.matrix.m22 * acceleration.Y + mCarInfo.matrix.m23 * acceleration.Z,
                             mCarInfo.matrix.m31 * acceleration.X + mCarInfo.matrix.m32 * acceleration.Y + mCarInfo.matrix.m33 * acceleration.Z);
 
-                        double inv10 = 0.01;
+                        double accelScale = 0.01;
                         // With the 0.01 scale, a raw local value of 981 becomes 9.81 before the
                         // conversion to g, which is about 1 g.
-                        newInfo.Lateral = -TelemetryUtilities.MS2ToGee(local.Y*inv10);
-                        newInfo.Longitudinal = TelemetryUtilities.MS2ToGee(local.X*inv10);
-                        newInfo.Vertical = TelemetryUtilities.MS2ToGee(local.Z*inv10);
+                        newInfo.Lateral = -TelemetryUtilities.MS2ToGee(local.Y*accelScale);
+                        newInfo.Longitudinal = TelemetryUtilities.MS2ToGee(local.X*accelScale);
+                        newInfo.Vertical = TelemetryUtilities.MS2ToGee(local.Z*accelScale);
                     }
                 } catch (Exception ex) {
                     // Any error while reading is printed, and the fields set before the error keep
