@@ -95,9 +95,7 @@ namespace OFFROADDRIVE {
                             var q = ProcessMemory.GetUInt(p + 0x18);
                             var r = ProcessMemory.GetUInt(q + 0x8);
                             var s = ProcessMemory.GetUInt(r + 0x98);
-                            var t = ProcessMemory.GetUInt(s + 0x10);
-
-                            mResult = t;
+                            mResult = ProcessMemory.GetUInt(s + 0x10);
                             ptrSearch = String.Empty;
                             ptrSearch += "Main Pointer: " + mScanPointer.ToString("X") + Environment.NewLine;
                             mResultWatch.Restart();
