@@ -578,7 +578,7 @@ namespace MSFS2020
                 // see a missed tick.
                 if (!oSimvarRequest.bPending)
                 {
-                    this.m_oSimConnect?.RequestDataOnSimObjectType(oSimvarRequest.eRequest, (DEFINITION)oSimvarRequest.eDef, 0, SIMCONNECT_SIMOBJECT_TYPE.USER);
+                    this.m_oSimConnect?.RequestDataOnSimObjectType(oSimvarRequest.eRequest, oSimvarRequest.eDef, 0, SIMCONNECT_SIMOBJECT_TYPE.USER);
                     oSimvarRequest.bPending = true;
                     continue;
                 }
