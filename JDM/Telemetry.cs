@@ -130,7 +130,7 @@ namespace JDM
                             // The 4 bytes just before ptr+0xB hold a signed offset relative to
                             // ptr+0xB. If ptr=0x1000 and that int is 0x200, mainPointer is
                             // 0x100B+0x200=0x120B.
-                            long ptrOffset = (long)ptr + 0xB;
+                            long ptrOffset = ptr + 0xB;
                             mainPointer = ptrOffset + ProcessMemory.GetInt(ptrOffset - 4);
                             pointerLocked = true;
                         }
