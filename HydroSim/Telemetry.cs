@@ -82,7 +82,7 @@ namespace HydroSim
 
                     // The update counter is scaled by 30 to give PacketTime; e.g. update 100 gives
                     // 3000.
-                    newInfo.PacketTime = (long)(((double)pHydroSimTelemetry.update) * 30.0);
+                    newInfo.PacketTime = (long)(pHydroSimTelemetry.update * 30.0);
                     newInfo.Pitch = TelemetryUtilities.DegToRad(TelemetryUtilities.SubtractDegree(pHydroSimTelemetry.rotation.X, 0));
                     // Yaw is shifted by 180 degrees before conversion, so the game's 180 maps to
                     // 0.
