@@ -577,10 +577,10 @@ namespace JalteTor
                         // rotation is applied after the camera orientation.
                         Quaternion OriQ = Quaternion.Multiply(oriCamIndependentQ, orientationQ);
                         Quaternionf ori_q = new Quaternionf();
-                        ori_q.X = (float)OriQ.X;
-                        ori_q.Y = (float)OriQ.Y;
-                        ori_q.Z = (float)OriQ.Z;
-                        ori_q.W = (float)OriQ.W;
+                        ori_q.X = OriQ.X;
+                        ori_q.Y = OriQ.Y;
+                        ori_q.Z = OriQ.Z;
+                        ori_q.W = OriQ.W;
                         Vector3f ori_euler = ToEulerAngles(ori_q);
 
 
