@@ -118,7 +118,7 @@ namespace JalteTor {
                             string lv = request.QueryString["level"];
                             string msg = "Switch-" + sw + ":" + lv;
 
-                            SendUdpPacket("", 12345, msg);
+                            ApplySwitchLevel("", 12345, msg);
 
                             byte[] switchConfirmation = Encoding.UTF8.GetBytes("Sent: " + msg);
                             response.OutputStream.Write(switchConfirmation, 0, switchConfirmation.Length);
@@ -273,7 +273,7 @@ namespace JalteTor {
             serverThread.Start();
         }
 
-        private void SendUdpPacket(string targetIp, int targetPort, string message)
+        private void ApplySwitchLevel(string targetIp, int targetPort, string message)
         {
             var msgs = message.Split(':');
             switch (msgs[0])
