@@ -466,9 +466,8 @@ namespace AssettoCorsa
                         if (lastPacketTime == 0)
                             lastPacketTime = newInfo.PacketTime - 3;
 
-                        // This is the packet rate per second, not a duration. A step of one id is
-                        // 3 ms, giving 1000 / 3 ≈ 333.3.
-                        double timeDifference = 1000.0 / (newInfo.PacketTime - lastPacketTime);
+                        // Packets per second: a step of one id is 3 ms, giving 1000 / 3 ≈ 333.3.
+                        double packetRate = 1000.0 / (newInfo.PacketTime - lastPacketTime);
                         lastPacketTime = newInfo.PacketTime;
 
                         newInfo.Lateral = physInfo.accG[0];
@@ -492,9 +491,9 @@ namespace AssettoCorsa
 
                         // Dividing by the rate multiplies by the elapsed seconds. At 20 m/s over
                         // one 3 ms step, the position moves 20 / 333.3 = 0.06.
-                        newInfo.PositionX += newInfo.VelocityX / timeDifference;
-                        newInfo.PositionY += newInfo.VelocityY / timeDifference;
-                        newInfo.PositionZ += newInfo.VelocityZ / timeDifference;
+                        newInfo.PositionX += newInfo.VelocityX / packetRate;
+                        newInfo.PositionY += newInfo.VelocityY / packetRate;
+                        newInfo.PositionZ += newInfo.VelocityZ / packetRate;
 
                         newInfo.WheelSpeedFL = physInfo.wheelAngularSpeed[0];
                         newInfo.WheelSpeedFR = physInfo.wheelAngularSpeed[1];
