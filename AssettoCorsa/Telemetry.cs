@@ -614,12 +614,12 @@ namespace AssettoCorsa
                 else if (networkWatch.Elapsed.TotalSeconds > 1)
                 {
                     // The identifier is left at 0. Only version and operation id are set.
-                    Handshake h = new Handshake();
+                    Handshake handshake = new Handshake();
 
-                    h.version = 1;
-                    h.operationId = 1;
+                    handshake.version = 1;
+                    handshake.operationId = 1;
 
-                    size = Marshal.SizeOf(h);
+                    size = Marshal.SizeOf(handshake);
 
                     data = new byte[size];
 
@@ -628,7 +628,7 @@ namespace AssettoCorsa
                     // The buffer is newly allocated, so passing true asks the marshaller to
                     // release the old contents of uninitialised memory. The struct holds only
                     // integers.
-                    Marshal.StructureToPtr(h, buffer, true);
+                    Marshal.StructureToPtr(handshake, buffer, true);
                     Marshal.Copy(buffer, data, 0, size);
 
                     Marshal.FreeHGlobal(buffer);
