@@ -388,8 +388,6 @@ namespace AssettoCorsa
             {
                 formatter.Serialize(stream, source);
 
-                long size = stream.Length;
-
                 return stream.ToArray();
             }
         }
@@ -545,7 +543,6 @@ namespace AssettoCorsa
                         {
                             lastGfxPacketId = gfxInfo.PacketId;
 
-                            var isBlackFlag = gfxInfo.Flag.HasFlag(AC_FLAG_TYPE.AC_BLACK_FLAG);
                             var isLive = gfxInfo.Status.Equals(AC_STATUS.AC_LIVE);
 
                             newInfo.IsOnTrack = isLive;
