@@ -38,10 +38,10 @@ namespace Obdato
         public float[] WorldVelocity;
 
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
-        public float[] Ori1;
+        public float[] RollVector;
 
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
-        public float[] Ori2;
+        public float[] PitchVector;
 
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
         public float[] SuspensionDeflection;

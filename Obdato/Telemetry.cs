@@ -1093,9 +1093,9 @@ namespace Obdato
 
                             // Yaw, pitch and roll come from the two orientation vectors in the
                             // packet; Asin needs components in -1..1.
-                            this.newInfo.Yaw = Math.Atan2(this.legacyCarInfo.Ori1[2], this.legacyCarInfo.Ori2[2]);
-                            this.newInfo.Pitch = Math.Asin(this.legacyCarInfo.Ori2[1]);
-                            this.newInfo.Roll = -Math.Asin(this.legacyCarInfo.Ori1[1]);
+                            this.newInfo.Yaw = Math.Atan2(this.legacyCarInfo.RollVector[2], this.legacyCarInfo.PitchVector[2]);
+                            this.newInfo.Pitch = Math.Asin(this.legacyCarInfo.PitchVector[1]);
+                            this.newInfo.Roll = -Math.Asin(this.legacyCarInfo.RollVector[1]);
 
                             // Spins are finite differences against the previous legacy packet, in
                             // radians per second of game time.
