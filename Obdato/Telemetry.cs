@@ -89,7 +89,7 @@ namespace Obdato
         UdpClient udpForward;
         IPEndPoint listenEndPoint;
 
-        IPEndPoint remotEndPoint;
+        IPEndPoint remoteEndPoint;
         List<IPEndPoint> forwardEndPoints;
 
 
@@ -353,8 +353,8 @@ namespace Obdato
                 {
                     // The receive call overwrites this endpoint with the sender's address; it is
                     // seeded only to give the reference a value.
-                    this.remotEndPoint = this.listenEndPoint;
-                    byte[] bytes = this.udpClient.Receive(ref this.remotEndPoint);
+                    this.remoteEndPoint = this.listenEndPoint;
+                    byte[] bytes = this.udpClient.Receive(ref this.remoteEndPoint);
 
                     // Packets whose length equals the WRC motion struct size are taken as WRC data
                     // before any format check, so an F1 packet of exactly that length would be
