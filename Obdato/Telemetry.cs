@@ -235,7 +235,7 @@ namespace Obdato
         }
 
 
-        byte[] beadData = new byte[] 
+        byte[] patchPattern = new byte[] 
         {
               0x5E, 0xc3, 0x8b, 0x88, 0x0c, 0x01, 0x00, 0x00, 0x51
         };
@@ -303,10 +303,10 @@ namespace Obdato
                         if (gamePatched)
                             break;
                         // AOB scan for the instruction that writes the extra variables
-                        long addr = ProcessMemory.FindKey(beadData, -1);
+                        long addr = ProcessMemory.FindKey(patchPattern, -1);
                         if (addr > 0)
                         {
-                            ProcessMemory.SetBytes(addr + beadData.Length - 1, nopData, nopData.Length);
+                            ProcessMemory.SetBytes(addr + patchPattern.Length - 1, nopData, nopData.Length);
                         }
                         gamePatched = true;
                         break;
