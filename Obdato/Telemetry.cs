@@ -256,9 +256,7 @@ namespace Obdato
         {
             if (ProcessMemory.IsRunning)
             {
-                string mgl = ProcessMemory.ProcessFileName;
-
-                switch (mgl)
+                switch (ProcessMemory.ProcessFileName)
                 {
                     case "f1_2013":
                     case "f1_2014":
@@ -359,8 +357,7 @@ namespace Obdato
                     // Packets whose length equals the WRC motion struct size are taken as WRC data
                     // before any format check, so an F1 packet of exactly that length would be
                     // read as WRC.
-                    int structSize = (int)Marshal.SizeOf(wrcCarInfo);
-                    if (bytes.Length == structSize)
+                    if (bytes.Length == Marshal.SizeOf(wrcCarInfo))
                     {
                         wrcCarInfo = Utilities.ByteToStruct<WRCCarMotionData2023>(bytes, 0);
 
