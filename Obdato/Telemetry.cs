@@ -1150,12 +1150,12 @@ namespace Obdato
                             // of speed; at 4 it is 0.4.
                             var blending = Math.Min(1, v * 0.1);
 
-                            var a = -TelemetryUtilities.SubractRadian(this.newInfo.Yaw, Math.Atan2(nx, ny));
+                            var slipAngle = -TelemetryUtilities.SubractRadian(this.newInfo.Yaw, Math.Atan2(nx, ny));
 
                             // Below speed 1, or when the car moves more than a quarter turn off
                             // its heading, such as when reversing, slip is forced to zero.
-                            if (v > 1 && Math.Abs(a) < Math.PI / 2)
-                                this.newInfo.SlipAngle = a * blending;
+                            if (v > 1 && Math.Abs(slipAngle) < Math.PI / 2)
+                                this.newInfo.SlipAngle = slipAngle * blending;
                             else
                                 this.newInfo.SlipAngle = 0;
 
