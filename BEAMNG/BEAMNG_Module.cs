@@ -172,22 +172,22 @@ namespace BEAMNG
         // Update vehicle telemetry
         public void PollNetwork()
         {
-            int packetFrequency = 0;
+            int packetSize = 0;
 
             try
             {
                 // Reads at most one packet per poll; any others stay queued for later polls.
                 if (udpClient.Available > 0)
                 {
-                    packetFrequency = Marshal.SizeOf(carInfo);
+                    packetSize = Marshal.SizeOf(carInfo);
 
                     IntPtr pointer;
-                    var receiveBytes = new Byte[packetFrequency];
+                    var receiveBytes = new Byte[packetSize];
 
                     receiveBytes = udpClient.Receive(ref endPoint);
                     // Longer packets are copied whole, but only the leading struct-sized bytes are
                     // ever mapped onto RTCarInfo.
-                    var packetBuffer = new Byte[System.Math.Max(packetFrequency, receiveBytes.Length)];
+                    var packetBuffer = new Byte[System.Math.Max(packetSize, receiveBytes.Length)];
                     Buffer.BlockCopy(receiveBytes, 0, packetBuffer, 0, receiveBytes.Length);
                     pointer = Marshal.AllocHGlobal(packetBuffer.Length);
                     try
