@@ -182,9 +182,7 @@ namespace BEAMNG
                     packetSize = Marshal.SizeOf(carInfo);
 
                     IntPtr pointer;
-                    var receiveBytes = new Byte[packetSize];
-
-                    receiveBytes = udpClient.Receive(ref endPoint);
+                    var receiveBytes = udpClient.Receive(ref endPoint);
                     // Longer packets are copied whole, but only the leading struct-sized bytes are
                     // ever mapped onto RTCarInfo.
                     var packetBuffer = new Byte[System.Math.Max(packetSize, receiveBytes.Length)];
