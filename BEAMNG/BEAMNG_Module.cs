@@ -212,7 +212,7 @@ namespace BEAMNG
                     #region Acceleration
 
                     // Converts m/s² to g: 9.80665 m/s² gives 1.0 g.
-                    double G = 1 / 9.80665;
+                    double G = 1 / TelemetryUtilities.Gravity;
 
                     newInfo.Lateral = carInfo.acc_x * G;
                     // Longitudinal is negated so the sign convention of the game's forward axis is
