@@ -249,11 +249,11 @@ namespace BEAMNG
                     #region Wheels
 
                     // suspension rate
-                    double fD = 1;
-                    newInfo.SuspensionFL = carInfo.suspension_fl * fD;
-                    newInfo.SuspensionFR = carInfo.suspension_fr * fD;
-                    newInfo.SuspensionRL = carInfo.suspension_rl * fD;
-                    newInfo.SuspensionRR = carInfo.suspension_rr * fD;
+                    double suspensionScale = 1;
+                    newInfo.SuspensionFL = carInfo.suspension_fl * suspensionScale;
+                    newInfo.SuspensionFR = carInfo.suspension_fr * suspensionScale;
+                    newInfo.SuspensionRL = carInfo.suspension_rl * suspensionScale;
+                    newInfo.SuspensionRR = carInfo.suspension_rr * suspensionScale;
 
                     // wheel speed rate
                     newInfo.WheelSpeedFL = carInfo.wheelspeed_fl;
