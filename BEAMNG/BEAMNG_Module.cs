@@ -275,14 +275,14 @@ namespace BEAMNG
                     var factor = System.Math.Min(1.0f, speedRadius * 0.1);
                     // Slip angle is the difference between the heading (negated yaw) and the
                     // direction of travel taken from the velocity vector.
-                    double radius = TelemetryUtilities.SubractRadian(-newInfo.Yaw, System.Math.Atan2(-normVelocityX, -normVelocityY));
+                    double slipAngle = TelemetryUtilities.SubractRadian(-newInfo.Yaw, System.Math.Atan2(-normVelocityX, -normVelocityY));
 
                     // Below speed 1 the normalised velocity is unstable (and NaN at zero speed),
                     // and beyond 90 degrees the car is moving backwards, so slip is forced to zero
                     // in both cases.
-                    if (speedRadius > 1.0f && System.Math.Abs(radius) < System.Math.PI / 2)
+                    if (speedRadius > 1.0f && System.Math.Abs(slipAngle) < System.Math.PI / 2)
                     {
-                        newInfo.SlipAngle = radius * factor;
+                        newInfo.SlipAngle = slipAngle * factor;
                     }
                     else
                     {
