@@ -146,7 +146,7 @@ namespace BEAMNG
         {
             try
             {
-                endPoint = new System.Net.IPEndPoint(System.Net.IPAddress.Any, 0x7D02);
+                endPoint = new System.Net.IPEndPoint(System.Net.IPAddress.Any, 32002);
                 udpClient = new System.Net.Sockets.UdpClient(endPoint);
                 // Non-blocking so PollNetwork can check Available and return immediately when no
                 // packet is waiting.
