@@ -388,8 +388,6 @@ namespace AssettoCorsa
             {
                 formatter.Serialize(stream, source);
 
-                long size = stream.Length;
-
                 return stream.ToArray();
             }
         }
@@ -466,9 +464,8 @@ namespace AssettoCorsa
                         if (lastPacketTime == 0)
                             lastPacketTime = newInfo.PacketTime - 3;
 
-                        // This is the packet rate per second, not a duration. A step of one id is
-                        // 3 ms, giving 1000 / 3 ≈ 333.3.
-                        double timeDifference = 1000.0 / (newInfo.PacketTime - lastPacketTime);
+                        // Packets per second: a step of one id is 3 ms, giving 1000 / 3 ≈ 333.3.
+                        double packetRate = 1000.0 / (newInfo.PacketTime - lastPacketTime);
                         lastPacketTime = newInfo.PacketTime;
 
                         newInfo.Lateral = physInfo.accG[0];
@@ -492,9 +489,9 @@ namespace AssettoCorsa
 
                         // Dividing by the rate multiplies by the elapsed seconds. At 20 m/s over
                         // one 3 ms step, the position moves 20 / 333.3 = 0.06.
-                        newInfo.PositionX += newInfo.VelocityX / timeDifference;
-                        newInfo.PositionY += newInfo.VelocityY / timeDifference;
-                        newInfo.PositionZ += newInfo.VelocityZ / timeDifference;
+                        newInfo.PositionX += newInfo.VelocityX / packetRate;
+                        newInfo.PositionY += newInfo.VelocityY / packetRate;
+                        newInfo.PositionZ += newInfo.VelocityZ / packetRate;
 
                         newInfo.WheelSpeedFL = physInfo.wheelAngularSpeed[0];
                         newInfo.WheelSpeedFR = physInfo.wheelAngularSpeed[1];
@@ -546,7 +543,6 @@ namespace AssettoCorsa
                         {
                             lastGfxPacketId = gfxInfo.PacketId;
 
-                            var isBlackFlag = gfxInfo.Flag.HasFlag(AC_FLAG_TYPE.AC_BLACK_FLAG);
                             var isLive = gfxInfo.Status.Equals(AC_STATUS.AC_LIVE);
 
                             newInfo.IsOnTrack = isLive;
@@ -615,12 +611,12 @@ namespace AssettoCorsa
                 else if (networkWatch.Elapsed.TotalSeconds > 1)
                 {
                     // The identifier is left at 0. Only version and operation id are set.
-                    Handshake h = new Handshake();
+                    Handshake handshake = new Handshake();
 
-                    h.version = 1;
-                    h.operationId = 1;
+                    handshake.version = 1;
+                    handshake.operationId = 1;
 
-                    size = Marshal.SizeOf(h);
+                    size = Marshal.SizeOf(handshake);
 
                     data = new byte[size];
 
@@ -629,7 +625,7 @@ namespace AssettoCorsa
                     // The buffer is newly allocated, so passing true asks the marshaller to
                     // release the old contents of uninitialised memory. The struct holds only
                     // integers.
-                    Marshal.StructureToPtr(h, buffer, true);
+                    Marshal.StructureToPtr(handshake, buffer, true);
                     Marshal.Copy(buffer, data, 0, size);
 
                     Marshal.FreeHGlobal(buffer);

@@ -146,7 +146,7 @@ namespace BEAMNG
         {
             try
             {
-                endPoint = new System.Net.IPEndPoint(System.Net.IPAddress.Any, 0x7D02);
+                endPoint = new System.Net.IPEndPoint(System.Net.IPAddress.Any, 32002);
                 udpClient = new System.Net.Sockets.UdpClient(endPoint);
                 // Non-blocking so PollNetwork can check Available and return immediately when no
                 // packet is waiting.
@@ -172,22 +172,20 @@ namespace BEAMNG
         // Update vehicle telemetry
         public void PollNetwork()
         {
-            int packetFrequency = 0;
+            int packetSize = 0;
 
             try
             {
                 // Reads at most one packet per poll; any others stay queued for later polls.
                 if (udpClient.Available > 0)
                 {
-                    packetFrequency = Marshal.SizeOf(carInfo);
+                    packetSize = Marshal.SizeOf(carInfo);
 
                     IntPtr pointer;
-                    var receiveBytes = new Byte[packetFrequency];
-
-                    receiveBytes = udpClient.Receive(ref endPoint);
+                    var receiveBytes = udpClient.Receive(ref endPoint);
                     // Longer packets are copied whole, but only the leading struct-sized bytes are
                     // ever mapped onto RTCarInfo.
-                    var packetBuffer = new Byte[System.Math.Max(packetFrequency, receiveBytes.Length)];
+                    var packetBuffer = new Byte[System.Math.Max(packetSize, receiveBytes.Length)];
                     Buffer.BlockCopy(receiveBytes, 0, packetBuffer, 0, receiveBytes.Length);
                     pointer = Marshal.AllocHGlobal(packetBuffer.Length);
                     try
@@ -214,7 +212,7 @@ namespace BEAMNG
                     #region Acceleration
 
                     // Converts m/s² to g: 9.80665 m/s² gives 1.0 g.
-                    double G = 1 / 9.80665;
+                    double G = 1 / TelemetryUtilities.Gravity;
 
                     newInfo.Lateral = carInfo.acc_x * G;
                     // Longitudinal is negated so the sign convention of the game's forward axis is
@@ -251,11 +249,11 @@ namespace BEAMNG
                     #region Wheels
 
                     // suspension rate
-                    double fD = 1;
-                    newInfo.SuspensionFL = carInfo.suspension_fl * fD;
-                    newInfo.SuspensionFR = carInfo.suspension_fr * fD;
-                    newInfo.SuspensionRL = carInfo.suspension_rl * fD;
-                    newInfo.SuspensionRR = carInfo.suspension_rr * fD;
+                    double suspensionScale = 1;
+                    newInfo.SuspensionFL = carInfo.suspension_fl * suspensionScale;
+                    newInfo.SuspensionFR = carInfo.suspension_fr * suspensionScale;
+                    newInfo.SuspensionRL = carInfo.suspension_rl * suspensionScale;
+                    newInfo.SuspensionRR = carInfo.suspension_rr * suspensionScale;
 
                     // wheel speed rate
                     newInfo.WheelSpeedFL = carInfo.wheelspeed_fl;
@@ -277,14 +275,14 @@ namespace BEAMNG
                     var factor = System.Math.Min(1.0f, speedRadius * 0.1);
                     // Slip angle is the difference between the heading (negated yaw) and the
                     // direction of travel taken from the velocity vector.
-                    double radius = TelemetryUtilities.SubractRadian(-newInfo.Yaw, System.Math.Atan2(-normVelocityX, -normVelocityY));
+                    double slipAngle = TelemetryUtilities.SubractRadian(-newInfo.Yaw, System.Math.Atan2(-normVelocityX, -normVelocityY));
 
                     // Below speed 1 the normalised velocity is unstable (and NaN at zero speed),
                     // and beyond 90 degrees the car is moving backwards, so slip is forced to zero
                     // in both cases.
-                    if (speedRadius > 1.0f && System.Math.Abs(radius) < System.Math.PI / 2)
+                    if (speedRadius > 1.0f && System.Math.Abs(slipAngle) < System.Math.PI / 2)
                     {
-                        newInfo.SlipAngle = radius * factor;
+                        newInfo.SlipAngle = slipAngle * factor;
                     }
                     else
                     {

@@ -89,7 +89,7 @@ namespace Obdato
         UdpClient udpForward;
         IPEndPoint listenEndPoint;
 
-        IPEndPoint remotEndPoint;
+        IPEndPoint remoteEndPoint;
         List<IPEndPoint> forwardEndPoints;
 
 
@@ -235,7 +235,7 @@ namespace Obdato
         }
 
 
-        byte[] beadData = new byte[] 
+        byte[] patchPattern = new byte[] 
         {
               0x5E, 0xc3, 0x8b, 0x88, 0x0c, 0x01, 0x00, 0x00, 0x51
         };
@@ -256,9 +256,7 @@ namespace Obdato
         {
             if (ProcessMemory.IsRunning)
             {
-                string mgl = ProcessMemory.ProcessFileName;
-
-                switch (mgl)
+                switch (ProcessMemory.ProcessFileName)
                 {
                     case "f1_2013":
                     case "f1_2014":
@@ -303,10 +301,10 @@ namespace Obdato
                         if (gamePatched)
                             break;
                         // AOB scan for the instruction that writes the extra variables
-                        long addr = ProcessMemory.FindKey(beadData, -1);
+                        long addr = ProcessMemory.FindKey(patchPattern, -1);
                         if (addr > 0)
                         {
-                            ProcessMemory.SetBytes(addr + beadData.Length - 1, nopData, nopData.Length);
+                            ProcessMemory.SetBytes(addr + patchPattern.Length - 1, nopData, nopData.Length);
                         }
                         gamePatched = true;
                         break;
@@ -353,14 +351,13 @@ namespace Obdato
                 {
                     // The receive call overwrites this endpoint with the sender's address; it is
                     // seeded only to give the reference a value.
-                    this.remotEndPoint = this.listenEndPoint;
-                    byte[] bytes = this.udpClient.Receive(ref this.remotEndPoint);
+                    this.remoteEndPoint = this.listenEndPoint;
+                    byte[] bytes = this.udpClient.Receive(ref this.remoteEndPoint);
 
                     // Packets whose length equals the WRC motion struct size are taken as WRC data
                     // before any format check, so an F1 packet of exactly that length would be
                     // read as WRC.
-                    int structSize = (int)Marshal.SizeOf(wrcCarInfo);
-                    if (bytes.Length == structSize)
+                    if (bytes.Length == Marshal.SizeOf(wrcCarInfo))
                     {
                         wrcCarInfo = Utilities.ByteToStruct<WRCCarMotionData2023>(bytes, 0);
 
@@ -1093,9 +1090,9 @@ namespace Obdato
 
                             // Yaw, pitch and roll come from the two orientation vectors in the
                             // packet; Asin needs components in -1..1.
-                            this.newInfo.Yaw = Math.Atan2(this.legacyCarInfo.Ori1[2], this.legacyCarInfo.Ori2[2]);
-                            this.newInfo.Pitch = Math.Asin(this.legacyCarInfo.Ori2[1]);
-                            this.newInfo.Roll = -Math.Asin(this.legacyCarInfo.Ori1[1]);
+                            this.newInfo.Yaw = Math.Atan2(this.legacyCarInfo.RollVector[2], this.legacyCarInfo.PitchVector[2]);
+                            this.newInfo.Pitch = Math.Asin(this.legacyCarInfo.PitchVector[1]);
+                            this.newInfo.Roll = -Math.Asin(this.legacyCarInfo.RollVector[1]);
 
                             // Spins are finite differences against the previous legacy packet, in
                             // radians per second of game time.
@@ -1153,12 +1150,12 @@ namespace Obdato
                             // of speed; at 4 it is 0.4.
                             var blending = Math.Min(1, v * 0.1);
 
-                            var a = -TelemetryUtilities.SubractRadian(this.newInfo.Yaw, Math.Atan2(nx, ny));
+                            var slipAngle = -TelemetryUtilities.SubractRadian(this.newInfo.Yaw, Math.Atan2(nx, ny));
 
                             // Below speed 1, or when the car moves more than a quarter turn off
                             // its heading, such as when reversing, slip is forced to zero.
-                            if (v > 1 && Math.Abs(a) < Math.PI / 2)
-                                this.newInfo.SlipAngle = a * blending;
+                            if (v > 1 && Math.Abs(slipAngle) < Math.PI / 2)
+                                this.newInfo.SlipAngle = slipAngle * blending;
                             else
                                 this.newInfo.SlipAngle = 0;
 
