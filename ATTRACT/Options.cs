@@ -141,7 +141,7 @@ namespace ATTRACT
             Members.Heave = checkBox4.Checked;
             Members.Yaw = checkBox5.Checked;
             Members.Continuous = checkBox3.Checked;
-            Settings.SetValue((object)SettingsATTRACT.Membersv2, (object)Members,false);
+            Settings.SetValue(SettingsATTRACT.Membersv2, Members,false);
             // The file is written on every CheckedChanged and every Scroll tick.
             Settings.SaveToFile("Modules", "ATTRACT");
         }
