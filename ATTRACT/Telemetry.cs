@@ -175,18 +175,18 @@ namespace ATTRACT
             // amount.
             const double k1 = 40000.0;
             const double k2 = 10000.0;
-            var pitchFrequency = Filter.NonLinearScale(k1 - Options.Members.PitchFrequency,
+            var pitchPeriod = Filter.NonLinearScale(k1 - Options.Members.PitchFrequency,
                                           (k1 - k2), -47, 0, 0) + k2;
-            var rollFrequency = Filter.NonLinearScale(k1 - Options.Members.RollFrequency,
+            var rollPeriod = Filter.NonLinearScale(k1 - Options.Members.RollFrequency,
                                           (k1 - k2), -47, 0, 0) + k2;
-            var heaveFrequency = Filter.NonLinearScale(k1 - Options.Members.HeaveFrequency,
+            var heavePeriod = Filter.NonLinearScale(k1 - Options.Members.HeaveFrequency,
                                           (k1 - k2), -47, 0, 0) + k2;
-            var yawFrequency = Filter.NonLinearScale(k1 - Options.Members.YawFrequency,
+            var yawPeriod = Filter.NonLinearScale(k1 - Options.Members.YawFrequency,
                                           (k1 - k2), -47, 0, 0) + k2;
 
             if (Options.Members.Pitch)
                 info.Pitch = pitchSignal.Generate(
-                    SignalGenerator.EffectType.Sine, 1.0 / (pitchFrequency * 0.001),
+                    SignalGenerator.EffectType.Sine, 1.0 / (pitchPeriod * 0.001),
                     Options.Members.PitchPhase * 0.00314, watch.ElapsedMilliseconds)
                     * (Options.Members.PitchMagnitude * 0.001);
             else
@@ -194,7 +194,7 @@ namespace ATTRACT
 
             if (Options.Members.Roll)
                 info.Roll = rollSignal.Generate(
-                    SignalGenerator.EffectType.Sine, 1.0 / (rollFrequency * 0.001),
+                    SignalGenerator.EffectType.Sine, 1.0 / (rollPeriod * 0.001),
                     Options.Members.RollPhase * 0.00314, watch.ElapsedMilliseconds)
                     * (Options.Members.RollMagnitude * 0.001);
             else
@@ -202,7 +202,7 @@ namespace ATTRACT
 
             if (Options.Members.Heave)
                 info.PositionZ = vertPosSignal.Generate(
-                    SignalGenerator.EffectType.Sine, 1.0 / (heaveFrequency * 0.001),
+                    SignalGenerator.EffectType.Sine, 1.0 / (heavePeriod * 0.001),
                     Options.Members.HeavePhase * 0.00314, watch.ElapsedMilliseconds)
                     * (Options.Members.HeaveMagnitude * 0.0005);
             else
@@ -224,7 +224,7 @@ namespace ATTRACT
                 }
                 else
                     info.Yaw = yawSignal.Generate(
-                        SignalGenerator.EffectType.Sine, 1.0 / (yawFrequency * 0.001),
+                        SignalGenerator.EffectType.Sine, 1.0 / (yawPeriod * 0.001),
                         Options.Members.YawPhase * 0.00314, watch.ElapsedMilliseconds)
                         * (Options.Members.YawMagnitude * 0.0031);
             }
