@@ -138,7 +138,7 @@ namespace ATTRACT
             this.trackFreqPitch.TickFrequency = 1000;
             this.trackFreqPitch.TickStyle = System.Windows.Forms.TickStyle.TopLeft;
             this.trackFreqPitch.Value = 12000;
-            this.trackFreqPitch.Scroll += new System.EventHandler(this.trackBar1_Scroll);
+            this.trackFreqPitch.Scroll += new System.EventHandler(this.trackFreqPitch_Scroll);
             // 
             // checkBox4
             // 
@@ -412,7 +412,7 @@ namespace ATTRACT
             this.Controls.Add(this.trackFreqPitch);
             this.Name = "Options";
             this.Size = new System.Drawing.Size(485, 196);
-            this.Load += new System.EventHandler(this.Config_Load);
+            this.Load += new System.EventHandler(this.Options_Load);
             ((System.ComponentModel.ISupportInitialize)(this.trackMagPitch)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.trackFreqPitch)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.trackMagRoll)).EndInit();

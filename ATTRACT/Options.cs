@@ -212,7 +212,7 @@ namespace ATTRACT
             this._playing = false;
         }
 
-        private void Config_Load(object sender, EventArgs e)
+        private void Options_Load(object sender, EventArgs e)
         {
 
         }
@@ -222,7 +222,7 @@ namespace ATTRACT
             SaveSettings();
         }
 
-        private void trackBar1_Scroll(object sender, EventArgs e)
+        private void trackFreqPitch_Scroll(object sender, EventArgs e)
         {
             SaveSettings();
         }
