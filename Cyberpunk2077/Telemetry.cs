@@ -124,7 +124,7 @@ namespace Cyberpunk2077 {
         }
 
         private RTCarInfo carInfo = new RTCarInfo();
-        private Vector3D lastSpd = new Vector3D();
+        private Vector3D lastVelocity = new Vector3D();
         /// <summary>
         /// The session time from the previous poll. It is compared by exact equality to detect a
         /// paused or frozen game and to skip polls where time has not moved.
@@ -146,7 +146,7 @@ namespace Cyberpunk2077 {
 
                 try {
 
-                    double ms = watch.Elapsed.TotalSeconds - watchTimeLast;
+                    double elapsedSinceLastPoll = watch.Elapsed.TotalSeconds - watchTimeLast;
                     watchTimeLast = watch.Elapsed.TotalSeconds;
 
                     poll += "Pointer Locked: " + pointerLocked.ToString() + Environment.NewLine;
@@ -286,22 +286,22 @@ namespace Cyberpunk2077 {
                                 newInfo.SpinY = -localSpd.Y;
                                 newInfo.SpinZ = localSpd.Z;
 
-                                var curSpd = ProcessMemory.ProcessMemory.Get<ProcessMemory.ProcessMath.Vector3f>(velocityComponent + 0x50);
+                                var acceleration = ProcessMemory.ProcessMemory.Get<ProcessMemory.ProcessMath.Vector3f>(velocityComponent + 0x50);
 
                                 // The inverse of the vehicle rotation turns the world-frame vector
                                 // into the vehicle frame. Its X, Y and Z become lateral,
                                 // longitudinal and vertical.
-                                var qq = rot.ToQuaternion();
-                                qq.Invert();
+                                var inverseRotation = rot.ToQuaternion();
+                                inverseRotation.Invert();
 
                                 var matrix = new Matrix3D();
-                                matrix.Rotate(qq);
+                                matrix.Rotate(inverseRotation);
 
-                                var gLocalSpeed = matrix.Transform(curSpd.ToVector3D());
+                                var localAcceleration = matrix.Transform(acceleration.ToVector3D());
 
-                                newInfo.Lateral = -PlatformCommon.TelemetryUtilities.MS2ToGee(gLocalSpeed.X);
-                                newInfo.Longitudinal = PlatformCommon.TelemetryUtilities.MS2ToGee(gLocalSpeed.Y);
-                                newInfo.Vertical = PlatformCommon.TelemetryUtilities.MS2ToGee(gLocalSpeed.Z);
+                                newInfo.Lateral = -PlatformCommon.TelemetryUtilities.MS2ToGee(localAcceleration.X);
+                                newInfo.Longitudinal = PlatformCommon.TelemetryUtilities.MS2ToGee(localAcceleration.Y);
+                                newInfo.Vertical = PlatformCommon.TelemetryUtilities.MS2ToGee(localAcceleration.Z);
 
                                 #endregion Position, Rotation and Spin
 
@@ -470,22 +470,22 @@ namespace Cyberpunk2077 {
 
                                 // The acceleration is derived from the change in velocity over the
                                 // session-time step. For example, a change of 0.5 m/s over dif =
-                                // 0.05 s gives 10 m/s². lastSpd is only updated on polls that
+                                // 0.05 s gives 10 m/s². lastVelocity is only updated on polls that
                                 // reach this line.
-                                var curSpd = (vel.ToVector3D() - lastSpd) / dif;
-                                lastSpd = vel.ToVector3D();
+                                var acceleration = (vel.ToVector3D() - lastVelocity) / dif;
+                                lastVelocity = vel.ToVector3D();
 
-                                var qq = rot.ToQuaternion();
-                                qq.Invert();
+                                var inverseRotation = rot.ToQuaternion();
+                                inverseRotation.Invert();
 
                                 var matrix = new Matrix3D();
-                                matrix.Rotate(qq);
+                                matrix.Rotate(inverseRotation);
 
-                                var gLocalSpeed = matrix.Transform(curSpd);
+                                var localAcceleration = matrix.Transform(acceleration);
 
-                                newInfo.Lateral = -PlatformCommon.TelemetryUtilities.MS2ToGee(gLocalSpeed.X);
-                                newInfo.Longitudinal = PlatformCommon.TelemetryUtilities.MS2ToGee(gLocalSpeed.Y);
-                                newInfo.Vertical = PlatformCommon.TelemetryUtilities.MS2ToGee(gLocalSpeed.Z);
+                                newInfo.Lateral = -PlatformCommon.TelemetryUtilities.MS2ToGee(localAcceleration.X);
+                                newInfo.Longitudinal = PlatformCommon.TelemetryUtilities.MS2ToGee(localAcceleration.Y);
+                                newInfo.Vertical = PlatformCommon.TelemetryUtilities.MS2ToGee(localAcceleration.Z);
 
                                 #endregion Position, Rotation and Spin
 
