@@ -82,7 +82,7 @@ namespace Cyberpunk2077 {
             watch.Start();
         }
 
-        #region ShutDown()Init
+        #region StartUp and ShutDown
 
         /// <summary>
         /// Resets the pointer lock so the next PollData searches for signatures again. Any
@@ -106,7 +106,7 @@ namespace Cyberpunk2077 {
             }
         }
 
-        #endregion ShutDown()Init
+        #endregion StartUp and ShutDown
 
         #region Public Methods
 
