@@ -193,9 +193,7 @@ namespace Cyberpunk2077 {
                                 if (resultWatch.Elapsed.TotalSeconds > 5) {
                                     var baseA = ProcessMemory.ProcessMemory.GetLong(mainPointer + 0x90);
                                     var baseB = ProcessMemory.ProcessMemory.GetLong(baseA + 0x4C0);
-                                    var baseC = ProcessMemory.ProcessMemory.GetLong(baseB);
-
-                                    mainResult = baseC;
+                                    mainResult = ProcessMemory.ProcessMemory.GetLong(baseB);
 
                                     ptrSearch = string.Empty;
                                     ptrSearch += "Main Pointer: " + mainPointer.ToString("X") + Environment.NewLine;
@@ -377,16 +375,12 @@ namespace Cyberpunk2077 {
                                 if (resultWatch.Elapsed.TotalSeconds > 5) {
                                     var baseA = ProcessMemory.ProcessMemory.GetLong(mainPointer);
                                     var baseB = ProcessMemory.ProcessMemory.GetLong(baseA + 0x668);
-                                    var baseC = ProcessMemory.ProcessMemory.GetLong(baseB);
-
-                                    mainResult = baseC;
+                                    mainResult = ProcessMemory.ProcessMemory.GetLong(baseB);
 
                                     var baseTimeA = ProcessMemory.ProcessMemory.GetLong(mainPointer);
                                     var baseTimeB = ProcessMemory.ProcessMemory.GetLong(baseTimeA + 0x40);
                                     var baseTimeC = ProcessMemory.ProcessMemory.GetLong(baseTimeB + 0x38);
-                                    var baseTimeD = ProcessMemory.ProcessMemory.GetLong(baseTimeC + 0x730);
-
-                                    timeResult = baseTimeD;
+                                    timeResult = ProcessMemory.ProcessMemory.GetLong(baseTimeC + 0x730);
 
                                     ptrSearch = string.Empty;
                                     ptrSearch += "Main Pointer: " + mainPointer.ToString("X") + Environment.NewLine;
