@@ -80,7 +80,7 @@ namespace Drift21
 			get { return newInfo; }
 		}
 
-		private Vector3D lastSpd;
+		private Vector3D lastVelocity;
 
 		private RTCarInfo carInfo;
 
@@ -263,14 +263,14 @@ namespace Drift21
 						
 						// Must be taken before sessionTimeLast is overwritten; it is the game-time
 						// step used for acceleration below.
-						var dt9 = sessionTime - sessionTimeLast;
+						var timeStep = sessionTime - sessionTimeLast;
 						sessionTimeLast = sessionTime;
 
 						// Use float time from game since clock() has too big of an interval
 						newInfo.PacketTime = (long)(sessionTime * 1000);
 
 						// Skip result if timestep is zero
-						if (dt9 == 0)
+						if (timeStep == 0)
 						{
 							if (Options != null)
 								Options.UpdateData(infoString);
@@ -308,8 +308,8 @@ namespace Drift21
 
 						// World-space acceleration from the velocity change over game time, e.g. 2
 						// m/s gained in 0.1 s gives 20 m/s².
-						var spd11 = (carInfo.Vel.ToVector3D() - lastSpd) / dt9;
-						lastSpd = carInfo.Vel.ToVector3D();
+						var acceleration = (carInfo.Vel.ToVector3D() - lastVelocity) / timeStep;
+						lastVelocity = carInfo.Vel.ToVector3D();
 
 						// G force
 						var gForceTransform = new Transform3DGroup();
@@ -319,7 +319,7 @@ namespace Drift21
 						rotation.Invert();
 						var rotationNeg = new QuaternionRotation3D(rotation);
 						gForceTransform.Children.Clear();
-						gForceTransform.Children.Add(new TranslateTransform3D(spd11));
+						gForceTransform.Children.Add(new TranslateTransform3D(acceleration));
 						gForceTransform.Children.Add(new RotateTransform3D(rotationNeg));
 
 						newInfo.Lateral = -MS2ToGee(gForceTransform.Value.OffsetX);
@@ -331,7 +331,7 @@ namespace Drift21
 						newInfo.RPM = ProcessMemory.GetFloat(vehData + 0x100);
 						// The game stores gear from 0, so 0 is reported as 1.
 						newInfo.Gear = ProcessMemory.GetInt(vehData + 0xF4) + 1; // Base 0
-						newInfo.Speed = lastSpd.Length;
+						newInfo.Speed = lastVelocity.Length;
 
 						// Wheels from FL to RR with steps 0x10
 						newInfo.WheelSpeedFL = ProcessMemory.GetFloat(resultWheel + 0x20);
