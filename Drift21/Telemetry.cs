@@ -167,12 +167,10 @@ namespace Drift21
 					//PreparingPointers
 					if (!pointerLocked)
 					{
-						// The two patterns are cross-named: dataSearch locates physPointer and
-						// physSearch locates dataPointer.
-						string physSearch = "48 8B 3D ? ? ? ? 48 63 D9 E8";
-						string dataSearch = "75 13 48 8B 0D ? ? ? ? 49 8B D0";
+						string dataSearch = "48 8B 3D ? ? ? ? 48 63 D9 E8";
+						string physSearch = "75 13 48 8B 0D ? ? ? ? 49 8B D0";
 
-						var physPattern = ProcessMemory.FindKey(dataSearch, "unityplayer.dll", -1);
+						var physPattern = ProcessMemory.FindKey(physSearch, "unityplayer.dll", -1);
 						if (physPattern > 0)
 						{
 							// The rel32 operand ends 9 bytes past the match start, so the address
@@ -180,7 +178,7 @@ namespace Drift21
 							var physRel = physPattern + 9;
 							physPointer = physRel + ProcessMemory.GetInt(physRel - 4);
 
-							var dataPattern = ProcessMemory.FindKey(physSearch, "unityplayer.dll", -1);
+							var dataPattern = ProcessMemory.FindKey(dataSearch, "unityplayer.dll", -1);
 							if (dataPattern > 0)
 							{
 								// Here the rel32 ends 7 bytes past the match, right after the "48
