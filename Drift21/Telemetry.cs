@@ -200,16 +200,14 @@ namespace Drift21
 							var physPtrLvl1 = ProcessMemory.GetLong(physPointer);
 							var physPtrLvl2 = ProcessMemory.GetLong(physPtrLvl1 + 0xD0);
 							var physPtrLvl3 = ProcessMemory.GetLong(physPtrLvl2 + 0x8);
-							var physPtrLvl4 = ProcessMemory.GetLong(physPtrLvl3 + 0x10);
-							resultPhys = physPtrLvl4;
+							resultPhys = ProcessMemory.GetLong(physPtrLvl3 + 0x10);
 
 							var mainPtrLvl1 = ProcessMemory.GetLong(dataPointer);
 							var mainPtrLvl2 = ProcessMemory.GetLong(mainPtrLvl1 + 0x8);
 							var mainPtrLvl3 = ProcessMemory.GetLong(mainPtrLvl2 + 0x10);
 							var mainPtrLvl4 = ProcessMemory.GetLong(mainPtrLvl3 + 0x28);
 							var mainPtrLvl5 = ProcessMemory.GetLong(mainPtrLvl4 + 0x88);
-							var mainPtrLvl6 = ProcessMemory.GetLong(mainPtrLvl5 + 0x28);
-							resultData = mainPtrLvl6;
+							resultData = ProcessMemory.GetLong(mainPtrLvl5 + 0x28);
 
 							// The progress block hangs off the fourth level of the main chain, not
 							// off the final data pointer.
@@ -219,8 +217,7 @@ namespace Drift21
 							var wheelPtrLvl1 = ProcessMemory.GetLong(progressPtrLvl1 + 0x58);
 							var wheelPtrLvl2 = ProcessMemory.GetLong(wheelPtrLvl1 + 0x18);
 							var wheelPtrLvl3 = ProcessMemory.GetLong(wheelPtrLvl2 + 0x20);
-							var wheelPtrLvl4 = ProcessMemory.GetLong(wheelPtrLvl3 + 0x10);
-							resultWheel = wheelPtrLvl4;
+							resultWheel = ProcessMemory.GetLong(wheelPtrLvl3 + 0x10);
 
 							ptrSearch = string.Empty;
 							ptrSearch += "Main Pointer: " + resultData.ToString("X") + Environment.NewLine;
