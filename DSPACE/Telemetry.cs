@@ -269,8 +269,7 @@ namespace DSPACE
                         // still updated.
                         if (deltaTime > 0)
                         {
-                            float velZ = deltaPosZ / deltaTime;
-                            newInfo.VelocityZ = velZ;
+                            newInfo.VelocityZ = deltaPosZ / deltaTime;
 
                         }
                     }
