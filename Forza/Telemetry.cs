@@ -117,7 +117,7 @@ namespace Forza {
         } else {
           // Memory mode forces a fresh pattern scan on the next poll, because a pointer found in
           // an earlier process is not reused.
-          pointerLocked = false; ;
+          pointerLocked = false;
 
           ProcessMemory.Find(_module.ProcessName);
         }
@@ -639,7 +639,7 @@ namespace Forza {
                     long p1 = ProcessMemory.FindKey(pattern1);
 
                     if (p1 > 0) {
-                      long addr1 = p1 + 12; ;
+                      long addr1 = p1 + 12;
                       mainPointer = addr1 + ProcessMemory.GetInt(addr1 - 4);
 
                       mainResult = 0;
