@@ -496,16 +496,16 @@ namespace Forza {
 
           // sessionWatch is the time base for the sine; memory mode also restarts this stopwatch.
           double rumbleStripGeneratedFL = data.WheelOnRumbleStripFrontLeft ? rumbleStripFL.Generate(SignalGenerator.EffectType.Sine, (1000.0 / Math.Max(idleRpm - data.WheelRotationSpeedFrontLeft, minRpmGen)), 0,
-                              sessionWatch.ElapsedMilliseconds) * iMaxGen * (Math.Min((float)Math.Abs(data.WheelRotationSpeedFrontLeft), minRpm) / minRpm) : 0;
+                              sessionWatch.ElapsedMilliseconds) * iMaxGen * (Math.Min(Math.Abs(data.WheelRotationSpeedFrontLeft), minRpm) / minRpm) : 0;
 
           double rumbleStripGeneratedFR = data.WheelOnRumbleStripFrontRight ? rumbleStripFR.Generate(SignalGenerator.EffectType.Sine, (1000.0 / Math.Max(idleRpm - data.WheelRotationSpeedFrontRight, minRpmGen)), 0,
-                              sessionWatch.ElapsedMilliseconds) * iMaxGen * (Math.Min((float)Math.Abs(data.WheelRotationSpeedFrontRight), minRpm) / minRpm) : 0;
+                              sessionWatch.ElapsedMilliseconds) * iMaxGen * (Math.Min(Math.Abs(data.WheelRotationSpeedFrontRight), minRpm) / minRpm) : 0;
 
           double rumbleStripGeneratedRL = data.WheelOnRumbleStripRearLeft ? rumbleStripRL.Generate(SignalGenerator.EffectType.Sine, (1000.0 / Math.Max(idleRpm - data.WheelRotationSpeedRearLeft, minRpmGen)), 0,
-                              sessionWatch.ElapsedMilliseconds) * iMaxGen * (Math.Min((float)Math.Abs(data.WheelRotationSpeedRearLeft), minRpm) / minRpm) : 0;
+                              sessionWatch.ElapsedMilliseconds) * iMaxGen * (Math.Min(Math.Abs(data.WheelRotationSpeedRearLeft), minRpm) / minRpm) : 0;
 
           double rumbleStripGeneratedRR = data.WheelOnRumbleStripRearRight ? rumbleStripRR.Generate(SignalGenerator.EffectType.Sine, (1000.0 / Math.Max(idleRpm - data.WheelRotationSpeedRearRight, minRpmGen)), 0,
-                              sessionWatch.ElapsedMilliseconds) * iMaxGen * (Math.Min((float)Math.Abs(data.WheelRotationSpeedRearRight), minRpm) / minRpm) : 0;
+                              sessionWatch.ElapsedMilliseconds) * iMaxGen * (Math.Min(Math.Abs(data.WheelRotationSpeedRearRight), minRpm) / minRpm) : 0;
 
           newInfo.WheelSpeedFL = data.WheelRotationSpeedFrontLeft;
           newInfo.WheelSpeedFR = data.WheelRotationSpeedFrontRight;
@@ -519,7 +519,7 @@ namespace Forza {
 
           // The raw gear is shifted up by one. A raw 0 then becomes 0, a raw 10 becomes 1, and any
           // other raw n becomes n + 1 (raw 3 gives 4).
-          newInfo.Gear = (double)data.Gear + 1;
+          newInfo.Gear = data.Gear + 1;
 
           if (newInfo.Gear == 1) {
             newInfo.Gear = 0;
@@ -550,7 +550,7 @@ namespace Forza {
           strInfo += "UDP: Waiting" + Environment.NewLine;
         } else {
           strInfo += "UDP: Receiving" + Environment.NewLine;
-          strInfo += "OnTrack: " + Convert.ToBoolean(newInfo.IsOnTrack) + Environment.NewLine;
+          strInfo += "OnTrack: " + newInfo.IsOnTrack + Environment.NewLine;
         }
         if (Options != null) {
           Options.UpdateData(strInfo);
@@ -789,7 +789,7 @@ namespace Forza {
             // poll.
             if (mainResult == 0) {
               newInfo.IsOnTrack = false;
-              strInfo += "OnTrack: " + Convert.ToBoolean(newInfo.IsOnTrack) + Environment.NewLine;
+              strInfo += "OnTrack: " + newInfo.IsOnTrack + Environment.NewLine;
               if (Options != null) {
                 Options.UpdateData(strInfo);
               }
@@ -812,7 +812,7 @@ namespace Forza {
                     sessionWatch.Restart();
                   }
 
-                  newInfo.IsOnTrack = Convert.ToBoolean(onTrack);
+                  newInfo.IsOnTrack = onTrack;
                   sessionTimeLast = timeTemp;
 
                   newInfo.PacketTime = (long)(timeTemp * 1000);
@@ -833,7 +833,7 @@ namespace Forza {
                     sessionWatch.Restart();
                   }
 
-                  newInfo.IsOnTrack = Convert.ToBoolean(onTrack);
+                  newInfo.IsOnTrack = onTrack;
                   sessionTimeLast = timeTemp;
 
                   newInfo.PacketTime = (long)(timeTemp * 1000);
@@ -854,7 +854,7 @@ namespace Forza {
                     sessionWatch.Restart();
                   }
 
-                  newInfo.IsOnTrack = Convert.ToBoolean(onTrack);
+                  newInfo.IsOnTrack = onTrack;
                   sessionTimeLast = timeTemp;
 
                   newInfo.PacketTime = (long)(timeTemp * 1000);
@@ -885,7 +885,7 @@ namespace Forza {
                   // advancing.
                   bool isPaused = Convert.ToBoolean(ProcessMemory.GetByte(mainResult + 5903));
 
-                  newInfo.IsOnTrack = Convert.ToBoolean(onTrack & isPaused);
+                  newInfo.IsOnTrack = onTrack & isPaused;
                   sessionTimeLast = timeTemp;
 
                   newInfo.PacketTime = (long)(timeTemp * 1000);
@@ -894,7 +894,7 @@ namespace Forza {
                 break;
             }
 
-            strInfo += "OnTrack: " + Convert.ToBoolean(newInfo.IsOnTrack) + Environment.NewLine;
+            strInfo += "OnTrack: " + newInfo.IsOnTrack + Environment.NewLine;
 
             switch (gameVersion) {
               case GameVersion.ForzaHorizon3:
