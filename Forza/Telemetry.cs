@@ -798,8 +798,7 @@ namespace Forza {
 
             switch (gameVersion) {
               case GameVersion.ForzaHorizon3: {
-                  double timeTemp = 0;
-                  timeTemp = ProcessMemory.GetDouble(mainResult + 5952);
+                  double timeTemp = ProcessMemory.GetDouble(mainResult + 5952);
                   bool onTrack = true;
 
                   // The game clock is considered stalled when it has not changed for more than one
@@ -821,8 +820,7 @@ namespace Forza {
                 break;
 
               case GameVersion.ForzaHorizon4: {
-                  double timeTemp = 0;
-                  timeTemp = ProcessMemory.GetDouble(mainResult + 6136 + 48);
+                  double timeTemp = ProcessMemory.GetDouble(mainResult + 6136 + 48);
                   bool onTrack = true;
 
                   if (timeTemp == sessionTimeLast) {
@@ -842,8 +840,7 @@ namespace Forza {
                 break;
 
               case GameVersion.ForzaHorizon5: {
-                  double timeTemp = 0;
-                  timeTemp = ProcessMemory.GetDouble(mainResult + 6624);
+                  double timeTemp = ProcessMemory.GetDouble(mainResult + 6624);
                   bool onTrack = true;
 
                   if (timeTemp == sessionTimeLast) {
@@ -869,8 +866,7 @@ namespace Forza {
                 }
                 break;
               case GameVersion.Forza7: {
-                  double timeTemp = 0;
-                  timeTemp = ProcessMemory.GetDouble(sessionResult + 336);
+                  double timeTemp = ProcessMemory.GetDouble(sessionResult + 336);
                   bool onTrack = true;
 
                   if (timeTemp == sessionTimeLast) {
@@ -916,8 +912,7 @@ namespace Forza {
                 newInfo.VelocityZ = carInfoFH3.Velocity.Y;
                 newInfo.VelocityX = carInfoFH3.Velocity.Z;
 
-                ProcessMath.Vector3f accelerations = new ProcessMath.Vector3f();
-                accelerations = ProcessMemory.Get<ProcessMath.Vector3f>(mainResult + 4720);
+                ProcessMath.Vector3f accelerations = ProcessMemory.Get<ProcessMath.Vector3f>(mainResult + 4720);
       
 
                 Vector3D accellVector = new Vector3D();
@@ -958,8 +953,7 @@ namespace Forza {
                 newInfo.VelocityZ = carInfoFH4.Velocity.Y;
                 newInfo.VelocityX = carInfoFH4.Velocity.Z;
 
-                ProcessMath.Vector3f accelerations2 = new ProcessMath.Vector3f();
-                accelerations2 = ProcessMemory.Get<ProcessMath.Vector3f>(mainResult + 4944);
+                ProcessMath.Vector3f accelerations2 = ProcessMemory.Get<ProcessMath.Vector3f>(mainResult + 4944);
 
                 Vector3D accellVector2 = new Vector3D();
                 accellVector2.X = carInfoFH4.Mat.m11 * accelerations2.X + carInfoFH4.Mat.m12 * accelerations2.Y + carInfoFH4.Mat.m13 * accelerations2.Z;
@@ -995,8 +989,7 @@ namespace Forza {
                 newInfo.VelocityZ = carInfoFH5.Velocity.Y;
                 newInfo.VelocityX = carInfoFH5.Velocity.Z;
 
-                ProcessMath.Vector3f accelerations5 = new ProcessMath.Vector3f();
-                accelerations5 = ProcessMemory.Get<ProcessMath.Vector3f>(mainResult + 5360);
+                ProcessMath.Vector3f accelerations5 = ProcessMemory.Get<ProcessMath.Vector3f>(mainResult + 5360);
 
                 Vector3D accellVector5 = new Vector3D();
                 accellVector5.X = carInfoFH5.Mat.m11 * accelerations5.X + carInfoFH5.Mat.m12 * accelerations5.Y + carInfoFH5.Mat.m13 * accelerations5.Z;
@@ -1039,8 +1032,7 @@ namespace Forza {
               case GameVersion.Forza7:
                 carInfo = ProcessMemory.Get<RTCarInfo>(mainResult);
 
-                ProcessMath.Vector3f accelerations7 = new ProcessMath.Vector3f();
-                accelerations7 = ProcessMemory.Get<ProcessMath.Vector3f>(mainResult + 4624);
+                ProcessMath.Vector3f accelerations7 = ProcessMemory.Get<ProcessMath.Vector3f>(mainResult + 4624);
 
                 Vector3D accellVector7 = new Vector3D();
                 accellVector7.X = carInfo.m11 * accelerations7.X + carInfo.m12 * accelerations7.Y + carInfo.m13 * accelerations7.Z;
