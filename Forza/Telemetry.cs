@@ -597,13 +597,13 @@ namespace Forza {
             if (!pointerLocked) {
               switch (gameVersion) {
                 case GameVersion.Forza6: {
-                    byte[] pattern1 = new byte[11] { 0x0F, 0x11, 0x41, 0x08, 0x48, 0x8B, 0x41, 0x18, 0x45, 0x8B, 0xFC };
-                    long p1 = ProcessMemory.FindKey(pattern1);
+                    byte[] pattern = new byte[11] { 0x0F, 0x11, 0x41, 0x08, 0x48, 0x8B, 0x41, 0x18, 0x45, 0x8B, 0xFC };
+                    long match = ProcessMemory.FindKey(pattern);
 
-                    if (p1 > 0) {
+                    if (match > 0) {
                       // The 32-bit value stored just before the match is a displacement and is
                       // added to the match address to get the base pointer.
-                      mainPointer = p1 + ProcessMemory.GetInt(p1 - 4);
+                      mainPointer = match + ProcessMemory.GetInt(match - 4);
 
                       // mainResult is cleared so nothing is read until the chain is resolved;
                       // resultWatch has already run since construction, so that normally happens
@@ -615,14 +615,14 @@ namespace Forza {
                   break;
 
                 case GameVersion.Forza7: {
-                    byte[] pattern1 = new byte[16] { 0x48, 0x85, 0xC9, 0x74, 0x19, 0x0F, 0xB6, 0x51, 0x08, 0x84, 0xD2, 0x74, 0x11, 0x0F, 0xB6, 0xD0 };
-                    long p1 = ProcessMemory.FindKey(pattern1);
+                    byte[] pattern = new byte[16] { 0x48, 0x85, 0xC9, 0x74, 0x19, 0x0F, 0xB6, 0x51, 0x08, 0x84, 0xD2, 0x74, 0x11, 0x0F, 0xB6, 0xD0 };
+                    long match = ProcessMemory.FindKey(pattern);
 
-                    if (p1 > 0) {
+                    if (match > 0) {
                       // The displacement sits in the four bytes ending 7 bytes past the end of the
                       // 16-byte pattern; it is added to that end address.
-                      long addr1 = p1 + pattern1.Length + 7;
-                      mainPointer = addr1 + ProcessMemory.GetInt(addr1 - 4);
+                      long address = match + pattern.Length + 7;
+                      mainPointer = address + ProcessMemory.GetInt(address - 4);
 
                       mainResult = 0;
                       pointerLocked = true;
@@ -635,12 +635,12 @@ namespace Forza {
                 case GameVersion.ForzaHorizon5: {
                     // "?" bytes are wildcards. The displacement is taken from the four bytes
                     // ending 12 bytes after the match start, that is from the wildcard bytes.
-                    string pattern1 = "48 89 44 24 20 48 8D 0D ? ? ? ? 44 8D 42 FC";
-                    long p1 = ProcessMemory.FindKey(pattern1);
+                    string pattern = "48 89 44 24 20 48 8D 0D ? ? ? ? 44 8D 42 FC";
+                    long match = ProcessMemory.FindKey(pattern);
 
-                    if (p1 > 0) {
-                      long addr1 = p1 + 12;
-                      mainPointer = addr1 + ProcessMemory.GetInt(addr1 - 4);
+                    if (match > 0) {
+                      long address = match + 12;
+                      mainPointer = address + ProcessMemory.GetInt(address - 4);
 
                       mainResult = 0;
                       pointerLocked = true;
@@ -953,16 +953,16 @@ namespace Forza {
                 newInfo.VelocityZ = carInfoFH4.Velocity.Y;
                 newInfo.VelocityX = carInfoFH4.Velocity.Z;
 
-                ProcessMath.Vector3f accelerations2 = ProcessMemory.Get<ProcessMath.Vector3f>(mainResult + 4944);
+                ProcessMath.Vector3f accelerations4 = ProcessMemory.Get<ProcessMath.Vector3f>(mainResult + 4944);
 
-                Vector3D accellVector2 = new Vector3D();
-                accellVector2.X = carInfoFH4.Mat.m11 * accelerations2.X + carInfoFH4.Mat.m12 * accelerations2.Y + carInfoFH4.Mat.m13 * accelerations2.Z;
-                accellVector2.Y = carInfoFH4.Mat.m21 * accelerations2.X + carInfoFH4.Mat.m22 * accelerations2.Y + carInfoFH4.Mat.m23 * accelerations2.Z;
-                accellVector2.Z = carInfoFH4.Mat.m31 * accelerations2.X + carInfoFH4.Mat.m32 * accelerations2.Y + carInfoFH4.Mat.m33 * accelerations2.Z;
+                Vector3D accellVector4 = new Vector3D();
+                accellVector4.X = carInfoFH4.Mat.m11 * accelerations4.X + carInfoFH4.Mat.m12 * accelerations4.Y + carInfoFH4.Mat.m13 * accelerations4.Z;
+                accellVector4.Y = carInfoFH4.Mat.m21 * accelerations4.X + carInfoFH4.Mat.m22 * accelerations4.Y + carInfoFH4.Mat.m23 * accelerations4.Z;
+                accellVector4.Z = carInfoFH4.Mat.m31 * accelerations4.X + carInfoFH4.Mat.m32 * accelerations4.Y + carInfoFH4.Mat.m33 * accelerations4.Z;
 
-                newInfo.Lateral = -TelemetryUtilities.MS2ToGee(accellVector2.X);
-                newInfo.Longitudinal = (TelemetryUtilities.MS2ToGee(accellVector2.Z));
-                newInfo.Vertical = (TelemetryUtilities.MS2ToGee(accellVector2.Y));
+                newInfo.Lateral = -TelemetryUtilities.MS2ToGee(accellVector4.X);
+                newInfo.Longitudinal = (TelemetryUtilities.MS2ToGee(accellVector4.Z));
+                newInfo.Vertical = (TelemetryUtilities.MS2ToGee(accellVector4.Y));
 
                 newInfo.Steering = ProcessMemory.GetFloat(mainResult + 6200, false);
                 newInfo.Throttle = ProcessMemory.GetFloat(mainResult + 6240, false);
@@ -1000,22 +1000,22 @@ namespace Forza {
                 newInfo.Longitudinal = (TelemetryUtilities.MS2ToGee(accellVector5.Z));
                 newInfo.Vertical = (TelemetryUtilities.MS2ToGee(accellVector5.Y));
 
-                double sMult2 = 1;
+                double suspensionScale = 1;
                 // The four wheels are laid out 2752 bytes apart: suspension starts at 9856 and
                 // wheel speed 16 bytes later, so the rear-right suspension is at 9856 + 3 × 2752 =
                 // 18112.
-                int offset1 = 2752;
-                int offset2 = 9856;
-                int offset3 = 9856 + 16;
+                int wheelStride = 2752;
+                int suspensionOffset = 9856;
+                int wheelSpeedOffset = 9856 + 16;
 
-                newInfo.SuspensionFL = ProcessMemory.GetFloat(mainResult + offset2, false) * sMult2;
-                newInfo.SuspensionFR = ProcessMemory.GetFloat(mainResult + offset2 + offset1, false) * sMult2;
-                newInfo.SuspensionRL = ProcessMemory.GetFloat(mainResult + offset2 + offset1 * 2, false) * sMult2;
-                newInfo.SuspensionRR = ProcessMemory.GetFloat(mainResult + offset2 + offset1 * 3, false) * sMult2;
-                newInfo.WheelSpeedFL = ProcessMemory.GetFloat(mainResult + offset3, false);
-                newInfo.WheelSpeedFR = ProcessMemory.GetFloat(mainResult + offset3 + offset1, false);
-                newInfo.WheelSpeedRL = ProcessMemory.GetFloat(mainResult + offset3 + offset1 * 2, false);
-                newInfo.WheelSpeedRR = ProcessMemory.GetFloat(mainResult + offset3 + offset1 * 3, false);
+                newInfo.SuspensionFL = ProcessMemory.GetFloat(mainResult + suspensionOffset, false) * suspensionScale;
+                newInfo.SuspensionFR = ProcessMemory.GetFloat(mainResult + suspensionOffset + wheelStride, false) * suspensionScale;
+                newInfo.SuspensionRL = ProcessMemory.GetFloat(mainResult + suspensionOffset + wheelStride * 2, false) * suspensionScale;
+                newInfo.SuspensionRR = ProcessMemory.GetFloat(mainResult + suspensionOffset + wheelStride * 3, false) * suspensionScale;
+                newInfo.WheelSpeedFL = ProcessMemory.GetFloat(mainResult + wheelSpeedOffset, false);
+                newInfo.WheelSpeedFR = ProcessMemory.GetFloat(mainResult + wheelSpeedOffset + wheelStride, false);
+                newInfo.WheelSpeedRL = ProcessMemory.GetFloat(mainResult + wheelSpeedOffset + wheelStride * 2, false);
+                newInfo.WheelSpeedRR = ProcessMemory.GetFloat(mainResult + wheelSpeedOffset + wheelStride * 3, false);
 
                 newInfo.Steering = ProcessMemory.GetFloat(mainResult + 6640, false);
                 newInfo.Throttle = ProcessMemory.GetFloat(mainResult + 6632, false);
