@@ -141,7 +141,7 @@ namespace ATTRACT
             Members.Heave = checkBox4.Checked;
             Members.Yaw = checkBox5.Checked;
             Members.Continuous = checkBox3.Checked;
-            Settings.SetValue((object)SettingsATTRACT.Membersv2, (object)Members,false);
+            Settings.SetValue(SettingsATTRACT.Membersv2, Members,false);
             // The file is written on every CheckedChanged and every Scroll tick.
             Settings.SaveToFile("Modules", "ATTRACT");
         }
@@ -212,7 +212,7 @@ namespace ATTRACT
             this._playing = false;
         }
 
-        private void Config_Load(object sender, EventArgs e)
+        private void Options_Load(object sender, EventArgs e)
         {
 
         }
@@ -222,7 +222,7 @@ namespace ATTRACT
             SaveSettings();
         }
 
-        private void trackBar1_Scroll(object sender, EventArgs e)
+        private void trackFreqPitch_Scroll(object sender, EventArgs e)
         {
             SaveSettings();
         }

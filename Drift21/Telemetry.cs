@@ -80,7 +80,7 @@ namespace Drift21
 			get { return newInfo; }
 		}
 
-		private Vector3D lastSpd;
+		private Vector3D lastVelocity;
 
 		private RTCarInfo carInfo;
 
@@ -167,12 +167,10 @@ namespace Drift21
 					//PreparingPointers
 					if (!pointerLocked)
 					{
-						// The two patterns are cross-named: dataSearch locates physPointer and
-						// physSearch locates dataPointer.
-						string physSearch = "48 8B 3D ? ? ? ? 48 63 D9 E8";
-						string dataSearch = "75 13 48 8B 0D ? ? ? ? 49 8B D0";
+						string dataSearch = "48 8B 3D ? ? ? ? 48 63 D9 E8";
+						string physSearch = "75 13 48 8B 0D ? ? ? ? 49 8B D0";
 
-						var physPattern = ProcessMemory.FindKey(dataSearch, "unityplayer.dll", -1);
+						var physPattern = ProcessMemory.FindKey(physSearch, "unityplayer.dll", -1);
 						if (physPattern > 0)
 						{
 							// The rel32 operand ends 9 bytes past the match start, so the address
@@ -180,7 +178,7 @@ namespace Drift21
 							var physRel = physPattern + 9;
 							physPointer = physRel + ProcessMemory.GetInt(physRel - 4);
 
-							var dataPattern = ProcessMemory.FindKey(physSearch, "unityplayer.dll", -1);
+							var dataPattern = ProcessMemory.FindKey(dataSearch, "unityplayer.dll", -1);
 							if (dataPattern > 0)
 							{
 								// Here the rel32 ends 7 bytes past the match, right after the "48
@@ -202,16 +200,14 @@ namespace Drift21
 							var physPtrLvl1 = ProcessMemory.GetLong(physPointer);
 							var physPtrLvl2 = ProcessMemory.GetLong(physPtrLvl1 + 0xD0);
 							var physPtrLvl3 = ProcessMemory.GetLong(physPtrLvl2 + 0x8);
-							var physPtrLvl4 = ProcessMemory.GetLong(physPtrLvl3 + 0x10);
-							resultPhys = physPtrLvl4;
+							resultPhys = ProcessMemory.GetLong(physPtrLvl3 + 0x10);
 
 							var mainPtrLvl1 = ProcessMemory.GetLong(dataPointer);
 							var mainPtrLvl2 = ProcessMemory.GetLong(mainPtrLvl1 + 0x8);
 							var mainPtrLvl3 = ProcessMemory.GetLong(mainPtrLvl2 + 0x10);
 							var mainPtrLvl4 = ProcessMemory.GetLong(mainPtrLvl3 + 0x28);
 							var mainPtrLvl5 = ProcessMemory.GetLong(mainPtrLvl4 + 0x88);
-							var mainPtrLvl6 = ProcessMemory.GetLong(mainPtrLvl5 + 0x28);
-							resultData = mainPtrLvl6;
+							resultData = ProcessMemory.GetLong(mainPtrLvl5 + 0x28);
 
 							// The progress block hangs off the fourth level of the main chain, not
 							// off the final data pointer.
@@ -221,8 +217,7 @@ namespace Drift21
 							var wheelPtrLvl1 = ProcessMemory.GetLong(progressPtrLvl1 + 0x58);
 							var wheelPtrLvl2 = ProcessMemory.GetLong(wheelPtrLvl1 + 0x18);
 							var wheelPtrLvl3 = ProcessMemory.GetLong(wheelPtrLvl2 + 0x20);
-							var wheelPtrLvl4 = ProcessMemory.GetLong(wheelPtrLvl3 + 0x10);
-							resultWheel = wheelPtrLvl4;
+							resultWheel = ProcessMemory.GetLong(wheelPtrLvl3 + 0x10);
 
 							ptrSearch = string.Empty;
 							ptrSearch += "Main Pointer: " + resultData.ToString("X") + Environment.NewLine;
@@ -263,14 +258,14 @@ namespace Drift21
 						
 						// Must be taken before sessionTimeLast is overwritten; it is the game-time
 						// step used for acceleration below.
-						var dt9 = sessionTime - sessionTimeLast;
+						var timeStep = sessionTime - sessionTimeLast;
 						sessionTimeLast = sessionTime;
 
 						// Use float time from game since clock() has too big of an interval
 						newInfo.PacketTime = (long)(sessionTime * 1000);
 
 						// Skip result if timestep is zero
-						if (dt9 == 0)
+						if (timeStep == 0)
 						{
 							if (Options != null)
 								Options.UpdateData(infoString);
@@ -308,8 +303,8 @@ namespace Drift21
 
 						// World-space acceleration from the velocity change over game time, e.g. 2
 						// m/s gained in 0.1 s gives 20 m/s².
-						var spd11 = (carInfo.Vel.ToVector3D() - lastSpd) / dt9;
-						lastSpd = carInfo.Vel.ToVector3D();
+						var acceleration = (carInfo.Vel.ToVector3D() - lastVelocity) / timeStep;
+						lastVelocity = carInfo.Vel.ToVector3D();
 
 						// G force
 						var gForceTransform = new Transform3DGroup();
@@ -319,7 +314,7 @@ namespace Drift21
 						rotation.Invert();
 						var rotationNeg = new QuaternionRotation3D(rotation);
 						gForceTransform.Children.Clear();
-						gForceTransform.Children.Add(new TranslateTransform3D(spd11));
+						gForceTransform.Children.Add(new TranslateTransform3D(acceleration));
 						gForceTransform.Children.Add(new RotateTransform3D(rotationNeg));
 
 						newInfo.Lateral = -MS2ToGee(gForceTransform.Value.OffsetX);
@@ -331,7 +326,7 @@ namespace Drift21
 						newInfo.RPM = ProcessMemory.GetFloat(vehData + 0x100);
 						// The game stores gear from 0, so 0 is reported as 1.
 						newInfo.Gear = ProcessMemory.GetInt(vehData + 0xF4) + 1; // Base 0
-						newInfo.Speed = lastSpd.Length;
+						newInfo.Speed = lastVelocity.Length;
 
 						// Wheels from FL to RR with steps 0x10
 						newInfo.WheelSpeedFL = ProcessMemory.GetFloat(resultWheel + 0x20);
