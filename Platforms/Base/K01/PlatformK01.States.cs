@@ -17,10 +17,10 @@ namespace Platforms.Base.K01
         /// </summary>
         public void LogicPARK()
         {
-            string di = "PARK";
+            string tag = "PARK";
             // Each call handles only the current step. NextMS sets the delay before the next call,
             // and Retry keeps the same step, so every wait below is written as Retry plus NextMS.
-            State.StateSequence.Increment(di);
+            State.StateSequence.Increment(tag);
             try
             {
                 switch (State.StateSequence.Step)
@@ -46,7 +46,7 @@ namespace Platforms.Base.K01
                             {
                                 if (!Cueing.RequestPause)
                                 {
-                                    Log.Add(di + ": Pause Cueing");
+                                    Log.Add(tag + ": Pause Cueing");
                                     this.PauseCueing();
                                     State.StateSequence.Retry();
                                     State.StateSequence.NextMS(10);
@@ -59,7 +59,7 @@ namespace Platforms.Base.K01
                             }
                             else
                             {
-                                Log.Add(di + ": Halt Servos");
+                                Log.Add(tag + ": Halt Servos");
                                 Bellarex.WriteHaltMask(0);
                                 State.StateSequence.NextMS(10);
                             }
@@ -92,7 +92,7 @@ namespace Platforms.Base.K01
                         {
                             //Stop The Platform:
                             Bellarex.WriteHaltMask(0);
-                            Log.Add(di + ": Abort Motion");
+                            Log.Add(tag + ": Abort Motion");
                             StopCueing();
                             State.StateSequence.NextMS(10);
                         }
@@ -101,7 +101,7 @@ namespace Platforms.Base.K01
                     case 4:
                         {
                             //Update Parameters:
-                            Log.Add(di + ": Update Servo Parameters");
+                            Log.Add(tag + ": Update Servo Parameters");
 
                             //Linear Profile Settings:
                             Servo.SetAllPosProfileSafe();
@@ -148,7 +148,7 @@ namespace Platforms.Base.K01
                             // absolute and begin writes have gone out.
                             Servo.SetAllInputMode(BellarexInputMode.PosProfile);
 
-                            Log.Add(di + ": Begin Park Motion");
+                            Log.Add(tag + ": Begin Park Motion");
                             // The timeout clock starts with the move command. Step 6 is first
                             // checked 500 ms later and fails the sequence after 25 s.
                             watchTimeout.Restart();
@@ -185,7 +185,7 @@ namespace Platforms.Base.K01
                             // active. When it is not set, the park timeout is started instead.
                             if (State.Parameters.DisableAfterPark)
                             {
-                                Log.Add(di + ": Auto Disable after Park");
+                                Log.Add(tag + ": Auto Disable after Park");
                                 State.Parameters.DisableAfterPark = false;
                                 State.SetState(StateType.NotActive);
                             }
@@ -194,7 +194,7 @@ namespace Platforms.Base.K01
                                 Parameter.ParkTimeoutRunning = true;
                             }
                             State.Parameters.ParkIncomplete = false;
-                            Log.Add(di + ": Complete");
+                            Log.Add(tag + ": Complete");
                             State.StateSequence.Complete();
                         }
                         break;
@@ -210,7 +210,7 @@ namespace Platforms.Base.K01
             {
                 // Any failure, including a motion timeout, is logged as an error and drops to not
                 // active. The park flags are left as they were.
-                Log.Add(di + ": " + e.Message, LogType.Error, false);
+                Log.Add(tag + ": " + e.Message, LogType.Error, false);
                 State.SetState(StateType.NotActive);
             }
         }
@@ -221,8 +221,8 @@ namespace Platforms.Base.K01
         /// </summary>
         public void LogicCENTER()
         {
-            string di = "CENTER";
-            State.StateSequence.Increment(di);
+            string tag = "CENTER";
+            State.StateSequence.Increment(tag);
             try
             {
                 switch (State.StateSequence.Step)
@@ -242,7 +242,7 @@ namespace Platforms.Base.K01
                             {
                                 if (!Cueing.RequestPause)
                                 {
-                                    Log.Add(di + ": Pause Cueing");
+                                    Log.Add(tag + ": Pause Cueing");
                                     this.PauseCueing();
                                     State.StateSequence.Retry();
                                     State.StateSequence.NextMS(10);
@@ -255,7 +255,7 @@ namespace Platforms.Base.K01
                             }
                             else
                             {
-                                Log.Add(di + ": Halt Servos");
+                                Log.Add(tag + ": Halt Servos");
                                 Bellarex.WriteHaltMask(0);
                                 State.StateSequence.NextMS(10);
                             }
@@ -284,7 +284,7 @@ namespace Platforms.Base.K01
                         {
                             //Stop The Platform:
                             Bellarex.WriteHaltMask(0);
-                            Log.Add(di + ": Abort Motion");
+                            Log.Add(tag + ": Abort Motion");
                             StopCueing();
                             State.StateSequence.NextMS(10);
                         }
@@ -293,7 +293,7 @@ namespace Platforms.Base.K01
                     case 4:
                         {
                             //Update Parameters:
-                            Log.Add(di + ": Update Servo Parameters");
+                            Log.Add(tag + ": Update Servo Parameters");
 
                             //Linear Profile Settings:
                             Servo.SetAllPosProfileSafe();
@@ -335,7 +335,7 @@ namespace Platforms.Base.K01
                                 }
                             }
 
-                            Log.Add(di + ": Begin Center Motion");
+                            Log.Add(tag + ": Begin Center Motion");
                             // Rotation is sent back to the output position in the same profile
                             // move that takes the struts to the heave pose.
                             Servo.SetAllRotationPosDegreesFromOutput(); //Servos move back to center
@@ -380,19 +380,19 @@ namespace Platforms.Base.K01
                             }
                             if (State.Parameters.ActiveAfterCenter)
                             {
-                                Log.Add(di + ": Auto Ready after Center");
+                                Log.Add(tag + ": Auto Ready after Center");
                                 State.Parameters.ActiveAfterCenter = false;
                                 State.Parameters.ActiveAfterReady = true;
                                 State.SetState(StateType.Ready);
                             }
                             if (State.Parameters.ReadyAfterCenter)
                             {
-                                Log.Add(di + ": Auto Ready after Center");
+                                Log.Add(tag + ": Auto Ready after Center");
                                 State.Parameters.ReadyAfterCenter = false;
                                 State.Parameters.ActiveAfterReady = false;
                                 State.SetState(StateType.Ready);
                             }
-                            Log.Add(di + ": Complete");
+                            Log.Add(tag + ": Complete");
                             State.StateSequence.Complete();
                         }
                         break;
@@ -405,7 +405,7 @@ namespace Platforms.Base.K01
             }
             catch (Exception e)
             {
-                Log.Add(di + ": " + e.Message, LogType.Error, false);
+                Log.Add(tag + ": " + e.Message, LogType.Error, false);
                 State.SetState(StateType.NotActive);
             }
         }
@@ -415,8 +415,8 @@ namespace Platforms.Base.K01
         /// </summary>
         public void LogicREADY()
         {
-            string di = "READY";
-            State.StateSequence.Increment(di);
+            string tag = "READY";
+            State.StateSequence.Increment(tag);
             try
             {
                 switch (State.StateSequence.Step)
@@ -436,8 +436,8 @@ namespace Platforms.Base.K01
                             if (State.Parameters.ActiveAfterReady)
                             {
                                 State.Parameters.ActiveAfterReady = false;
-                                Log.Add(di + ": Auto Active after Ready");
-                                Log.Add(di + ": Complete");
+                                Log.Add(tag + ": Auto Active after Ready");
+                                Log.Add(tag + ": Complete");
 
                                 State.StateSequence.Complete();
                                 State.SetState(StateType.Active);
@@ -446,15 +446,15 @@ namespace Platforms.Base.K01
                             if (State.Parameters.DisableAfterReady)
                             {
                                 State.Parameters.DisableAfterReady = false;
-                                Log.Add(di + ": Auto Disable after Ready");
-                                Log.Add(di + ": Complete");
+                                Log.Add(tag + ": Auto Disable after Ready");
+                                Log.Add(tag + ": Complete");
 
                                 State.StateSequence.Complete();
                                 State.SetState(StateType.NotActive);
                             }
                             else
                             {
-                                Log.Add(di + ": Complete");
+                                Log.Add(tag + ": Complete");
                                 State.StateSequence.Complete();
                             }
                         }
@@ -463,7 +463,7 @@ namespace Platforms.Base.K01
             }
             catch (Exception e)
             {
-                Log.Add(di + ": " + e.Message, LogType.Error, false);
+                Log.Add(tag + ": " + e.Message, LogType.Error, false);
                 State.SetState(StateType.NotActive);
             }
         }
@@ -474,8 +474,8 @@ namespace Platforms.Base.K01
         /// </summary>
         public void LogicNOTACTIVE()
         {
-            string di = "NOTACTIVE";
-            State.StateSequence.Increment(di);
+            string tag = "NOTACTIVE";
+            State.StateSequence.Increment(tag);
             try
             {
                 switch (State.StateSequence.Step)
@@ -487,7 +487,7 @@ namespace Platforms.Base.K01
                             {
                                 if (!Cueing.RequestPause)
                                 {
-                                    Log.Add(di + ": Pause Cueing");
+                                    Log.Add(tag + ": Pause Cueing");
                                     this.PauseCueing();
                                     State.StateSequence.Retry();
                                     State.StateSequence.NextMS(10);
@@ -500,7 +500,7 @@ namespace Platforms.Base.K01
                             }
                             else
                             {
-                                Log.Add(di + ": Halt Servos");
+                                Log.Add(tag + ": Halt Servos");
                                 Bellarex.WriteHaltMask(0);
                                 State.StateSequence.NextMS(10);
                             }
@@ -527,7 +527,7 @@ namespace Platforms.Base.K01
                         {
                             //Stop The Platform:
                             Bellarex.WriteHaltMask(0);
-                            Log.Add(di + ": Abort Motion");
+                            Log.Add(tag + ": Abort Motion");
                             StopCueing();
                             State.StateSequence.NextMS(
                                 10);
@@ -537,7 +537,7 @@ namespace Platforms.Base.K01
                     case 4:
                         {
 
-                            Log.Add(di + ": Complete");
+                            Log.Add(tag + ": Complete");
                             State.StateSequence.Complete();
                         }
                         break;
@@ -552,8 +552,8 @@ namespace Platforms.Base.K01
             {
                 // The sequence is marked as errored before the not-active state is set.
                 State.StateSequence.Error();
-                Log.Add(di + ": " + e.Message, LogType.Error, false);
-                Log.Add(di + ":  Target: " + e.TargetSite?.ToString(), LogType.Error, false);
+                Log.Add(tag + ": " + e.Message, LogType.Error, false);
+                Log.Add(tag + ":  Target: " + e.TargetSite?.ToString(), LogType.Error, false);
                 State.SetState(StateType.NotActive);
             }
         }
@@ -563,8 +563,8 @@ namespace Platforms.Base.K01
         /// </summary>
         public void LogicACTIVE()
         {
-            string di = "ACTIVE";
-            State.StateSequence.Increment(di);
+            string tag = "ACTIVE";
+            State.StateSequence.Increment(tag);
             try
             {
                 switch (State.StateSequence.Step)
@@ -573,7 +573,7 @@ namespace Platforms.Base.K01
                         {
                             //Stop The Platform:
                             Bellarex.WriteHaltMask(0);
-                            Log.Add(di + ": Abort Motion");
+                            Log.Add(tag + ": Abort Motion");
                             State.StateSequence.NextMS(10);
                         }
                         break;
@@ -581,7 +581,7 @@ namespace Platforms.Base.K01
                     case 2:
                         {
                             //Update Parameters:
-                            Log.Add(di + ": Update Servo Parameters");
+                            Log.Add(tag + ": Update Servo Parameters");
 
                             //Linear Profile Settings:
                             double motionFactor = (double)1.5;
@@ -613,16 +613,16 @@ namespace Platforms.Base.K01
                             if (Cueing.IsRunning && Cueing.IsPaused)
                             {
                                 ResumeCueing();
-                                Log.Add(di + ": Resume Cueing");
+                                Log.Add(tag + ": Resume Cueing");
                             }
                             else
                             {
                                 StartCueing();
-                                Log.Add(di + ": Start Cueing");
+                                Log.Add(tag + ": Start Cueing");
                             }
 
                             //Begin Move Instantly:
-                            Log.Add(di + ": Begin Motion");
+                            Log.Add(tag + ": Begin Motion");
                             Bellarex.WriteAbsoluteInstant(0);
                             Servo.SetAllInputMode(BellarexInputMode.VirtualMaster);
 
@@ -630,7 +630,7 @@ namespace Platforms.Base.K01
                             // master.
                             watchSync.Reset(); watchSync.Start();
 
-                            Log.Add(di + ": Complete");
+                            Log.Add(tag + ": Complete");
                             State.StateSequence.Complete();
                         }
                         break;
@@ -646,8 +646,8 @@ namespace Platforms.Base.K01
             }
             catch (Exception e)
             {
-                Log.Add(di + ": " + e.Message, LogType.Error, false);
-                Log.Add(di + ":  Target: " + e.TargetSite?.ToString(), LogType.Error, false);
+                Log.Add(tag + ": " + e.Message, LogType.Error, false);
+                Log.Add(tag + ":  Target: " + e.TargetSite?.ToString(), LogType.Error, false);
                 State.SetState(StateType.NotActive);
             }
         }
@@ -657,8 +657,8 @@ namespace Platforms.Base.K01
         /// </summary>
         public void LogicSYNC()
         {
-            string di = "SYNC";
-            State.StateSequence.Increment(di);
+            string tag = "SYNC";
+            State.StateSequence.Increment(tag);
             try
             {
                 switch (State.StateSequence.Step)
@@ -670,7 +670,7 @@ namespace Platforms.Base.K01
                             {
                                 if (!Cueing.RequestPause)
                                 {
-                                    Log.Add(di + ": Pause Cueing");
+                                    Log.Add(tag + ": Pause Cueing");
                                     this.PauseCueing();
                                     State.StateSequence.Retry();
                                     State.StateSequence.NextMS(10);
@@ -685,13 +685,13 @@ namespace Platforms.Base.K01
                             {
                                 // With virtual drives, the sequence completes and goes straight
                                 // back to Active, with no halt or move.
-                                Log.Add(di + ": Complete");
+                                Log.Add(tag + ": Complete");
                                 State.StateSequence.Complete();
                                 State.SetState(StateType.Active);
                             }
                             else
                             {
-                                Log.Add(di + ": Halt Servos");
+                                Log.Add(tag + ": Halt Servos");
                                 Bellarex.WriteHaltMask(0);
                                 State.StateSequence.NextMS(10);
                             }
@@ -715,7 +715,7 @@ namespace Platforms.Base.K01
                         {
                             //Stop The Platform:
                             Bellarex.WriteHaltMask(0);
-                            Log.Add(di + ": Abort Motion");
+                            Log.Add(tag + ": Abort Motion");
                             State.StateSequence.NextMS(10);
                         }
                         break;
@@ -723,7 +723,7 @@ namespace Platforms.Base.K01
                     case 4:
                         {
                             //Update Parameters:
-                            Log.Add(di + ": Update Servo Parameters");
+                            Log.Add(tag + ": Update Servo Parameters");
 
                             //Linear Profile Settings:
                             Servo.SetAllPosProfileSafe();
@@ -736,7 +736,7 @@ namespace Platforms.Base.K01
                         {
 
                             //Begin Move Instantly:
-                            Log.Add(di + ": Begin Resync Motion");
+                            Log.Add(tag + ": Begin Resync Motion");
                             Bellarex.WritePosTarget(0);
                             Bellarex.WriteAbsolute(0);
                             Bellarex.WriteAbsoluteBegin(0);
@@ -769,7 +769,7 @@ namespace Platforms.Base.K01
 
                     case 7:
                         {
-                            Log.Add(di + ": Complete");
+                            Log.Add(tag + ": Complete");
                             State.StateSequence.Complete();
                             State.SetState(StateType.Active);
                         }
@@ -780,8 +780,8 @@ namespace Platforms.Base.K01
             {
                 // The sequence is marked as errored before the not-active state is set.
                 State.StateSequence.Error();
-                Log.Add(di + ": " + e.Message, LogType.Error, false);
-                Log.Add(di + ":  Target: " + e.TargetSite?.ToString(), LogType.Error, false);
+                Log.Add(tag + ": " + e.Message, LogType.Error, false);
+                Log.Add(tag + ":  Target: " + e.TargetSite?.ToString(), LogType.Error, false);
                 State.SetState(StateType.NotActive);
             }
         }
@@ -791,13 +791,13 @@ namespace Platforms.Base.K01
         /// </summary>
         public void LogicFREEROTATE()
         {
-            string di = "FREEROTATE";
-            State.StateSequence.Increment(di);
+            string tag = "FREEROTATE";
+            State.StateSequence.Increment(tag);
             try
             {
                 if (State.StateSequence.Step == 1)
                 {
-                    Log.Add(di + ": Rotation Brake Forced Off");
+                    Log.Add(tag + ": Rotation Brake Forced Off");
 
                     Bellarex.GetDevice("ROTATION")?.WriteForceBrakeOff(true);
                     rotationBrake = true;
@@ -806,7 +806,7 @@ namespace Platforms.Base.K01
             }
             catch (Exception e)
             {
-                Log.Add(di + ": " + e.Message, LogType.Error, false);
+                Log.Add(tag + ": " + e.Message, LogType.Error, false);
                 // A failure still marks the sequence complete before the state drops to not
                 // active.
                 State.StateSequence.Complete();
@@ -819,8 +819,8 @@ namespace Platforms.Base.K01
         /// </summary>
         public void LogicTEST()
         {
-            string di = "TEST";
-            State.StateSequence.Increment(di);
+            string tag = "TEST";
+            State.StateSequence.Increment(tag);
             try
             {
                 switch (State.StateSequence.Step)
@@ -836,7 +836,7 @@ namespace Platforms.Base.K01
                     case 2:
                         {
                             //Update Parameters:
-                            Log.Add(di + ": Update Servo Parameters");
+                            Log.Add(tag + ": Update Servo Parameters");
 
                             //Linear Profile Settings:
                             Servo.SetAllPosProfileSafe();
@@ -848,7 +848,7 @@ namespace Platforms.Base.K01
                     case 3:
                         {
 
-                            Log.Add(di + ": Testing Forward Direction...");
+                            Log.Add(tag + ": Testing Forward Direction...");
                             // True gives the forward test position here, and false gives the
                             // reverse one in step 5. Each direction restarts the timeout clock.
                             Servo.SetAllPosTest(true);
@@ -883,7 +883,7 @@ namespace Platforms.Base.K01
 
                     case 5:
                         {
-                            Log.Add(di + ": Testing Reverse Direction...");
+                            Log.Add(tag + ": Testing Reverse Direction...");
                             Servo.SetAllPosTest(false);
 
                             //Begin Move
@@ -918,7 +918,7 @@ namespace Platforms.Base.K01
 
                     case 7:
                         {
-                            Log.Add(di + ": Test Complete");
+                            Log.Add(tag + ": Test Complete");
                             State.SetState(StateType.NotActive);
                             State.StateSequence.Complete();
 
@@ -928,7 +928,7 @@ namespace Platforms.Base.K01
             }
             catch (Exception e)
             {
-                Log.Add(di + ": " + e.Message, LogType.Error, false);
+                Log.Add(tag + ": " + e.Message, LogType.Error, false);
                 State.StateSequence.Complete();
                 // On failure, the auto-state flags are reset and not active is set with the second
                 // argument true, as in SETTLE.
@@ -944,8 +944,8 @@ namespace Platforms.Base.K01
         /// </summary>
         public void LogicSETTLE()
         {
-            string di = "SETTLE";
-            State.StateSequence.Increment(di);
+            string tag = "SETTLE";
+            State.StateSequence.Increment(tag);
             try
             {
                 switch (State.StateSequence.Step)
@@ -960,7 +960,7 @@ namespace Platforms.Base.K01
                             }
 
                             //Stop The Platform:
-                            Log.Add(di + ": Abort Motion");
+                            Log.Add(tag + ": Abort Motion");
                             Bellarex.WriteHaltMask(0);
                             State.StateSequence.NextMS(10);
                         }
@@ -969,7 +969,7 @@ namespace Platforms.Base.K01
                     case 2:
                         {
                             //Update Parameters:
-                            Log.Add(di + ": Update Servo Parameters");
+                            Log.Add(tag + ": Update Servo Parameters");
 
                             //Linear Profile Settings:
                             Servo.SetAllPosProfileSafe();
@@ -985,7 +985,7 @@ namespace Platforms.Base.K01
                             {
                                 // Only the linear devices are masked for this move, so rotation is
                                 // not commanded.
-                                Log.Add(di + ": Begin Motion For Block Insertion...", LogType.Warning, false);
+                                Log.Add(tag + ": Begin Motion For Block Insertion...", LogType.Warning, false);
                                 Servo.SetAllLinearPosShip();
 
                                 //Begin Move:
@@ -1027,7 +1027,7 @@ namespace Platforms.Base.K01
                                 }
                                 else
                                 {
-                                    Log.Add(di + ": Insert Shipping Blocks Then Restart Settle Procedure", LogType.Warning, false);
+                                    Log.Add(tag + ": Insert Shipping Blocks Then Restart Settle Procedure", LogType.Warning, false);
                                     RemoteServerManager.ShowMessage("Insert Shipping Blocks Then Restart Settle Procedure");
 
                                     // Continue on this dialog sets the Settle state again. Because
@@ -1051,7 +1051,7 @@ namespace Platforms.Base.K01
                             }
                             else
                             {
-                                Log.Add(di + ": Blocks Inserted, Continuing...", LogType.Warning, false);
+                                Log.Add(tag + ": Blocks Inserted, Continuing...", LogType.Warning, false);
                                 State.StateSequence.NextMS(10);
                             }
                         }
@@ -1060,7 +1060,7 @@ namespace Platforms.Base.K01
                     case 5:
                         {
                             //Stop The Platform:
-                            Log.Add(di + ": Abort Motion");
+                            Log.Add(tag + ": Abort Motion");
                             Bellarex.WriteHaltMask(0);
                             State.StateSequence.NextMS(10);
                         }
@@ -1069,7 +1069,7 @@ namespace Platforms.Base.K01
                     case 6:
                         {
                             //Switch To Homing Mode:
-                            Log.Add(di + ": Update Servo Parameters");
+                            Log.Add(tag + ": Update Servo Parameters");
                             // On top of the common linear home profile, REAR gets a home profile
                             // ratio and a current ratio of 0.5.
                             Servo.SetAllLinearHomeProfile();
@@ -1090,7 +1090,7 @@ namespace Platforms.Base.K01
                     case 7:
                         {
                             //Begin Settle White Down Position:
-                            Log.Add(di + ": Begin Settle Left/Right Down Motion");
+                            Log.Add(tag + ": Begin Settle Left/Right Down Motion");
                             Bellarex.WriteHoming(BellarexDeviceMask.Linear);
                             Bellarex.WriteHomingBegin(BellarexDeviceMask.Linear);
                             Servo.SetAllInputMode(BellarexInputMode.Homing);
@@ -1123,7 +1123,7 @@ namespace Platforms.Base.K01
                     case 9:
                         {
                             //Stop The Platform and Prepare for Brakes:
-                            Log.Add(di + ": Disable Servos");
+                            Log.Add(tag + ": Disable Servos");
                             Bellarex.WriteHaltMask(0);
                             // The inputs and drives are disabled here, so the brake release in
                             // step 10 happens with the drives off.
@@ -1136,7 +1136,7 @@ namespace Platforms.Base.K01
 
                     case 10:
                         {
-                            Log.Add(di + ": Begin Settle Brake Release");
+                            Log.Add(tag + ": Begin Settle Brake Release");
                             // The brakes stay forced off until the next step, which runs 1000 ms
                             // later and engages them again.
                             Bellarex.WriteForceBrakeOff(true, 0);
@@ -1146,7 +1146,7 @@ namespace Platforms.Base.K01
 
                     case 11:
                         {
-                            Log.Add(di + ": Begin Settle Brake Contract");
+                            Log.Add(tag + ": Begin Settle Brake Contract");
                             Bellarex.WriteForceBrakeOff(false, 0);
                             State.StateSequence.NextMS(10);
                         }
@@ -1154,7 +1154,7 @@ namespace Platforms.Base.K01
 
                     case 12:
                         {
-                            Log.Add(di + ": Settle Complete");
+                            Log.Add(tag + ": Settle Complete");
                             // The ship and calibrate flags are set on the master servo only after
                             // the brake cycle has run.
                             Bellarex.SetShip(Configuration.MasterServoID, true);
@@ -1168,7 +1168,7 @@ namespace Platforms.Base.K01
             }
             catch (Exception e)
             {
-                Log.Add(di + ": " + e.Message, LogType.Error, false);
+                Log.Add(tag + ": " + e.Message, LogType.Error, false);
                 // The calibrate flag is set even when settling fails, while the ship flag is set
                 // only on success.
                 Bellarex.SetCalibrate(Configuration.MasterServoID, true);
