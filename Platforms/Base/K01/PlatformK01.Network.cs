@@ -62,7 +62,7 @@ namespace Platforms.Base.K01
                     case 1:
                         Log.Add(sequenceLogKey + ": Abort Motion", LogType.CONTENT);
 
-                        Bellarex.WriteHaltMask(BellarexDeviceMask.FIRST);
+                        Bellarex.WriteHaltMask(BellarexDeviceMask.All);
 
                         State.StateSequence.NextMS(10);
                         break;
@@ -76,7 +76,7 @@ namespace Platforms.Base.K01
                             // are present. Otherwise the profile already on the drives is kept.
                             Servo.SetAllPosProfileSafe();
 
-                            Bellarex.WritePosProfile(BellarexDeviceMask.FIRST);
+                            Bellarex.WritePosProfile(BellarexDeviceMask.All);
                         }
                         // ------------------------------
 
@@ -100,9 +100,9 @@ namespace Platforms.Base.K01
                             // The ship target is written and the absolute move started before the
                             // input mode becomes SETTLE. The 500 ms wait gives the move time to
                             // begin before step 4 starts polling for target reached.
-                            Bellarex.WritePosTarget(BellarexDeviceMask.SECOND);
-                            Bellarex.WriteAbsolute(BellarexDeviceMask.SECOND);
-                            Bellarex.WriteAbsoluteBegin(BellarexDeviceMask.SECOND);
+                            Bellarex.WritePosTarget(BellarexDeviceMask.Linear);
+                            Bellarex.WriteAbsolute(BellarexDeviceMask.Linear);
+                            Bellarex.WriteAbsoluteBegin(BellarexDeviceMask.Linear);
 
                             Servo.SetAllInputMode(BellarexInputMode.SETTLE);
 
@@ -176,11 +176,11 @@ namespace Platforms.Base.K01
                                 
                         // ------------------------------
                         
-                        Bellarex.WriteHomingOffsetMode(1, BellarexDeviceMask.FIRST);
-                        // The homing offset mode goes to the FIRST mask, while the method and
-                        // profile go to the SECOND mask, ahead of the homing start in step 6.
-                        Bellarex.WriteHomingMethod(BellarexHomingMethod.HOMING_CALIBRATE_DOWN_ON_MECH_LIMIT, BellarexDeviceMask.SECOND);
-                        Bellarex.WriteHomeProfile(BellarexDeviceMask.SECOND);
+                        Bellarex.WriteHomingOffsetMode(1, BellarexDeviceMask.All);
+                        // The homing offset mode goes to all the drives, while the method and
+                        // profile go to the linear drives only, ahead of the homing start in step 6.
+                        Bellarex.WriteHomingMethod(BellarexHomingMethod.HOMING_CALIBRATE_DOWN_ON_MECH_LIMIT, BellarexDeviceMask.Linear);
+                        Bellarex.WriteHomeProfile(BellarexDeviceMask.Linear);
                         State.StateSequence.NextMS(10);
                         break;
                     case 6:
@@ -188,9 +188,9 @@ namespace Platforms.Base.K01
                         
                         // Start Calibration.
 
-                        Bellarex.WriteHoming(BellarexDeviceMask.SECOND);
+                        Bellarex.WriteHoming(BellarexDeviceMask.Linear);
 
-                        Bellarex.WriteHomingBegin(BellarexDeviceMask.SECOND);
+                        Bellarex.WriteHomingBegin(BellarexDeviceMask.Linear);
                         // Homing is started on the drives before the local input mode is switched
                         // to HOME.
                         Servo.SetAllInputMode(BellarexInputMode.HOME);
@@ -236,10 +236,10 @@ namespace Platforms.Base.K01
                         break;
                     case 8:
                         Log.Add(sequenceLogKey + ": Abort Motion", LogType.CONTENT);
-                        Bellarex.WriteHaltMask(BellarexDeviceMask.FIRST);
+                        Bellarex.WriteHaltMask(BellarexDeviceMask.All);
                         
                         // We need to halt homing after refernece is found....
-                        Bellarex.WriteHomingMethod(BellarexHomingMethod.HALT, BellarexDeviceMask.SECOND);
+                        Bellarex.WriteHomingMethod(BellarexHomingMethod.HALT, BellarexDeviceMask.Linear);
                         
                         // The ship and calibrate flags are cleared only after homing has found the
                         // reference and reached home. A timeout or exception goes to the catch

@@ -60,7 +60,7 @@ namespace Platforms.Base.K01
                             else
                             {
                                 Log.Add(tag + ": Halt Servos");
-                                Bellarex.WriteHaltMask(0);
+                                Bellarex.WriteHaltMask(BellarexDeviceMask.All);
                                 State.StateSequence.NextMS(10);
                             }
                         }
@@ -91,7 +91,7 @@ namespace Platforms.Base.K01
                     case 3:
                         {
                             //Stop The Platform:
-                            Bellarex.WriteHaltMask(0);
+                            Bellarex.WriteHaltMask(BellarexDeviceMask.All);
                             Log.Add(tag + ": Abort Motion");
                             StopCueing();
                             State.StateSequence.NextMS(10);
@@ -116,7 +116,7 @@ namespace Platforms.Base.K01
                             // ratio. CENTER gives the 1.5 factor to left and right instead.
                             Servo.Get("REAR")?.SetPosProfileRatio(speedParkCenter * 1.5);
                             Servo.Get("ROTATION")?.SetPosProfileRatio(speedParkCenter);
-                            Bellarex.WritePosProfile(0);
+                            Bellarex.WritePosProfile(BellarexDeviceMask.All);
                             State.StateSequence.NextMS(10);
                         }
                         break;
@@ -141,9 +141,9 @@ namespace Platforms.Base.K01
 
 
                             //Begin Move:
-                            Bellarex.WritePosTarget(0);
-                            Bellarex.WriteAbsolute(0);
-                            Bellarex.WriteAbsoluteBegin(0);
+                            Bellarex.WritePosTarget(BellarexDeviceMask.All);
+                            Bellarex.WriteAbsolute(BellarexDeviceMask.All);
+                            Bellarex.WriteAbsoluteBegin(BellarexDeviceMask.All);
                             // The input mode switches to profile position only after the target,
                             // absolute and begin writes have gone out.
                             Servo.SetAllInputMode(BellarexInputMode.PosProfile);
@@ -256,7 +256,7 @@ namespace Platforms.Base.K01
                             else
                             {
                                 Log.Add(tag + ": Halt Servos");
-                                Bellarex.WriteHaltMask(0);
+                                Bellarex.WriteHaltMask(BellarexDeviceMask.All);
                                 State.StateSequence.NextMS(10);
                             }
                         }
@@ -283,7 +283,7 @@ namespace Platforms.Base.K01
                     case 3:
                         {
                             //Stop The Platform:
-                            Bellarex.WriteHaltMask(0);
+                            Bellarex.WriteHaltMask(BellarexDeviceMask.All);
                             Log.Add(tag + ": Abort Motion");
                             StopCueing();
                             State.StateSequence.NextMS(10);
@@ -305,7 +305,7 @@ namespace Platforms.Base.K01
                             Servo.Get("RIGHT")?.SetPosProfileRatio(speedParkCenter * 1.5);
                             Servo.Get("REAR")?.SetPosProfileRatio(speedParkCenter);
                             Servo.Get("ROTATION")?.SetPosProfileRatio(speedParkCenter);
-                            Bellarex.WritePosProfile(0);
+                            Bellarex.WritePosProfile(BellarexDeviceMask.All);
                             State.StateSequence.NextMS(10);
                         }
                         break;
@@ -339,9 +339,9 @@ namespace Platforms.Base.K01
                             // Rotation is sent back to the output position in the same profile
                             // move that takes the struts to the heave pose.
                             Servo.SetAllRotationPosDegreesFromOutput(); //Servos move back to center
-                            Bellarex.WritePosTarget(0);
-                            Bellarex.WriteAbsolute(0);
-                            Bellarex.WriteAbsoluteBegin(0);
+                            Bellarex.WritePosTarget(BellarexDeviceMask.All);
+                            Bellarex.WriteAbsolute(BellarexDeviceMask.All);
+                            Bellarex.WriteAbsoluteBegin(BellarexDeviceMask.All);
                             Servo.SetAllInputMode(BellarexInputMode.PosProfile);
                             watchTimeout.Restart();
                             State.StateSequence.NextMS(500);
@@ -501,7 +501,7 @@ namespace Platforms.Base.K01
                             else
                             {
                                 Log.Add(tag + ": Halt Servos");
-                                Bellarex.WriteHaltMask(0);
+                                Bellarex.WriteHaltMask(BellarexDeviceMask.All);
                                 State.StateSequence.NextMS(10);
                             }
                         }
@@ -526,7 +526,7 @@ namespace Platforms.Base.K01
                     case 3:
                         {
                             //Stop The Platform:
-                            Bellarex.WriteHaltMask(0);
+                            Bellarex.WriteHaltMask(BellarexDeviceMask.All);
                             Log.Add(tag + ": Abort Motion");
                             StopCueing();
                             State.StateSequence.NextMS(
@@ -572,7 +572,7 @@ namespace Platforms.Base.K01
                     case 1:
                         {
                             //Stop The Platform:
-                            Bellarex.WriteHaltMask(0);
+                            Bellarex.WriteHaltMask(BellarexDeviceMask.All);
                             Log.Add(tag + ": Abort Motion");
                             State.StateSequence.NextMS(10);
                         }
@@ -595,7 +595,7 @@ namespace Platforms.Base.K01
                                 (Profile.GetValue(ProfileCommon.Profile_01.RotationActiveAcceleration)));
 
                             Servo.SetAllPosProfileActive();
-                            Bellarex.WritePosProfile(0);
+                            Bellarex.WritePosProfile(BellarexDeviceMask.All);
                             State.StateSequence.NextMS(10);
                         }
                         break;
@@ -623,7 +623,7 @@ namespace Platforms.Base.K01
 
                             //Begin Move Instantly:
                             Log.Add(tag + ": Begin Motion");
-                            Bellarex.WriteAbsoluteInstant(0);
+                            Bellarex.WriteAbsoluteInstant(BellarexDeviceMask.All);
                             Servo.SetAllInputMode(BellarexInputMode.VirtualMaster);
 
                             // watchSync restarts at the moment motion is handed to the virtual
@@ -692,7 +692,7 @@ namespace Platforms.Base.K01
                             else
                             {
                                 Log.Add(tag + ": Halt Servos");
-                                Bellarex.WriteHaltMask(0);
+                                Bellarex.WriteHaltMask(BellarexDeviceMask.All);
                                 State.StateSequence.NextMS(10);
                             }
                         }
@@ -714,7 +714,7 @@ namespace Platforms.Base.K01
                     case 3:
                         {
                             //Stop The Platform:
-                            Bellarex.WriteHaltMask(0);
+                            Bellarex.WriteHaltMask(BellarexDeviceMask.All);
                             Log.Add(tag + ": Abort Motion");
                             State.StateSequence.NextMS(10);
                         }
@@ -727,7 +727,7 @@ namespace Platforms.Base.K01
 
                             //Linear Profile Settings:
                             Servo.SetAllPosProfileSafe();
-                            Bellarex.WritePosProfile(0);
+                            Bellarex.WritePosProfile(BellarexDeviceMask.All);
                             State.StateSequence.NextMS(10);
                         }
                         break;
@@ -737,9 +737,9 @@ namespace Platforms.Base.K01
 
                             //Begin Move Instantly:
                             Log.Add(tag + ": Begin Resync Motion");
-                            Bellarex.WritePosTarget(0);
-                            Bellarex.WriteAbsolute(0);
-                            Bellarex.WriteAbsoluteBegin(0);
+                            Bellarex.WritePosTarget(BellarexDeviceMask.All);
+                            Bellarex.WriteAbsolute(BellarexDeviceMask.All);
+                            Bellarex.WriteAbsoluteBegin(BellarexDeviceMask.All);
                             Servo.SetAllInputMode(BellarexInputMode.PosProfile);
                             watchTimeout.Restart();
                             // Polling starts after 10 ms here, not after the 500 ms that PARK and
@@ -828,7 +828,7 @@ namespace Platforms.Base.K01
                     case 1:
                         {
                             //Stop The Platform:
-                            Bellarex.WriteHaltMask(0);
+                            Bellarex.WriteHaltMask(BellarexDeviceMask.All);
                             State.StateSequence.NextMS(10);
                         }
                         break;
@@ -840,7 +840,7 @@ namespace Platforms.Base.K01
 
                             //Linear Profile Settings:
                             Servo.SetAllPosProfileSafe();
-                            Bellarex.WritePosProfile(0);
+                            Bellarex.WritePosProfile(BellarexDeviceMask.All);
                             State.StateSequence.NextMS(10);
                         }
                         break;
@@ -854,9 +854,9 @@ namespace Platforms.Base.K01
                             Servo.SetAllPosTest(true);
 
                             //Begin Move
-                            Bellarex.WritePosTarget(0);
-                            Bellarex.WriteAbsolute(0);
-                            Bellarex.WriteAbsoluteBegin(0);
+                            Bellarex.WritePosTarget(BellarexDeviceMask.All);
+                            Bellarex.WriteAbsolute(BellarexDeviceMask.All);
+                            Bellarex.WriteAbsoluteBegin(BellarexDeviceMask.All);
                             Servo.SetAllInputMode(BellarexInputMode.PosProfile);
                             watchTimeout.Restart();
                             State.StateSequence.NextMS(10);
@@ -887,9 +887,9 @@ namespace Platforms.Base.K01
                             Servo.SetAllPosTest(false);
 
                             //Begin Move
-                            Bellarex.WritePosTarget(0);
-                            Bellarex.WriteAbsolute(0);
-                            Bellarex.WriteAbsoluteBegin(0);
+                            Bellarex.WritePosTarget(BellarexDeviceMask.All);
+                            Bellarex.WriteAbsolute(BellarexDeviceMask.All);
+                            Bellarex.WriteAbsoluteBegin(BellarexDeviceMask.All);
                             Servo.SetAllInputMode(BellarexInputMode.PosProfile);
                             watchTimeout.Restart();
                             State.StateSequence.NextMS(
@@ -961,7 +961,7 @@ namespace Platforms.Base.K01
 
                             //Stop The Platform:
                             Log.Add(tag + ": Abort Motion");
-                            Bellarex.WriteHaltMask(0);
+                            Bellarex.WriteHaltMask(BellarexDeviceMask.All);
                             State.StateSequence.NextMS(10);
                         }
                         break;
@@ -973,7 +973,7 @@ namespace Platforms.Base.K01
 
                             //Linear Profile Settings:
                             Servo.SetAllPosProfileSafe();
-                            Bellarex.WritePosProfile(0);
+                            Bellarex.WritePosProfile(BellarexDeviceMask.All);
                             State.StateSequence.NextMS(10);
                         }
                         break;
@@ -1061,7 +1061,7 @@ namespace Platforms.Base.K01
                         {
                             //Stop The Platform:
                             Log.Add(tag + ": Abort Motion");
-                            Bellarex.WriteHaltMask(0);
+                            Bellarex.WriteHaltMask(BellarexDeviceMask.All);
                             State.StateSequence.NextMS(10);
                         }
                         break;
@@ -1075,7 +1075,7 @@ namespace Platforms.Base.K01
                             Servo.SetAllLinearHomeProfile();
                             Servo.Get("REAR")?.SetHomeProfileRatio(0.5);
                             Servo.Get("REAR")?.SetHomeProfileCurrentRatio(0.5);
-                            Bellarex.WriteHomingOffsetMode(1, 0);
+                            Bellarex.WriteHomingOffsetMode(1, BellarexDeviceMask.All);
                             Bellarex.WriteHomingMethod(BellarexHomingMethod.CurrentLimitNegative, BellarexDeviceMask.Linear);
                             // This must follow the mask-wide homing method write, so that the rear
                             // strut homes against the positive current limit while the other
@@ -1124,12 +1124,12 @@ namespace Platforms.Base.K01
                         {
                             //Stop The Platform and Prepare for Brakes:
                             Log.Add(tag + ": Disable Servos");
-                            Bellarex.WriteHaltMask(0);
+                            Bellarex.WriteHaltMask(BellarexDeviceMask.All);
                             // The inputs and drives are disabled here, so the brake release in
                             // step 10 happens with the drives off.
                             Servo.SetAllInputEnabled(false);
                             Servo.SetAllInputMode(BellarexInputMode.Disabled);
-                            Bellarex.WriteDisable(0);
+                            Bellarex.WriteDisable(BellarexDeviceMask.All);
                             State.StateSequence.NextMS(10);
                         }
                         break;
@@ -1139,7 +1139,7 @@ namespace Platforms.Base.K01
                             Log.Add(tag + ": Begin Settle Brake Release");
                             // The brakes stay forced off until the next step, which runs 1000 ms
                             // later and engages them again.
-                            Bellarex.WriteForceBrakeOff(true, 0);
+                            Bellarex.WriteForceBrakeOff(true, BellarexDeviceMask.All);
                             State.StateSequence.NextMS(1000);
                         }
                         break;
@@ -1147,7 +1147,7 @@ namespace Platforms.Base.K01
                     case 11:
                         {
                             Log.Add(tag + ": Begin Settle Brake Contract");
-                            Bellarex.WriteForceBrakeOff(false, 0);
+                            Bellarex.WriteForceBrakeOff(false, BellarexDeviceMask.All);
                             State.StateSequence.NextMS(10);
                         }
                         break;
