@@ -482,7 +482,7 @@ namespace Platforms.Base.K01
                             // never written.
                             if (Parameter.Relay1Real)
                             {
-                                Bellarex.WriteDout(Configuration.MasterServoID, BellarexDout.Dout2, false);
+                                Bellarex.WriteDout(Configuration.MasterServoID, BellarexDout.Relay1, false);
 
                                 Log.Add($"Shutdown Fans after {Settings.GetDouble(SettingsK01.TimeoutDisable).ToString()} Minute(s) {StateType.Disable.ToString()} or {StateType.EStop.ToString()}");
                             }
@@ -512,13 +512,13 @@ namespace Platforms.Base.K01
                     if (!Parameter.Relay1)
                     {
                         Parameter.Relay1 = true;
-                        Bellarex.WriteDout(Configuration.MasterServoID, BellarexDout.Dout2, true);
+                        Bellarex.WriteDout(Configuration.MasterServoID, BellarexDout.Relay1, true);
                     }
                 }
                 else if ((Servo.GetAllDriveIItMax() < levelDeadband) && (Servo.GetAllDriveTempMax() < tempLevelDeadband) && Parameter.Relay1)
                 {
                     Parameter.Relay1 = false;
-                    Bellarex.WriteDout(Configuration.MasterServoID, BellarexDout.Dout2, false);
+                    Bellarex.WriteDout(Configuration.MasterServoID, BellarexDout.Relay1, false);
 
                 }
                 #endregion
@@ -884,7 +884,7 @@ namespace Platforms.Base.K01
                         {
                             Log.Add($"{name}: Startup Fans", LogType.Debug);
 
-                            Bellarex.WriteDout(Configuration.MasterServoID, BellarexDout.Dout2, true);
+                            Bellarex.WriteDout(Configuration.MasterServoID, BellarexDout.Relay1, true);
                         }
 
 

@@ -134,17 +134,17 @@ namespace Platforms.Base.K01
                                 break;
                             }
 
-                            Log.Add(sequenceLogKey + ": Remove Shipping Blocks Then Restart Enable or Calibration Procedure", LogType.WARNING);
+                            Log.Add(sequenceLogKey + ": Remove Shipping Blocks Then Restart Enable or Calibration Procedure", LogType.Warning);
 
                             RemoteServerManager.ShowMessage("Remove Shipping Blocks Then Restart Enable or Calibration Procedure");
                             var window = (Form)Control.FromHandle(_mainwindowhandle);
 
-                            // Continue moves to RECOVER. Close leaves the DISABLED state that is
+                            // Continue moves to Park. Close leaves the Disable state that is
                             // set below.
                             BetterDialog.Show(_mainwindowhandle, "Warning", "Remove Shipping Blocks", "Remove Shipping Blocks from left and right strut and under nose to continue safely. Then press continue or restart Enable or Calibrate procedure.", "Continue", "Close",
                                 Callback: () =>
                             {
-                                State.SetState(StateType.RECOVER, false);
+                                State.SetState(StateType.Park, false);
                             },
                                optionalCancel: () =>
                             {
@@ -157,7 +157,7 @@ namespace Platforms.Base.K01
                             // With blocks present the sequence ends here, and steps 5 to 9 do not
                             // run. Calibration only happens on a later Enable or Calibrate, after
                             // the blocks are flagged as released.
-                            State.SetState(StateType.DISABLED, false);
+                            State.SetState(StateType.Disable, false);
                             State.StateSequence.Complete();
                             break;
                         }
@@ -179,7 +179,7 @@ namespace Platforms.Base.K01
                         Bellarex.WriteHomingOffsetMode(1, BellarexDeviceMask.All);
                         // The homing offset mode goes to all the drives, while the method and
                         // profile go to the linear drives only, ahead of the homing start in step 6.
-                        Bellarex.WriteHomingMethod(BellarexHomingMethod.HOMING_CALIBRATE_DOWN_ON_MECH_LIMIT, BellarexDeviceMask.Linear);
+                        Bellarex.WriteHomingMethod(BellarexHomingMethod.CurrentLimitNegative, BellarexDeviceMask.Linear);
                         Bellarex.WriteHomeProfile(BellarexDeviceMask.Linear);
                         State.StateSequence.NextMS(10);
                         break;
@@ -192,8 +192,8 @@ namespace Platforms.Base.K01
 
                         Bellarex.WriteHomingBegin(BellarexDeviceMask.Linear);
                         // Homing is started on the drives before the local input mode is switched
-                        // to HOME.
-                        Servo.SetAllInputMode(BellarexInputMode.HOME);
+                        // to Homing.
+                        Servo.SetAllInputMode(BellarexInputMode.Homing);
 
                         Log.Add(sequenceLogKey + ": Searching for Mechanical Limit...", LogType.CONTENT);
 
@@ -252,15 +252,15 @@ namespace Platforms.Base.K01
                         State.StateSequence.NextMS(10);
                         break;
                     case 9:
-                        // Calibration returns to READY or RECOVER only if it was entered from one
-                        // of those states. Any other prior state ends in DISABLED.
-                        if (State.LastState == StateType.READY || State.LastState == StateType.RECOVER)
+                        // Calibration returns to Ready or Park only if it was entered from one
+                        // of those states. Any other prior state ends in Disable.
+                        if (State.LastState == StateType.Ready || State.LastState == StateType.Park)
                         {
                             State.SetState(State.LastState, false, true);
                         }
                         else
                         {
-                            State.SetState(StateType.DISABLED);
+                            State.SetState(StateType.Disable);
                         }
 
                         State.StateSequence.Complete();
@@ -269,12 +269,12 @@ namespace Platforms.Base.K01
             }
             catch (Exception Ex)
             {
-                // Completing the sequence, resetting auto states and forcing DISABLED leave no
+                // Completing the sequence, resetting auto states and forcing Disable leave no
                 // step half-run after any failure.
-                Log.Add(sequenceLogKey + ": " + Ex.Message, LogType.ERROR);
+                Log.Add(sequenceLogKey + ": " + Ex.Message, LogType.Error);
                 State.StateSequence.Complete();
                 State.ResetAutoStates();
-                State.SetState(StateType.DISABLED, true);
+                State.SetState(StateType.Disable, true);
             }
         }
 
@@ -325,7 +325,7 @@ namespace Platforms.Base.K01
             }
             catch (Exception Ex)
             {
-                Log.Add(sequenceLogKey + ": " + Ex.Message, LogType.ERROR);
+                Log.Add(sequenceLogKey + ": " + Ex.Message, LogType.Error);
 
                 // The 1 s delay is set before Close so the watchdog does not step again
                 // immediately.
@@ -442,7 +442,7 @@ namespace Platforms.Base.K01
                             }
                             else
                             {
-                                Log.Add(sequenceLogKey + ": Invalid Calibration Range, Using Current Value (" + Configuration.StrutCalibrationInches + " Inches)", LogType.WARNING);
+                                Log.Add(sequenceLogKey + ": Invalid Calibration Range, Using Current Value (" + Configuration.StrutCalibrationInches + " Inches)", LogType.Warning);
                             }
                         }
                         else
@@ -461,7 +461,7 @@ namespace Platforms.Base.K01
                         Network.NetworkSequence.NextMS(10);
                         break;
                     case 7:
-                        Bellarex.WriteDout(Configuration.MasterServoID, BellarexDout.RELAY, false);
+                        Bellarex.WriteDout(Configuration.MasterServoID, BellarexDout.Relay1, false);
 
                         Parameter.Relay1 = false;
                         Parameter.Relay1Running = false;
@@ -484,9 +484,9 @@ namespace Platforms.Base.K01
                         Network.NetworkSequence.Complete();
                         Network.NetworkSequence.Stop();
 
-                        // The state becomes DISABLED only after the sequence is stopped and
+                        // The state becomes Disable only after the sequence is stopped and
                         // IsConnected is true, so fault polling is already active.
-                        State.SetState(StateType.DISABLED, true);
+                        State.SetState(StateType.Disable, true);
 
                         Network.OnConnectComplete(ConnectResult.SUCCESS);
 
@@ -505,8 +505,8 @@ namespace Platforms.Base.K01
                 {
                     Bellarex.Close();
 
-                    Log.Add(sequenceLogKey + ": Connection Error: " + Ex.Message, LogType.ERROR);
-                    Log.Add(sequenceLogKey + ": Connection Failed after Maximum Retry (" + Network.MaxRetryCount + ")", LogType.ERROR);
+                    Log.Add(sequenceLogKey + ": Connection Error: " + Ex.Message, LogType.Error);
+                    Log.Add(sequenceLogKey + ": Connection Failed after Maximum Retry (" + Network.MaxRetryCount + ")", LogType.Error);
 
                     Network.RetryCount = 0;
 
@@ -520,8 +520,8 @@ namespace Platforms.Base.K01
                 {
                     Bellarex.Close();
 
-                    Log.Add(sequenceLogKey + ": Connection Error: " + Ex.Message, LogType.ERROR);
-                    Log.Add(sequenceLogKey + ": Connection Failed, Retrying in 5 Seconds...  (" + Network.RetryCount + "/" + Network.MaxRetryCount + ")", LogType.ERROR);
+                    Log.Add(sequenceLogKey + ": Connection Error: " + Ex.Message, LogType.Error);
+                    Log.Add(sequenceLogKey + ": Connection Failed, Retrying in 5 Seconds...  (" + Network.RetryCount + "/" + Network.MaxRetryCount + ")", LogType.Error);
                     // The retry restarts from step 1, which sets the CONNECT state and clears
                     // IsConnected again.
                     Network.NetworkSequence.Restart();
@@ -553,7 +553,7 @@ namespace Platforms.Base.K01
                         if (IsConnected)
                         {
                             if (State.Enabled && State.CurrentState != StateType.CONNECT)
-                                State.SetState(StateType.DISABLED);
+                                State.SetState(StateType.Disable);
 
                             // Wait for State to be Disabled...
                             // -------------------------------------
@@ -568,7 +568,7 @@ namespace Platforms.Base.K01
 
                             Log.Add(sequenceLogKey + ": Shutdown Fans...", LogType.CONTENT);
 
-                            Bellarex.WriteDout(Configuration.MasterServoID, BellarexDout.RELAY, false);
+                            Bellarex.WriteDout(Configuration.MasterServoID, BellarexDout.Relay1, false);
                         }
 
                         Network.NetworkSequence.NextMS(10);
@@ -629,7 +629,7 @@ namespace Platforms.Base.K01
             }
             catch(System.Runtime.InteropServices.COMException Ex)
             {
-                Log.Add(Ex.ToString(), LogType.ERROR);
+                Log.Add(Ex.ToString(), LogType.Error);
 
                 // An exception is only logged. The sequence keeps being scheduled, so one failed
                 // step does not halt the disconnect.
@@ -638,7 +638,7 @@ namespace Platforms.Base.K01
             }
             catch (Exception Ex)
             {
-                Log.Add(Ex.ToString(), LogType.ERROR);
+                Log.Add(Ex.ToString(), LogType.Error);
 
                 Network.NetworkSequence.NextMS(10);
             }
@@ -740,7 +740,7 @@ namespace Platforms.Base.K01
                 {
                     if (Configuration.HasFanRelay)
                     {
-                        Parameter.Relay1Real = Servo.GetByIndex(Configuration.MasterServoID).IsDout(BellarexDout.RELAY);
+                        Parameter.Relay1Real = Servo.GetByIndex(Configuration.MasterServoID).IsDout(BellarexDout.Relay1);
                     }
 
                     if (Configuration.HasMotionButton)
@@ -791,11 +791,11 @@ namespace Platforms.Base.K01
                     Fault.SetFault(FaultsK01.EStopLatch, Servo.IsAnySwitchDisable());
                     Fault.SetFault(FaultsK01.Fault, Servo.IsAnyFaulted(), Servo.GetAllFaultNames);
 
-                    // Mismatch status is checked only when enabled, idle, not paused and free of
-                    // drive faults, so a fault or pause does not also raise a status mismatch.
+                    // Mismatch status is checked only when enabled, idle, not in NotActive and free of
+                    // drive faults, so a fault or NotActive does not also raise a status mismatch.
                     if (State.Enabled && State.MainSequence.IsComplete)
                     {
-                        if (!Servo.IsAnyFaulted() && !State.IsState(StateType.PAUSE))
+                        if (!Servo.IsAnyFaulted() && !State.IsState(StateType.NotActive))
                         {
                             Fault.SetFault(FaultsK01.Status, Servo.IsAnyMismatch(), Servo.GetAllMismatchNames);
                         }
@@ -829,11 +829,11 @@ namespace Platforms.Base.K01
         {
             if(faultEventItem.ExtraData != null)
             {
-                Log.Add("Fault Event Added: " + faultEventItem.Key + " ExtraData: " + String.Join(",", faultEventItem.ExtraData), LogType.WARNING);
+                Log.Add("Fault Event Added: " + faultEventItem.Key + " ExtraData: " + String.Join(",", faultEventItem.ExtraData), LogType.Warning);
             }
             else
             {
-                Log.Add("Fault Event Added: " + faultEventItem.Key, LogType.WARNING);
+                Log.Add("Fault Event Added: " + faultEventItem.Key, LogType.Warning);
             }
         }
 

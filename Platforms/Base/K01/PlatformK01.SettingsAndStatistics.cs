@@ -237,7 +237,7 @@ namespace Platforms.Base.K01
             }
             catch (Exception ex)
             {
-                this.Log.Add("SETTINGS: Save Failed (" + ex.Message + ")", LogType.ERROR);
+                this.Log.Add("SETTINGS: Save Failed (" + ex.Message + ")", LogType.Error);
                 return false;
             }
         }
@@ -265,9 +265,9 @@ namespace Platforms.Base.K01
             {
                 this.State.Parameters.LogAfterDisable = true;
             }
-            // A lock during Recovery before the state sequence completes is marked as happening
+            // A lock during Park before the state sequence completes is marked as happening
             // while parking.
-            if (e.CurrentState.Equals(StateType.Recovery) && !this.State.StateSequence.IsComplete)
+            if (e.CurrentState.Equals(StateType.Park) && !this.State.StateSequence.IsComplete)
             {
                 this.State.Parameters.LockedWhileParking = true;
             }

@@ -210,42 +210,42 @@ namespace Platforms.Base.K01
 
         public void Action_Calibrate(string args)
         {
-            State.SetState((StateType)StateTypeExtended.Activating);
+            State.SetState(StateType.Calibrate);
         }
 
         public void Action_ForcePark(string args)
         {
-            // The flag is set before the state change so the Activating state sees the forced park
+            // The flag is set before the state change so the Calibrate state sees the forced park
             // request.
             State.Parameters.CalibrateForcePark = true;
-            State.SetState((StateType)StateTypeExtended.Activating);
+            State.SetState(StateType.Calibrate);
         }
 
         public void Action_Settle(string args)
         {
-            State.SetState((StateType)StateTypeExtended.Settling);
+            State.SetState(StateType.Settle);
         }
 
         public void Action_FreeRotate(string args)
         {
             // Acts as a toggle: a second request while in free rotation drops to Disabled.
-            if (State.IsState((StateType)StateTypeExtended.FreeRotation))
+            if (State.IsState(StateType.FreeRotate))
             {
-                State.SetState(StateType.Disabled, true);
+                State.SetState(StateType.Disable, true);
                 return;
             }
 
-            State.SetState((StateType)StateTypeExtended.FreeRotation);
+            State.SetState(StateType.FreeRotate);
         }
 
         public void Action_Disable(string args)
         {
-            State.SetState(StateType.Disabled);
+            State.SetState(StateType.Disable);
         }
 
         public void Action_Park(string args)
         {
-            State.SetState(StateType.Parked);
+            State.SetState(StateType.Park);
         }
 
         public void Action_Center(string args)

@@ -70,7 +70,7 @@ namespace Platforms.Base.K01.Forms
         private void frmRotationCalibrate_FormClosed(object sender, FormClosedEventArgs e)
         {
             if (state.IsState(StateType.RotationCalibration))
-                state.SetState(StateType.Disabled);
+                state.SetState(StateType.Disable);
         }
     }
 }

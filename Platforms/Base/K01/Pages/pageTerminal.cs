@@ -231,7 +231,7 @@ namespace Platforms.Base.K01.Pages
             {
                 listGalil.EndUpdate();
                 progressBar1.Value = 0;
-                ((LogManager)mPlatform.GetObject("Log")).Add("DATA: Read Failed (" + ex.Message + ")", LogType.ERROR);
+                ((LogManager)mPlatform.GetObject("Log")).Add("DATA: Read Failed (" + ex.Message + ")", LogType.Error);
             }
         }
 
