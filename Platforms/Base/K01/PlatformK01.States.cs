@@ -105,7 +105,7 @@ namespace Platforms.Base.K01
 
                             //Linear Profile Settings:
                             Servo.SetAllPosProfileSafe();
-                            double motionFactor = (double)2;
+                            double motionFactor = 2;
                             // Turns the percent setting into a profile ratio. For example,
                             // ParkCenterSpeed 50 gives 50 × 0.01 × 2 + 1 = 2.0, and REAR then gets
                             // 3.0; a setting of 0 gives 1.0.
@@ -297,7 +297,7 @@ namespace Platforms.Base.K01
 
                             //Linear Profile Settings:
                             Servo.SetAllPosProfileSafe();
-                            double motionFactor = (double)2;
+                            double motionFactor = 2;
                             // Same scaling as PARK. For example, ParkCenterSpeed 50 gives 2.0, so
                             // left and right run at 3.0 while rear and rotation run at 2.0.
                             double speedParkCenter = (Settings.GetDouble(SettingsK01.ParkCenterSpeed) * 0.01 * motionFactor) + 1;
@@ -584,7 +584,7 @@ namespace Platforms.Base.K01
                             Log.Add(tag + ": Update Servo Parameters");
 
                             //Linear Profile Settings:
-                            double motionFactor = (double)1.5;
+                            double motionFactor = 1.5;
                             Servo.SetAllLinearPosProfileActiveConfiguration(
                                 (Profile.GetValue(ProfileCommon.Profile_01.MotionActiveVelocity) * motionFactor),
                                 (Profile.GetValue(ProfileCommon.Profile_01.MotionActiveAcceleration)));

@@ -5,15 +5,15 @@ using PlatformCommon;
 namespace Platforms.Base.K01
 {
     /// <summary>
-    /// Members are numbered by declaration order. The cast on each DefaultValue fixes the boxed
+    /// Members are numbered by declaration order. A cast on a DefaultValue fixes the boxed
     /// type of the default, so (Int16)1200 boxes a short, not an int.
     /// </summary>
     public enum SettingsK01
     {
-        [SettingsAttributes(DefaultValue = (Boolean)false)]
+        [SettingsAttributes(DefaultValue = false)]
         Virtual,
 
-        [SettingsAttributes(DefaultValue = (string)"6ms")]
+        [SettingsAttributes(DefaultValue = "6ms")]
         NetworkRateKey,
 
         /// <summary>
@@ -23,26 +23,26 @@ namespace Platforms.Base.K01
         [SettingsAttributes(DefaultValue = (ICSC.SampleDataRate)1000)]
         SampleMonitor,
 
-        [SettingsAttributes(DefaultValue = (Boolean)true)]
+        [SettingsAttributes(DefaultValue = true)]
         AutoConnect,
 
-        [SettingsAttributes(DefaultValue = (Boolean)true)]
+        [SettingsAttributes(DefaultValue = true)]
         AutoReconnect,
-        [SettingsAttributes(DefaultValue = (Boolean)true)]
+        [SettingsAttributes(DefaultValue = true)]
         AutoRotationCalibration,
-        [SettingsAttributes(DefaultValue = (Boolean)true)]
+        [SettingsAttributes(DefaultValue = true)]
         AutoResync,
 
         [SettingsAttributes(DefaultValue = (ushort)50)]
         AutoResyncDelay,
 
-        [SettingsAttributes(DefaultValue = (Boolean)false)]
+        [SettingsAttributes(DefaultValue = false)]
         ForceTorqueCalibration,
 
-        [SettingsAttributes(DefaultValue = (Boolean)false)]
+        [SettingsAttributes(DefaultValue = false)]
         ForceCalibration,
 
-        [SettingsAttributes(DefaultValue = (Int32)15)]
+        [SettingsAttributes(DefaultValue = 15)]
         ForceCalibrationInches,
 
         /// <summary>
@@ -55,13 +55,13 @@ namespace Platforms.Base.K01
         [SettingsAttributes(DefaultValue = (float)0)]
         TimeoutMotionOffTrack,
 
-        [SettingsAttributes(DefaultValue = (float)1f)]
+        [SettingsAttributes(DefaultValue = 1f)]
         TimeoutPark,
 
-        [SettingsAttributes(DefaultValue = (float)2.5f)]
+        [SettingsAttributes(DefaultValue = 2.5f)]
         TimeoutDisable,
 
-        [SettingsAttributes(DefaultValue = (Boolean)true)]
+        [SettingsAttributes(DefaultValue = true)]
         AutoFan,
 
         [SettingsAttributes(DefaultValue = (Int16)1200)]
@@ -76,84 +76,84 @@ namespace Platforms.Base.K01
         [SettingsAttributes(DefaultValue = (float)5)]
         TimeoutAccelRamp,
 
-        [SettingsAttributes(DefaultValue = (Boolean)false )]
+        [SettingsAttributes(DefaultValue = false)]
         PlayDoorAjar,
 
-        [SettingsAttributes(DefaultValue = (Boolean)true)]
+        [SettingsAttributes(DefaultValue = true)]
         PlayNotifications,
-        [SettingsAttributes(DefaultValue = (Boolean)true)]
+        [SettingsAttributes(DefaultValue = true)]
         PlayEndSessionNotification,
-        [SettingsAttributes(DefaultValue = (string)"Session Ended. Deactivating.")]
+        [SettingsAttributes(DefaultValue = "Session Ended. Deactivating.")]
         NotificationEndSessionText,
-        [SettingsAttributes(DefaultValue = (string)"Default")]
+        [SettingsAttributes(DefaultValue = "Default")]
         NotificationVoice,
 
-        [SettingsAttributes(DefaultValue =(int)100)]
+        [SettingsAttributes(DefaultValue = 100)]
         ParkCenterSpeed,
 
-        [SettingsAttributes(DefaultValue = (Boolean)true)]
+        [SettingsAttributes(DefaultValue = true)]
         ThermalProtection,
 
-        [SettingsAttributes(DefaultValue = (Boolean)true)]
+        [SettingsAttributes(DefaultValue = true)]
         AutoClearLatch,
 
-        [SettingsAttributes(DefaultValue = (Boolean)false)]
+        [SettingsAttributes(DefaultValue = false)]
         RotateToStart,
 
-        [SettingsAttributes(DefaultValue = (bool)true)]
+        [SettingsAttributes(DefaultValue = true)]
         GeometryOutputEnabled,
 
-        [SettingsAttributes(DefaultValue = (int)1)]
+        [SettingsAttributes(DefaultValue = 1)]
         GeometryOutputMode,
-        [SettingsAttributes(DefaultValue = (int)0)]
+        [SettingsAttributes(DefaultValue = 0)]
         GeometryOutputType,
         /// <summary>
         /// The default is the IPv4 loopback address, which points at the local machine.
         /// </summary>
-        [SettingsAttributes(DefaultValue = (string)"127.0.0.1")]
+        [SettingsAttributes(DefaultValue = "127.0.0.1")]
         GeometryOutputAddress,
-        [SettingsAttributes(DefaultValue = (int)30000)]
+        [SettingsAttributes(DefaultValue = 30000)]
         GeometryOutputPort,
 
         /// <summary>
         /// Tuning keys are stored as strings, so "10" and "9" compare as text, not numbers.
         /// </summary>
-        [SettingsAttributes(DefaultValue = (string)"10")]
+        [SettingsAttributes(DefaultValue = "10")]
         LinearServoTuningKey,
-        [SettingsAttributes(DefaultValue = (string)"9")]
+        [SettingsAttributes(DefaultValue = "9")]
         RotationServoTuningKey,
 
-        [SettingsAttributes(DefaultValue = (Boolean)false)]
+        [SettingsAttributes(DefaultValue = false)]
         WaveServerEnabled,
-        [SettingsAttributes(DefaultValue = (int)0)]
+        [SettingsAttributes(DefaultValue = 0)]
         YawRateConstant,
 
-        [SettingsAttributes(DefaultValue = (string)"")]
+        [SettingsAttributes(DefaultValue = "")]
         CustomImage,
 
-        [SettingsAttributes(DefaultValue = (Boolean)false)]
+        [SettingsAttributes(DefaultValue = false)]
         BypassDoorSwitch,
 
         [SettingsAttributes(DefaultValue = (float)5)]
         TimeoutRampMode,
 
-        [SettingsAttributes(DefaultValue = (Boolean)true)]
+        [SettingsAttributes(DefaultValue = true)]
         RampPitch,
-        [SettingsAttributes(DefaultValue = (Boolean)true)]
+        [SettingsAttributes(DefaultValue = true)]
         RampRoll,
-        [SettingsAttributes(DefaultValue = (Boolean)true)]
+        [SettingsAttributes(DefaultValue = true)]
         RampHeave,
-        [SettingsAttributes(DefaultValue = (Boolean)true)]
+        [SettingsAttributes(DefaultValue = true)]
         RampYaw,
-        [SettingsAttributes(DefaultValue = (Boolean)true)]
+        [SettingsAttributes(DefaultValue = true)]
         RampGForce,
-        [SettingsAttributes(DefaultValue = (Boolean)true)]
+        [SettingsAttributes(DefaultValue = true)]
         RampAltitude,
-        [SettingsAttributes(DefaultValue = (Boolean)true)]
+        [SettingsAttributes(DefaultValue = true)]
         RampAngle,
-        [SettingsAttributes(DefaultValue = (Boolean)true)]
+        [SettingsAttributes(DefaultValue = true)]
         RampSuspension,
-        [SettingsAttributes(DefaultValue = (int)10)]
+        [SettingsAttributes(DefaultValue = 10)]
         RampStartPercent,
         /// <summary>
         /// (char)0 is the null character '\0', not the digit '0'.
