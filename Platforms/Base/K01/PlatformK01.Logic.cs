@@ -947,9 +947,8 @@ namespace Platforms.Base.K01
 
                         var dev = Bellarex.GetDevice("ROTATION");
 
-                        // This parses as (dev == null) == false, a non-null check. The rotation
-                        // positions are zeroed whether or not the device exists.
-                        if (dev == null == false)
+                        // The rotation positions are zeroed whether or not the device exists.
+                        if (dev != null)
                         {
                             dev.WriteHomeProfile(-1d, -1d, -1d, 0d);
                             dev.WriteHomingMethod(BellarexHomingMethod.T35);

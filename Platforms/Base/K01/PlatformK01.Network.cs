@@ -137,7 +137,6 @@ namespace Platforms.Base.K01
                             Log.Add(sequenceLogKey + ": Remove Shipping Blocks Then Restart Enable or Calibration Procedure", LogType.Warning);
 
                             RemoteServerManager.ShowMessage("Remove Shipping Blocks Then Restart Enable or Calibration Procedure");
-                            var window = (Form)Control.FromHandle(_mainwindowhandle);
 
                             // Continue moves to Park. Close leaves the Disable state that is
                             // set below.

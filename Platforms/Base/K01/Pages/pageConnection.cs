@@ -36,7 +36,6 @@ namespace Platforms.Base.K01.Pages
         private void Connect()
         {
             NetworkManager net = (NetworkManager)_platform.GetObject("Network");
-            SettingsManager settings = (SettingsManager)_platform.GetObject("Settings");
             // Clearing runs before the subscription below, so this page's handler is added after
             // the clear.
             net.ClearConnectComplete();
@@ -78,8 +77,7 @@ namespace Platforms.Base.K01.Pages
                         // other result leaves the link unconnected.
                         if (PlatformCommon.Controls.BetterDialog.ShowDialog(this.ParentForm, "Connect", "Instance Detected", "Another instance of " + Application.ProductName + " is already connected to this platform.", "OK", "Ignore", ResourceCommon.StatusAnnotations_Information_32xLG_color) == DialogResult.Cancel)
                         {
-                            ConfigurationManager configuration;
-                            configuration = (ConfigurationManager)_platform.GetObject("Configuration");
+                            ConfigurationManager configuration = (ConfigurationManager)_platform.GetObject("Configuration");
                             if (configuration != null)
                             {
                                 // UseInstance is turned off before Connect is called, so the retry
