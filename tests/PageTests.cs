@@ -67,8 +67,8 @@ namespace ForceControl.Tests
                 var page = Page(platform, "data");
 
                 server.Dispose();
-                Find<Button>(page, "button1").PerformClick();
-                Assert.Equal(0, Find<ProgressBar>(page, "progressBar1").Value);
+                Find<Button>(page, "buttonLoadAll").PerformClick();
+                Assert.Equal(0, Find<ProgressBar>(page, "progressRead").Value);
                 Assert.Contains(((LogManager)platform.GetObject("Log")).Items, i => i.Type == LogType.ERROR && i.Message.StartsWith("DATA: "));
             }
         }

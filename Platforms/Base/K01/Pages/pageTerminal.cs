@@ -22,20 +22,20 @@ namespace Platforms.Base.K01.Pages
 
         private IContainer components;
         private ListView listGalil;
-        private ColumnHeader columnHeader1;
-        private ColumnHeader columnHeader2;
+        private ColumnHeader columnName;
+        private ColumnHeader columnValue;
         private System.Windows.Forms.Timer timerGUI;
         private Label labelDescription;
-        private BackgroundWorker backgroundWorker1;
-        private Label label2;
-        private PlatformCommon.Controls.SplitContainerEx splitContainerEx1;
-        private Panel panel1;
-        private Button button3;
-        private Button button2;
-        private ProgressBar progressBar1;
-        private Button button1;
-        private Button button4;
-        private Button button5;
+        private BackgroundWorker backgroundWorker;
+        private Label labelDataRecord;
+        private PlatformCommon.Controls.SplitContainerEx splitContainer;
+        private Panel panelButtons;
+        private Button buttonLoadFlags;
+        private Button buttonLoadErrorHistory;
+        private ProgressBar progressRead;
+        private Button buttonLoadAll;
+        private Button buttonRefresh;
+        private Button buttonLoadTemps;
 
         public pageTerminal(PlatformCommon.Interface.IPlatform platform)
         {
@@ -117,26 +117,24 @@ namespace Platforms.Base.K01.Pages
 
             //get all the titles
             Type t = typeof(BellarexVars);
-            Enum.GetUnderlyingType(t);
 
             List<string> vars = Enum.GetNames(t).ToList();
-            Array ff2 = Enum.GetValues(t);
 
-            List<string> final = new List<string>();
-            if (mode == ListMode.All) final.AddRange(vars);
+            List<string> fields = new List<string>();
+            if (mode == ListMode.All) fields.AddRange(vars);
 
             // Temp also takes names containing "IIt". Only one branch applies because the mode has
             // a single value.
-            if (mode == ListMode.Error) final.AddRange(vars.Where(e => e.StartsWith("Error_History")));
-            else if (mode == ListMode.Temp) final.AddRange(vars.Where(e => e.Contains("_Temp") || e.Contains("Temp_") || e.Contains("IIt")));
-            else if (mode == ListMode.Flags) final.AddRange(vars.Where(e => e.Contains("Flag")));
+            if (mode == ListMode.Error) fields.AddRange(vars.Where(e => e.StartsWith("Error_History")));
+            else if (mode == ListMode.Temp) fields.AddRange(vars.Where(e => e.Contains("_Temp") || e.Contains("Temp_") || e.Contains("IIt")));
+            else if (mode == ListMode.Flags) fields.AddRange(vars.Where(e => e.Contains("Flag")));
 
-            for (int i = 0; i < final.Count; i++)
+            for (int i = 0; i < fields.Count; i++)
             {
-                ListViewItem l = listGalil.Items.Add(final[i]);
+                ListViewItem row = listGalil.Items.Add(fields[i]);
                 for (int j = 0; j < servo.Count; j++)
                 {
-                    l.SubItems.Add("");
+                    row.SubItems.Add("");
                 }
             }
 
@@ -161,22 +159,22 @@ namespace Platforms.Base.K01.Pages
                 listGalil.BeginUpdate();
 
                 //read all variables using a batch call
-                progressBar1.Value = 0;
+                progressRead.Value = 0;
                 // This is rows per percent. With 50 rows it is 0.5, so row 25 shows 26 / 0.5 = 52
                 // and the last row shows exactly 100.
-                double perf = listGalil.Items.Count / 100.0;
+                double rowsPerPercent = listGalil.Items.Count / 100.0;
                 for (int i = 0; i < listGalil.Items.Count; i++)
                 {
                     //read the status
-                    progressBar1.Value = (int)((i + 1) / perf);
+                    progressRead.Value = (int)((i + 1) / rowsPerPercent);
                     ListViewItem item = listGalil.Items[i];
 
                     Console.WriteLine("Reading: " + item.Text);
                     // Row text must be an exact BellarexVars name. SetupList fills rows from
                     // Enum.GetNames, so only rows it created parse here.
-                    BellarexVars var = (BellarexVars)Enum.Parse(typeof(BellarexVars), item.Text);
-                    List<object> values = bellarex.ReadAll(var, false);
-                    BellarexObject def = BellarexObjects.Get(var);
+                    BellarexVars variable = (BellarexVars)Enum.Parse(typeof(BellarexVars), item.Text);
+                    List<object> values = bellarex.ReadAll(variable, false);
+                    BellarexObject def = BellarexObjects.Get(variable);
 
                     //set the output data
                     for (int j = 0; j < servo.Count; j++)
@@ -203,9 +201,9 @@ namespace Platforms.Base.K01.Pages
                         }
                         else
                         {
-                            if ((def.DataType == "Unsigned32"))
+                            if (def.DataType == "Unsigned32")
                                 value = Convert.ToUInt32(values[j]).ToString();
-                            else if ((def.DataType == "Integer32"))
+                            else if (def.DataType == "Integer32")
                                 value = ((Int32)Convert.ToUInt32(values[j])).ToString();
                             else if (def.DataType == "Unsigned16")
                                 value = Convert.ToUInt16(values[j]).ToString();
@@ -225,34 +223,34 @@ namespace Platforms.Base.K01.Pages
                 }
 
                 listGalil.EndUpdate();
-                progressBar1.Value = 0;
+                progressRead.Value = 0;
             }
             catch (Exception ex)
             {
                 listGalil.EndUpdate();
-                progressBar1.Value = 0;
+                progressRead.Value = 0;
                 ((LogManager)mPlatform.GetObject("Log")).Add("DATA: Read Failed (" + ex.Message + ")", LogType.Error);
             }
         }
 
-        private void pageGalil_EnabledChanged(object sender, EventArgs e)
+        private void pageTerminal_EnabledChanged(object sender, EventArgs e)
         {
 
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void buttonLoadAll_Click(object sender, EventArgs e)
         {
             SetupList(ListMode.All);
             UpdateList();
         }
 
-        private void button2_Click(object sender, EventArgs e)
+        private void buttonLoadErrorHistory_Click(object sender, EventArgs e)
         {
             SetupList(ListMode.Error);
             UpdateList();
         }
 
-        private void button3_Click(object sender, EventArgs e)
+        private void buttonLoadFlags_Click(object sender, EventArgs e)
         {
             SetupList(ListMode.Flags);
             UpdateList();
@@ -262,12 +260,12 @@ namespace Platforms.Base.K01.Pages
         /// Refresh keeps the current rows and rereads them. Before any load there are no rows, so
         /// it reads nothing.
         /// </summary>
-        private void button4_Click(object sender, EventArgs e)
+        private void buttonRefresh_Click(object sender, EventArgs e)
         {
             UpdateList();
         }
 
-        private void button5_Click(object sender, EventArgs e)
+        private void buttonLoadTemps_Click(object sender, EventArgs e)
         {
             SetupList(ListMode.Temp);
             UpdateList();
@@ -287,24 +285,24 @@ namespace Platforms.Base.K01.Pages
             this.components = new Container();
             this.timerGUI = new System.Windows.Forms.Timer(this.components);
             this.labelDescription = new Label();
-            this.backgroundWorker1 = new BackgroundWorker();
-            this.splitContainerEx1 = new PlatformCommon.Controls.SplitContainerEx();
+            this.backgroundWorker = new BackgroundWorker();
+            this.splitContainer = new PlatformCommon.Controls.SplitContainerEx();
             this.listGalil = new ListView();
-            this.columnHeader1 = new ColumnHeader();
-            this.columnHeader2 = new ColumnHeader();
-            this.label2 = new Label();
-            this.button1 = new Button();
-            this.progressBar1 = new ProgressBar();
-            this.panel1 = new Panel();
-            this.button2 = new Button();
-            this.button3 = new Button();
-            this.button4 = new Button();
-            this.button5 = new Button();
-            ((ISupportInitialize)(this.splitContainerEx1)).BeginInit();
-            this.splitContainerEx1.Panel1.SuspendLayout();
-            this.splitContainerEx1.Panel2.SuspendLayout();
-            this.splitContainerEx1.SuspendLayout();
-            this.panel1.SuspendLayout();
+            this.columnName = new ColumnHeader();
+            this.columnValue = new ColumnHeader();
+            this.labelDataRecord = new Label();
+            this.buttonLoadAll = new Button();
+            this.progressRead = new ProgressBar();
+            this.panelButtons = new Panel();
+            this.buttonLoadErrorHistory = new Button();
+            this.buttonLoadFlags = new Button();
+            this.buttonRefresh = new Button();
+            this.buttonLoadTemps = new Button();
+            ((ISupportInitialize)(this.splitContainer)).BeginInit();
+            this.splitContainer.Panel1.SuspendLayout();
+            this.splitContainer.Panel2.SuspendLayout();
+            this.splitContainer.SuspendLayout();
+            this.panelButtons.SuspendLayout();
             this.SuspendLayout();
             // 
             // timerGUI
@@ -323,39 +321,39 @@ namespace Platforms.Base.K01.Pages
             this.labelDescription.Text = "Data Viewer";
             this.labelDescription.TextAlign = ContentAlignment.MiddleLeft;
             // 
-            // backgroundWorker1
+            // backgroundWorker
             // 
-            this.backgroundWorker1.WorkerSupportsCancellation = true;
+            this.backgroundWorker.WorkerSupportsCancellation = true;
             // 
-            // splitContainerEx1
+            // splitContainer
             // 
-            this.splitContainerEx1.Anchor = ((AnchorStyles)((((AnchorStyles.Top | AnchorStyles.Bottom)
+            this.splitContainer.Anchor = ((AnchorStyles)((((AnchorStyles.Top | AnchorStyles.Bottom)
             | AnchorStyles.Left)
             | AnchorStyles.Right)));
-            this.splitContainerEx1.FixedPanel = FixedPanel.Panel2;
-            this.splitContainerEx1.Location = new Point(13, 43);
-            this.splitContainerEx1.Name = "splitContainerEx1";
+            this.splitContainer.FixedPanel = FixedPanel.Panel2;
+            this.splitContainer.Location = new Point(13, 43);
+            this.splitContainer.Name = "splitContainer";
             // 
-            // splitContainerEx1.Panel1
+            // splitContainer.Panel1
             // 
-            this.splitContainerEx1.Panel1.Controls.Add(this.listGalil);
-            this.splitContainerEx1.Panel1.Controls.Add(this.label2);
-            this.splitContainerEx1.Panel1MinSize = 100;
+            this.splitContainer.Panel1.Controls.Add(this.listGalil);
+            this.splitContainer.Panel1.Controls.Add(this.labelDataRecord);
+            this.splitContainer.Panel1MinSize = 100;
             // 
-            // splitContainerEx1.Panel2
+            // splitContainer.Panel2
             // 
-            this.splitContainerEx1.Panel2.Controls.Add(this.panel1);
-            this.splitContainerEx1.Panel2MinSize = 100;
-            this.splitContainerEx1.Size = new Size(1067, 350);
-            this.splitContainerEx1.SplitterBorderWidth = 0;
-            this.splitContainerEx1.SplitterColor = SystemColors.Control;
-            this.splitContainerEx1.SplitterDelayResize = true;
-            this.splitContainerEx1.SplitterDelayResizeInterval = 100;
-            this.splitContainerEx1.SplitterDisabled = false;
-            this.splitContainerEx1.SplitterDistance = 856;
-            this.splitContainerEx1.SplitterMargin = new Padding(0);
-            this.splitContainerEx1.TabIndex = 12;
-            this.splitContainerEx1.TabStop = false;
+            this.splitContainer.Panel2.Controls.Add(this.panelButtons);
+            this.splitContainer.Panel2MinSize = 100;
+            this.splitContainer.Size = new Size(1067, 350);
+            this.splitContainer.SplitterBorderWidth = 0;
+            this.splitContainer.SplitterColor = SystemColors.Control;
+            this.splitContainer.SplitterDelayResize = true;
+            this.splitContainer.SplitterDelayResizeInterval = 100;
+            this.splitContainer.SplitterDisabled = false;
+            this.splitContainer.SplitterDistance = 856;
+            this.splitContainer.SplitterMargin = new Padding(0);
+            this.splitContainer.TabIndex = 12;
+            this.splitContainer.TabStop = false;
             // 
             // listGalil
             // 
@@ -363,8 +361,8 @@ namespace Platforms.Base.K01.Pages
             | AnchorStyles.Left)
             | AnchorStyles.Right)));
             this.listGalil.Columns.AddRange(new ColumnHeader[] {
-            this.columnHeader1,
-            this.columnHeader2});
+            this.columnName,
+            this.columnValue});
             this.listGalil.FullRowSelect = true;
             this.listGalil.HideSelection = false;
             this.listGalil.Location = new Point(0, 16);
@@ -377,125 +375,125 @@ namespace Platforms.Base.K01.Pages
             this.listGalil.View = View.Details;
             this.listGalil.SelectedIndexChanged += new EventHandler(this.listGalil_SelectedIndexChanged);
             // 
-            // columnHeader1
+            // columnName
             // 
-            this.columnHeader1.Text = "Name";
-            this.columnHeader1.Width = 200;
+            this.columnName.Text = "Name";
+            this.columnName.Width = 200;
             // 
-            // columnHeader2
+            // columnValue
             // 
-            this.columnHeader2.Text = "Value";
-            this.columnHeader2.Width = 100;
+            this.columnValue.Text = "Value";
+            this.columnValue.Width = 100;
             // 
-            // label2
+            // labelDataRecord
             // 
-            this.label2.AutoSize = true;
-            this.label2.Location = new Point(-3, 0);
-            this.label2.Name = "label2";
-            this.label2.Size = new Size(68, 13);
-            this.label2.TabIndex = 11;
-            this.label2.Text = "Data Record";
+            this.labelDataRecord.AutoSize = true;
+            this.labelDataRecord.Location = new Point(-3, 0);
+            this.labelDataRecord.Name = "labelDataRecord";
+            this.labelDataRecord.Size = new Size(68, 13);
+            this.labelDataRecord.TabIndex = 11;
+            this.labelDataRecord.Text = "Data Record";
             // 
-            // button1
+            // buttonLoadAll
             // 
-            this.button1.Anchor = ((AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Left)
+            this.buttonLoadAll.Anchor = ((AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Left)
             | AnchorStyles.Right)));
-            this.button1.Location = new Point(3, 16);
-            this.button1.Name = "button1";
-            this.button1.Size = new Size(201, 36);
-            this.button1.TabIndex = 13;
-            this.button1.Text = "Load All";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new EventHandler(this.button1_Click);
+            this.buttonLoadAll.Location = new Point(3, 16);
+            this.buttonLoadAll.Name = "buttonLoadAll";
+            this.buttonLoadAll.Size = new Size(201, 36);
+            this.buttonLoadAll.TabIndex = 13;
+            this.buttonLoadAll.Text = "Load All";
+            this.buttonLoadAll.UseVisualStyleBackColor = true;
+            this.buttonLoadAll.Click += new EventHandler(this.buttonLoadAll_Click);
             // 
-            // progressBar1
+            // progressRead
             // 
-            this.progressBar1.Anchor = ((AnchorStyles)(((AnchorStyles.Bottom | AnchorStyles.Left)
+            this.progressRead.Anchor = ((AnchorStyles)(((AnchorStyles.Bottom | AnchorStyles.Left)
             | AnchorStyles.Right)));
-            this.progressBar1.Location = new Point(3, 324);
-            this.progressBar1.Name = "progressBar1";
-            this.progressBar1.Size = new Size(201, 23);
-            this.progressBar1.TabIndex = 14;
+            this.progressRead.Location = new Point(3, 324);
+            this.progressRead.Name = "progressRead";
+            this.progressRead.Size = new Size(201, 23);
+            this.progressRead.TabIndex = 14;
             // 
-            // panel1
+            // panelButtons
             // 
-            this.panel1.Controls.Add(this.button5);
-            this.panel1.Controls.Add(this.button4);
-            this.panel1.Controls.Add(this.button3);
-            this.panel1.Controls.Add(this.button2);
-            this.panel1.Controls.Add(this.progressBar1);
-            this.panel1.Controls.Add(this.button1);
-            this.panel1.Dock = DockStyle.Fill;
-            this.panel1.Location = new Point(0, 0);
-            this.panel1.Margin = new Padding(0);
-            this.panel1.Name = "panel1";
-            this.panel1.Size = new Size(207, 350);
-            this.panel1.TabIndex = 4;
+            this.panelButtons.Controls.Add(this.buttonLoadTemps);
+            this.panelButtons.Controls.Add(this.buttonRefresh);
+            this.panelButtons.Controls.Add(this.buttonLoadFlags);
+            this.panelButtons.Controls.Add(this.buttonLoadErrorHistory);
+            this.panelButtons.Controls.Add(this.progressRead);
+            this.panelButtons.Controls.Add(this.buttonLoadAll);
+            this.panelButtons.Dock = DockStyle.Fill;
+            this.panelButtons.Location = new Point(0, 0);
+            this.panelButtons.Margin = new Padding(0);
+            this.panelButtons.Name = "panelButtons";
+            this.panelButtons.Size = new Size(207, 350);
+            this.panelButtons.TabIndex = 4;
             // 
-            // button2
+            // buttonLoadErrorHistory
             // 
-            this.button2.Anchor = ((AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Left)
+            this.buttonLoadErrorHistory.Anchor = ((AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Left)
             | AnchorStyles.Right)));
-            this.button2.Location = new Point(3, 58);
-            this.button2.Name = "button2";
-            this.button2.Size = new Size(201, 36);
-            this.button2.TabIndex = 15;
-            this.button2.Text = "Load Error History";
-            this.button2.UseVisualStyleBackColor = true;
-            this.button2.Click += new EventHandler(this.button2_Click);
+            this.buttonLoadErrorHistory.Location = new Point(3, 58);
+            this.buttonLoadErrorHistory.Name = "buttonLoadErrorHistory";
+            this.buttonLoadErrorHistory.Size = new Size(201, 36);
+            this.buttonLoadErrorHistory.TabIndex = 15;
+            this.buttonLoadErrorHistory.Text = "Load Error History";
+            this.buttonLoadErrorHistory.UseVisualStyleBackColor = true;
+            this.buttonLoadErrorHistory.Click += new EventHandler(this.buttonLoadErrorHistory_Click);
             // 
-            // button3
+            // buttonLoadFlags
             // 
-            this.button3.Anchor = ((AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Left)
+            this.buttonLoadFlags.Anchor = ((AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Left)
             | AnchorStyles.Right)));
-            this.button3.Location = new Point(3, 142);
-            this.button3.Name = "button3";
-            this.button3.Size = new Size(201, 36);
-            this.button3.TabIndex = 16;
-            this.button3.Text = "Load Flags";
-            this.button3.UseVisualStyleBackColor = true;
-            this.button3.Click += new EventHandler(this.button3_Click);
+            this.buttonLoadFlags.Location = new Point(3, 142);
+            this.buttonLoadFlags.Name = "buttonLoadFlags";
+            this.buttonLoadFlags.Size = new Size(201, 36);
+            this.buttonLoadFlags.TabIndex = 16;
+            this.buttonLoadFlags.Text = "Load Flags";
+            this.buttonLoadFlags.UseVisualStyleBackColor = true;
+            this.buttonLoadFlags.Click += new EventHandler(this.buttonLoadFlags_Click);
             // 
-            // button4
+            // buttonRefresh
             // 
-            this.button4.Anchor = ((AnchorStyles)(((AnchorStyles.Bottom | AnchorStyles.Left)
+            this.buttonRefresh.Anchor = ((AnchorStyles)(((AnchorStyles.Bottom | AnchorStyles.Left)
             | AnchorStyles.Right)));
-            this.button4.Location = new Point(3, 282);
-            this.button4.Name = "button4";
-            this.button4.Size = new Size(201, 36);
-            this.button4.TabIndex = 17;
-            this.button4.Text = "Refresh";
-            this.button4.UseVisualStyleBackColor = true;
-            this.button4.Click += new EventHandler(this.button4_Click);
+            this.buttonRefresh.Location = new Point(3, 282);
+            this.buttonRefresh.Name = "buttonRefresh";
+            this.buttonRefresh.Size = new Size(201, 36);
+            this.buttonRefresh.TabIndex = 17;
+            this.buttonRefresh.Text = "Refresh";
+            this.buttonRefresh.UseVisualStyleBackColor = true;
+            this.buttonRefresh.Click += new EventHandler(this.buttonRefresh_Click);
             // 
-            // button5
+            // buttonLoadTemps
             // 
-            this.button5.Anchor = ((AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Left)
+            this.buttonLoadTemps.Anchor = ((AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Left)
             | AnchorStyles.Right)));
-            this.button5.Location = new Point(3, 100);
-            this.button5.Name = "button5";
-            this.button5.Size = new Size(201, 36);
-            this.button5.TabIndex = 18;
-            this.button5.Text = "Load Temps";
-            this.button5.UseVisualStyleBackColor = true;
-            this.button5.Click += new EventHandler(this.button5_Click);
+            this.buttonLoadTemps.Location = new Point(3, 100);
+            this.buttonLoadTemps.Name = "buttonLoadTemps";
+            this.buttonLoadTemps.Size = new Size(201, 36);
+            this.buttonLoadTemps.TabIndex = 18;
+            this.buttonLoadTemps.Text = "Load Temps";
+            this.buttonLoadTemps.UseVisualStyleBackColor = true;
+            this.buttonLoadTemps.Click += new EventHandler(this.buttonLoadTemps_Click);
             // 
             // pageTerminal
             // 
             this.AutoScaleMode = AutoScaleMode.Inherit;
             this.BackColor = SystemColors.Control;
-            this.Controls.Add(this.splitContainerEx1);
+            this.Controls.Add(this.splitContainer);
             this.Controls.Add(this.labelDescription);
             this.Name = "pageTerminal";
             this.Padding = new Padding(10);
             this.Size = new Size(1093, 406);
-            this.EnabledChanged += new EventHandler(this.pageGalil_EnabledChanged);
-            this.splitContainerEx1.Panel1.ResumeLayout(false);
-            this.splitContainerEx1.Panel1.PerformLayout();
-            this.splitContainerEx1.Panel2.ResumeLayout(false);
-            ((ISupportInitialize)(this.splitContainerEx1)).EndInit();
-            this.splitContainerEx1.ResumeLayout(false);
-            this.panel1.ResumeLayout(false);
+            this.EnabledChanged += new EventHandler(this.pageTerminal_EnabledChanged);
+            this.splitContainer.Panel1.ResumeLayout(false);
+            this.splitContainer.Panel1.PerformLayout();
+            this.splitContainer.Panel2.ResumeLayout(false);
+            ((ISupportInitialize)(this.splitContainer)).EndInit();
+            this.splitContainer.ResumeLayout(false);
+            this.panelButtons.ResumeLayout(false);
             this.ResumeLayout(false);
         }
     }
