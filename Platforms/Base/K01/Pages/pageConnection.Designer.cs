@@ -22,7 +22,7 @@ namespace Platforms.Base.K01.Pages
             this.timerGUI = new System.Windows.Forms.Timer(this.components);
             this.labelDescription = new System.Windows.Forms.Label();
             this.checkAutoConnect = new System.Windows.Forms.CheckBox();
-            this.label3 = new System.Windows.Forms.Label();
+            this.labelOptions = new System.Windows.Forms.Label();
             this.buttonDisconnect = new System.Windows.Forms.Button();
             this.labelStatus = new System.Windows.Forms.Label();
             this.checkAutoReconnect = new System.Windows.Forms.CheckBox();
@@ -80,14 +80,14 @@ namespace Platforms.Base.K01.Pages
             this.checkAutoConnect.UseVisualStyleBackColor = true;
             this.checkAutoConnect.CheckedChanged += new System.EventHandler(this.checkAutoConnect_CheckedChanged);
             // 
-            // label3
+            // labelOptions
             // 
-            this.label3.AutoSize = true;
-            this.label3.Location = new System.Drawing.Point(10, 83);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(43, 13);
-            this.label3.TabIndex = 18;
-            this.label3.Text = "Options";
+            this.labelOptions.AutoSize = true;
+            this.labelOptions.Location = new System.Drawing.Point(10, 83);
+            this.labelOptions.Name = "labelOptions";
+            this.labelOptions.Size = new System.Drawing.Size(43, 13);
+            this.labelOptions.TabIndex = 18;
+            this.labelOptions.Text = "Options";
             // 
             // buttonDisconnect
             // 
@@ -143,7 +143,7 @@ namespace Platforms.Base.K01.Pages
             this.Controls.Add(this.checkAutoReconnect);
             this.Controls.Add(this.labelStatus);
             this.Controls.Add(this.buttonDisconnect);
-            this.Controls.Add(this.label3);
+            this.Controls.Add(this.labelOptions);
             this.Controls.Add(this.checkAutoConnect);
             this.Controls.Add(this.labelDescription);
             this.Controls.Add(this.pictureStatus);
@@ -151,7 +151,7 @@ namespace Platforms.Base.K01.Pages
             this.Name = "pageConnection";
             this.Padding = new System.Windows.Forms.Padding(10);
             this.Size = new System.Drawing.Size(557, 431);
-            this.Load += new System.EventHandler(this.pageConnect_Load);
+            this.Load += new System.EventHandler(this.pageConnection_Load);
             ((System.ComponentModel.ISupportInitialize)(this.pictureStatus)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();
@@ -162,7 +162,7 @@ namespace Platforms.Base.K01.Pages
         private System.Windows.Forms.Timer timerGUI;
         private System.Windows.Forms.Label labelDescription;
         private System.Windows.Forms.CheckBox checkAutoConnect;
-        private System.Windows.Forms.Label label3;
+        private System.Windows.Forms.Label labelOptions;
         private System.Windows.Forms.Button buttonDisconnect;
         private System.Windows.Forms.Label labelStatus;
         private System.Windows.Forms.CheckBox checkAutoReconnect;

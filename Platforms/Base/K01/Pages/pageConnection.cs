@@ -119,7 +119,7 @@ namespace Platforms.Base.K01.Pages
 
         }
 
-        private void pageConnect_Load(object sender, EventArgs e)
+        private void pageConnection_Load(object sender, EventArgs e)
         {
             // Setting Checked raises CheckedChanged, which writes the same value back to settings.
             checkAutoConnect.Checked = settings.GetBool(SettingsK01.AutoConnect);
