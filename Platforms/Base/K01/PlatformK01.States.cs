@@ -423,8 +423,7 @@ namespace Platforms.Base.K01
                 {
                     case 1:
                         {
-                            State.StateSequence.NextMS(
-                                10);
+                            State.StateSequence.NextMS(10);
                         }
                         break;
 
@@ -513,13 +512,11 @@ namespace Platforms.Base.K01
                             if (!Servo.IsAllTargetReached())
                             {
                                 State.StateSequence.Retry();
-                                State.StateSequence.NextMS(
-                                    10);
+                                State.StateSequence.NextMS(10);
                             }
                             State.Parameters.ParkIncomplete = false;
                             State.Parameters.LockedWhileParking = false;
-                            State.StateSequence.NextMS(
-                                10);
+                            State.StateSequence.NextMS(10);
                         }
                         break;
 
@@ -529,8 +526,7 @@ namespace Platforms.Base.K01
                             Bellarex.WriteHaltMask(BellarexDeviceMask.All);
                             Log.Add(tag + ": Abort Motion");
                             StopCueing();
-                            State.StateSequence.NextMS(
-                                10);
+                            State.StateSequence.NextMS(10);
                         }
                         break;
 
@@ -892,8 +888,7 @@ namespace Platforms.Base.K01
                             Bellarex.WriteAbsoluteBegin(BellarexDeviceMask.All);
                             Servo.SetAllInputMode(BellarexInputMode.PosProfile);
                             watchTimeout.Restart();
-                            State.StateSequence.NextMS(
-                                10);
+                            State.StateSequence.NextMS(10);
                         }
                         break;
 
