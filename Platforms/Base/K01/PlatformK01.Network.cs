@@ -810,8 +810,6 @@ namespace Platforms.Base.K01
             // -----------------------
             Fault.SetFault(FaultsK01.Data, !Bellarex.IsAllOpen());
 
-            bool attracting = ModuleManager.IsAttract;
-
             // The lock is re-evaluated on each poll, so the state unlocks as soon as no critical
             // fault remains.
             if (Fault.IsAnyCriticalFault)
@@ -982,7 +980,7 @@ namespace Platforms.Base.K01
         {
             get
             {
-                var desc = new PlatformDescription
+                return new PlatformDescription
                 {
                     Type = "401CR",
                     Variant = "401CR (Series 6)",
@@ -991,8 +989,6 @@ namespace Platforms.Base.K01
                     Caps = "Pitch, Roll, Yaw, Heave",
                     HardwareRevision = "K"
                 };
-
-                return desc;
             }
         }
 
