@@ -1146,68 +1146,68 @@ namespace Platforms.Base.K01
                 // Acceleration values are scaled by MAXCLIENTACCEL as a percent. For example,
                 // MAXCLIENTACCEL 80 and LINEARCLIENTACCEL 50 give 50 * 0.8 = 40, which is written
                 // to both X and Y.
-                double Multiplier = Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.ALLCLIENT_MAXCLIENTACCEL) * 0.01;
+                double Multiplier = Profile.GetValue(ProfileCommon.Profile_01.ALLCLIENT_MAXCLIENTACCEL) * 0.01;
 
-                double Linear = Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.ALLCLIENT_LINEARCLIENTACCEL) * Multiplier;
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_X_ACCELSCALE, Linear);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_Y_ACCELSCALE, Linear);
+                double Linear = Profile.GetValue(ProfileCommon.Profile_01.ALLCLIENT_LINEARCLIENTACCEL) * Multiplier;
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_X_ACCELSCALE, Linear);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_Y_ACCELSCALE, Linear);
 
-                double Vertical = Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.ALLCLIENT_VERTICALCLIENTACCEL) * Multiplier;
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_HEAVE_ACCELSCALE, Vertical);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_Z_ACCELSCALE, Vertical);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_BUMP_ACCELSCALE, Vertical);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_VIBRATION_ACCELSCALE, Vertical);
+                double Vertical = Profile.GetValue(ProfileCommon.Profile_01.ALLCLIENT_VERTICALCLIENTACCEL) * Multiplier;
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_HEAVE_ACCELSCALE, Vertical);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_Z_ACCELSCALE, Vertical);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_BUMP_ACCELSCALE, Vertical);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_VIBRATION_ACCELSCALE, Vertical);
 
-                double Pitch = Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.ALLCLIENT_PITCHCLIENTACCEL) * Multiplier;
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_PITCH_ACCELSCALE, Pitch);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_PITCHTILT_ACCELSCALE, Pitch);
+                double Pitch = Profile.GetValue(ProfileCommon.Profile_01.ALLCLIENT_PITCHCLIENTACCEL) * Multiplier;
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_PITCH_ACCELSCALE, Pitch);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_PITCHTILT_ACCELSCALE, Pitch);
 
-                double Roll = Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.ALLCLIENT_ROLLCLIENTACCEL) * Multiplier;
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_ROLLTILT_ACCELSCALE, Roll);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_ROLL_ACCELSCALE, Roll);
+                double Roll = Profile.GetValue(ProfileCommon.Profile_01.ALLCLIENT_ROLLCLIENTACCEL) * Multiplier;
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_ROLLTILT_ACCELSCALE, Roll);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_ROLL_ACCELSCALE, Roll);
 
                 // The current, instant and sustained limits are copied as they are and are not
                 // scaled by Multiplier.
-                Double CurrentLimit = Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.ALLCLIENT_ADDITIONALCURRENTLIMIT);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_HEAVE_CURRENTLIMIT, CurrentLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_Z_CURRENTLIMIT, CurrentLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_PITCH_CURRENTLIMIT, CurrentLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_BUMP_CURRENTLIMIT, CurrentLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_VIBRATION_CURRENTLIMIT, CurrentLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_PITCHTILT_CURRENTLIMIT, CurrentLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_Y_CURRENTLIMIT, CurrentLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_X_CURRENTLIMIT, CurrentLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_ROLL_CURRENTLIMIT, CurrentLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_ROLLTILT_CURRENTLIMIT, CurrentLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_YAW_CURRENTLIMIT, CurrentLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_SPIN_CURRENTLIMIT, CurrentLimit);
+                Double CurrentLimit = Profile.GetValue(ProfileCommon.Profile_01.ALLCLIENT_ADDITIONALCURRENTLIMIT);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_HEAVE_CURRENTLIMIT, CurrentLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_Z_CURRENTLIMIT, CurrentLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_PITCH_CURRENTLIMIT, CurrentLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_BUMP_CURRENTLIMIT, CurrentLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_VIBRATION_CURRENTLIMIT, CurrentLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_PITCHTILT_CURRENTLIMIT, CurrentLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_Y_CURRENTLIMIT, CurrentLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_X_CURRENTLIMIT, CurrentLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_ROLL_CURRENTLIMIT, CurrentLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_ROLLTILT_CURRENTLIMIT, CurrentLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_YAW_CURRENTLIMIT, CurrentLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_SPIN_CURRENTLIMIT, CurrentLimit);
 
-                Double InstantLimit = Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.ALLCLIENT_INSTANTLIMIT);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_Y_INSTANTLIMIT, InstantLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_X_INSTANTLIMIT, InstantLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_ROLL_INSTANTLIMIT, InstantLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_SPIN_INSTANTLIMIT, InstantLimit);
+                Double InstantLimit = Profile.GetValue(ProfileCommon.Profile_01.ALLCLIENT_INSTANTLIMIT);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_Y_INSTANTLIMIT, InstantLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_X_INSTANTLIMIT, InstantLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_ROLL_INSTANTLIMIT, InstantLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_SPIN_INSTANTLIMIT, InstantLimit);
 
-                Double SustainedLimit = Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.ALLCLIENT_SUSTAINEDLIMIT);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_Y_SUSTAINEDLIMIT, SustainedLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_Y_SUSTAINEDTILTLIMIT, SustainedLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_Z_SUSTAINEDLIMIT, SustainedLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_ROLL_SUSTAINEDLIMIT, SustainedLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_ROLLTILT_SUSTAINEDLIMIT, SustainedLimit);
+                Double SustainedLimit = Profile.GetValue(ProfileCommon.Profile_01.ALLCLIENT_SUSTAINEDLIMIT);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_Y_SUSTAINEDLIMIT, SustainedLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_Y_SUSTAINEDTILTLIMIT, SustainedLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_Z_SUSTAINEDLIMIT, SustainedLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_ROLL_SUSTAINEDLIMIT, SustainedLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_ROLLTILT_SUSTAINEDLIMIT, SustainedLimit);
             }            
 
             // Travel limits are applied whether or not simple mode is on, and they are always
             // symmetric. A HEAVELIMIT of 3 gives -3 to +3 inches.
-            Geometry.Configuration.HeaveMinInches = -Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.LIMITS_HEAVELIMIT);
-            Geometry.Configuration.HeaveMaxInches = +Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.LIMITS_HEAVELIMIT);
+            Geometry.Configuration.HeaveMinInches = -Profile.GetValue(ProfileCommon.Profile_01.LIMITS_HEAVELIMIT);
+            Geometry.Configuration.HeaveMaxInches = +Profile.GetValue(ProfileCommon.Profile_01.LIMITS_HEAVELIMIT);
 
-            Geometry.Configuration.RollMinDegrees = -Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.LIMITS_ROLLLIMIT);
-            Geometry.Configuration.RollMaxDegrees = +Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.LIMITS_ROLLLIMIT);
+            Geometry.Configuration.RollMinDegrees = -Profile.GetValue(ProfileCommon.Profile_01.LIMITS_ROLLLIMIT);
+            Geometry.Configuration.RollMaxDegrees = +Profile.GetValue(ProfileCommon.Profile_01.LIMITS_ROLLLIMIT);
 
-            Geometry.Configuration.PitchMinDegrees = -Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.LIMITS_PITCHLIMIT);
-            Geometry.Configuration.PitchMaxDegrees = +Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.LIMITS_PITCHLIMIT);
+            Geometry.Configuration.PitchMinDegrees = -Profile.GetValue(ProfileCommon.Profile_01.LIMITS_PITCHLIMIT);
+            Geometry.Configuration.PitchMaxDegrees = +Profile.GetValue(ProfileCommon.Profile_01.LIMITS_PITCHLIMIT);
 
-            Geometry.Configuration.StrutUsagePercentage = Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.LIMITS_STRUTUSAGE);
+            Geometry.Configuration.StrutUsagePercentage = Profile.GetValue(ProfileCommon.Profile_01.LIMITS_STRUTUSAGE);
 
             // This runs last so the cueing profile is rebuilt from the values written above.
             UpdateCueingProfile();
