@@ -62,7 +62,7 @@ namespace Platforms.Base.K01
                     case 1:
                         Log.Add(sequenceLogKey + ": Abort Motion", LogType.CONTENT);
 
-                        Bellarex.WriteHaltMask(BellarexDeviceMask.FIRST);
+                        Bellarex.WriteHaltMask(BellarexDeviceMask.All);
 
                         State.StateSequence.NextMS(10);
                         break;
@@ -76,7 +76,7 @@ namespace Platforms.Base.K01
                             // are present. Otherwise the profile already on the drives is kept.
                             Servo.SetAllPosProfileSafe();
 
-                            Bellarex.WritePosProfile(BellarexDeviceMask.FIRST);
+                            Bellarex.WritePosProfile(BellarexDeviceMask.All);
                         }
                         // ------------------------------
 
@@ -100,9 +100,9 @@ namespace Platforms.Base.K01
                             // The ship target is written and the absolute move started before the
                             // input mode becomes SETTLE. The 500 ms wait gives the move time to
                             // begin before step 4 starts polling for target reached.
-                            Bellarex.WritePosTarget(BellarexDeviceMask.SECOND);
-                            Bellarex.WriteAbsolute(BellarexDeviceMask.SECOND);
-                            Bellarex.WriteAbsoluteBegin(BellarexDeviceMask.SECOND);
+                            Bellarex.WritePosTarget(BellarexDeviceMask.Linear);
+                            Bellarex.WriteAbsolute(BellarexDeviceMask.Linear);
+                            Bellarex.WriteAbsoluteBegin(BellarexDeviceMask.Linear);
 
                             Servo.SetAllInputMode(BellarexInputMode.SETTLE);
 
@@ -134,17 +134,16 @@ namespace Platforms.Base.K01
                                 break;
                             }
 
-                            Log.Add(sequenceLogKey + ": Remove Shipping Blocks Then Restart Enable or Calibration Procedure", LogType.WARNING);
+                            Log.Add(sequenceLogKey + ": Remove Shipping Blocks Then Restart Enable or Calibration Procedure", LogType.Warning);
 
                             RemoteServerManager.ShowMessage("Remove Shipping Blocks Then Restart Enable or Calibration Procedure");
-                            var window = (Form)Control.FromHandle(_mainwindowhandle);
 
-                            // Continue moves to RECOVER. Close leaves the DISABLED state that is
+                            // Continue moves to Park. Close leaves the Disable state that is
                             // set below.
                             BetterDialog.Show(_mainwindowhandle, "Warning", "Remove Shipping Blocks", "Remove Shipping Blocks from left and right strut and under nose to continue safely. Then press continue or restart Enable or Calibrate procedure.", "Continue", "Close",
                                 Callback: () =>
                             {
-                                State.SetState(StateType.RECOVER, false);
+                                State.SetState(StateType.Park, false);
                             },
                                optionalCancel: () =>
                             {
@@ -157,7 +156,7 @@ namespace Platforms.Base.K01
                             // With blocks present the sequence ends here, and steps 5 to 9 do not
                             // run. Calibration only happens on a later Enable or Calibrate, after
                             // the blocks are flagged as released.
-                            State.SetState(StateType.DISABLED, false);
+                            State.SetState(StateType.Disable, false);
                             State.StateSequence.Complete();
                             break;
                         }
@@ -176,11 +175,11 @@ namespace Platforms.Base.K01
                                 
                         // ------------------------------
                         
-                        Bellarex.WriteHomingOffsetMode(1, BellarexDeviceMask.FIRST);
-                        // The homing offset mode goes to the FIRST mask, while the method and
-                        // profile go to the SECOND mask, ahead of the homing start in step 6.
-                        Bellarex.WriteHomingMethod(BellarexHomingMethod.HOMING_CALIBRATE_DOWN_ON_MECH_LIMIT, BellarexDeviceMask.SECOND);
-                        Bellarex.WriteHomeProfile(BellarexDeviceMask.SECOND);
+                        Bellarex.WriteHomingOffsetMode(1, BellarexDeviceMask.All);
+                        // The homing offset mode goes to all the drives, while the method and
+                        // profile go to the linear drives only, ahead of the homing start in step 6.
+                        Bellarex.WriteHomingMethod(BellarexHomingMethod.CurrentLimitNegative, BellarexDeviceMask.Linear);
+                        Bellarex.WriteHomeProfile(BellarexDeviceMask.Linear);
                         State.StateSequence.NextMS(10);
                         break;
                     case 6:
@@ -188,12 +187,12 @@ namespace Platforms.Base.K01
                         
                         // Start Calibration.
 
-                        Bellarex.WriteHoming(BellarexDeviceMask.SECOND);
+                        Bellarex.WriteHoming(BellarexDeviceMask.Linear);
 
-                        Bellarex.WriteHomingBegin(BellarexDeviceMask.SECOND);
+                        Bellarex.WriteHomingBegin(BellarexDeviceMask.Linear);
                         // Homing is started on the drives before the local input mode is switched
-                        // to HOME.
-                        Servo.SetAllInputMode(BellarexInputMode.HOME);
+                        // to Homing.
+                        Servo.SetAllInputMode(BellarexInputMode.Homing);
 
                         Log.Add(sequenceLogKey + ": Searching for Mechanical Limit...", LogType.CONTENT);
 
@@ -236,10 +235,10 @@ namespace Platforms.Base.K01
                         break;
                     case 8:
                         Log.Add(sequenceLogKey + ": Abort Motion", LogType.CONTENT);
-                        Bellarex.WriteHaltMask(BellarexDeviceMask.FIRST);
+                        Bellarex.WriteHaltMask(BellarexDeviceMask.All);
                         
                         // We need to halt homing after refernece is found....
-                        Bellarex.WriteHomingMethod(BellarexHomingMethod.HALT, BellarexDeviceMask.SECOND);
+                        Bellarex.WriteHomingMethod(BellarexHomingMethod.HALT, BellarexDeviceMask.Linear);
                         
                         // The ship and calibrate flags are cleared only after homing has found the
                         // reference and reached home. A timeout or exception goes to the catch
@@ -252,15 +251,15 @@ namespace Platforms.Base.K01
                         State.StateSequence.NextMS(10);
                         break;
                     case 9:
-                        // Calibration returns to READY or RECOVER only if it was entered from one
-                        // of those states. Any other prior state ends in DISABLED.
-                        if (State.LastState == StateType.READY || State.LastState == StateType.RECOVER)
+                        // Calibration returns to Ready or Park only if it was entered from one
+                        // of those states. Any other prior state ends in Disable.
+                        if (State.LastState == StateType.Ready || State.LastState == StateType.Park)
                         {
                             State.SetState(State.LastState, false, true);
                         }
                         else
                         {
-                            State.SetState(StateType.DISABLED);
+                            State.SetState(StateType.Disable);
                         }
 
                         State.StateSequence.Complete();
@@ -269,12 +268,12 @@ namespace Platforms.Base.K01
             }
             catch (Exception Ex)
             {
-                // Completing the sequence, resetting auto states and forcing DISABLED leave no
+                // Completing the sequence, resetting auto states and forcing Disable leave no
                 // step half-run after any failure.
-                Log.Add(sequenceLogKey + ": " + Ex.Message, LogType.ERROR);
+                Log.Add(sequenceLogKey + ": " + Ex.Message, LogType.Error);
                 State.StateSequence.Complete();
                 State.ResetAutoStates();
-                State.SetState(StateType.DISABLED, true);
+                State.SetState(StateType.Disable, true);
             }
         }
 
@@ -325,7 +324,7 @@ namespace Platforms.Base.K01
             }
             catch (Exception Ex)
             {
-                Log.Add(sequenceLogKey + ": " + Ex.Message, LogType.ERROR);
+                Log.Add(sequenceLogKey + ": " + Ex.Message, LogType.Error);
 
                 // The 1 s delay is set before Close so the watchdog does not step again
                 // immediately.
@@ -442,7 +441,7 @@ namespace Platforms.Base.K01
                             }
                             else
                             {
-                                Log.Add(sequenceLogKey + ": Invalid Calibration Range, Using Current Value (" + Configuration.StrutCalibrationInches + " Inches)", LogType.WARNING);
+                                Log.Add(sequenceLogKey + ": Invalid Calibration Range, Using Current Value (" + Configuration.StrutCalibrationInches + " Inches)", LogType.Warning);
                             }
                         }
                         else
@@ -461,7 +460,7 @@ namespace Platforms.Base.K01
                         Network.NetworkSequence.NextMS(10);
                         break;
                     case 7:
-                        Bellarex.WriteDout(Configuration.MasterServoID, BellarexDout.RELAY, false);
+                        Bellarex.WriteDout(Configuration.MasterServoID, BellarexDout.Relay1, false);
 
                         Parameter.Relay1 = false;
                         Parameter.Relay1Running = false;
@@ -484,9 +483,9 @@ namespace Platforms.Base.K01
                         Network.NetworkSequence.Complete();
                         Network.NetworkSequence.Stop();
 
-                        // The state becomes DISABLED only after the sequence is stopped and
+                        // The state becomes Disable only after the sequence is stopped and
                         // IsConnected is true, so fault polling is already active.
-                        State.SetState(StateType.DISABLED, true);
+                        State.SetState(StateType.Disable, true);
 
                         Network.OnConnectComplete(ConnectResult.SUCCESS);
 
@@ -505,8 +504,8 @@ namespace Platforms.Base.K01
                 {
                     Bellarex.Close();
 
-                    Log.Add(sequenceLogKey + ": Connection Error: " + Ex.Message, LogType.ERROR);
-                    Log.Add(sequenceLogKey + ": Connection Failed after Maximum Retry (" + Network.MaxRetryCount + ")", LogType.ERROR);
+                    Log.Add(sequenceLogKey + ": Connection Error: " + Ex.Message, LogType.Error);
+                    Log.Add(sequenceLogKey + ": Connection Failed after Maximum Retry (" + Network.MaxRetryCount + ")", LogType.Error);
 
                     Network.RetryCount = 0;
 
@@ -520,8 +519,8 @@ namespace Platforms.Base.K01
                 {
                     Bellarex.Close();
 
-                    Log.Add(sequenceLogKey + ": Connection Error: " + Ex.Message, LogType.ERROR);
-                    Log.Add(sequenceLogKey + ": Connection Failed, Retrying in 5 Seconds...  (" + Network.RetryCount + "/" + Network.MaxRetryCount + ")", LogType.ERROR);
+                    Log.Add(sequenceLogKey + ": Connection Error: " + Ex.Message, LogType.Error);
+                    Log.Add(sequenceLogKey + ": Connection Failed, Retrying in 5 Seconds...  (" + Network.RetryCount + "/" + Network.MaxRetryCount + ")", LogType.Error);
                     // The retry restarts from step 1, which sets the CONNECT state and clears
                     // IsConnected again.
                     Network.NetworkSequence.Restart();
@@ -553,7 +552,7 @@ namespace Platforms.Base.K01
                         if (IsConnected)
                         {
                             if (State.Enabled && State.CurrentState != StateType.CONNECT)
-                                State.SetState(StateType.DISABLED);
+                                State.SetState(StateType.Disable);
 
                             // Wait for State to be Disabled...
                             // -------------------------------------
@@ -568,7 +567,7 @@ namespace Platforms.Base.K01
 
                             Log.Add(sequenceLogKey + ": Shutdown Fans...", LogType.CONTENT);
 
-                            Bellarex.WriteDout(Configuration.MasterServoID, BellarexDout.RELAY, false);
+                            Bellarex.WriteDout(Configuration.MasterServoID, BellarexDout.Relay1, false);
                         }
 
                         Network.NetworkSequence.NextMS(10);
@@ -629,7 +628,7 @@ namespace Platforms.Base.K01
             }
             catch(System.Runtime.InteropServices.COMException Ex)
             {
-                Log.Add(Ex.ToString(), LogType.ERROR);
+                Log.Add(Ex.ToString(), LogType.Error);
 
                 // An exception is only logged. The sequence keeps being scheduled, so one failed
                 // step does not halt the disconnect.
@@ -638,7 +637,7 @@ namespace Platforms.Base.K01
             }
             catch (Exception Ex)
             {
-                Log.Add(Ex.ToString(), LogType.ERROR);
+                Log.Add(Ex.ToString(), LogType.Error);
 
                 Network.NetworkSequence.NextMS(10);
             }
@@ -740,7 +739,7 @@ namespace Platforms.Base.K01
                 {
                     if (Configuration.HasFanRelay)
                     {
-                        Parameter.Relay1Real = Servo.GetByIndex(Configuration.MasterServoID).IsDout(BellarexDout.RELAY);
+                        Parameter.Relay1Real = Servo.GetByIndex(Configuration.MasterServoID).IsDout(BellarexDout.Relay1);
                     }
 
                     if (Configuration.HasMotionButton)
@@ -791,11 +790,11 @@ namespace Platforms.Base.K01
                     Fault.SetFault(FaultsK01.EStopLatch, Servo.IsAnySwitchDisable());
                     Fault.SetFault(FaultsK01.Fault, Servo.IsAnyFaulted(), Servo.GetAllFaultNames);
 
-                    // Mismatch status is checked only when enabled, idle, not paused and free of
-                    // drive faults, so a fault or pause does not also raise a status mismatch.
+                    // Mismatch status is checked only when enabled, idle, not in NotActive and free of
+                    // drive faults, so a fault or NotActive does not also raise a status mismatch.
                     if (State.Enabled && State.MainSequence.IsComplete)
                     {
-                        if (!Servo.IsAnyFaulted() && !State.IsState(StateType.PAUSE))
+                        if (!Servo.IsAnyFaulted() && !State.IsState(StateType.NotActive))
                         {
                             Fault.SetFault(FaultsK01.Status, Servo.IsAnyMismatch(), Servo.GetAllMismatchNames);
                         }
@@ -810,8 +809,6 @@ namespace Platforms.Base.K01
             // Check if we are actually connected
             // -----------------------
             Fault.SetFault(FaultsK01.Data, !Bellarex.IsAllOpen());
-
-            bool attracting = ModuleManager.IsAttract;
 
             // The lock is re-evaluated on each poll, so the state unlocks as soon as no critical
             // fault remains.
@@ -829,11 +826,11 @@ namespace Platforms.Base.K01
         {
             if(faultEventItem.ExtraData != null)
             {
-                Log.Add("Fault Event Added: " + faultEventItem.Key + " ExtraData: " + String.Join(",", faultEventItem.ExtraData), LogType.WARNING);
+                Log.Add("Fault Event Added: " + faultEventItem.Key + " ExtraData: " + String.Join(",", faultEventItem.ExtraData), LogType.Warning);
             }
             else
             {
-                Log.Add("Fault Event Added: " + faultEventItem.Key, LogType.WARNING);
+                Log.Add("Fault Event Added: " + faultEventItem.Key, LogType.Warning);
             }
         }
 
@@ -983,7 +980,7 @@ namespace Platforms.Base.K01
         {
             get
             {
-                var desc = new PlatformDescription
+                return new PlatformDescription
                 {
                     Type = "401CR",
                     Variant = "401CR (Series 6)",
@@ -992,8 +989,6 @@ namespace Platforms.Base.K01
                     Caps = "Pitch, Roll, Yaw, Heave",
                     HardwareRevision = "K"
                 };
-
-                return desc;
             }
         }
 
@@ -1151,68 +1146,68 @@ namespace Platforms.Base.K01
                 // Acceleration values are scaled by MAXCLIENTACCEL as a percent. For example,
                 // MAXCLIENTACCEL 80 and LINEARCLIENTACCEL 50 give 50 * 0.8 = 40, which is written
                 // to both X and Y.
-                double Multiplier = Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.ALLCLIENT_MAXCLIENTACCEL) * 0.01;
+                double Multiplier = Profile.GetValue(ProfileCommon.Profile_01.ALLCLIENT_MAXCLIENTACCEL) * 0.01;
 
-                double Linear = Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.ALLCLIENT_LINEARCLIENTACCEL) * Multiplier;
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_X_ACCELSCALE, Linear);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_Y_ACCELSCALE, Linear);
+                double Linear = Profile.GetValue(ProfileCommon.Profile_01.ALLCLIENT_LINEARCLIENTACCEL) * Multiplier;
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_X_ACCELSCALE, Linear);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_Y_ACCELSCALE, Linear);
 
-                double Vertical = Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.ALLCLIENT_VERTICALCLIENTACCEL) * Multiplier;
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_HEAVE_ACCELSCALE, Vertical);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_Z_ACCELSCALE, Vertical);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_BUMP_ACCELSCALE, Vertical);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_VIBRATION_ACCELSCALE, Vertical);
+                double Vertical = Profile.GetValue(ProfileCommon.Profile_01.ALLCLIENT_VERTICALCLIENTACCEL) * Multiplier;
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_HEAVE_ACCELSCALE, Vertical);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_Z_ACCELSCALE, Vertical);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_BUMP_ACCELSCALE, Vertical);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_VIBRATION_ACCELSCALE, Vertical);
 
-                double Pitch = Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.ALLCLIENT_PITCHCLIENTACCEL) * Multiplier;
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_PITCH_ACCELSCALE, Pitch);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_PITCHTILT_ACCELSCALE, Pitch);
+                double Pitch = Profile.GetValue(ProfileCommon.Profile_01.ALLCLIENT_PITCHCLIENTACCEL) * Multiplier;
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_PITCH_ACCELSCALE, Pitch);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_PITCHTILT_ACCELSCALE, Pitch);
 
-                double Roll = Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.ALLCLIENT_ROLLCLIENTACCEL) * Multiplier;
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_ROLLTILT_ACCELSCALE, Roll);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_ROLL_ACCELSCALE, Roll);
+                double Roll = Profile.GetValue(ProfileCommon.Profile_01.ALLCLIENT_ROLLCLIENTACCEL) * Multiplier;
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_ROLLTILT_ACCELSCALE, Roll);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_ROLL_ACCELSCALE, Roll);
 
                 // The current, instant and sustained limits are copied as they are and are not
                 // scaled by Multiplier.
-                Double CurrentLimit = Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.ALLCLIENT_ADDITIONALCURRENTLIMIT);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_HEAVE_CURRENTLIMIT, CurrentLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_Z_CURRENTLIMIT, CurrentLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_PITCH_CURRENTLIMIT, CurrentLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_BUMP_CURRENTLIMIT, CurrentLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_VIBRATION_CURRENTLIMIT, CurrentLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_PITCHTILT_CURRENTLIMIT, CurrentLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_Y_CURRENTLIMIT, CurrentLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_X_CURRENTLIMIT, CurrentLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_ROLL_CURRENTLIMIT, CurrentLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_ROLLTILT_CURRENTLIMIT, CurrentLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_YAW_CURRENTLIMIT, CurrentLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_SPIN_CURRENTLIMIT, CurrentLimit);
+                Double CurrentLimit = Profile.GetValue(ProfileCommon.Profile_01.ALLCLIENT_ADDITIONALCURRENTLIMIT);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_HEAVE_CURRENTLIMIT, CurrentLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_Z_CURRENTLIMIT, CurrentLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_PITCH_CURRENTLIMIT, CurrentLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_BUMP_CURRENTLIMIT, CurrentLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_VIBRATION_CURRENTLIMIT, CurrentLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_PITCHTILT_CURRENTLIMIT, CurrentLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_Y_CURRENTLIMIT, CurrentLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_X_CURRENTLIMIT, CurrentLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_ROLL_CURRENTLIMIT, CurrentLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_ROLLTILT_CURRENTLIMIT, CurrentLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_YAW_CURRENTLIMIT, CurrentLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_SPIN_CURRENTLIMIT, CurrentLimit);
 
-                Double InstantLimit = Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.ALLCLIENT_INSTANTLIMIT);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_Y_INSTANTLIMIT, InstantLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_X_INSTANTLIMIT, InstantLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_ROLL_INSTANTLIMIT, InstantLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_SPIN_INSTANTLIMIT, InstantLimit);
+                Double InstantLimit = Profile.GetValue(ProfileCommon.Profile_01.ALLCLIENT_INSTANTLIMIT);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_Y_INSTANTLIMIT, InstantLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_X_INSTANTLIMIT, InstantLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_ROLL_INSTANTLIMIT, InstantLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_SPIN_INSTANTLIMIT, InstantLimit);
 
-                Double SustainedLimit = Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.ALLCLIENT_SUSTAINEDLIMIT);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_Y_SUSTAINEDLIMIT, SustainedLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_Y_SUSTAINEDTILTLIMIT, SustainedLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_Z_SUSTAINEDLIMIT, SustainedLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_ROLL_SUSTAINEDLIMIT, SustainedLimit);
-                Profile.SetValuePercent(PlatformCommon.Profile.ProfileCommon.Profile_01.CUEING_ROLLTILT_SUSTAINEDLIMIT, SustainedLimit);
+                Double SustainedLimit = Profile.GetValue(ProfileCommon.Profile_01.ALLCLIENT_SUSTAINEDLIMIT);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_Y_SUSTAINEDLIMIT, SustainedLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_Y_SUSTAINEDTILTLIMIT, SustainedLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_Z_SUSTAINEDLIMIT, SustainedLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_ROLL_SUSTAINEDLIMIT, SustainedLimit);
+                Profile.SetValuePercent(ProfileCommon.Profile_01.CUEING_ROLLTILT_SUSTAINEDLIMIT, SustainedLimit);
             }            
 
             // Travel limits are applied whether or not simple mode is on, and they are always
             // symmetric. A HEAVELIMIT of 3 gives -3 to +3 inches.
-            Geometry.Configuration.HeaveMinInches = -Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.LIMITS_HEAVELIMIT);
-            Geometry.Configuration.HeaveMaxInches = +Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.LIMITS_HEAVELIMIT);
+            Geometry.Configuration.HeaveMinInches = -Profile.GetValue(ProfileCommon.Profile_01.LIMITS_HEAVELIMIT);
+            Geometry.Configuration.HeaveMaxInches = +Profile.GetValue(ProfileCommon.Profile_01.LIMITS_HEAVELIMIT);
 
-            Geometry.Configuration.RollMinDegrees = -Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.LIMITS_ROLLLIMIT);
-            Geometry.Configuration.RollMaxDegrees = +Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.LIMITS_ROLLLIMIT);
+            Geometry.Configuration.RollMinDegrees = -Profile.GetValue(ProfileCommon.Profile_01.LIMITS_ROLLLIMIT);
+            Geometry.Configuration.RollMaxDegrees = +Profile.GetValue(ProfileCommon.Profile_01.LIMITS_ROLLLIMIT);
 
-            Geometry.Configuration.PitchMinDegrees = -Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.LIMITS_PITCHLIMIT);
-            Geometry.Configuration.PitchMaxDegrees = +Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.LIMITS_PITCHLIMIT);
+            Geometry.Configuration.PitchMinDegrees = -Profile.GetValue(ProfileCommon.Profile_01.LIMITS_PITCHLIMIT);
+            Geometry.Configuration.PitchMaxDegrees = +Profile.GetValue(ProfileCommon.Profile_01.LIMITS_PITCHLIMIT);
 
-            Geometry.Configuration.StrutUsagePercentage = Profile.GetValue(PlatformCommon.Profile.ProfileCommon.Profile_01.LIMITS_STRUTUSAGE);
+            Geometry.Configuration.StrutUsagePercentage = Profile.GetValue(ProfileCommon.Profile_01.LIMITS_STRUTUSAGE);
 
             // This runs last so the cueing profile is rebuilt from the values written above.
             UpdateCueingProfile();

@@ -17,10 +17,10 @@ namespace Platforms.Base.K01
         /// </summary>
         public void LogicPARK()
         {
-            string di = "PARK";
+            string tag = "PARK";
             // Each call handles only the current step. NextMS sets the delay before the next call,
             // and Retry keeps the same step, so every wait below is written as Retry plus NextMS.
-            State.StateSequence.Increment(di);
+            State.StateSequence.Increment(tag);
             try
             {
                 switch (State.StateSequence.Step)
@@ -46,7 +46,7 @@ namespace Platforms.Base.K01
                             {
                                 if (!Cueing.RequestPause)
                                 {
-                                    Log.Add(di + ": Pause Cueing");
+                                    Log.Add(tag + ": Pause Cueing");
                                     this.PauseCueing();
                                     State.StateSequence.Retry();
                                     State.StateSequence.NextMS(10);
@@ -59,8 +59,8 @@ namespace Platforms.Base.K01
                             }
                             else
                             {
-                                Log.Add(di + ": Halt Servos");
-                                Bellarex.WriteHaltMask(0);
+                                Log.Add(tag + ": Halt Servos");
+                                Bellarex.WriteHaltMask(BellarexDeviceMask.All);
                                 State.StateSequence.NextMS(10);
                             }
                         }
@@ -91,8 +91,8 @@ namespace Platforms.Base.K01
                     case 3:
                         {
                             //Stop The Platform:
-                            Bellarex.WriteHaltMask(0);
-                            Log.Add(di + ": Abort Motion");
+                            Bellarex.WriteHaltMask(BellarexDeviceMask.All);
+                            Log.Add(tag + ": Abort Motion");
                             StopCueing();
                             State.StateSequence.NextMS(10);
                         }
@@ -101,11 +101,11 @@ namespace Platforms.Base.K01
                     case 4:
                         {
                             //Update Parameters:
-                            Log.Add(di + ": Update Servo Parameters");
+                            Log.Add(tag + ": Update Servo Parameters");
 
                             //Linear Profile Settings:
                             Servo.SetAllPosProfileSafe();
-                            double motionFactor = (double)2;
+                            double motionFactor = 2;
                             // Turns the percent setting into a profile ratio. For example,
                             // ParkCenterSpeed 50 gives 50 × 0.01 × 2 + 1 = 2.0, and REAR then gets
                             // 3.0; a setting of 0 gives 1.0.
@@ -116,7 +116,7 @@ namespace Platforms.Base.K01
                             // ratio. CENTER gives the 1.5 factor to left and right instead.
                             Servo.Get("REAR")?.SetPosProfileRatio(speedParkCenter * 1.5);
                             Servo.Get("ROTATION")?.SetPosProfileRatio(speedParkCenter);
-                            Bellarex.WritePosProfile(0);
+                            Bellarex.WritePosProfile(BellarexDeviceMask.All);
                             State.StateSequence.NextMS(10);
                         }
                         break;
@@ -141,14 +141,14 @@ namespace Platforms.Base.K01
 
 
                             //Begin Move:
-                            Bellarex.WritePosTarget(0);
-                            Bellarex.WriteAbsolute(0);
-                            Bellarex.WriteAbsoluteBegin(0);
+                            Bellarex.WritePosTarget(BellarexDeviceMask.All);
+                            Bellarex.WriteAbsolute(BellarexDeviceMask.All);
+                            Bellarex.WriteAbsoluteBegin(BellarexDeviceMask.All);
                             // The input mode switches to profile position only after the target,
                             // absolute and begin writes have gone out.
                             Servo.SetAllInputMode(BellarexInputMode.PosProfile);
 
-                            Log.Add(di + ": Begin Park Motion");
+                            Log.Add(tag + ": Begin Park Motion");
                             // The timeout clock starts with the move command. Step 6 is first
                             // checked 500 ms later and fails the sequence after 25 s.
                             watchTimeout.Restart();
@@ -185,7 +185,7 @@ namespace Platforms.Base.K01
                             // active. When it is not set, the park timeout is started instead.
                             if (State.Parameters.DisableAfterPark)
                             {
-                                Log.Add(di + ": Auto Disable after Park");
+                                Log.Add(tag + ": Auto Disable after Park");
                                 State.Parameters.DisableAfterPark = false;
                                 State.SetState(StateType.NotActive);
                             }
@@ -194,7 +194,7 @@ namespace Platforms.Base.K01
                                 Parameter.ParkTimeoutRunning = true;
                             }
                             State.Parameters.ParkIncomplete = false;
-                            Log.Add(di + ": Complete");
+                            Log.Add(tag + ": Complete");
                             State.StateSequence.Complete();
                         }
                         break;
@@ -210,7 +210,7 @@ namespace Platforms.Base.K01
             {
                 // Any failure, including a motion timeout, is logged as an error and drops to not
                 // active. The park flags are left as they were.
-                Log.Add(di + ": " + e.Message, LogType.Error, false);
+                Log.Add(tag + ": " + e.Message, LogType.Error, false);
                 State.SetState(StateType.NotActive);
             }
         }
@@ -221,8 +221,8 @@ namespace Platforms.Base.K01
         /// </summary>
         public void LogicCENTER()
         {
-            string di = "CENTER";
-            State.StateSequence.Increment(di);
+            string tag = "CENTER";
+            State.StateSequence.Increment(tag);
             try
             {
                 switch (State.StateSequence.Step)
@@ -242,7 +242,7 @@ namespace Platforms.Base.K01
                             {
                                 if (!Cueing.RequestPause)
                                 {
-                                    Log.Add(di + ": Pause Cueing");
+                                    Log.Add(tag + ": Pause Cueing");
                                     this.PauseCueing();
                                     State.StateSequence.Retry();
                                     State.StateSequence.NextMS(10);
@@ -255,8 +255,8 @@ namespace Platforms.Base.K01
                             }
                             else
                             {
-                                Log.Add(di + ": Halt Servos");
-                                Bellarex.WriteHaltMask(0);
+                                Log.Add(tag + ": Halt Servos");
+                                Bellarex.WriteHaltMask(BellarexDeviceMask.All);
                                 State.StateSequence.NextMS(10);
                             }
                         }
@@ -283,8 +283,8 @@ namespace Platforms.Base.K01
                     case 3:
                         {
                             //Stop The Platform:
-                            Bellarex.WriteHaltMask(0);
-                            Log.Add(di + ": Abort Motion");
+                            Bellarex.WriteHaltMask(BellarexDeviceMask.All);
+                            Log.Add(tag + ": Abort Motion");
                             StopCueing();
                             State.StateSequence.NextMS(10);
                         }
@@ -293,11 +293,11 @@ namespace Platforms.Base.K01
                     case 4:
                         {
                             //Update Parameters:
-                            Log.Add(di + ": Update Servo Parameters");
+                            Log.Add(tag + ": Update Servo Parameters");
 
                             //Linear Profile Settings:
                             Servo.SetAllPosProfileSafe();
-                            double motionFactor = (double)2;
+                            double motionFactor = 2;
                             // Same scaling as PARK. For example, ParkCenterSpeed 50 gives 2.0, so
                             // left and right run at 3.0 while rear and rotation run at 2.0.
                             double speedParkCenter = (Settings.GetDouble(SettingsK01.ParkCenterSpeed) * 0.01 * motionFactor) + 1;
@@ -305,7 +305,7 @@ namespace Platforms.Base.K01
                             Servo.Get("RIGHT")?.SetPosProfileRatio(speedParkCenter * 1.5);
                             Servo.Get("REAR")?.SetPosProfileRatio(speedParkCenter);
                             Servo.Get("ROTATION")?.SetPosProfileRatio(speedParkCenter);
-                            Bellarex.WritePosProfile(0);
+                            Bellarex.WritePosProfile(BellarexDeviceMask.All);
                             State.StateSequence.NextMS(10);
                         }
                         break;
@@ -335,13 +335,13 @@ namespace Platforms.Base.K01
                                 }
                             }
 
-                            Log.Add(di + ": Begin Center Motion");
+                            Log.Add(tag + ": Begin Center Motion");
                             // Rotation is sent back to the output position in the same profile
                             // move that takes the struts to the heave pose.
                             Servo.SetAllRotationPosDegreesFromOutput(); //Servos move back to center
-                            Bellarex.WritePosTarget(0);
-                            Bellarex.WriteAbsolute(0);
-                            Bellarex.WriteAbsoluteBegin(0);
+                            Bellarex.WritePosTarget(BellarexDeviceMask.All);
+                            Bellarex.WriteAbsolute(BellarexDeviceMask.All);
+                            Bellarex.WriteAbsoluteBegin(BellarexDeviceMask.All);
                             Servo.SetAllInputMode(BellarexInputMode.PosProfile);
                             watchTimeout.Restart();
                             State.StateSequence.NextMS(500);
@@ -380,19 +380,19 @@ namespace Platforms.Base.K01
                             }
                             if (State.Parameters.ActiveAfterCenter)
                             {
-                                Log.Add(di + ": Auto Ready after Center");
+                                Log.Add(tag + ": Auto Ready after Center");
                                 State.Parameters.ActiveAfterCenter = false;
                                 State.Parameters.ActiveAfterReady = true;
                                 State.SetState(StateType.Ready);
                             }
                             if (State.Parameters.ReadyAfterCenter)
                             {
-                                Log.Add(di + ": Auto Ready after Center");
+                                Log.Add(tag + ": Auto Ready after Center");
                                 State.Parameters.ReadyAfterCenter = false;
                                 State.Parameters.ActiveAfterReady = false;
                                 State.SetState(StateType.Ready);
                             }
-                            Log.Add(di + ": Complete");
+                            Log.Add(tag + ": Complete");
                             State.StateSequence.Complete();
                         }
                         break;
@@ -405,7 +405,7 @@ namespace Platforms.Base.K01
             }
             catch (Exception e)
             {
-                Log.Add(di + ": " + e.Message, LogType.Error, false);
+                Log.Add(tag + ": " + e.Message, LogType.Error, false);
                 State.SetState(StateType.NotActive);
             }
         }
@@ -415,16 +415,15 @@ namespace Platforms.Base.K01
         /// </summary>
         public void LogicREADY()
         {
-            string di = "READY";
-            State.StateSequence.Increment(di);
+            string tag = "READY";
+            State.StateSequence.Increment(tag);
             try
             {
                 switch (State.StateSequence.Step)
                 {
                     case 1:
                         {
-                            State.StateSequence.NextMS(
-                                10);
+                            State.StateSequence.NextMS(10);
                         }
                         break;
 
@@ -436,8 +435,8 @@ namespace Platforms.Base.K01
                             if (State.Parameters.ActiveAfterReady)
                             {
                                 State.Parameters.ActiveAfterReady = false;
-                                Log.Add(di + ": Auto Active after Ready");
-                                Log.Add(di + ": Complete");
+                                Log.Add(tag + ": Auto Active after Ready");
+                                Log.Add(tag + ": Complete");
 
                                 State.StateSequence.Complete();
                                 State.SetState(StateType.Active);
@@ -446,15 +445,15 @@ namespace Platforms.Base.K01
                             if (State.Parameters.DisableAfterReady)
                             {
                                 State.Parameters.DisableAfterReady = false;
-                                Log.Add(di + ": Auto Disable after Ready");
-                                Log.Add(di + ": Complete");
+                                Log.Add(tag + ": Auto Disable after Ready");
+                                Log.Add(tag + ": Complete");
 
                                 State.StateSequence.Complete();
                                 State.SetState(StateType.NotActive);
                             }
                             else
                             {
-                                Log.Add(di + ": Complete");
+                                Log.Add(tag + ": Complete");
                                 State.StateSequence.Complete();
                             }
                         }
@@ -463,7 +462,7 @@ namespace Platforms.Base.K01
             }
             catch (Exception e)
             {
-                Log.Add(di + ": " + e.Message, LogType.Error, false);
+                Log.Add(tag + ": " + e.Message, LogType.Error, false);
                 State.SetState(StateType.NotActive);
             }
         }
@@ -474,8 +473,8 @@ namespace Platforms.Base.K01
         /// </summary>
         public void LogicNOTACTIVE()
         {
-            string di = "NOTACTIVE";
-            State.StateSequence.Increment(di);
+            string tag = "NOTACTIVE";
+            State.StateSequence.Increment(tag);
             try
             {
                 switch (State.StateSequence.Step)
@@ -487,7 +486,7 @@ namespace Platforms.Base.K01
                             {
                                 if (!Cueing.RequestPause)
                                 {
-                                    Log.Add(di + ": Pause Cueing");
+                                    Log.Add(tag + ": Pause Cueing");
                                     this.PauseCueing();
                                     State.StateSequence.Retry();
                                     State.StateSequence.NextMS(10);
@@ -500,8 +499,8 @@ namespace Platforms.Base.K01
                             }
                             else
                             {
-                                Log.Add(di + ": Halt Servos");
-                                Bellarex.WriteHaltMask(0);
+                                Log.Add(tag + ": Halt Servos");
+                                Bellarex.WriteHaltMask(BellarexDeviceMask.All);
                                 State.StateSequence.NextMS(10);
                             }
                         }
@@ -513,31 +512,28 @@ namespace Platforms.Base.K01
                             if (!Servo.IsAllTargetReached())
                             {
                                 State.StateSequence.Retry();
-                                State.StateSequence.NextMS(
-                                    10);
+                                State.StateSequence.NextMS(10);
                             }
                             State.Parameters.ParkIncomplete = false;
                             State.Parameters.LockedWhileParking = false;
-                            State.StateSequence.NextMS(
-                                10);
+                            State.StateSequence.NextMS(10);
                         }
                         break;
 
                     case 3:
                         {
                             //Stop The Platform:
-                            Bellarex.WriteHaltMask(0);
-                            Log.Add(di + ": Abort Motion");
+                            Bellarex.WriteHaltMask(BellarexDeviceMask.All);
+                            Log.Add(tag + ": Abort Motion");
                             StopCueing();
-                            State.StateSequence.NextMS(
-                                10);
+                            State.StateSequence.NextMS(10);
                         }
                         break;
 
                     case 4:
                         {
 
-                            Log.Add(di + ": Complete");
+                            Log.Add(tag + ": Complete");
                             State.StateSequence.Complete();
                         }
                         break;
@@ -552,8 +548,8 @@ namespace Platforms.Base.K01
             {
                 // The sequence is marked as errored before the not-active state is set.
                 State.StateSequence.Error();
-                Log.Add(di + ": " + e.Message, LogType.Error, false);
-                Log.Add(di + ":  Target: " + e.TargetSite?.ToString(), LogType.Error, false);
+                Log.Add(tag + ": " + e.Message, LogType.Error, false);
+                Log.Add(tag + ":  Target: " + e.TargetSite?.ToString(), LogType.Error, false);
                 State.SetState(StateType.NotActive);
             }
         }
@@ -563,8 +559,8 @@ namespace Platforms.Base.K01
         /// </summary>
         public void LogicACTIVE()
         {
-            string di = "ACTIVE";
-            State.StateSequence.Increment(di);
+            string tag = "ACTIVE";
+            State.StateSequence.Increment(tag);
             try
             {
                 switch (State.StateSequence.Step)
@@ -572,8 +568,8 @@ namespace Platforms.Base.K01
                     case 1:
                         {
                             //Stop The Platform:
-                            Bellarex.WriteHaltMask(0);
-                            Log.Add(di + ": Abort Motion");
+                            Bellarex.WriteHaltMask(BellarexDeviceMask.All);
+                            Log.Add(tag + ": Abort Motion");
                             State.StateSequence.NextMS(10);
                         }
                         break;
@@ -581,10 +577,10 @@ namespace Platforms.Base.K01
                     case 2:
                         {
                             //Update Parameters:
-                            Log.Add(di + ": Update Servo Parameters");
+                            Log.Add(tag + ": Update Servo Parameters");
 
                             //Linear Profile Settings:
-                            double motionFactor = (double)1.5;
+                            double motionFactor = 1.5;
                             Servo.SetAllLinearPosProfileActiveConfiguration(
                                 (Profile.GetValue(ProfileCommon.Profile_01.MotionActiveVelocity) * motionFactor),
                                 (Profile.GetValue(ProfileCommon.Profile_01.MotionActiveAcceleration)));
@@ -595,7 +591,7 @@ namespace Platforms.Base.K01
                                 (Profile.GetValue(ProfileCommon.Profile_01.RotationActiveAcceleration)));
 
                             Servo.SetAllPosProfileActive();
-                            Bellarex.WritePosProfile(0);
+                            Bellarex.WritePosProfile(BellarexDeviceMask.All);
                             State.StateSequence.NextMS(10);
                         }
                         break;
@@ -613,24 +609,24 @@ namespace Platforms.Base.K01
                             if (Cueing.IsRunning && Cueing.IsPaused)
                             {
                                 ResumeCueing();
-                                Log.Add(di + ": Resume Cueing");
+                                Log.Add(tag + ": Resume Cueing");
                             }
                             else
                             {
                                 StartCueing();
-                                Log.Add(di + ": Start Cueing");
+                                Log.Add(tag + ": Start Cueing");
                             }
 
                             //Begin Move Instantly:
-                            Log.Add(di + ": Begin Motion");
-                            Bellarex.WriteAbsoluteInstant(0);
+                            Log.Add(tag + ": Begin Motion");
+                            Bellarex.WriteAbsoluteInstant(BellarexDeviceMask.All);
                             Servo.SetAllInputMode(BellarexInputMode.VirtualMaster);
 
                             // watchSync restarts at the moment motion is handed to the virtual
                             // master.
                             watchSync.Reset(); watchSync.Start();
 
-                            Log.Add(di + ": Complete");
+                            Log.Add(tag + ": Complete");
                             State.StateSequence.Complete();
                         }
                         break;
@@ -646,8 +642,8 @@ namespace Platforms.Base.K01
             }
             catch (Exception e)
             {
-                Log.Add(di + ": " + e.Message, LogType.Error, false);
-                Log.Add(di + ":  Target: " + e.TargetSite?.ToString(), LogType.Error, false);
+                Log.Add(tag + ": " + e.Message, LogType.Error, false);
+                Log.Add(tag + ":  Target: " + e.TargetSite?.ToString(), LogType.Error, false);
                 State.SetState(StateType.NotActive);
             }
         }
@@ -657,8 +653,8 @@ namespace Platforms.Base.K01
         /// </summary>
         public void LogicSYNC()
         {
-            string di = "SYNC";
-            State.StateSequence.Increment(di);
+            string tag = "SYNC";
+            State.StateSequence.Increment(tag);
             try
             {
                 switch (State.StateSequence.Step)
@@ -670,7 +666,7 @@ namespace Platforms.Base.K01
                             {
                                 if (!Cueing.RequestPause)
                                 {
-                                    Log.Add(di + ": Pause Cueing");
+                                    Log.Add(tag + ": Pause Cueing");
                                     this.PauseCueing();
                                     State.StateSequence.Retry();
                                     State.StateSequence.NextMS(10);
@@ -685,14 +681,14 @@ namespace Platforms.Base.K01
                             {
                                 // With virtual drives, the sequence completes and goes straight
                                 // back to Active, with no halt or move.
-                                Log.Add(di + ": Complete");
+                                Log.Add(tag + ": Complete");
                                 State.StateSequence.Complete();
                                 State.SetState(StateType.Active);
                             }
                             else
                             {
-                                Log.Add(di + ": Halt Servos");
-                                Bellarex.WriteHaltMask(0);
+                                Log.Add(tag + ": Halt Servos");
+                                Bellarex.WriteHaltMask(BellarexDeviceMask.All);
                                 State.StateSequence.NextMS(10);
                             }
                         }
@@ -714,8 +710,8 @@ namespace Platforms.Base.K01
                     case 3:
                         {
                             //Stop The Platform:
-                            Bellarex.WriteHaltMask(0);
-                            Log.Add(di + ": Abort Motion");
+                            Bellarex.WriteHaltMask(BellarexDeviceMask.All);
+                            Log.Add(tag + ": Abort Motion");
                             State.StateSequence.NextMS(10);
                         }
                         break;
@@ -723,11 +719,11 @@ namespace Platforms.Base.K01
                     case 4:
                         {
                             //Update Parameters:
-                            Log.Add(di + ": Update Servo Parameters");
+                            Log.Add(tag + ": Update Servo Parameters");
 
                             //Linear Profile Settings:
                             Servo.SetAllPosProfileSafe();
-                            Bellarex.WritePosProfile(0);
+                            Bellarex.WritePosProfile(BellarexDeviceMask.All);
                             State.StateSequence.NextMS(10);
                         }
                         break;
@@ -736,10 +732,10 @@ namespace Platforms.Base.K01
                         {
 
                             //Begin Move Instantly:
-                            Log.Add(di + ": Begin Resync Motion");
-                            Bellarex.WritePosTarget(0);
-                            Bellarex.WriteAbsolute(0);
-                            Bellarex.WriteAbsoluteBegin(0);
+                            Log.Add(tag + ": Begin Resync Motion");
+                            Bellarex.WritePosTarget(BellarexDeviceMask.All);
+                            Bellarex.WriteAbsolute(BellarexDeviceMask.All);
+                            Bellarex.WriteAbsoluteBegin(BellarexDeviceMask.All);
                             Servo.SetAllInputMode(BellarexInputMode.PosProfile);
                             watchTimeout.Restart();
                             // Polling starts after 10 ms here, not after the 500 ms that PARK and
@@ -769,7 +765,7 @@ namespace Platforms.Base.K01
 
                     case 7:
                         {
-                            Log.Add(di + ": Complete");
+                            Log.Add(tag + ": Complete");
                             State.StateSequence.Complete();
                             State.SetState(StateType.Active);
                         }
@@ -780,8 +776,8 @@ namespace Platforms.Base.K01
             {
                 // The sequence is marked as errored before the not-active state is set.
                 State.StateSequence.Error();
-                Log.Add(di + ": " + e.Message, LogType.Error, false);
-                Log.Add(di + ":  Target: " + e.TargetSite?.ToString(), LogType.Error, false);
+                Log.Add(tag + ": " + e.Message, LogType.Error, false);
+                Log.Add(tag + ":  Target: " + e.TargetSite?.ToString(), LogType.Error, false);
                 State.SetState(StateType.NotActive);
             }
         }
@@ -791,13 +787,13 @@ namespace Platforms.Base.K01
         /// </summary>
         public void LogicFREEROTATE()
         {
-            string di = "FREEROTATE";
-            State.StateSequence.Increment(di);
+            string tag = "FREEROTATE";
+            State.StateSequence.Increment(tag);
             try
             {
                 if (State.StateSequence.Step == 1)
                 {
-                    Log.Add(di + ": Rotation Brake Forced Off");
+                    Log.Add(tag + ": Rotation Brake Forced Off");
 
                     Bellarex.GetDevice("ROTATION")?.WriteForceBrakeOff(true);
                     rotationBrake = true;
@@ -806,7 +802,7 @@ namespace Platforms.Base.K01
             }
             catch (Exception e)
             {
-                Log.Add(di + ": " + e.Message, LogType.Error, false);
+                Log.Add(tag + ": " + e.Message, LogType.Error, false);
                 // A failure still marks the sequence complete before the state drops to not
                 // active.
                 State.StateSequence.Complete();
@@ -819,8 +815,8 @@ namespace Platforms.Base.K01
         /// </summary>
         public void LogicTEST()
         {
-            string di = "TEST";
-            State.StateSequence.Increment(di);
+            string tag = "TEST";
+            State.StateSequence.Increment(tag);
             try
             {
                 switch (State.StateSequence.Step)
@@ -828,7 +824,7 @@ namespace Platforms.Base.K01
                     case 1:
                         {
                             //Stop The Platform:
-                            Bellarex.WriteHaltMask(0);
+                            Bellarex.WriteHaltMask(BellarexDeviceMask.All);
                             State.StateSequence.NextMS(10);
                         }
                         break;
@@ -836,11 +832,11 @@ namespace Platforms.Base.K01
                     case 2:
                         {
                             //Update Parameters:
-                            Log.Add(di + ": Update Servo Parameters");
+                            Log.Add(tag + ": Update Servo Parameters");
 
                             //Linear Profile Settings:
                             Servo.SetAllPosProfileSafe();
-                            Bellarex.WritePosProfile(0);
+                            Bellarex.WritePosProfile(BellarexDeviceMask.All);
                             State.StateSequence.NextMS(10);
                         }
                         break;
@@ -848,15 +844,15 @@ namespace Platforms.Base.K01
                     case 3:
                         {
 
-                            Log.Add(di + ": Testing Forward Direction...");
+                            Log.Add(tag + ": Testing Forward Direction...");
                             // True gives the forward test position here, and false gives the
                             // reverse one in step 5. Each direction restarts the timeout clock.
                             Servo.SetAllPosTest(true);
 
                             //Begin Move
-                            Bellarex.WritePosTarget(0);
-                            Bellarex.WriteAbsolute(0);
-                            Bellarex.WriteAbsoluteBegin(0);
+                            Bellarex.WritePosTarget(BellarexDeviceMask.All);
+                            Bellarex.WriteAbsolute(BellarexDeviceMask.All);
+                            Bellarex.WriteAbsoluteBegin(BellarexDeviceMask.All);
                             Servo.SetAllInputMode(BellarexInputMode.PosProfile);
                             watchTimeout.Restart();
                             State.StateSequence.NextMS(10);
@@ -883,17 +879,16 @@ namespace Platforms.Base.K01
 
                     case 5:
                         {
-                            Log.Add(di + ": Testing Reverse Direction...");
+                            Log.Add(tag + ": Testing Reverse Direction...");
                             Servo.SetAllPosTest(false);
 
                             //Begin Move
-                            Bellarex.WritePosTarget(0);
-                            Bellarex.WriteAbsolute(0);
-                            Bellarex.WriteAbsoluteBegin(0);
+                            Bellarex.WritePosTarget(BellarexDeviceMask.All);
+                            Bellarex.WriteAbsolute(BellarexDeviceMask.All);
+                            Bellarex.WriteAbsoluteBegin(BellarexDeviceMask.All);
                             Servo.SetAllInputMode(BellarexInputMode.PosProfile);
                             watchTimeout.Restart();
-                            State.StateSequence.NextMS(
-                                10);
+                            State.StateSequence.NextMS(10);
                         }
                         break;
 
@@ -918,7 +913,7 @@ namespace Platforms.Base.K01
 
                     case 7:
                         {
-                            Log.Add(di + ": Test Complete");
+                            Log.Add(tag + ": Test Complete");
                             State.SetState(StateType.NotActive);
                             State.StateSequence.Complete();
 
@@ -928,7 +923,7 @@ namespace Platforms.Base.K01
             }
             catch (Exception e)
             {
-                Log.Add(di + ": " + e.Message, LogType.Error, false);
+                Log.Add(tag + ": " + e.Message, LogType.Error, false);
                 State.StateSequence.Complete();
                 // On failure, the auto-state flags are reset and not active is set with the second
                 // argument true, as in SETTLE.
@@ -944,8 +939,8 @@ namespace Platforms.Base.K01
         /// </summary>
         public void LogicSETTLE()
         {
-            string di = "SETTLE";
-            State.StateSequence.Increment(di);
+            string tag = "SETTLE";
+            State.StateSequence.Increment(tag);
             try
             {
                 switch (State.StateSequence.Step)
@@ -960,8 +955,8 @@ namespace Platforms.Base.K01
                             }
 
                             //Stop The Platform:
-                            Log.Add(di + ": Abort Motion");
-                            Bellarex.WriteHaltMask(0);
+                            Log.Add(tag + ": Abort Motion");
+                            Bellarex.WriteHaltMask(BellarexDeviceMask.All);
                             State.StateSequence.NextMS(10);
                         }
                         break;
@@ -969,11 +964,11 @@ namespace Platforms.Base.K01
                     case 2:
                         {
                             //Update Parameters:
-                            Log.Add(di + ": Update Servo Parameters");
+                            Log.Add(tag + ": Update Servo Parameters");
 
                             //Linear Profile Settings:
                             Servo.SetAllPosProfileSafe();
-                            Bellarex.WritePosProfile(0);
+                            Bellarex.WritePosProfile(BellarexDeviceMask.All);
                             State.StateSequence.NextMS(10);
                         }
                         break;
@@ -985,7 +980,7 @@ namespace Platforms.Base.K01
                             {
                                 // Only the linear devices are masked for this move, so rotation is
                                 // not commanded.
-                                Log.Add(di + ": Begin Motion For Block Insertion...", LogType.Warning, false);
+                                Log.Add(tag + ": Begin Motion For Block Insertion...", LogType.Warning, false);
                                 Servo.SetAllLinearPosShip();
 
                                 //Begin Move:
@@ -1027,7 +1022,7 @@ namespace Platforms.Base.K01
                                 }
                                 else
                                 {
-                                    Log.Add(di + ": Insert Shipping Blocks Then Restart Settle Procedure", LogType.Warning, false);
+                                    Log.Add(tag + ": Insert Shipping Blocks Then Restart Settle Procedure", LogType.Warning, false);
                                     RemoteServerManager.ShowMessage("Insert Shipping Blocks Then Restart Settle Procedure");
 
                                     // Continue on this dialog sets the Settle state again. Because
@@ -1051,7 +1046,7 @@ namespace Platforms.Base.K01
                             }
                             else
                             {
-                                Log.Add(di + ": Blocks Inserted, Continuing...", LogType.Warning, false);
+                                Log.Add(tag + ": Blocks Inserted, Continuing...", LogType.Warning, false);
                                 State.StateSequence.NextMS(10);
                             }
                         }
@@ -1060,8 +1055,8 @@ namespace Platforms.Base.K01
                     case 5:
                         {
                             //Stop The Platform:
-                            Log.Add(di + ": Abort Motion");
-                            Bellarex.WriteHaltMask(0);
+                            Log.Add(tag + ": Abort Motion");
+                            Bellarex.WriteHaltMask(BellarexDeviceMask.All);
                             State.StateSequence.NextMS(10);
                         }
                         break;
@@ -1069,13 +1064,13 @@ namespace Platforms.Base.K01
                     case 6:
                         {
                             //Switch To Homing Mode:
-                            Log.Add(di + ": Update Servo Parameters");
+                            Log.Add(tag + ": Update Servo Parameters");
                             // On top of the common linear home profile, REAR gets a home profile
                             // ratio and a current ratio of 0.5.
                             Servo.SetAllLinearHomeProfile();
                             Servo.Get("REAR")?.SetHomeProfileRatio(0.5);
                             Servo.Get("REAR")?.SetHomeProfileCurrentRatio(0.5);
-                            Bellarex.WriteHomingOffsetMode(1, 0);
+                            Bellarex.WriteHomingOffsetMode(1, BellarexDeviceMask.All);
                             Bellarex.WriteHomingMethod(BellarexHomingMethod.CurrentLimitNegative, BellarexDeviceMask.Linear);
                             // This must follow the mask-wide homing method write, so that the rear
                             // strut homes against the positive current limit while the other
@@ -1090,7 +1085,7 @@ namespace Platforms.Base.K01
                     case 7:
                         {
                             //Begin Settle White Down Position:
-                            Log.Add(di + ": Begin Settle Left/Right Down Motion");
+                            Log.Add(tag + ": Begin Settle Left/Right Down Motion");
                             Bellarex.WriteHoming(BellarexDeviceMask.Linear);
                             Bellarex.WriteHomingBegin(BellarexDeviceMask.Linear);
                             Servo.SetAllInputMode(BellarexInputMode.Homing);
@@ -1123,38 +1118,38 @@ namespace Platforms.Base.K01
                     case 9:
                         {
                             //Stop The Platform and Prepare for Brakes:
-                            Log.Add(di + ": Disable Servos");
-                            Bellarex.WriteHaltMask(0);
+                            Log.Add(tag + ": Disable Servos");
+                            Bellarex.WriteHaltMask(BellarexDeviceMask.All);
                             // The inputs and drives are disabled here, so the brake release in
                             // step 10 happens with the drives off.
                             Servo.SetAllInputEnabled(false);
                             Servo.SetAllInputMode(BellarexInputMode.Disabled);
-                            Bellarex.WriteDisable(0);
+                            Bellarex.WriteDisable(BellarexDeviceMask.All);
                             State.StateSequence.NextMS(10);
                         }
                         break;
 
                     case 10:
                         {
-                            Log.Add(di + ": Begin Settle Brake Release");
+                            Log.Add(tag + ": Begin Settle Brake Release");
                             // The brakes stay forced off until the next step, which runs 1000 ms
                             // later and engages them again.
-                            Bellarex.WriteForceBrakeOff(true, 0);
+                            Bellarex.WriteForceBrakeOff(true, BellarexDeviceMask.All);
                             State.StateSequence.NextMS(1000);
                         }
                         break;
 
                     case 11:
                         {
-                            Log.Add(di + ": Begin Settle Brake Contract");
-                            Bellarex.WriteForceBrakeOff(false, 0);
+                            Log.Add(tag + ": Begin Settle Brake Contract");
+                            Bellarex.WriteForceBrakeOff(false, BellarexDeviceMask.All);
                             State.StateSequence.NextMS(10);
                         }
                         break;
 
                     case 12:
                         {
-                            Log.Add(di + ": Settle Complete");
+                            Log.Add(tag + ": Settle Complete");
                             // The ship and calibrate flags are set on the master servo only after
                             // the brake cycle has run.
                             Bellarex.SetShip(Configuration.MasterServoID, true);
@@ -1168,7 +1163,7 @@ namespace Platforms.Base.K01
             }
             catch (Exception e)
             {
-                Log.Add(di + ": " + e.Message, LogType.Error, false);
+                Log.Add(tag + ": " + e.Message, LogType.Error, false);
                 // The calibrate flag is set even when settling fails, while the ship flag is set
                 // only on success.
                 Bellarex.SetCalibrate(Configuration.MasterServoID, true);
