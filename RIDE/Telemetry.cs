@@ -246,7 +246,7 @@ namespace RIDE
                                 {
                                     newInfo.IsOnTrack = false;
 
-                                    debugText += "OnTrack: " + Convert.ToBoolean(newInfo.IsOnTrack).ToString() + Environment.NewLine;
+                                    debugText += "OnTrack: " + newInfo.IsOnTrack.ToString() + Environment.NewLine;
 
                                     if (Options != null)
                                         Options.UpdateData(debugText);
@@ -302,9 +302,9 @@ namespace RIDE
 
                                 double convMetersPerSecond = 0.01;
 
-                                newInfo.VelocityX = ((double)carInfo.Velocity.X) * convMetersPerSecond;
-                                newInfo.VelocityY = ((double)carInfo.Velocity.Y) * convMetersPerSecond;
-                                newInfo.VelocityZ = ((double)carInfo.Velocity.Z) * convMetersPerSecond;
+                                newInfo.VelocityX = carInfo.Velocity.X * convMetersPerSecond;
+                                newInfo.VelocityY = carInfo.Velocity.Y * convMetersPerSecond;
+                                newInfo.VelocityZ = carInfo.Velocity.Z * convMetersPerSecond;
 
                                 // The inverse of the bike's orientation rotates the world-frame
                                 // force vector into the bike's own frame before it is split into
@@ -404,7 +404,7 @@ namespace RIDE
                                 {
                                     newInfo.IsOnTrack = false;
 
-                                    debugText += "OnTrack: " + Convert.ToBoolean(newInfo.IsOnTrack).ToString() + Environment.NewLine;
+                                    debugText += "OnTrack: " + newInfo.IsOnTrack.ToString() + Environment.NewLine;
 
                                     if (Options != null)
                                         Options.UpdateData(debugText);
@@ -452,9 +452,9 @@ namespace RIDE
 
                                 double convMetersPerSecond = 0.01;
 
-                                newInfo.VelocityX = ((double)carInfo.Velocity.X) * convMetersPerSecond;
-                                newInfo.VelocityY = ((double)carInfo.Velocity.Y) * convMetersPerSecond;
-                                newInfo.VelocityZ = ((double)carInfo.Velocity.Z) * convMetersPerSecond;
+                                newInfo.VelocityX = carInfo.Velocity.X * convMetersPerSecond;
+                                newInfo.VelocityY = carInfo.Velocity.Y * convMetersPerSecond;
+                                newInfo.VelocityZ = carInfo.Velocity.Z * convMetersPerSecond;
 
                                 System.Windows.Media.Media3D.Quaternion lQuat = carInfo.Quat.ToQuaternion();
                                 lQuat.Invert();
