@@ -156,14 +156,14 @@ namespace PCARS
 								newInfo.VelocityZ = pCARSInfo.mWorldVelocity[1];
 
 								// Frames per second from the time since the last new frame, e.g.
-								// 20 ms gives 50, so velocity / reman is the distance covered in
+								// 20 ms gives 50, so velocity / hertz is the distance covered in
 								// that interval.
-								var reman = 1000.0 / watch.ElapsedMilliseconds;
+								var hertz = 1000.0 / watch.ElapsedMilliseconds;
 								watch.Restart();
 
-								newInfo.PositionX += newInfo.VelocityX / reman;
-								newInfo.PositionY += newInfo.VelocityY / reman;
-								newInfo.PositionZ += newInfo.VelocityZ / reman;
+								newInfo.PositionX += newInfo.VelocityX / hertz;
+								newInfo.PositionY += newInfo.VelocityY / hertz;
+								newInfo.PositionZ += newInfo.VelocityZ / hertz;
 
 								newInfo.SpinX = pCARSInfo.mAngularVelocity[0];
 								newInfo.SpinY = pCARSInfo.mAngularVelocity[2];
@@ -259,12 +259,12 @@ namespace PCARS
 								newInfo.VelocityY = pCARS2Info.mWorldVelocity[2];
 								newInfo.VelocityZ = pCARS2Info.mWorldVelocity[1];
 
-								var reman = 1000.0 / watch.ElapsedMilliseconds;
+								var hertz = 1000.0 / watch.ElapsedMilliseconds;
 								watch.Restart();
 
-								newInfo.PositionX += newInfo.VelocityX / reman;
-								newInfo.PositionY += newInfo.VelocityY / reman;
-								newInfo.PositionZ += newInfo.VelocityZ / reman;
+								newInfo.PositionX += newInfo.VelocityX / hertz;
+								newInfo.PositionY += newInfo.VelocityY / hertz;
+								newInfo.PositionZ += newInfo.VelocityZ / hertz;
 
 								newInfo.SpinX = pCARS2Info.mAngularVelocity[0];
 								newInfo.SpinY = pCARS2Info.mAngularVelocity[2];
