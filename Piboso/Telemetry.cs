@@ -151,20 +151,20 @@ namespace Piboso
                     newInfo.Steering = carInfo.Steering;
 
                     // Speed comes from the velocity magnitude. At zero speed the normalized
-                    // components are NaN, but the d > 1.0 test below then sets SlipAngle to 0.
-                    double d = Math.Sqrt(newInfo.VelocityX * newInfo.VelocityX + newInfo.VelocityY * newInfo.VelocityY + newInfo.VelocityZ * newInfo.VelocityZ);
+                    // components are NaN, but the speed > 1.0 test below then sets SlipAngle to 0.
+                    double speed = Math.Sqrt(newInfo.VelocityX * newInfo.VelocityX + newInfo.VelocityY * newInfo.VelocityY + newInfo.VelocityZ * newInfo.VelocityZ);
 
-                    var normalizedVelocityX = newInfo.VelocityX / d;
-                    var normalizedVelocityY = newInfo.VelocityY / d;
-                    var normalizedVelocityZ = newInfo.VelocityZ / d;
+                    var normalizedVelocityX = newInfo.VelocityX / speed;
+                    var normalizedVelocityY = newInfo.VelocityY / speed;
+                    var normalizedVelocityZ = newInfo.VelocityZ / speed;
 
-                    // Slip fades in with speed: d = 5 gives a factor of 0.5, and from d = 10 on it
+                    // Slip fades in with speed: a speed of 5 gives a factor of 0.5, and from 10 on it
                     // is 1. An angle of a quarter turn or more, such as when rolling backwards,
                     // reports no slip.
-                    var slipAngleRamp = Math.Min(1.0, d * 0.1);
+                    var slipAngleRamp = Math.Min(1.0, speed * 0.1);
                     var angleDelta = TelemetryUtilities.SubractRadian(newInfo.Yaw, Math.Atan2(normalizedVelocityX, normalizedVelocityZ));
 
-                    if (d > 1.0 && Math.Abs(angleDelta) < Math.PI / 2)
+                    if (speed > 1.0 && Math.Abs(angleDelta) < Math.PI / 2)
                     {
                         newInfo.SlipAngle = angleDelta * slipAngleRamp;
                     }
