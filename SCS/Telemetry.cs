@@ -162,8 +162,7 @@ namespace SCS
                     // seconds. A 50 ms gap gives hertz 20, and 10 per second adds 0.5. On the
                     // first poll the watch has never run, and any gap under 1 ms also reads as 0.
                     // In both cases hertz is infinite and nothing is added.
-                    var newWatch = watch.ElapsedMilliseconds;
-                    var hertz = 1000.0 / newWatch;
+                    var hertz = 1000.0 / watch.ElapsedMilliseconds;
                     newInfo.PositionX += newInfo.VelocityX / hertz;
                     newInfo.PositionY += newInfo.VelocityY / hertz;
                     newInfo.PositionZ += newInfo.VelocityZ / hertz;
