@@ -148,9 +148,9 @@ namespace SCS
 
                     // π/180 turns degrees into radians. The heading is shifted by 180 and negated,
                     // so 180 maps to 0 and 90 maps to -π/2.
-                    newInfo.Yaw = -(180 - mCarInfo.mOrientation[0]) * 0.017453292519943295;
-                    newInfo.Pitch = mCarInfo.mOrientation[1] * 0.017453292519943295;
-                    newInfo.Roll = -mCarInfo.mOrientation[2] * 0.017453292519943295;
+                    newInfo.Yaw = -(180 - mCarInfo.mOrientation[0]) * (Math.PI / 180.0);
+                    newInfo.Pitch = mCarInfo.mOrientation[1] * (Math.PI / 180.0);
+                    newInfo.Roll = -mCarInfo.mOrientation[2] * (Math.PI / 180.0);
 
                     // Rotates the horizontal world velocity (game indices 0 and 2) by yaw into the
                     // platform's X/Y. Game index 1 is taken as vertical.
@@ -176,9 +176,9 @@ namespace SCS
                     newInfo.Longitudinal = -mCarInfo.mAcceleration[2] * 0.1019367991845056;
 
                     // Scales by 2π. Game index 1 feeds SpinZ, and index 2, negated, feeds SpinY.
-                    newInfo.SpinX = mCarInfo.mAngularVelocity[0] * 6.283185307179586;
-                    newInfo.SpinZ = mCarInfo.mAngularVelocity[1] * 6.283185307179586;
-                    newInfo.SpinY = -mCarInfo.mAngularVelocity[2] * 6.283185307179586;
+                    newInfo.SpinX = mCarInfo.mAngularVelocity[0] * (Math.PI * 2.0);
+                    newInfo.SpinZ = mCarInfo.mAngularVelocity[1] * (Math.PI * 2.0);
+                    newInfo.SpinY = -mCarInfo.mAngularVelocity[2] * (Math.PI * 2.0);
 
                     newInfo.Brake = mCarInfo.mBrake;
                     newInfo.Throttle = mCarInfo.mThrottle;
@@ -200,7 +200,7 @@ namespace SCS
                     var diffRad = TelemetryUtilities.SubractRadian(-newInfo.Yaw, Math.Atan2(-normVelX, -normVelY));
                     // A heading-to-travel difference of 90° or more, as when reversing, gives zero
                     // slip instead of a large angle.
-                    if (vel > 1f && Math.Abs(diffRad) < 1.5707963267948966)
+                    if (vel > 1f && Math.Abs(diffRad) < Math.PI / 2.0)
                         newInfo.SlipAngle = diffRad * slipMul;
                     else
                         newInfo.SlipAngle = 0.0f;
