@@ -215,7 +215,7 @@ namespace Spintires
                 debug += "Process: Found" + Environment.NewLine;
                 try
                 {
-                    double mHz = 1000 / (double)mWatch.Elapsed.TotalMilliseconds;
+                    double mHz = 1000 / mWatch.Elapsed.TotalMilliseconds;
                     mWatch.Restart();
 
                     // The game is chosen from the process name. An unmatched name keeps the
@@ -274,7 +274,7 @@ namespace Spintires
                                 // with a displacement of 0x200 resolves to 0x1209.
                                 long instructionFinder = mActiveResultPointer + 9;
 
-                                long instructionPointer = (long)ProcessMemory.GetInt((long)instructionFinder - 0x4);
+                                long instructionPointer = ProcessMemory.GetInt(instructionFinder - 0x4);
                                 long mResult1 = instructionFinder + instructionPointer;
 
                                 // The resolved target is scanned again. Here the displacement sits
@@ -282,7 +282,7 @@ namespace Spintires
                                 // address is the target plus 7 plus that displacement.
                                 instructionFinder = mResult1 + 7;
 
-                                instructionPointer = (long)ProcessMemory.GetInt((long)instructionFinder - 0x4);
+                                instructionPointer = ProcessMemory.GetInt(instructionFinder - 0x4);
                                 mPointer = instructionFinder + instructionPointer;
                                 mTimeOffset = 0x12c;
 
@@ -315,11 +315,11 @@ namespace Spintires
                                 // displacement is the four bytes ending 18 bytes past the match,
                                 // and the result is relative to that end point.
                                 long instructionFinder = mActiveResultPointer + 18;
-                                long instructionPointer = (long)ProcessMemory.GetInt((long)instructionFinder - 0x4);
+                                long instructionPointer = ProcessMemory.GetInt(instructionFinder - 0x4);
                                 long mResult1 = instructionFinder + instructionPointer;
 
                                 instructionFinder = mResult1 + 7;
-                                instructionPointer = (long)ProcessMemory.GetInt((long)instructionFinder - 0x4);
+                                instructionPointer = ProcessMemory.GetInt(instructionFinder - 0x4);
                                 mPointer = instructionFinder + instructionPointer;
 
                                 // All four Expeditions scans must succeed in order, time then
@@ -361,8 +361,8 @@ namespace Spintires
                                 // after it, at match plus 13. That is why the displacement is read
                                 // at offset minus 5, not minus 4, while the base is still the
                                 // instruction end.
-                                long instructionFinder = mActiveResultPointer + (13);
-                                long instructionPointer = (long)ProcessMemory.GetInt((long)instructionFinder - 0x5);
+                                long instructionFinder = mActiveResultPointer + 13;
+                                long instructionPointer = ProcessMemory.GetInt(instructionFinder - 0x5);
                                 mPointer = instructionFinder + instructionPointer;
 
                                 mPointerLocked = true;
@@ -381,33 +381,33 @@ namespace Spintires
                         {
                             if (mGameVersion == GameVersion.SpinTires)
                             {
-                                long mLevel1 = ProcessMemory.GetUInt((long)mPointer);
+                                long mLevel1 = ProcessMemory.GetUInt(mPointer);
 
                                 mResult = mLevel1;
 
                                 ptrSearch = string.Empty;
                                 ptrSearch += "Main Pointer: " + mPointer.ToString("X") + Environment.NewLine;
-                                ptrSearch += "Level 1: " + (mLevel1).ToString("X") + Environment.NewLine;
+                                ptrSearch += "Level 1: " + mLevel1.ToString("X") + Environment.NewLine;
                             }
                             else if (mGameVersion == GameVersion.SnowRunner)
                             {
-                                long mLevel1 = ProcessMemory.GetLong((long)mPointer);
-                                long mLevel2 = ProcessMemory.GetLong((long)mLevel1 + 0x8);
-                                long mLevel3 = ProcessMemory.GetLong((long)mLevel2 + mSessionOffset);
-                                long mLevel4 = ProcessMemory.GetLong((long)mLevel3 + 0x1b0);
-                                long mLevel5 = ProcessMemory.GetLong((long)mLevel4 + 32);
-                                long mLevel6 = ProcessMemory.GetLong((long)mLevel5);
+                                long mLevel1 = ProcessMemory.GetLong(mPointer);
+                                long mLevel2 = ProcessMemory.GetLong(mLevel1 + 0x8);
+                                long mLevel3 = ProcessMemory.GetLong(mLevel2 + mSessionOffset);
+                                long mLevel4 = ProcessMemory.GetLong(mLevel3 + 0x1b0);
+                                long mLevel5 = ProcessMemory.GetLong(mLevel4 + 32);
+                                long mLevel6 = ProcessMemory.GetLong(mLevel5);
                                 mResult = mLevel6;
                                 mResultSession = mLevel2;
 
-                                long mWheelLevel1 = ProcessMemory.GetLong((long)mLevel3 + 0xB0);
+                                long mWheelLevel1 = ProcessMemory.GetLong(mLevel3 + 0xB0);
                                 // The table at this level holds six 8-byte wheel pointers. Slots 0
                                 // and 1 are front right and left, 2 and 3 rear right and left, and
                                 // 4 and 5 are folded into the rear values below.
                                 for (int i = 0; i < 6; i++)
                                 {
-                                    long mWheelLevel2 = ProcessMemory.GetLong((long)mWheelLevel1 + i * 8);
-                                    long mWheelLevel3 = ProcessMemory.GetLong((long)mWheelLevel2 + 0x278);
+                                    long mWheelLevel2 = ProcessMemory.GetLong(mWheelLevel1 + i * 8);
+                                    long mWheelLevel3 = ProcessMemory.GetLong(mWheelLevel2 + 0x278);
                                     mWheelPointer[i] = mWheelLevel3;
                                 }
 
@@ -415,66 +415,66 @@ namespace Spintires
                                 ptrSearch += "Main Pointer: " + mPointer.ToString("X") + Environment.NewLine;
                                 ptrSearch += "Time Pointer: " + mResultSession.ToString("X") + Environment.NewLine;
                                 ptrSearch += "Wheel Pointer: " + mResultSession.ToString("X") + Environment.NewLine;
-                                ptrSearch += "Level 1: " + (mLevel1).ToString("X") + Environment.NewLine;
-                                ptrSearch += "Level 2: " + (mLevel2).ToString("X") + Environment.NewLine;
-                                ptrSearch += "Level 3: " + (mLevel3).ToString("X") + Environment.NewLine;
-                                ptrSearch += "Level 4: " + (mLevel4).ToString("X") + Environment.NewLine;
+                                ptrSearch += "Level 1: " + mLevel1.ToString("X") + Environment.NewLine;
+                                ptrSearch += "Level 2: " + mLevel2.ToString("X") + Environment.NewLine;
+                                ptrSearch += "Level 3: " + mLevel3.ToString("X") + Environment.NewLine;
+                                ptrSearch += "Level 4: " + mLevel4.ToString("X") + Environment.NewLine;
                             }
                             else if (mGameVersion == GameVersion.Expeditions)
                             {
-                                long mLevel1 = ProcessMemory.GetLong((long)mPointer);
-                                long mLevel2 = ProcessMemory.GetLong((long)mLevel1 + 0x8);
-                                long mLevel3 = ProcessMemory.GetLong((long)mLevel2 + 0x78);
-                                long mLevel4 = ProcessMemory.GetLong((long)mLevel3 + 0x200);
-                                long mLevel5 = ProcessMemory.GetLong((long)mLevel4 + 32);
-                                long mLevel6 = ProcessMemory.GetLong((long)mLevel5 + 48);
+                                long mLevel1 = ProcessMemory.GetLong(mPointer);
+                                long mLevel2 = ProcessMemory.GetLong(mLevel1 + 0x8);
+                                long mLevel3 = ProcessMemory.GetLong(mLevel2 + 0x78);
+                                long mLevel4 = ProcessMemory.GetLong(mLevel3 + 0x200);
+                                long mLevel5 = ProcessMemory.GetLong(mLevel4 + 32);
+                                long mLevel6 = ProcessMemory.GetLong(mLevel5 + 48);
                                 mResult = mLevel6;
                                 mResultSession = mLevel2;
 
-                                long mWheelLevel1 = ProcessMemory.GetLong((long)mLevel3 + 0xC8);
+                                long mWheelLevel1 = ProcessMemory.GetLong(mLevel3 + 0xC8);
                                 for (int i = 0; i < 6; i++)
                                 {
-                                    long mWheelLevel2 = ProcessMemory.GetLong((long)mWheelLevel1 + i * 8);
-                                    mWheelPointer[i] = ProcessMemory.GetLong((long)mWheelLevel2 + mWheelOffset);
+                                    long mWheelLevel2 = ProcessMemory.GetLong(mWheelLevel1 + i * 8);
+                                    mWheelPointer[i] = ProcessMemory.GetLong(mWheelLevel2 + mWheelOffset);
                                 }
 
                                 ptrSearch = string.Empty;
                                 ptrSearch += "Main Pointer: " + mPointer.ToString("X") + Environment.NewLine;
                                 ptrSearch += "Time Pointer: " + mResultSession.ToString("X") + Environment.NewLine;
                                 ptrSearch += "Wheel Pointer: " + mResultSession.ToString("X") + Environment.NewLine;
-                                ptrSearch += "Level 1: " + (mLevel1).ToString("X") + Environment.NewLine;
-                                ptrSearch += "Level 2: " + (mLevel2).ToString("X") + Environment.NewLine;
-                                ptrSearch += "Level 3: " + (mLevel3).ToString("X") + Environment.NewLine;
-                                ptrSearch += "Level 4: " + (mLevel4).ToString("X") + Environment.NewLine;
+                                ptrSearch += "Level 1: " + mLevel1.ToString("X") + Environment.NewLine;
+                                ptrSearch += "Level 2: " + mLevel2.ToString("X") + Environment.NewLine;
+                                ptrSearch += "Level 3: " + mLevel3.ToString("X") + Environment.NewLine;
+                                ptrSearch += "Level 4: " + mLevel4.ToString("X") + Environment.NewLine;
                             }
                             else if (mGameVersion == GameVersion.RoadCraft)
                             {
-                                long mLevel1 = ProcessMemory.GetLong((long)mPointer);
-                                long mLevel2 = ProcessMemory.GetLong((long)mLevel1 + 344);
-                                long mLevel3 = ProcessMemory.GetLong((long)mLevel2 + 192);
-                                long mLevel4 = ProcessMemory.GetLong((long)mLevel2 + 200);
+                                long mLevel1 = ProcessMemory.GetLong(mPointer);
+                                long mLevel2 = ProcessMemory.GetLong(mLevel1 + 344);
+                                long mLevel3 = ProcessMemory.GetLong(mLevel2 + 192);
+                                long mLevel4 = ProcessMemory.GetLong(mLevel2 + 200);
 
                                 mResult = mLevel3;
-                                mResultSession = ProcessMemory.GetLong((long)mLevel4 + 216);
-                                mResultControl = ProcessMemory.GetLong((long)mLevel2 + 72);
-                                mResultEngine = ProcessMemory.GetLong((long)mLevel2 + 248);
+                                mResultSession = ProcessMemory.GetLong(mLevel4 + 216);
+                                mResultControl = ProcessMemory.GetLong(mLevel2 + 72);
+                                mResultEngine = ProcessMemory.GetLong(mLevel2 + 248);
 
-                                long mLevel5 = ProcessMemory.GetLong((long)mLevel2 + 168);
+                                long mLevel5 = ProcessMemory.GetLong(mLevel2 + 168);
                                 // 0 - 5
                                 for (int i = 0; i < 6; i++)
                                 {
                                     // In this game the table entries are used as wheel pointers
                                     // directly, with no further dereference.
-                                    mWheelPointer[i] = ProcessMemory.GetLong((long)mLevel5 + i * 8);
+                                    mWheelPointer[i] = ProcessMemory.GetLong(mLevel5 + i * 8);
                                 }
 
                                 ptrSearch = string.Empty;
                                 ptrSearch += "Main Pointer: " + mPointer.ToString("X") + Environment.NewLine;
                                 ptrSearch += "Time Pointer: " + mResultSession.ToString("X") + Environment.NewLine;
                                 ptrSearch += "Wheel Pointer: " + mResultSession.ToString("X") + Environment.NewLine;
-                                ptrSearch += "Level 1: " + (mLevel1).ToString("X") + Environment.NewLine;
-                                ptrSearch += "Level 2: " + (mLevel2).ToString("X") + Environment.NewLine;
-                                ptrSearch += "Level 3: " + (mLevel3).ToString("X") + Environment.NewLine;
+                                ptrSearch += "Level 1: " + mLevel1.ToString("X") + Environment.NewLine;
+                                ptrSearch += "Level 2: " + mLevel2.ToString("X") + Environment.NewLine;
+                                ptrSearch += "Level 3: " + mLevel3.ToString("X") + Environment.NewLine;
                             }
 
                             debug += ptrSearch;
@@ -530,7 +530,7 @@ namespace Spintires
 
                             // The struct is read as one block, so the field order and sizes of
                             // RTCarInfo2 must match the memory at this address.
-                            mCarInfo2 = ProcessMemory.Get<RTCarInfo2>((long)(mResult1 + 320));
+                            mCarInfo2 = ProcessMemory.Get<RTCarInfo2>(mResult1 + 320);
                             ProcessMath.Vector3f eu = new ProcessMath.Vector3f();
                             // Euler angles are taken in YXZ order. The signs and axes assigned to
                             // roll, pitch and yaw differ per game and are set from the shown
@@ -548,7 +548,7 @@ namespace Spintires
 
                             ProcessMath.Vector3f accel = new ProcessMath.Vector3f();
 
-                            ProcessMath.Vector3f mVelocity = ProcessMemory.Get<ProcessMath.Vector3f>((long)(mResult1 + 432));
+                            ProcessMath.Vector3f mVelocity = ProcessMemory.Get<ProcessMath.Vector3f>(mResult1 + 432);
                             mNewInfo.VelocityX = mVelocity.X;
                             mNewInfo.VelocityY = mVelocity.Z;
                             mNewInfo.VelocityZ = mVelocity.Y;
@@ -557,7 +557,7 @@ namespace Spintires
                             // acceleration, which is why the g outputs below are negated. For
                             // example, X going from 10 to 12 m/s over 0.5 s gives -4 here, and +4
                             // m/s² after the sign flip.
-                            Vector3D diff = (mLastVelocity - mVelocity.ToVector3D()) / (double)mDelta;
+                            Vector3D diff = (mLastVelocity - mVelocity.ToVector3D()) / mDelta;
                             mLastVelocity = mVelocity.ToVector3D();
 
                             // Translating by the world-space difference and then rotating by the
@@ -575,7 +575,7 @@ namespace Spintires
                             mNewInfo.Longitudinal = -TelemetryUtilities.MS2ToGee(mTransformGroup.Value.OffsetX);
                             mNewInfo.Vertical = -TelemetryUtilities.MS2ToGee(mTransformGroup.Value.OffsetY);
 
-                            ProcessMath.Vector3f mSpin = ProcessMemory.Get<ProcessMath.Vector3f>((long)(mResult1 + 448));
+                            ProcessMath.Vector3f mSpin = ProcessMemory.Get<ProcessMath.Vector3f>(mResult1 + 448);
                             mNewInfo.SpinX = mSpin.X;
                             mNewInfo.SpinY = mSpin.Y;
                             mNewInfo.SpinZ = mSpin.Z;
@@ -606,7 +606,7 @@ namespace Spintires
                             // vehicle object.
                             long mResul1 = mResult + 0x170;
 
-                            mCarInfo3 = ProcessMemory.Get<RTCarInfo3>((long)(mResul1));
+                            mCarInfo3 = ProcessMemory.Get<RTCarInfo3>(mResul1);
                             mNewInfo.PositionX = mCarInfo3.Matrix.m41;
                             mNewInfo.PositionY = mCarInfo3.Matrix.m43;
                             mNewInfo.PositionZ = mCarInfo3.Matrix.m42;
@@ -618,7 +618,7 @@ namespace Spintires
                             mNewInfo.Pitch = eu.X;
                             mNewInfo.Yaw = -eu.Z;
 
-                            Vector3D diff = (mLastVelocity - mCarInfo3.Velocity.ToVector3D()) / (double)mDelta;
+                            Vector3D diff = (mLastVelocity - mCarInfo3.Velocity.ToVector3D()) / mDelta;
                             mLastVelocity = mCarInfo3.Velocity.ToVector3D();
 
                             Transform3DGroup mTransformGroup = new Transform3DGroup();
@@ -645,23 +645,23 @@ namespace Spintires
                             int reserveOffset = 0x16C;
                             double mReverseModifier1 = 1;
 
-                            mNewInfo.WheelSpeedFR = ProcessMemory.GetFloat((long)(mWheelPointer[0] + reserveOffset), false);
-                            mNewInfo.WheelSpeedFL = ProcessMemory.GetFloat((long)(mWheelPointer[1] + reserveOffset), false);
-                            mNewInfo.WheelSpeedRR = (ProcessMemory.GetFloat((long)(mWheelPointer[2] + reserveOffset), false) + ProcessMemory.GetFloat((long)(mWheelPointer[4] + reserveOffset), false)) / 2;
-                            mNewInfo.WheelSpeedRL = (ProcessMemory.GetFloat((long)(mWheelPointer[3] + reserveOffset), false) + ProcessMemory.GetFloat((long)(mWheelPointer[5] + reserveOffset), false)) / 2;
+                            mNewInfo.WheelSpeedFR = ProcessMemory.GetFloat(mWheelPointer[0] + reserveOffset, false);
+                            mNewInfo.WheelSpeedFL = ProcessMemory.GetFloat(mWheelPointer[1] + reserveOffset, false);
+                            mNewInfo.WheelSpeedRR = (ProcessMemory.GetFloat(mWheelPointer[2] + reserveOffset, false) + ProcessMemory.GetFloat(mWheelPointer[4] + reserveOffset, false)) / 2;
+                            mNewInfo.WheelSpeedRL = (ProcessMemory.GetFloat(mWheelPointer[3] + reserveOffset, false) + ProcessMemory.GetFloat(mWheelPointer[5] + reserveOffset, false)) / 2;
 
-                            mNewInfo.SuspensionFR = ProcessMemory.GetFloat((long)(mWheelPointer[0] + mRideHeightOffset), false) * (double)mReverseModifier1;
-                            mNewInfo.SuspensionFL = ProcessMemory.GetFloat((long)(mWheelPointer[1] + mRideHeightOffset), false) * (double)mReverseModifier1;
-                            mNewInfo.SuspensionRR = ((ProcessMemory.GetFloat((long)(mWheelPointer[2] + mRideHeightOffset), false) + ProcessMemory.GetFloat((long)(mWheelPointer[4] + mRideHeightOffset), false)) / 2) * (double)mReverseModifier1;
-                            mNewInfo.SuspensionRL = ((ProcessMemory.GetFloat((long)(mWheelPointer[3] + mRideHeightOffset), false) + ProcessMemory.GetFloat((long)(mWheelPointer[5] + mRideHeightOffset), false)) / 2) * (double)mReverseModifier1;
+                            mNewInfo.SuspensionFR = ProcessMemory.GetFloat(mWheelPointer[0] + mRideHeightOffset, false) * mReverseModifier1;
+                            mNewInfo.SuspensionFL = ProcessMemory.GetFloat(mWheelPointer[1] + mRideHeightOffset, false) * mReverseModifier1;
+                            mNewInfo.SuspensionRR = ((ProcessMemory.GetFloat(mWheelPointer[2] + mRideHeightOffset, false) + ProcessMemory.GetFloat(mWheelPointer[4] + mRideHeightOffset, false)) / 2) * mReverseModifier1;
+                            mNewInfo.SuspensionRL = ((ProcessMemory.GetFloat(mWheelPointer[3] + mRideHeightOffset, false) + ProcessMemory.GetFloat(mWheelPointer[5] + mRideHeightOffset, false)) / 2) * mReverseModifier1;
 
                             // The controls block is re-read through the session pointer on every
                             // poll, not cached with the chain.
-                            long mLevel1 = ProcessMemory.GetLong((long)mResultSession + mSessionOffset + 0x8);
+                            long mLevel1 = ProcessMemory.GetLong(mResultSession + mSessionOffset + 0x8);
 
-                            mNewInfo.Steering = ProcessMemory.GetFloat((long)(mLevel1 + 64), false);
+                            mNewInfo.Steering = ProcessMemory.GetFloat(mLevel1 + 64, false);
 
-                            float thr = ProcessMemory.GetFloat((long)(mLevel1 + 68), false);
+                            float thr = ProcessMemory.GetFloat(mLevel1 + 68, false);
                             // The game stores throttle and brake on one axis. Positive values are
                             // brake and negative values are throttle, so the sign is flipped to
                             // report a positive throttle.
@@ -679,9 +679,9 @@ namespace Spintires
                             mNewInfo.Speed = mCarInfo3.Velocity.ToVector3D().Length;
                             // The stored gear is one lower than the reported gear. For example, a
                             // stored 0 is reported as 1.
-                            mNewInfo.Gear = ProcessMemory.GetInt((long)(mLevel1 + 116)) + 1;
+                            mNewInfo.Gear = ProcessMemory.GetInt(mLevel1 + 116) + 1;
                             // Engine speed is stored in thousands. For example, 1.5 becomes 1500.
-                            mNewInfo.RPM = ProcessMemory.GetFloat((long)(mLevel1 + 0xB4), false) * 1000f;
+                            mNewInfo.RPM = ProcessMemory.GetFloat(mLevel1 + 0xB4, false) * 1000f;
                         }
                         else if (mGameVersion == GameVersion.Expeditions)
                         {
@@ -703,9 +703,9 @@ namespace Spintires
                             if (mDelta == 0.0f)
                                 return;
 
-                            long mResul1 = mResult + (368);
+                            long mResul1 = mResult + 368;
 
-                            mCarInfo3 = ProcessMemory.Get<RTCarInfo3>((long)(mResul1));
+                            mCarInfo3 = ProcessMemory.Get<RTCarInfo3>(mResul1);
                             mNewInfo.PositionX = mCarInfo3.Matrix.m41;
                             mNewInfo.PositionY = mCarInfo3.Matrix.m43;
                             mNewInfo.PositionZ = mCarInfo3.Matrix.m42;
@@ -717,7 +717,7 @@ namespace Spintires
                             mNewInfo.Pitch = eu.X;
                             mNewInfo.Yaw = -eu.Z;
 
-                            Vector3D diff = (mLastVelocity - mCarInfo3.Velocity.ToVector3D()) / (double)mDelta;
+                            Vector3D diff = (mLastVelocity - mCarInfo3.Velocity.ToVector3D()) / mDelta;
                             mLastVelocity = mCarInfo3.Velocity.ToVector3D();
 
                             Transform3DGroup mTransformGroup = new Transform3DGroup();
@@ -745,15 +745,15 @@ namespace Spintires
                             int reserveOffset = mWheelSpeedOffset;
                             double mReverseModifier1 = 1;
 
-                            mNewInfo.WheelSpeedFR = ProcessMemory.GetFloat((long)(mWheelPointer[0] + reserveOffset), false);
-                            mNewInfo.WheelSpeedFL = ProcessMemory.GetFloat((long)(mWheelPointer[1] + reserveOffset), false);
-                            mNewInfo.WheelSpeedRR = (ProcessMemory.GetFloat((long)(mWheelPointer[2] + reserveOffset), false) + ProcessMemory.GetFloat((long)(mWheelPointer[4] + reserveOffset), false)) / 2;
-                            mNewInfo.WheelSpeedRL = (ProcessMemory.GetFloat((long)(mWheelPointer[3] + reserveOffset), false) + ProcessMemory.GetFloat((long)(mWheelPointer[5] + reserveOffset), false)) / 2;
+                            mNewInfo.WheelSpeedFR = ProcessMemory.GetFloat(mWheelPointer[0] + reserveOffset, false);
+                            mNewInfo.WheelSpeedFL = ProcessMemory.GetFloat(mWheelPointer[1] + reserveOffset, false);
+                            mNewInfo.WheelSpeedRR = (ProcessMemory.GetFloat(mWheelPointer[2] + reserveOffset, false) + ProcessMemory.GetFloat(mWheelPointer[4] + reserveOffset, false)) / 2;
+                            mNewInfo.WheelSpeedRL = (ProcessMemory.GetFloat(mWheelPointer[3] + reserveOffset, false) + ProcessMemory.GetFloat(mWheelPointer[5] + reserveOffset, false)) / 2;
 
-                            mNewInfo.SuspensionFR = ProcessMemory.GetFloat((long)(mWheelPointer[0] + mWheelOffset1), false) * (double)mReverseModifier1;
-                            mNewInfo.SuspensionFL = ProcessMemory.GetFloat((long)(mWheelPointer[1] + mWheelOffset1), false) * (double)mReverseModifier1;
-                            mNewInfo.SuspensionRR = ((ProcessMemory.GetFloat((long)(mWheelPointer[2] + mWheelOffset1), false) + ProcessMemory.GetFloat((long)(mWheelPointer[4] + mWheelOffset1), false)) / 2) * (double)mReverseModifier1;
-                            mNewInfo.SuspensionRL = ((ProcessMemory.GetFloat((long)(mWheelPointer[3] + mWheelOffset1), false) + ProcessMemory.GetFloat((long)(mWheelPointer[5] + mWheelOffset1), false)) / 2) * (double)mReverseModifier1;
+                            mNewInfo.SuspensionFR = ProcessMemory.GetFloat(mWheelPointer[0] + mWheelOffset1, false) * mReverseModifier1;
+                            mNewInfo.SuspensionFL = ProcessMemory.GetFloat(mWheelPointer[1] + mWheelOffset1, false) * mReverseModifier1;
+                            mNewInfo.SuspensionRR = ((ProcessMemory.GetFloat(mWheelPointer[2] + mWheelOffset1, false) + ProcessMemory.GetFloat(mWheelPointer[4] + mWheelOffset1, false)) / 2) * mReverseModifier1;
+                            mNewInfo.SuspensionRL = ((ProcessMemory.GetFloat(mWheelPointer[3] + mWheelOffset1, false) + ProcessMemory.GetFloat(mWheelPointer[5] + mWheelOffset1, false)) / 2) * mReverseModifier1;
 
                             mNewInfo.Speed = mCarInfo3.Velocity.ToVector3D().Length;
                         }
@@ -779,9 +779,9 @@ namespace Spintires
                             if (mDelta == 0.0f)
                                 return;
 
-                            long mResul1 = mResult + (368);
+                            long mResul1 = mResult + 368;
 
-                            mCarInfo3 = ProcessMemory.Get<RTCarInfo3>((long)(mResul1));
+                            mCarInfo3 = ProcessMemory.Get<RTCarInfo3>(mResul1);
                             mNewInfo.PositionX = mCarInfo3.Matrix.m41;
                             mNewInfo.PositionY = mCarInfo3.Matrix.m43;
                             mNewInfo.PositionZ = mCarInfo3.Matrix.m42;
@@ -795,7 +795,7 @@ namespace Spintires
                             mNewInfo.Pitch = -eu.Y;
                             mNewInfo.Yaw = eu.Z;
 
-                            Vector3D diff = (mLastVelocity - mCarInfo3.Velocity.ToVector3D()) / (double)mDelta;
+                            Vector3D diff = (mLastVelocity - mCarInfo3.Velocity.ToVector3D()) / mDelta;
                             mLastVelocity = mCarInfo3.Velocity.ToVector3D();
 
                             Transform3DGroup mTransformGroup = new Transform3DGroup();
@@ -823,19 +823,19 @@ namespace Spintires
                             // Suspension values in this game are halved before being reported.
                             double mReverseModifier1 = 0.5;
 
-                            mNewInfo.WheelSpeedFR = ProcessMemory.GetFloat((long)(mWheelPointer[0] + mWheelOffset1), false);
-                            mNewInfo.WheelSpeedFL = ProcessMemory.GetFloat((long)(mWheelPointer[1] + mWheelOffset1), false);
-                            mNewInfo.WheelSpeedRR = (ProcessMemory.GetFloat((long)(mWheelPointer[2] + mWheelOffset1), false) + ProcessMemory.GetFloat((long)(mWheelPointer[4] + mWheelOffset1), false)) / 2;
-                            mNewInfo.WheelSpeedRL = (ProcessMemory.GetFloat((long)(mWheelPointer[3] + mWheelOffset1), false) + ProcessMemory.GetFloat((long)(mWheelPointer[5] + mWheelOffset1), false)) / 2;
+                            mNewInfo.WheelSpeedFR = ProcessMemory.GetFloat(mWheelPointer[0] + mWheelOffset1, false);
+                            mNewInfo.WheelSpeedFL = ProcessMemory.GetFloat(mWheelPointer[1] + mWheelOffset1, false);
+                            mNewInfo.WheelSpeedRR = (ProcessMemory.GetFloat(mWheelPointer[2] + mWheelOffset1, false) + ProcessMemory.GetFloat(mWheelPointer[4] + mWheelOffset1, false)) / 2;
+                            mNewInfo.WheelSpeedRL = (ProcessMemory.GetFloat(mWheelPointer[3] + mWheelOffset1, false) + ProcessMemory.GetFloat(mWheelPointer[5] + mWheelOffset1, false)) / 2;
 
-                            mNewInfo.SuspensionFR = ProcessMemory.GetFloat((long)(mWheelPointer[0] + mRideHeightOffset), false) * (double)mReverseModifier1;
-                            mNewInfo.SuspensionFL = ProcessMemory.GetFloat((long)(mWheelPointer[1] + mRideHeightOffset), false) * (double)mReverseModifier1;
-                            mNewInfo.SuspensionRR = ((ProcessMemory.GetFloat((long)(mWheelPointer[2] + mRideHeightOffset), false) + ProcessMemory.GetFloat((long)(mWheelPointer[4] + mRideHeightOffset), false)) / 2) * (double)mReverseModifier1;
-                            mNewInfo.SuspensionRL = ((ProcessMemory.GetFloat((long)(mWheelPointer[3] + mRideHeightOffset), false) + ProcessMemory.GetFloat((long)(mWheelPointer[5] + mRideHeightOffset), false)) / 2) * (double)mReverseModifier1;
+                            mNewInfo.SuspensionFR = ProcessMemory.GetFloat(mWheelPointer[0] + mRideHeightOffset, false) * mReverseModifier1;
+                            mNewInfo.SuspensionFL = ProcessMemory.GetFloat(mWheelPointer[1] + mRideHeightOffset, false) * mReverseModifier1;
+                            mNewInfo.SuspensionRR = ((ProcessMemory.GetFloat(mWheelPointer[2] + mRideHeightOffset, false) + ProcessMemory.GetFloat(mWheelPointer[4] + mRideHeightOffset, false)) / 2) * mReverseModifier1;
+                            mNewInfo.SuspensionRL = ((ProcessMemory.GetFloat(mWheelPointer[3] + mRideHeightOffset, false) + ProcessMemory.GetFloat(mWheelPointer[5] + mRideHeightOffset, false)) / 2) * mReverseModifier1;
 
-                            mNewInfo.Steering = ProcessMemory.GetFloat((long)(mResultControl + 36), false);
+                            mNewInfo.Steering = ProcessMemory.GetFloat(mResultControl + 36, false);
 
-                            float thr = ProcessMemory.GetFloat((long)(mResultControl + 40), false);
+                            float thr = ProcessMemory.GetFloat(mResultControl + 40, false);
                             // This game's combined axis has the opposite convention: negative
                             // values are brake.
                             if (thr < 0)
@@ -852,7 +852,7 @@ namespace Spintires
                             mNewInfo.Speed = mCarInfo3.Velocity.ToVector3D().Length;
                             // No gear value is read for this game, so it is always reported as 0.
                             mNewInfo.Gear = 0;
-                            mNewInfo.RPM = ProcessMemory.GetFloat((long)(mResultEngine + 152), false);
+                            mNewInfo.RPM = ProcessMemory.GetFloat(mResultEngine + 152, false);
                         }
                     }
                 }
