@@ -604,9 +604,9 @@ namespace Spintires
 
                             // The vehicle state block sits at a fixed offset from the resolved
                             // vehicle object.
-                            long mResul1 = mResult + 0x170;
+                            long carInfoAddress = mResult + 0x170;
 
-                            mCarInfo3 = ProcessMemory.Get<RTCarInfo3>(mResul1);
+                            mCarInfo3 = ProcessMemory.Get<RTCarInfo3>(carInfoAddress);
                             mNewInfo.PositionX = mCarInfo3.Matrix.m41;
                             mNewInfo.PositionY = mCarInfo3.Matrix.m43;
                             mNewInfo.PositionZ = mCarInfo3.Matrix.m42;
@@ -642,13 +642,13 @@ namespace Spintires
 
                             int mWheelOffset1 = 0x278;
                             int mRideHeightOffset = 0x14c;
-                            int reserveOffset = 0x16C;
+                            int wheelSpeedOffset = 0x16C;
                             double mReverseModifier1 = 1;
 
-                            mNewInfo.WheelSpeedFR = ProcessMemory.GetFloat(mWheelPointer[0] + reserveOffset, false);
-                            mNewInfo.WheelSpeedFL = ProcessMemory.GetFloat(mWheelPointer[1] + reserveOffset, false);
-                            mNewInfo.WheelSpeedRR = (ProcessMemory.GetFloat(mWheelPointer[2] + reserveOffset, false) + ProcessMemory.GetFloat(mWheelPointer[4] + reserveOffset, false)) / 2;
-                            mNewInfo.WheelSpeedRL = (ProcessMemory.GetFloat(mWheelPointer[3] + reserveOffset, false) + ProcessMemory.GetFloat(mWheelPointer[5] + reserveOffset, false)) / 2;
+                            mNewInfo.WheelSpeedFR = ProcessMemory.GetFloat(mWheelPointer[0] + wheelSpeedOffset, false);
+                            mNewInfo.WheelSpeedFL = ProcessMemory.GetFloat(mWheelPointer[1] + wheelSpeedOffset, false);
+                            mNewInfo.WheelSpeedRR = (ProcessMemory.GetFloat(mWheelPointer[2] + wheelSpeedOffset, false) + ProcessMemory.GetFloat(mWheelPointer[4] + wheelSpeedOffset, false)) / 2;
+                            mNewInfo.WheelSpeedRL = (ProcessMemory.GetFloat(mWheelPointer[3] + wheelSpeedOffset, false) + ProcessMemory.GetFloat(mWheelPointer[5] + wheelSpeedOffset, false)) / 2;
 
                             mNewInfo.SuspensionFR = ProcessMemory.GetFloat(mWheelPointer[0] + mRideHeightOffset, false) * mReverseModifier1;
                             mNewInfo.SuspensionFL = ProcessMemory.GetFloat(mWheelPointer[1] + mRideHeightOffset, false) * mReverseModifier1;
@@ -703,9 +703,9 @@ namespace Spintires
                             if (mDelta == 0.0f)
                                 return;
 
-                            long mResul1 = mResult + 368;
+                            long carInfoAddress = mResult + 368;
 
-                            mCarInfo3 = ProcessMemory.Get<RTCarInfo3>(mResul1);
+                            mCarInfo3 = ProcessMemory.Get<RTCarInfo3>(carInfoAddress);
                             mNewInfo.PositionX = mCarInfo3.Matrix.m41;
                             mNewInfo.PositionY = mCarInfo3.Matrix.m43;
                             mNewInfo.PositionZ = mCarInfo3.Matrix.m42;
@@ -741,19 +741,19 @@ namespace Spintires
 
                             // Derived from the scanned offset. For example, 0x100 gives a
                             // suspension offset of 0xE4.
-                            int mWheelOffset1 = mWheelSpeedOffset - 0x1C;
-                            int reserveOffset = mWheelSpeedOffset;
+                            int mRideHeightOffset = mWheelSpeedOffset - 0x1C;
+                            int wheelSpeedOffset = mWheelSpeedOffset;
                             double mReverseModifier1 = 1;
 
-                            mNewInfo.WheelSpeedFR = ProcessMemory.GetFloat(mWheelPointer[0] + reserveOffset, false);
-                            mNewInfo.WheelSpeedFL = ProcessMemory.GetFloat(mWheelPointer[1] + reserveOffset, false);
-                            mNewInfo.WheelSpeedRR = (ProcessMemory.GetFloat(mWheelPointer[2] + reserveOffset, false) + ProcessMemory.GetFloat(mWheelPointer[4] + reserveOffset, false)) / 2;
-                            mNewInfo.WheelSpeedRL = (ProcessMemory.GetFloat(mWheelPointer[3] + reserveOffset, false) + ProcessMemory.GetFloat(mWheelPointer[5] + reserveOffset, false)) / 2;
+                            mNewInfo.WheelSpeedFR = ProcessMemory.GetFloat(mWheelPointer[0] + wheelSpeedOffset, false);
+                            mNewInfo.WheelSpeedFL = ProcessMemory.GetFloat(mWheelPointer[1] + wheelSpeedOffset, false);
+                            mNewInfo.WheelSpeedRR = (ProcessMemory.GetFloat(mWheelPointer[2] + wheelSpeedOffset, false) + ProcessMemory.GetFloat(mWheelPointer[4] + wheelSpeedOffset, false)) / 2;
+                            mNewInfo.WheelSpeedRL = (ProcessMemory.GetFloat(mWheelPointer[3] + wheelSpeedOffset, false) + ProcessMemory.GetFloat(mWheelPointer[5] + wheelSpeedOffset, false)) / 2;
 
-                            mNewInfo.SuspensionFR = ProcessMemory.GetFloat(mWheelPointer[0] + mWheelOffset1, false) * mReverseModifier1;
-                            mNewInfo.SuspensionFL = ProcessMemory.GetFloat(mWheelPointer[1] + mWheelOffset1, false) * mReverseModifier1;
-                            mNewInfo.SuspensionRR = ((ProcessMemory.GetFloat(mWheelPointer[2] + mWheelOffset1, false) + ProcessMemory.GetFloat(mWheelPointer[4] + mWheelOffset1, false)) / 2) * mReverseModifier1;
-                            mNewInfo.SuspensionRL = ((ProcessMemory.GetFloat(mWheelPointer[3] + mWheelOffset1, false) + ProcessMemory.GetFloat(mWheelPointer[5] + mWheelOffset1, false)) / 2) * mReverseModifier1;
+                            mNewInfo.SuspensionFR = ProcessMemory.GetFloat(mWheelPointer[0] + mRideHeightOffset, false) * mReverseModifier1;
+                            mNewInfo.SuspensionFL = ProcessMemory.GetFloat(mWheelPointer[1] + mRideHeightOffset, false) * mReverseModifier1;
+                            mNewInfo.SuspensionRR = ((ProcessMemory.GetFloat(mWheelPointer[2] + mRideHeightOffset, false) + ProcessMemory.GetFloat(mWheelPointer[4] + mRideHeightOffset, false)) / 2) * mReverseModifier1;
+                            mNewInfo.SuspensionRL = ((ProcessMemory.GetFloat(mWheelPointer[3] + mRideHeightOffset, false) + ProcessMemory.GetFloat(mWheelPointer[5] + mRideHeightOffset, false)) / 2) * mReverseModifier1;
 
                             mNewInfo.Speed = mCarInfo3.Velocity.ToVector3D().Length;
                         }
@@ -779,9 +779,9 @@ namespace Spintires
                             if (mDelta == 0.0f)
                                 return;
 
-                            long mResul1 = mResult + 368;
+                            long carInfoAddress = mResult + 368;
 
-                            mCarInfo3 = ProcessMemory.Get<RTCarInfo3>(mResul1);
+                            mCarInfo3 = ProcessMemory.Get<RTCarInfo3>(carInfoAddress);
                             mNewInfo.PositionX = mCarInfo3.Matrix.m41;
                             mNewInfo.PositionY = mCarInfo3.Matrix.m43;
                             mNewInfo.PositionZ = mCarInfo3.Matrix.m42;
@@ -818,15 +818,15 @@ namespace Spintires
                             mNewInfo.SpinY = mCarInfo3.Spin.Z;
                             mNewInfo.SpinZ = mCarInfo3.Spin.Y;
 
-                            int mWheelOffset1 = 0x118;
+                            int wheelSpeedOffset = 0x118;
                             int mRideHeightOffset = 0x2E8;
                             // Suspension values in this game are halved before being reported.
                             double mReverseModifier1 = 0.5;
 
-                            mNewInfo.WheelSpeedFR = ProcessMemory.GetFloat(mWheelPointer[0] + mWheelOffset1, false);
-                            mNewInfo.WheelSpeedFL = ProcessMemory.GetFloat(mWheelPointer[1] + mWheelOffset1, false);
-                            mNewInfo.WheelSpeedRR = (ProcessMemory.GetFloat(mWheelPointer[2] + mWheelOffset1, false) + ProcessMemory.GetFloat(mWheelPointer[4] + mWheelOffset1, false)) / 2;
-                            mNewInfo.WheelSpeedRL = (ProcessMemory.GetFloat(mWheelPointer[3] + mWheelOffset1, false) + ProcessMemory.GetFloat(mWheelPointer[5] + mWheelOffset1, false)) / 2;
+                            mNewInfo.WheelSpeedFR = ProcessMemory.GetFloat(mWheelPointer[0] + wheelSpeedOffset, false);
+                            mNewInfo.WheelSpeedFL = ProcessMemory.GetFloat(mWheelPointer[1] + wheelSpeedOffset, false);
+                            mNewInfo.WheelSpeedRR = (ProcessMemory.GetFloat(mWheelPointer[2] + wheelSpeedOffset, false) + ProcessMemory.GetFloat(mWheelPointer[4] + wheelSpeedOffset, false)) / 2;
+                            mNewInfo.WheelSpeedRL = (ProcessMemory.GetFloat(mWheelPointer[3] + wheelSpeedOffset, false) + ProcessMemory.GetFloat(mWheelPointer[5] + wheelSpeedOffset, false)) / 2;
 
                             mNewInfo.SuspensionFR = ProcessMemory.GetFloat(mWheelPointer[0] + mRideHeightOffset, false) * mReverseModifier1;
                             mNewInfo.SuspensionFL = ProcessMemory.GetFloat(mWheelPointer[1] + mRideHeightOffset, false) * mReverseModifier1;
