@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Windows.Media.Media3D;
 using PlatformCommon;
+using PlatformCommon.Interface;
 using PlatformCommon.ProcessMemory;
+using PlatformCommon.ProcessMemory.Native;
 
 namespace Supermodel
 {
@@ -15,7 +17,7 @@ namespace Supermodel
   {
     public Options Options;
 
-    private PlatformCommon.Interface.IModule _module = null;
+    private IModule _module = null;
 
     private bool isInitialized = false;
 
@@ -39,15 +41,15 @@ namespace Supermodel
 
     private Stopwatch watch = null;
 
-    private PlatformCommon.TelemetryInfo info;
+    private TelemetryInfo info;
 
-    private PlatformCommon.TelemetryInfo newInfo;
+    private TelemetryInfo newInfo;
 
     private Vector3D lastSpd;
 
     private Vector3D lastEuler;
 
-    private Telemetry.RTCarInfo carInfo;
+    private RTCarInfo carInfo;
 
     private double sessionTimeLast = 0.0;
 
@@ -65,13 +67,13 @@ namespace Supermodel
 
     private Stopwatch afterWatch = Stopwatch.StartNew();
 
-    private List<PlatformCommon.TelemetryInfo> lastInfo = new List<PlatformCommon.TelemetryInfo>();
+    private List<TelemetryInfo> lastInfo = new List<TelemetryInfo>();
 
-    private PlatformCommon.RumbleGenerator rumbleCrash = new PlatformCommon.RumbleGenerator();
+    private RumbleGenerator rumbleCrash = new RumbleGenerator();
 
-    private PlatformCommon.RumbleGenerator rumbleSlide = new PlatformCommon.RumbleGenerator();
+    private RumbleGenerator rumbleSlide = new RumbleGenerator();
 
-    private PlatformCommon.RumbleGenerator rumbleGrass = new PlatformCommon.RumbleGenerator();
+    private RumbleGenerator rumbleGrass = new RumbleGenerator();
 
     private string ptrSearch = string.Empty;
 
@@ -93,7 +95,7 @@ namespace Supermodel
       }
     }
 
-    public PlatformCommon.TelemetryInfo Info
+    public TelemetryInfo Info
     {
       get
       {
@@ -101,7 +103,7 @@ namespace Supermodel
       }
     }
 
-    public PlatformCommon.TelemetryInfo NewInfo
+    public TelemetryInfo NewInfo
     {
       get
       {
@@ -109,13 +111,13 @@ namespace Supermodel
       }
     }
 
-    public Telemetry(PlatformCommon.Interface.IModule module, string key)
+    public Telemetry(IModule module, string key)
     {
       _module = module;
       // Info and NewInfo are separate objects so that readers of Info see a finished snapshot
       // while PollData writes NewInfo.
-      info = new PlatformCommon.TelemetryInfo(key);
-      newInfo = new PlatformCommon.TelemetryInfo(key);
+      info = new TelemetryInfo(key);
+      newInfo = new TelemetryInfo(key);
       watch = new Stopwatch();
       watch.Start();
     }
@@ -130,7 +132,7 @@ namespace Supermodel
       {
         patched = false;
         pointerLocked = false;
-        PlatformCommon.ProcessMemory.ProcessMemory.Find(_module.ProcessName);
+        ProcessMemory.Find(_module.ProcessName);
         isInitialized = true;
       }
       catch (Exception)
@@ -157,13 +159,13 @@ namespace Supermodel
     public void PollData()
     {
       string status = string.Empty;
-      if (!PlatformCommon.ProcessMemory.ProcessMemory.IsRunning)
+      if (!ProcessMemory.IsRunning)
       {
         status = $"{status}Process: Not Found{Environment.NewLine}";
         // Searches for the process again at most once per second while it is missing.
         if (this.findWatch.Elapsed.TotalSeconds > 1.0)
         {
-          PlatformCommon.ProcessMemory.ProcessMemory.Find(_module.ProcessName);
+          ProcessMemory.Find(_module.ProcessName);
           this.findWatch.Restart();
         }
 
@@ -189,13 +191,13 @@ namespace Supermodel
         {
           // The data block base is the first committed private read-write region found from this
           // search start; -1 means none was found.
-          long region = PlatformCommon.ProcessMemory.ProcessMemory.FindFirstRegion(252645376L, 0L, PlatformCommon.ProcessMemory.Native.AllocationProtectEnum.PAGE_READWRITE, PlatformCommon.ProcessMemory.Native.TypeEnum.MEM_PRIVATE, PlatformCommon.ProcessMemory.Native.StateEnum.MEM_COMMIT);
+          long region = ProcessMemory.FindFirstRegion(252645376L, 0L, AllocationProtectEnum.PAGE_READWRITE, TypeEnum.MEM_PRIVATE, StateEnum.MEM_COMMIT);
           if (region != -1)
           {
             this.resultData = region + 64;
             // Locks only when a two-step pointer read from the region start gives a positive
             // value.
-            long gfxPointer = PlatformCommon.ProcessMemory.ProcessMemory.GetLong(PlatformCommon.ProcessMemory.ProcessMemory.GetLong(region));
+            long gfxPointer = ProcessMemory.GetLong(ProcessMemory.GetLong(region));
             if (gfxPointer > 0)
             {
               resultGFX = gfxPointer;
@@ -217,15 +219,15 @@ namespace Supermodel
             return;
           }
 
-          if (PlatformCommon.ProcessMemory.ProcessMemory.Process.MainWindowTitle.Contains("Daytona USA"))
+          if (ProcessMemory.Process.MainWindowTitle.Contains("Daytona USA"))
           {
             long timerAddress = this.resultData + 1069068;
             int threshold = 0;
-            bool isRacing = Convert.ToBoolean(PlatformCommon.ProcessMemory.ProcessMemory.GetByte(timerAddress - 7) == 6 && !((int)PlatformCommon.ProcessMemory.ProcessMemory.GetByte(this.resultData + 5247460) > threshold));
+            bool isRacing = Convert.ToBoolean(ProcessMemory.GetByte(timerAddress - 7) == 6 && !((int)ProcessMemory.GetByte(this.resultData + 5247460) > threshold));
             // Dividing the raw counter by 180/PI scales it by PI/180; for example a raw 5730 gives
             // about 100.
-            double sessionTime = PlatformCommon.ProcessMemory.ProcessMemory.GetUInt(timerAddress) / halfPI;
-            int countdown = PlatformCommon.ProcessMemory.ProcessMemory.GetInt(timerAddress - 4);
+            double sessionTime = ProcessMemory.GetUInt(timerAddress) / halfPI;
+            int countdown = ProcessMemory.GetInt(timerAddress - 4);
             // A rising countdown marks a new start, so its peak is kept as the baseline for the
             // time computed below.
             if (countdown > lastCountdown)
@@ -277,25 +279,25 @@ namespace Supermodel
               return;
             }
 
-            PlatformCommon.ProcessMemory.ProcessMath.Vector3f euler;
-            euler = default(PlatformCommon.ProcessMemory.ProcessMath.Vector3f);
-            PlatformCommon.ProcessMemory.ProcessMath.Matrix3x3f rotationMatrix = PlatformCommon.ProcessMemory.ProcessMemory.Get<PlatformCommon.ProcessMemory.ProcessMath.Matrix3x3f>(this.resultData + 5247184);
+            ProcessMath.Vector3f euler;
+            euler = default(ProcessMath.Vector3f);
+            ProcessMath.Matrix3x3f rotationMatrix = ProcessMemory.Get<ProcessMath.Matrix3x3f>(this.resultData + 5247184);
             // Rotation axes map as Yaw from X, Roll from -Y and Pitch from -Z; the position Y and
             // Z fields are swapped.
-            PlatformCommon.ProcessMemory.ProcessMath.matrix2Euler(rotationMatrix, ref euler, PlatformCommon.ProcessMemory.ProcessMath.RotSeq.zxy);
+            ProcessMath.matrix2Euler(rotationMatrix, ref euler, ProcessMath.RotSeq.zxy);
             newInfo.Roll = -euler.Y;
             newInfo.Pitch = -euler.Z;
             newInfo.Yaw = euler.X;
-            PlatformCommon.ProcessMemory.ProcessMath.Vector3f position = PlatformCommon.ProcessMemory.ProcessMemory.Get<PlatformCommon.ProcessMemory.ProcessMath.Vector3f>(this.resultData + 5247132);
+            ProcessMath.Vector3f position = ProcessMemory.Get<ProcessMath.Vector3f>(this.resultData + 5247132);
             newInfo.PositionX = position.X;
             newInfo.PositionY = position.Z;
             newInfo.PositionZ = position.Y;
             double velocityScale = halfPI;
-            Vector3D velocity = PlatformCommon.ProcessMemory.ProcessMemory.Get<PlatformCommon.ProcessMemory.ProcessMath.Vector3f>(this.resultData + 5247308).ToVector3D() * velocityScale;
+            Vector3D velocity = ProcessMemory.Get<ProcessMath.Vector3f>(this.resultData + 5247308).ToVector3D() * velocityScale;
             newInfo.VelocityX = velocity.X;
             newInfo.VelocityY = velocity.Z;
             newInfo.VelocityZ = velocity.Y;
-            PlatformCommon.ProcessMemory.ProcessMath.Vector3f spin = PlatformCommon.ProcessMemory.ProcessMemory.Get<PlatformCommon.ProcessMemory.ProcessMath.Vector3f>(this.resultData + 5247316);
+            ProcessMath.Vector3f spin = ProcessMemory.Get<ProcessMath.Vector3f>(this.resultData + 5247316);
             double spinScale = halfPI;
             newInfo.SpinX = spin.X * spinScale;
             newInfo.SpinY = spin.Z * spinScale;
@@ -313,16 +315,16 @@ namespace Supermodel
             matrix.M44 = 1.0;
             matrix.Invert();
             Vector3D localAcceleration = matrix.Transform(new Vector3D(acceleration.X, acceleration.Z, acceleration.Y));
-            float sample1 = PlatformCommon.ProcessMemory.ProcessMemory.GetFloat(this.resultData + 5247480, false);
-            float sample2 = PlatformCommon.ProcessMemory.ProcessMemory.GetFloat(this.resultData + 5247316, false);
+            float sample1 = ProcessMemory.GetFloat(this.resultData + 5247480, false);
+            float sample2 = ProcessMemory.GetFloat(this.resultData + 5247316, false);
             // Game acceleration units times 0.0025 give m/s², which MS2ToGee then turns into g.
             float gScale = 0.0025f;
-            float longAccel = PlatformCommon.ProcessMemory.ProcessMemory.GetFloat(this.resultData + 5247704, false) * gScale;
-            float latAccel = PlatformCommon.ProcessMemory.ProcessMemory.GetFloat(this.resultData + 5247672, false) * gScale;
-            float vertAccel = -PlatformCommon.ProcessMemory.ProcessMemory.GetFloat(this.resultData + 5247688, false) * gScale;
+            float longAccel = ProcessMemory.GetFloat(this.resultData + 5247704, false) * gScale;
+            float latAccel = ProcessMemory.GetFloat(this.resultData + 5247672, false) * gScale;
+            float vertAccel = -ProcessMemory.GetFloat(this.resultData + 5247688, false) * gScale;
             // The raw 16-bit magnitude maps 0 to 6000 onto 0 to 100 and is clamped; for example
             // 3000 gives 50. Levels of 2 or less stop the rumble.
-            int slideLevel = (int)Math.Min(100.0, Math.Max(0.0, Math.Abs(PlatformCommon.ProcessMemory.ProcessMemory.GetInt16(this.resultData + 5247794) * (100.0 / 6000.0))));
+            int slideLevel = (int)Math.Min(100.0, Math.Max(0.0, Math.Abs(ProcessMemory.GetInt16(this.resultData + 5247794) * (100.0 / 6000.0))));
             double slideRumble = 0.0;
             double slideGain = 50.0 * 0.001;
             if (slideLevel > 2)
@@ -341,7 +343,7 @@ namespace Supermodel
 
             // Same 0 to 6000 mapping as slide, but with no Abs, so negative raw values clamp to 0
             // and give no crash rumble.
-            int crashLevel = (int)Math.Min(100.0, Math.Max(0.0, PlatformCommon.ProcessMemory.ProcessMemory.GetInt16(this.resultData + 1073752) * (100.0 / 6000.0)));
+            int crashLevel = (int)Math.Min(100.0, Math.Max(0.0, ProcessMemory.GetInt16(this.resultData + 1073752) * (100.0 / 6000.0)));
             double crashRumble = 0.0;
             double crashGain = 500.0 * 0.001;
             if (crashLevel > 2)
@@ -363,17 +365,17 @@ namespace Supermodel
             newInfo.Longitudinal = TelemetryUtilities.MS2ToGee(longAccel) + crashRumble;
             newInfo.Vertical = TelemetryUtilities.MS2ToGee(vertAccel);
             // RPM reads the same address as the vertical acceleration, times 10.
-            newInfo.RPM = PlatformCommon.ProcessMemory.ProcessMemory.GetFloat(this.resultData + 5247688, false) * 10f;
-            newInfo.Gear = PlatformCommon.ProcessMemory.ProcessMemory.GetInt(this.resultData + 5247444) + 1;
+            newInfo.RPM = ProcessMemory.GetFloat(this.resultData + 5247688, false) * 10f;
+            newInfo.Gear = ProcessMemory.GetInt(this.resultData + 5247444) + 1;
             // 1/255 turns a 0 to 255 pedal value into 0 to 1; the steering factor is 1/32767,
             // giving -1 to 1.
-            newInfo.Brake = PlatformCommon.ProcessMemory.ProcessMemory.GetInt(this.resultData + 5247292) * 0.00392156862745098;
-            newInfo.Throttle = PlatformCommon.ProcessMemory.ProcessMemory.GetInt(this.resultData + 5247360) * 0.00392156862745098;
-            newInfo.Steering = PlatformCommon.ProcessMemory.ProcessMemory.GetInt(this.resultData + 5247296) * 3.051850947599719E-05;
-            newInfo.Speed = PlatformCommon.ProcessMemory.ProcessMemory.GetFloat(this.resultData + 5247784, false) * halfPI;
-            short suspensionRaw = PlatformCommon.ProcessMemory.ProcessMemory.GetInt16(this.resultData + 5247592);
-            ushort wheelStateLeft = PlatformCommon.ProcessMemory.ProcessMemory.GetUInt16(this.resultData + 5247540);
-            ushort wheelStateRight = PlatformCommon.ProcessMemory.ProcessMemory.GetUInt16(this.resultData + 5247542);
+            newInfo.Brake = ProcessMemory.GetInt(this.resultData + 5247292) * 0.00392156862745098;
+            newInfo.Throttle = ProcessMemory.GetInt(this.resultData + 5247360) * 0.00392156862745098;
+            newInfo.Steering = ProcessMemory.GetInt(this.resultData + 5247296) * 3.051850947599719E-05;
+            newInfo.Speed = ProcessMemory.GetFloat(this.resultData + 5247784, false) * halfPI;
+            short suspensionRaw = ProcessMemory.GetInt16(this.resultData + 5247592);
+            ushort wheelStateLeft = ProcessMemory.GetUInt16(this.resultData + 5247540);
+            ushort wheelStateRight = ProcessMemory.GetUInt16(this.resultData + 5247542);
             // Raw suspension times about 1/16383 is taken as a quarter turn inside a sine, so
             // 16383 gives about 1.0 and -16383 gives about -1.0.
             double suspension = Math.Sin(suspensionRaw * 6.103888176768602E-05 * (Math.PI / 2.0));
@@ -399,13 +401,13 @@ namespace Supermodel
             newInfo.SuspensionFR = slideRumble;
           }
 
-          if (PlatformCommon.ProcessMemory.ProcessMemory.Process.MainWindowTitle.Contains("Sega Rally 2"))
+          if (ProcessMemory.Process.MainWindowTitle.Contains("Sega Rally 2"))
           {
             long frameCounterAddress = this.resultData + 1266768;
-            byte raceState = PlatformCommon.ProcessMemory.ProcessMemory.GetByte(this.resultData + 2281348);
+            byte raceState = ProcessMemory.GetByte(this.resultData + 2281348);
             bool rallyRacing = Convert.ToBoolean(raceState == 1 || raceState == 2);
             // Sega Rally 2 time is a frame counter divided by 60, so 600 frames give 10 seconds.
-            double rallyTime = PlatformCommon.ProcessMemory.ProcessMemory.GetUInt(frameCounterAddress) / 60.0;
+            double rallyTime = ProcessMemory.GetUInt(frameCounterAddress) / 60.0;
             bool rallyUpdating = true;
             if (rallyTime == sessionTimeLast)
             {
@@ -438,10 +440,10 @@ namespace Supermodel
               return;
             }
 
-            Vector3D rallyEuler = PlatformCommon.ProcessMemory.ProcessMemory.Get<PlatformCommon.ProcessMemory.ProcessMath.Vector3f>(this.resultData + 7826324).ToVector3D();
+            Vector3D rallyEuler = ProcessMemory.Get<ProcessMath.Vector3f>(this.resultData + 7826324).ToVector3D();
             // subtractRadian is used for the angle difference, and it is divided by the frame time
             // to give spin.
-            Vector3D eulerRate = PlatformCommon.ProcessMemory.ProcessMath.subtractRadian(rallyEuler, lastEuler) / rallyDelta;
+            Vector3D eulerRate = ProcessMath.subtractRadian(rallyEuler, lastEuler) / rallyDelta;
             this.lastEuler = rallyEuler;
             newInfo.Roll = rallyEuler.Z;
             newInfo.Pitch = rallyEuler.X;
@@ -449,11 +451,11 @@ namespace Supermodel
             newInfo.SpinX = -eulerRate.X;
             newInfo.SpinY = -eulerRate.Z;
             newInfo.SpinZ = -eulerRate.Y;
-            PlatformCommon.ProcessMemory.ProcessMath.Vector3f rallyPosition = PlatformCommon.ProcessMemory.ProcessMemory.Get<PlatformCommon.ProcessMemory.ProcessMath.Vector3f>(this.resultData + 7826300);
+            ProcessMath.Vector3f rallyPosition = ProcessMemory.Get<ProcessMath.Vector3f>(this.resultData + 7826300);
             newInfo.PositionX = rallyPosition.X;
             newInfo.PositionY = rallyPosition.Z;
             newInfo.PositionZ = rallyPosition.Y;
-            Vector3D rallyVelocity = PlatformCommon.ProcessMemory.ProcessMemory.Get<PlatformCommon.ProcessMemory.ProcessMath.Vector3f>(this.resultData + 7826312).ToVector3D() * halfPI;
+            Vector3D rallyVelocity = ProcessMemory.Get<ProcessMath.Vector3f>(this.resultData + 7826312).ToVector3D() * halfPI;
             newInfo.VelocityX = rallyVelocity.X;
             newInfo.VelocityY = rallyVelocity.Z;
             newInfo.VelocityZ = rallyVelocity.Y;
@@ -467,23 +469,23 @@ namespace Supermodel
             newInfo.Lateral = -TelemetryUtilities.MS2ToGee(localRallyAcceleration.X);
             newInfo.Longitudinal = TelemetryUtilities.MS2ToGee(localRallyAcceleration.Z);
             newInfo.Vertical = TelemetryUtilities.MS2ToGee(localRallyAcceleration.Y);
-            newInfo.RPM = PlatformCommon.ProcessMemory.ProcessMemory.GetFloat(this.resultData + 2290532, false);
-            newInfo.Gear = PlatformCommon.ProcessMemory.ProcessMemory.GetInt(this.resultData + 2290516) + 1;
-            newInfo.Brake = PlatformCommon.ProcessMemory.ProcessMemory.GetFloat(this.resultData + 2245736, false);
-            newInfo.Throttle = PlatformCommon.ProcessMemory.ProcessMemory.GetFloat(this.resultData + 2245732, false);
-            newInfo.Steering = PlatformCommon.ProcessMemory.ProcessMemory.GetFloat(this.resultData + 2245728, false) * 0.7142857142857143;
-            newInfo.Speed = PlatformCommon.ProcessMemory.ProcessMemory.GetFloat(this.resultData + 2290600, false);
+            newInfo.RPM = ProcessMemory.GetFloat(this.resultData + 2290532, false);
+            newInfo.Gear = ProcessMemory.GetInt(this.resultData + 2290516) + 1;
+            newInfo.Brake = ProcessMemory.GetFloat(this.resultData + 2245736, false);
+            newInfo.Throttle = ProcessMemory.GetFloat(this.resultData + 2245732, false);
+            newInfo.Steering = ProcessMemory.GetFloat(this.resultData + 2245728, false) * 0.7142857142857143;
+            newInfo.Speed = ProcessMemory.GetFloat(this.resultData + 2290600, false);
             double suspensionScale = 1.0;
-            newInfo.SuspensionFL = PlatformCommon.ProcessMemory.ProcessMemory.GetFloat(this.resultData + 7826096, false) * suspensionScale;
-            newInfo.SuspensionFR = PlatformCommon.ProcessMemory.ProcessMemory.GetFloat(this.resultData + 7826100, false) * suspensionScale;
-            newInfo.SuspensionRL = PlatformCommon.ProcessMemory.ProcessMemory.GetFloat(this.resultData + 7826104, false) * suspensionScale;
-            newInfo.SuspensionRR = PlatformCommon.ProcessMemory.ProcessMemory.GetFloat(this.resultData + 7826108, false) * suspensionScale;
+            newInfo.SuspensionFL = ProcessMemory.GetFloat(this.resultData + 7826096, false) * suspensionScale;
+            newInfo.SuspensionFR = ProcessMemory.GetFloat(this.resultData + 7826100, false) * suspensionScale;
+            newInfo.SuspensionRL = ProcessMemory.GetFloat(this.resultData + 7826104, false) * suspensionScale;
+            newInfo.SuspensionRR = ProcessMemory.GetFloat(this.resultData + 7826108, false) * suspensionScale;
             // 57 scales wheel speed, close to 180/PI.
             double wheelSpeedScale = 57.0;
-            newInfo.WheelSpeedFL = PlatformCommon.ProcessMemory.ProcessMemory.GetFloat(this.resultData + 7826160, false) * wheelSpeedScale;
-            newInfo.WheelSpeedFR = PlatformCommon.ProcessMemory.ProcessMemory.GetFloat(this.resultData + 7826164, false) * wheelSpeedScale;
-            newInfo.WheelSpeedRL = PlatformCommon.ProcessMemory.ProcessMemory.GetFloat(this.resultData + 7826168, false) * wheelSpeedScale;
-            newInfo.WheelSpeedRR = PlatformCommon.ProcessMemory.ProcessMemory.GetFloat(this.resultData + 7826172, false) * wheelSpeedScale;
+            newInfo.WheelSpeedFL = ProcessMemory.GetFloat(this.resultData + 7826160, false) * wheelSpeedScale;
+            newInfo.WheelSpeedFR = ProcessMemory.GetFloat(this.resultData + 7826164, false) * wheelSpeedScale;
+            newInfo.WheelSpeedRL = ProcessMemory.GetFloat(this.resultData + 7826168, false) * wheelSpeedScale;
+            newInfo.WheelSpeedRR = ProcessMemory.GetFloat(this.resultData + 7826172, false) * wheelSpeedScale;
           }
         }
       }
@@ -524,22 +526,22 @@ namespace Supermodel
         afterWatch.Restart();
       }
 
-      info = new PlatformCommon.TelemetryInfo(newInfo);
+      info = new TelemetryInfo(newInfo);
     }
 
     public struct RTCarInfo
     {
-      public PlatformCommon.ProcessMemory.ProcessMath.Quaternionf Quat;
+      public ProcessMath.Quaternionf Quat;
 
-      public PlatformCommon.ProcessMemory.ProcessMath.Vector4f Pos;
+      public ProcessMath.Vector4f Pos;
 
-      public PlatformCommon.ProcessMemory.ProcessMath.Vector4f Unk1;
+      public ProcessMath.Vector4f Unk1;
 
-      public PlatformCommon.ProcessMemory.ProcessMath.Vector4f Unk2;
+      public ProcessMath.Vector4f Unk2;
 
-      public PlatformCommon.ProcessMemory.ProcessMath.Vector4f Vel;
+      public ProcessMath.Vector4f Vel;
 
-      public PlatformCommon.ProcessMemory.ProcessMath.Vector4f Spn;
+      public ProcessMath.Vector4f Spn;
     }
   }
 }
