@@ -41,10 +41,7 @@ namespace Supermodel
       {
         // The process name Telemetry searches for; the game itself is chosen later from the window
         // title.
-        return new string[1]
-        {
-          "Supermodel"
-        };
+        return new string[] { "Supermodel" };
       }
     }
 

@@ -223,7 +223,7 @@ namespace Supermodel
           {
             long timerAddress = this.resultData + 1069068;
             int threshold = 0;
-            bool isRacing = Convert.ToBoolean(ProcessMemory.GetByte(timerAddress - 7) == 6 && !((int)ProcessMemory.GetByte(this.resultData + 5247460) > threshold));
+            bool isRacing = ProcessMemory.GetByte(timerAddress - 7) == 6 && !(ProcessMemory.GetByte(this.resultData + 5247460) > threshold);
             // Dividing the raw counter by 180/PI scales it by PI/180; for example a raw 5730 gives
             // about 100.
             double sessionTime = ProcessMemory.GetUInt(timerAddress) / halfPI;
@@ -279,8 +279,7 @@ namespace Supermodel
               return;
             }
 
-            ProcessMath.Vector3f euler;
-            euler = default(ProcessMath.Vector3f);
+            ProcessMath.Vector3f euler = default(ProcessMath.Vector3f);
             ProcessMath.Matrix3x3f rotationMatrix = ProcessMemory.Get<ProcessMath.Matrix3x3f>(this.resultData + 5247184);
             // Rotation axes map as Yaw from X, Roll from -Y and Pitch from -Z; the position Y and
             // Z fields are swapped.
@@ -393,9 +392,8 @@ namespace Supermodel
               gainRight = gainContact;
             }
 
-            double suspensionValue = suspension;
-            newInfo.SuspensionRL = suspensionValue * gainLeft;
-            newInfo.SuspensionRR = suspensionValue * gainRight;
+            newInfo.SuspensionRL = suspension * gainLeft;
+            newInfo.SuspensionRR = suspension * gainRight;
             // The front suspension channels carry the slide rumble, not suspension travel.
             newInfo.SuspensionFL = slideRumble;
             newInfo.SuspensionFR = slideRumble;
@@ -405,7 +403,7 @@ namespace Supermodel
           {
             long frameCounterAddress = this.resultData + 1266768;
             byte raceState = ProcessMemory.GetByte(this.resultData + 2281348);
-            bool rallyRacing = Convert.ToBoolean(raceState == 1 || raceState == 2);
+            bool rallyRacing = raceState == 1 || raceState == 2;
             // Sega Rally 2 time is a frame counter divided by 60, so 600 frames give 10 seconds.
             double rallyTime = ProcessMemory.GetUInt(frameCounterAddress) / 60.0;
             bool rallyUpdating = true;
