@@ -81,7 +81,7 @@ namespace Supermodel
     /// Holds 180/PI (about 57.2958), the radians-to-degrees factor; it is also used as a plain
     /// scale for time, velocity, spin and speed.
     /// </summary>
-    private double halfPI = 180.0 / Math.PI;
+    private double degreesPerRadian = 180.0 / Math.PI;
 
     private int lastCountdown = 0;
 
@@ -226,7 +226,7 @@ namespace Supermodel
             bool isRacing = ProcessMemory.GetByte(timerAddress - 7) == 6 && !(ProcessMemory.GetByte(this.resultData + 5247460) > threshold);
             // Dividing the raw counter by 180/PI scales it by PI/180; for example a raw 5730 gives
             // about 100.
-            double sessionTime = ProcessMemory.GetUInt(timerAddress) / halfPI;
+            double sessionTime = ProcessMemory.GetUInt(timerAddress) / degreesPerRadian;
             int countdown = ProcessMemory.GetInt(timerAddress - 4);
             // A rising countdown marks a new start, so its peak is kept as the baseline for the
             // time computed below.
@@ -240,7 +240,7 @@ namespace Supermodel
             // countdown has run, so deltas stay nonzero before the clock starts.
             if (sessionTime == 0.0 & isRacing)
             {
-              sessionTime = (startCountdown - countdown) / halfPI;
+              sessionTime = (startCountdown - countdown) / degreesPerRadian;
             }
 
             bool isUpdating = true;
@@ -291,13 +291,13 @@ namespace Supermodel
             newInfo.PositionX = position.X;
             newInfo.PositionY = position.Z;
             newInfo.PositionZ = position.Y;
-            double velocityScale = halfPI;
+            double velocityScale = degreesPerRadian;
             Vector3D velocity = ProcessMemory.Get<ProcessMath.Vector3f>(this.resultData + 5247308).ToVector3D() * velocityScale;
             newInfo.VelocityX = velocity.X;
             newInfo.VelocityY = velocity.Z;
             newInfo.VelocityZ = velocity.Y;
             ProcessMath.Vector3f spin = ProcessMemory.Get<ProcessMath.Vector3f>(this.resultData + 5247316);
-            double spinScale = halfPI;
+            double spinScale = degreesPerRadian;
             newInfo.SpinX = spin.X * spinScale;
             newInfo.SpinY = spin.Z * spinScale;
             newInfo.SpinZ = spin.Y * spinScale;
@@ -371,7 +371,7 @@ namespace Supermodel
             newInfo.Brake = ProcessMemory.GetInt(this.resultData + 5247292) * 0.00392156862745098;
             newInfo.Throttle = ProcessMemory.GetInt(this.resultData + 5247360) * 0.00392156862745098;
             newInfo.Steering = ProcessMemory.GetInt(this.resultData + 5247296) * 3.051850947599719E-05;
-            newInfo.Speed = ProcessMemory.GetFloat(this.resultData + 5247784, false) * halfPI;
+            newInfo.Speed = ProcessMemory.GetFloat(this.resultData + 5247784, false) * degreesPerRadian;
             short suspensionRaw = ProcessMemory.GetInt16(this.resultData + 5247592);
             ushort wheelStateLeft = ProcessMemory.GetUInt16(this.resultData + 5247540);
             ushort wheelStateRight = ProcessMemory.GetUInt16(this.resultData + 5247542);
@@ -453,7 +453,7 @@ namespace Supermodel
             newInfo.PositionX = rallyPosition.X;
             newInfo.PositionY = rallyPosition.Z;
             newInfo.PositionZ = rallyPosition.Y;
-            Vector3D rallyVelocity = ProcessMemory.Get<ProcessMath.Vector3f>(this.resultData + 7826312).ToVector3D() * halfPI;
+            Vector3D rallyVelocity = ProcessMemory.Get<ProcessMath.Vector3f>(this.resultData + 7826312).ToVector3D() * degreesPerRadian;
             newInfo.VelocityX = rallyVelocity.X;
             newInfo.VelocityY = rallyVelocity.Z;
             newInfo.VelocityZ = rallyVelocity.Y;
