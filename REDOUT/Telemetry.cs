@@ -5,9 +5,8 @@ using PlatformCommon;
 namespace REDOUT
 {
     /// <summary>
-    /// Redout's telemetry source is not known (no file in the tree tells where its data comes
-    /// from), so this only tells whether the game's process runs: IsInitialized follows it and
-    /// the published values stay zero, off track.
+    /// Redout's telemetry is not read: this only tells whether the game's process runs.
+    /// IsInitialized follows it and the published values stay zero, off track.
     /// </summary>
     internal class Telemetry
     {
