@@ -102,7 +102,7 @@ namespace Model2 {
 
         string ptrSearch = String.Empty;
 
-        private double radiansToDegrees = 180.0d / Math.PI;
+        private double degreesPerRadian = 180.0d / Math.PI;
 
         public struct RTCarInfo {
             public ProcessMath.Quaternionf Quat;
