@@ -20,15 +20,15 @@ namespace Platforms.Base.K01.Pages
             this.columnName = new System.Windows.Forms.ColumnHeader();
             this.columnValue = new System.Windows.Forms.ColumnHeader();
             this.listServo = new System.Windows.Forms.ListView();
-            this.columnServo0 = new System.Windows.Forms.ColumnHeader();
-            this.columnServo1 = new System.Windows.Forms.ColumnHeader();
-            this.columnServo2 = new System.Windows.Forms.ColumnHeader();
-            this.columnServo3 = new System.Windows.Forms.ColumnHeader();
-            this.columnServo4 = new System.Windows.Forms.ColumnHeader();
-            this.columnServo5 = new System.Windows.Forms.ColumnHeader();
-            this.columnServo6 = new System.Windows.Forms.ColumnHeader();
-            this.columnServo7 = new System.Windows.Forms.ColumnHeader();
-            this.columnServo8 = new System.Windows.Forms.ColumnHeader();
+            this.columnServoName = new System.Windows.Forms.ColumnHeader();
+            this.columnServoPosition = new System.Windows.Forms.ColumnHeader();
+            this.columnServoTarget = new System.Windows.Forms.ColumnHeader();
+            this.columnServoVelocity = new System.Windows.Forms.ColumnHeader();
+            this.columnServoError = new System.Windows.Forms.ColumnHeader();
+            this.columnServoTemp = new System.Windows.Forms.ColumnHeader();
+            this.columnServoIIt = new System.Windows.Forms.ColumnHeader();
+            this.columnServoStatus = new System.Windows.Forms.ColumnHeader();
+            this.columnServoFault = new System.Windows.Forms.ColumnHeader();
             this.timerGUI = new System.Windows.Forms.Timer(this.components);
             this.SuspendLayout();
             // 
@@ -57,15 +57,15 @@ namespace Platforms.Base.K01.Pages
             // listServo
             // 
             this.listServo.Columns.AddRange(this.columnsServo = new System.Windows.Forms.ColumnHeader[] {
-            this.columnServo0,
-            this.columnServo1,
-            this.columnServo2,
-            this.columnServo3,
-            this.columnServo4,
-            this.columnServo5,
-            this.columnServo6,
-            this.columnServo7,
-            this.columnServo8});
+            this.columnServoName,
+            this.columnServoPosition,
+            this.columnServoTarget,
+            this.columnServoVelocity,
+            this.columnServoError,
+            this.columnServoTemp,
+            this.columnServoIIt,
+            this.columnServoStatus,
+            this.columnServoFault});
             this.listServo.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.listServo.FullRowSelect = true;
             this.listServo.Name = "listServo";
@@ -74,50 +74,50 @@ namespace Platforms.Base.K01.Pages
             this.listServo.UseCompatibleStateImageBehavior = false;
             this.listServo.View = System.Windows.Forms.View.Details;
             // 
-            // columnServo0
+            // columnServoName
             // 
-            this.columnServo0.Text = "Servo";
-            this.columnServo0.Width = 80;
+            this.columnServoName.Text = "Servo";
+            this.columnServoName.Width = 80;
             // 
-            // columnServo1
+            // columnServoPosition
             // 
-            this.columnServo1.Text = "Position";
-            this.columnServo1.Width = 70;
+            this.columnServoPosition.Text = "Position";
+            this.columnServoPosition.Width = 70;
             // 
-            // columnServo2
+            // columnServoTarget
             // 
-            this.columnServo2.Text = "Target";
-            this.columnServo2.Width = 70;
+            this.columnServoTarget.Text = "Target";
+            this.columnServoTarget.Width = 70;
             // 
-            // columnServo3
+            // columnServoVelocity
             // 
-            this.columnServo3.Text = "Velocity";
-            this.columnServo3.Width = 70;
+            this.columnServoVelocity.Text = "Velocity";
+            this.columnServoVelocity.Width = 70;
             // 
-            // columnServo4
+            // columnServoError
             // 
-            this.columnServo4.Text = "Fol. Error";
-            this.columnServo4.Width = 60;
+            this.columnServoError.Text = "Fol. Error";
+            this.columnServoError.Width = 60;
             // 
-            // columnServo5
+            // columnServoTemp
             // 
-            this.columnServo5.Text = "Temp";
-            this.columnServo5.Width = 50;
+            this.columnServoTemp.Text = "Temp";
+            this.columnServoTemp.Width = 50;
             // 
-            // columnServo6
+            // columnServoIIt
             // 
-            this.columnServo6.Text = "IIt";
-            this.columnServo6.Width = 50;
+            this.columnServoIIt.Text = "IIt";
+            this.columnServoIIt.Width = 50;
             // 
-            // columnServo7
+            // columnServoStatus
             // 
-            this.columnServo7.Text = "Status";
-            this.columnServo7.Width = 60;
+            this.columnServoStatus.Text = "Status";
+            this.columnServoStatus.Width = 60;
             // 
-            // columnServo8
+            // columnServoFault
             // 
-            this.columnServo8.Text = "Fault";
-            this.columnServo8.Width = 50;
+            this.columnServoFault.Text = "Fault";
+            this.columnServoFault.Width = 50;
             // 
             // timerGUI
             // 
@@ -141,15 +141,15 @@ namespace Platforms.Base.K01.Pages
         private System.Windows.Forms.ColumnHeader columnValue;
         private System.Windows.Forms.ListView listServo;
         private System.Windows.Forms.ColumnHeader[] columnsServo;
-        private System.Windows.Forms.ColumnHeader columnServo0;
-        private System.Windows.Forms.ColumnHeader columnServo1;
-        private System.Windows.Forms.ColumnHeader columnServo2;
-        private System.Windows.Forms.ColumnHeader columnServo3;
-        private System.Windows.Forms.ColumnHeader columnServo4;
-        private System.Windows.Forms.ColumnHeader columnServo5;
-        private System.Windows.Forms.ColumnHeader columnServo6;
-        private System.Windows.Forms.ColumnHeader columnServo7;
-        private System.Windows.Forms.ColumnHeader columnServo8;
+        private System.Windows.Forms.ColumnHeader columnServoName;
+        private System.Windows.Forms.ColumnHeader columnServoPosition;
+        private System.Windows.Forms.ColumnHeader columnServoTarget;
+        private System.Windows.Forms.ColumnHeader columnServoVelocity;
+        private System.Windows.Forms.ColumnHeader columnServoError;
+        private System.Windows.Forms.ColumnHeader columnServoTemp;
+        private System.Windows.Forms.ColumnHeader columnServoIIt;
+        private System.Windows.Forms.ColumnHeader columnServoStatus;
+        private System.Windows.Forms.ColumnHeader columnServoFault;
         private System.Windows.Forms.Timer timerGUI;
     }
 }

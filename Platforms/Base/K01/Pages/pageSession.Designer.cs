@@ -18,13 +18,13 @@ namespace Platforms.Base.K01.Pages
             this.components = new System.ComponentModel.Container();
             this.labelDescription = new System.Windows.Forms.Label();
             this.listSessions = new System.Windows.Forms.ListView();
-            this.column0 = new System.Windows.Forms.ColumnHeader();
-            this.column1 = new System.Windows.Forms.ColumnHeader();
-            this.column2 = new System.Windows.Forms.ColumnHeader();
-            this.column3 = new System.Windows.Forms.ColumnHeader();
-            this.column4 = new System.Windows.Forms.ColumnHeader();
-            this.column5 = new System.Windows.Forms.ColumnHeader();
-            this.column6 = new System.Windows.Forms.ColumnHeader();
+            this.columnStart = new System.Windows.Forms.ColumnHeader();
+            this.columnDuration = new System.Windows.Forms.ColumnHeader();
+            this.columnRespawns = new System.Windows.Forms.ColumnHeader();
+            this.columnCrashes = new System.Windows.Forms.ColumnHeader();
+            this.columnSyncs = new System.Windows.Forms.ColumnHeader();
+            this.columnDistance = new System.Windows.Forms.ColumnHeader();
+            this.columnTemperature = new System.Windows.Forms.ColumnHeader();
             this.timerGUI = new System.Windows.Forms.Timer(this.components);
             this.SuspendLayout();
             // 
@@ -41,13 +41,13 @@ namespace Platforms.Base.K01.Pages
             // listSessions
             // 
             this.listSessions.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
-            this.column0,
-            this.column1,
-            this.column2,
-            this.column3,
-            this.column4,
-            this.column5,
-            this.column6});
+            this.columnStart,
+            this.columnDuration,
+            this.columnRespawns,
+            this.columnCrashes,
+            this.columnSyncs,
+            this.columnDistance,
+            this.columnTemperature});
             this.listSessions.Dock = System.Windows.Forms.DockStyle.Fill;
             this.listSessions.FullRowSelect = true;
             this.listSessions.Name = "listSessions";
@@ -55,40 +55,40 @@ namespace Platforms.Base.K01.Pages
             this.listSessions.UseCompatibleStateImageBehavior = false;
             this.listSessions.View = System.Windows.Forms.View.Details;
             // 
-            // column0
+            // columnStart
             // 
-            this.column0.Text = "Start";
-            this.column0.Width = 130;
+            this.columnStart.Text = "Start";
+            this.columnStart.Width = 130;
             // 
-            // column1
+            // columnDuration
             // 
-            this.column1.Text = "Duration";
-            this.column1.Width = 80;
+            this.columnDuration.Text = "Duration";
+            this.columnDuration.Width = 80;
             // 
-            // column2
+            // columnRespawns
             // 
-            this.column2.Text = "Respawns";
-            this.column2.Width = 70;
+            this.columnRespawns.Text = "Respawns";
+            this.columnRespawns.Width = 70;
             // 
-            // column3
+            // columnCrashes
             // 
-            this.column3.Text = "Crashes";
-            this.column3.Width = 60;
+            this.columnCrashes.Text = "Crashes";
+            this.columnCrashes.Width = 60;
             // 
-            // column4
+            // columnSyncs
             // 
-            this.column4.Text = "Syncs";
-            this.column4.Width = 50;
+            this.columnSyncs.Text = "Syncs";
+            this.columnSyncs.Width = 50;
             // 
-            // column5
+            // columnDistance
             // 
-            this.column5.Text = "Distance";
-            this.column5.Width = 70;
+            this.columnDistance.Text = "Distance";
+            this.columnDistance.Width = 70;
             // 
-            // column6
+            // columnTemperature
             // 
-            this.column6.Text = "Temperature";
-            this.column6.Width = 80;
+            this.columnTemperature.Text = "Temperature";
+            this.columnTemperature.Width = 80;
             // 
             // timerGUI
             // 
@@ -109,13 +109,13 @@ namespace Platforms.Base.K01.Pages
 
         private System.Windows.Forms.Label labelDescription;
         private System.Windows.Forms.ListView listSessions;
-        private System.Windows.Forms.ColumnHeader column0;
-        private System.Windows.Forms.ColumnHeader column1;
-        private System.Windows.Forms.ColumnHeader column2;
-        private System.Windows.Forms.ColumnHeader column3;
-        private System.Windows.Forms.ColumnHeader column4;
-        private System.Windows.Forms.ColumnHeader column5;
-        private System.Windows.Forms.ColumnHeader column6;
+        private System.Windows.Forms.ColumnHeader columnStart;
+        private System.Windows.Forms.ColumnHeader columnDuration;
+        private System.Windows.Forms.ColumnHeader columnRespawns;
+        private System.Windows.Forms.ColumnHeader columnCrashes;
+        private System.Windows.Forms.ColumnHeader columnSyncs;
+        private System.Windows.Forms.ColumnHeader columnDistance;
+        private System.Windows.Forms.ColumnHeader columnTemperature;
         private System.Windows.Forms.Timer timerGUI;
     }
 }
