@@ -32,7 +32,7 @@ namespace Platforms.Base.K01
         private List<double> contourBuffers = new List<double>();
 
         private string _name = "Default Name";
-        private System.IntPtr _mainwindowhandle = System.IntPtr.Zero;
+        private IntPtr _mainwindowhandle = IntPtr.Zero;
         private Stopwatch watchUpdate = Stopwatch.StartNew();
 
         public PlatformK01()
@@ -148,7 +148,7 @@ namespace Platforms.Base.K01
                                optionalCancel: () =>
                             {
                             },
-                                Icon: PlatformCommon.ResourceCommon.StatusAnnotations_Warning_16xLG_color );
+                                Icon: ResourceCommon.StatusAnnotations_Warning_16xLG_color );
 
                             // Release the Block.
                             // -------------
@@ -902,7 +902,7 @@ namespace Platforms.Base.K01
                 _name = value;
             }
         }
-        public virtual System.IntPtr MainWindowHandle
+        public virtual IntPtr MainWindowHandle
         {
             get
             {
@@ -944,7 +944,7 @@ namespace Platforms.Base.K01
                 return "K401CR";
             }
         }
-        public virtual System.Drawing.Bitmap Image
+        public virtual Bitmap Image
         {
             get
             {
@@ -957,9 +957,9 @@ namespace Platforms.Base.K01
         {
             get { return 1; }
         }
-        public virtual System.Threading.ThreadPriority PollPriority
+        public virtual ThreadPriority PollPriority
         {
-            get { return System.Threading.ThreadPriority.Normal; }
+            get { return ThreadPriority.Normal; }
         }
         public virtual Type ControlPanel
         {

@@ -141,7 +141,7 @@ namespace Platforms.Base.K01
         double lastRoll;
         double lastHeave;
         double lastRotation;
-        PlatformCommon.TelemetryInfo TelemetryInfoLast;
+        TelemetryInfo TelemetryInfoLast;
 
         bool mRotationCenterStateLast;
         bool mRotationCenterStateExtIOLast;
@@ -175,7 +175,7 @@ namespace Platforms.Base.K01
         public SettingsManager Settings;
         public ProfileManager Profile;
         public PreferredProfileManager PreferredProfile;
-        public PlatformCommon.TelemetryInfo TelemetryInfo;
+        public TelemetryInfo TelemetryInfo;
         public BellarexServoConfiguration ServoConfigurationBase;
         public BellarexServoConfiguration ServoConfigurationLinearBase;
         public BellarexServoConfiguration ServoConfigurationRotationBase;
@@ -281,7 +281,7 @@ namespace Platforms.Base.K01
         public void Action_MotionOnAttract(string args)
         {
             // The attract module is selected before motion is turned on.
-            PlatformCommon.ModuleManager.Select("ATTRACT");
+            ModuleManager.Select("ATTRACT");
             LogicTOGGLEMOTION(ToggleMotion.ON);
         }
 
@@ -857,7 +857,7 @@ namespace Platforms.Base.K01
         /// </summary>
         private void VerifyAttract()
         {
-            if (PlatformCommon.ModuleManager.IsAttract == true)
+            if (ModuleManager.IsAttract == true)
             {
                 if (didAltProfile == false)
                 {

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 namespace Platforms.Base.K01.Pages
 {
-    [System.ComponentModel.DesignTimeVisible(false)]
+    [DesignTimeVisible(false)]
     public partial class pageConnection : UserControl
     {
         IPlatform _platform;
@@ -62,7 +62,7 @@ namespace Platforms.Base.K01.Pages
                                 if (settings.GetBool(SettingsK01.AutoRotationCalibration))
                                 {
                                     // The state is switched before the form is created and shown.
-                                    state.SetState(PlatformCommon.StateType.RotationCalibration);
+                                    state.SetState(StateType.RotationCalibration);
                                     frm = new Platforms.Base.K01.Forms.frmRotationCalibrate(_platform);
                                     if (frm != null)
                                     {
