@@ -14,7 +14,7 @@ namespace Platforms.Base.K01
         /// True once the door-ajar loop has timed out. Cleared when the door fault or its setting
         /// goes away.
         /// </summary>
-        bool timeOut;
+        bool doorAjarTimedOut;
         /// <summary>
         /// Previous-poll clipping flags used for edge detection of the cueing limit warnings.
         /// </summary>
@@ -455,7 +455,7 @@ namespace Platforms.Base.K01
                 if (this.Fault.IsFault(FaultsK01.DoorBelt) && Settings.GetBool(SettingsK01.PlayDoorAjar))
                 {
                     //play the sound if not already
-                    if (AudioManager.IsDoorAjarPlaying == false && AudioManager.VoiceWatch.ElapsedMilliseconds > 5000 && !timeOut)
+                    if (AudioManager.IsDoorAjarPlaying == false && AudioManager.VoiceWatch.ElapsedMilliseconds > 5000 && !doorAjarTimedOut)
                         AudioManager.PlayDoorAjarLoop();
 
                     //check for timeout
@@ -464,7 +464,7 @@ namespace Platforms.Base.K01
                     {
                         AudioManager.StopDoorAjarLoop();
                         // Latches so the loop is not restarted while the door fault persists.
-                        timeOut = true;
+                        doorAjarTimedOut = true;
                     }
                 }
                 else
@@ -473,7 +473,7 @@ namespace Platforms.Base.K01
                         AudioManager.StopDoorAjarLoop();
 
                     // Clearing the fault or turning off the setting re-arms the door-ajar loop.
-                    timeOut = false;
+                    doorAjarTimedOut = false;
                 }
 
                 //only check clipping from the cueing perspective
