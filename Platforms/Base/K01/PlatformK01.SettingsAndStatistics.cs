@@ -380,9 +380,9 @@ namespace Platforms.Base.K01
             StatisticItem statActiveTempUpdate = this.Statistics.Get("ACTTMP");
             StatisticItem statActiveDuration = this.Statistics.Get("ACTDUR");
             StatisticItem statActiveRespawnCount = this.Statistics.Get("ACTRSP");
-            StatisticItem statActiveCrushHazardCount = this.Statistics.Get("ACTCRH");
+            StatisticItem statActiveCrashCount = this.Statistics.Get("ACTCRH");
             StatisticItem statActiveSyncCount = this.Statistics.Get("ACTSYN");
-            TimeSpan tempTime = statActiveDuration.TimeSession;
+            TimeSpan sessionTime = statActiveDuration.TimeSession;
             // The fields and their order match the SessionItem built in StartActiveStatistics;
             // keep the two aligned.
             this.currentSession.Update
@@ -390,9 +390,9 @@ namespace Platforms.Base.K01
                 new SessionItem
                 (
                     statActiveDuration.StartTime.ToString("HH:mm:ss"),
-                    Utilities.TimeSpanToString(tempTime, false, false),
+                    Utilities.TimeSpanToString(sessionTime, false, false),
                     string.Format(statActiveRespawnCount.Format, statActiveRespawnCount.ValueSession),
-                    string.Format(statActiveCrushHazardCount.Format, statActiveCrushHazardCount.ValueSession),
+                    string.Format(statActiveCrashCount.Format, statActiveCrashCount.ValueSession),
                     string.Format(statActiveSyncCount.Format, statActiveSyncCount.ValueSession),
                     string.Format(statActiveDistance.Format, statActiveDistance.ValueSession),
                     string.Format(statActiveTempUpdate.Format, statActiveTempUpdate.ValueSession)
@@ -422,7 +422,7 @@ namespace Platforms.Base.K01
             StatisticItem statActiveTempUpdate = this.Statistics.Get("ACTTMP");
             StatisticItem statActiveDuration = this.Statistics.Get("ACTDUR");
             StatisticItem statActiveRespawnCount = this.Statistics.Get("ACTRSP");
-            StatisticItem statActiveCrushHazardCount = this.Statistics.Get("ACTCRH");
+            StatisticItem statActiveCrashCount = this.Statistics.Get("ACTCRH");
             StatisticItem statActiveSyncCount = this.Statistics.Get("ACTSYN");
             // All six session stats restart before the first row is built, so a new session starts
             // from zero.
@@ -430,18 +430,18 @@ namespace Platforms.Base.K01
             statActiveDistance.Restart();
             statActiveTempUpdate.Restart();
             statActiveRespawnCount.Restart();
-            statActiveCrushHazardCount.Restart();
+            statActiveCrashCount.Restart();
             statActiveSyncCount.Restart();
 
-            TimeSpan tempTime = statActiveDuration.TimeSession;
+            TimeSpan sessionTime = statActiveDuration.TimeSession;
             this.currentSession = this.Session.Add
                 (
                     new SessionItem
                         (
                             statActiveDuration.StartTime.ToString("HH:mm:ss"),
-                            Utilities.TimeSpanToString(tempTime, false, false),
+                            Utilities.TimeSpanToString(sessionTime, false, false),
                             string.Format(statActiveRespawnCount.Format, statActiveRespawnCount.ValueSession),
-                            string.Format(statActiveCrushHazardCount.Format, statActiveCrushHazardCount.ValueSession),
+                            string.Format(statActiveCrashCount.Format, statActiveCrashCount.ValueSession),
                             string.Format(statActiveSyncCount.Format, statActiveSyncCount.ValueSession),
                             string.Format(statActiveDistance.Format, statActiveDistance.ValueSession),
                             string.Format(statActiveTempUpdate.Format, statActiveTempUpdate.ValueSession)
@@ -455,16 +455,16 @@ namespace Platforms.Base.K01
             StatisticItem statActiveTempUpdate = this.Statistics.Get("ACTTMP");
             StatisticItem statActiveDuration = this.Statistics.Get("ACTDUR");
             StatisticItem statActiveRespawnCount = this.Statistics.Get("ACTRSP");
-            StatisticItem statActiveCrushHazardCount = this.Statistics.Get("ACTCRH");
+            StatisticItem statActiveCrashCount = this.Statistics.Get("ACTCRH");
             StatisticItem statActiveSyncCount = this.Statistics.Get("ACTSYN");
             
             // Stop returns the final elapsed time. The closing UpdateActiveStatistics is still
             // subject to the 1 s throttle.
-            TimeSpan tempTime = statActiveDuration.Stop();
-            this.Log.Add(statActiveDuration.Name + ": " + Utilities.TimeSpanToString(tempTime, false, false), LogType.Warning);
+            TimeSpan sessionTime = statActiveDuration.Stop();
+            this.Log.Add(statActiveDuration.Name + ": " + Utilities.TimeSpanToString(sessionTime, false, false), LogType.Warning);
             this.Log.Add(statActiveDistance.Name + ": " + string.Format(statActiveDistance.Format, statActiveDistance.ValueSession), LogType.Warning);
             this.Log.Add(statActiveRespawnCount.Name + ": " + string.Format(statActiveRespawnCount.Format, statActiveRespawnCount.ValueSession), LogType.Warning);
-            this.Log.Add(statActiveCrushHazardCount.Name + ": " + string.Format(statActiveCrushHazardCount.Format, statActiveCrushHazardCount.ValueSession), LogType.Warning);
+            this.Log.Add(statActiveCrashCount.Name + ": " + string.Format(statActiveCrashCount.Format, statActiveCrashCount.ValueSession), LogType.Warning);
             this.Log.Add(statActiveSyncCount.Name + ": " + string.Format(statActiveSyncCount.Format, statActiveSyncCount.ValueSession), LogType.Warning);
             this.Log.Add(statActiveTempUpdate.Name + ": " + string.Format(statActiveTempUpdate.Format, statActiveTempUpdate.ValueSession), LogType.Warning);
 
