@@ -116,9 +116,7 @@ namespace Platforms.Base.K01.Pages
             }
 
             //get all the titles
-            Type t = typeof(BellarexVars);
-
-            List<string> vars = Enum.GetNames(t).ToList();
+            List<string> vars = Enum.GetNames(typeof(BellarexVars)).ToList();
 
             List<string> fields = new List<string>();
             if (mode == ListMode.All) fields.AddRange(vars);
