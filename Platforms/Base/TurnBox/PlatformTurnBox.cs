@@ -338,9 +338,7 @@ namespace Platforms.Base.TurnBox
             }
 
 
-            DeviceReportG27 state;
-
-            state = new DeviceReportG27();
+            DeviceReportG27 state = new DeviceReportG27();
 
 
             // Pedals are inverted: a mapped value of 0 sends 255 and 1 sends 0. For example, 0.25
@@ -1496,9 +1494,7 @@ namespace Platforms.Base.TurnBox
 
             try
             {
-                ConfigPacket data;
-
-                data = new ConfigPacket();
+                ConfigPacket data = new ConfigPacket();
                 // RotationScale can reach 1080, which does not fit a byte, so Degrees is sent as
                 // Int16.
                 data.Degrees = Convert.ToInt16(Profile.GetValue(ProfileTurnBox.RotationScale));
