@@ -636,7 +636,7 @@ namespace Platforms.Base.TurnBox
             catch (Exception e)
             {
                 if (Log != null)
-                    Log.Add("Exception: " + e.Message.ToString(), LogType.ERROR, false);
+                    Log.Add("Exception: " + e.Message, LogType.ERROR, false);
                 throw e;
             }
         }
