@@ -149,7 +149,7 @@ namespace Platforms.Base.TurnBox.Forms
 
 
                         _device.Poll(false, 10000);
-                        System.Threading.Thread.Sleep(10);
+                        Thread.Sleep(10);
                     }
 
                     if (timedOut)
@@ -240,7 +240,7 @@ namespace Platforms.Base.TurnBox.Forms
 
 
                         _device.Poll(false, 20000);
-                        System.Threading.Thread.Sleep(10);
+                        Thread.Sleep(10);
                     }
 
                     timeoutWatch.Stop();
