@@ -18,21 +18,21 @@ namespace Platforms.Base.TurnBox.Forms
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            this.treeView1 = new System.Windows.Forms.TreeView();
+            this.treeViewInputs = new System.Windows.Forms.TreeView();
             this.buttonOK = new System.Windows.Forms.Button();
             this.buttonClose = new System.Windows.Forms.Button();
             this.timerListen = new System.Windows.Forms.Timer(this.components);
             this.SuspendLayout();
             // 
-            // treeView1
+            // treeViewInputs
             // 
-            this.treeView1.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+            this.treeViewInputs.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
             | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
-            this.treeView1.Location = new System.Drawing.Point(12, 12);
-            this.treeView1.Name = "treeView1";
-            this.treeView1.Size = new System.Drawing.Size(598, 396);
-            this.treeView1.TabIndex = 0;
+            this.treeViewInputs.Location = new System.Drawing.Point(12, 12);
+            this.treeViewInputs.Name = "treeViewInputs";
+            this.treeViewInputs.Size = new System.Drawing.Size(598, 396);
+            this.treeViewInputs.TabIndex = 0;
             // 
             // buttonOK
             // 
@@ -72,7 +72,7 @@ namespace Platforms.Base.TurnBox.Forms
             this.ClientSize = new System.Drawing.Size(622, 452);
             this.Controls.Add(this.buttonOK);
             this.Controls.Add(this.buttonClose);
-            this.Controls.Add(this.treeView1);
+            this.Controls.Add(this.treeViewInputs);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
             this.Name = "frmG27";
             this.ShowIcon = false;
@@ -86,7 +86,7 @@ namespace Platforms.Base.TurnBox.Forms
 
         #endregion
 
-        private System.Windows.Forms.TreeView treeView1;
+        private System.Windows.Forms.TreeView treeViewInputs;
         private System.Windows.Forms.Button buttonOK;
         private System.Windows.Forms.Button buttonClose;
         private System.Windows.Forms.Timer timerListen;

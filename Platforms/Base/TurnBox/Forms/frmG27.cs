@@ -38,15 +38,15 @@ namespace Platforms.Base.TurnBox.Forms
         {
             using (var c = new CursorWait(true, false))
             {
-                // The panel is added as the first child of treeView1, and UpdateDetails finds it
-                // as treeView1.Controls[0].
+                // The panel is added as the first child of treeViewInputs, and UpdateDetails finds it
+                // as treeViewInputs.Controls[0].
                 var fpMain = new FlowLayoutPanel();
                 fpMain.Dock = DockStyle.Fill;
                 fpMain.FlowDirection = FlowDirection.TopDown;
                 fpMain.WrapContents = false;
                 fpMain.AutoScroll = true;
 
-                treeView1.Controls.Add(fpMain);
+                treeViewInputs.Controls.Add(fpMain);
 
 
                 fpMain.SuspendLayout();
@@ -116,9 +116,9 @@ namespace Platforms.Base.TurnBox.Forms
         {
             Control p = null;
 
-            if (treeView1.Controls.Count > 0)
+            if (treeViewInputs.Controls.Count > 0)
             {
-                p = treeView1.Controls[0];
+                p = treeViewInputs.Controls[0];
             }
             else
             {
