@@ -22,8 +22,8 @@ namespace Platforms.Base.TurnBox.Forms
             this.buttonBrowse = new System.Windows.Forms.Button();
             this.labelFirmware = new System.Windows.Forms.Label();
             this.textFileName = new System.Windows.Forms.TextBox();
-            this.openFileDialog1 = new System.Windows.Forms.OpenFileDialog();
-            this.backgroundWorker1 = new System.ComponentModel.BackgroundWorker();
+            this.openFileDialogFirmware = new System.Windows.Forms.OpenFileDialog();
+            this.backgroundWorkerUpdate = new System.ComponentModel.BackgroundWorker();
             this.buttonClose = new System.Windows.Forms.Button();
             this.labelVersion = new System.Windows.Forms.Label();
             this.SuspendLayout();
@@ -77,15 +77,15 @@ namespace Platforms.Base.TurnBox.Forms
             this.textFileName.Size = new System.Drawing.Size(315, 20);
             this.textFileName.TabIndex = 5;
             // 
-            // openFileDialog1
+            // openFileDialogFirmware
             // 
-            this.openFileDialog1.FileName = "openFileDialog1";
-            this.openFileDialog1.FileOk += new System.ComponentModel.CancelEventHandler(this.openFileDialog1_FileOk);
+            this.openFileDialogFirmware.FileName = "openFileDialogFirmware";
+            this.openFileDialogFirmware.FileOk += new System.ComponentModel.CancelEventHandler(this.openFileDialogFirmware_FileOk);
             // 
-            // backgroundWorker1
+            // backgroundWorkerUpdate
             // 
-            this.backgroundWorker1.WorkerSupportsCancellation = true;
-            this.backgroundWorker1.DoWork += new System.ComponentModel.DoWorkEventHandler(this.backgroundWorker1_DoWork);
+            this.backgroundWorkerUpdate.WorkerSupportsCancellation = true;
+            this.backgroundWorkerUpdate.DoWork += new System.ComponentModel.DoWorkEventHandler(this.backgroundWorkerUpdate_DoWork);
             // 
             // buttonClose
             // 
@@ -141,8 +141,8 @@ namespace Platforms.Base.TurnBox.Forms
         private System.Windows.Forms.Button buttonBrowse;
         private System.Windows.Forms.Label labelFirmware;
         private System.Windows.Forms.TextBox textFileName;
-        private System.Windows.Forms.OpenFileDialog openFileDialog1;
-        private System.ComponentModel.BackgroundWorker backgroundWorker1;
+        private System.Windows.Forms.OpenFileDialog openFileDialogFirmware;
+        private System.ComponentModel.BackgroundWorker backgroundWorkerUpdate;
         private System.Windows.Forms.Button buttonClose;
         private System.Windows.Forms.Label labelVersion;
     }

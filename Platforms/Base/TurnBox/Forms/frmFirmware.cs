@@ -74,17 +74,17 @@ namespace Platforms.Base.TurnBox.Forms
                 return;
             }
 
-            openFileDialog1.FileName = "";
-            openFileDialog1.Filter = "BIN File (*.bin)| *.bin";
-            openFileDialog1.InitialDirectory = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Firmware");
+            openFileDialogFirmware.FileName = "";
+            openFileDialogFirmware.Filter = "BIN File (*.bin)| *.bin";
+            openFileDialogFirmware.InitialDirectory = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Firmware");
 
-            if (openFileDialog1.ShowDialog() == DialogResult.OK)
+            if (openFileDialogFirmware.ShowDialog() == DialogResult.OK)
             {
-                textFileName.Text = openFileDialog1.FileName;
+                textFileName.Text = openFileDialogFirmware.FileName;
             }
         }
 
-        private void openFileDialog1_FileOk(object sender, CancelEventArgs e)
+        private void openFileDialogFirmware_FileOk(object sender, CancelEventArgs e)
         {
 
         }
@@ -328,7 +328,7 @@ namespace Platforms.Base.TurnBox.Forms
             }
         }
 
-        private void backgroundWorker1_DoWork(object sender, DoWorkEventArgs e)
+        private void backgroundWorkerUpdate_DoWork(object sender, DoWorkEventArgs e)
         {
             UpdateFirmware();
         }
