@@ -285,8 +285,7 @@ namespace RIDE
                                 // order must match the memory layout.
                                 carInfo = ProcessMemory.Get<RTCarInfo>(physPointer + 0x90);
 
-                                ProcessMath.Vector3f force = new ProcessMath.Vector3f();
-                                force = ProcessMemory.Get<ProcessMath.Vector3f>(physPointer2 + 0x934);
+                                ProcessMath.Vector3f force = ProcessMemory.Get<ProcessMath.Vector3f>(physPointer2 + 0x934);
                                 
                                 ProcessMath.Vector3f euler = new ProcessMath.Vector3f();
                                 ProcessMath.quaternion2Euler(carInfo.Quat, ref euler, ProcessMath.RotSeq.Myxz);
@@ -436,8 +435,7 @@ namespace RIDE
 
                                 carInfo = ProcessMemory.Get<RTCarInfo>(physPointer + 0x90);
 
-                                ProcessMath.Vector3f force = new ProcessMath.Vector3f();
-                                force = ProcessMemory.Get<ProcessMath.Vector3f>(physPointer2 + 0x4CC);
+                                ProcessMath.Vector3f force = ProcessMemory.Get<ProcessMath.Vector3f>(physPointer2 + 0x4CC);
 
                                 ProcessMath.Vector3f euler = new ProcessMath.Vector3f();
                                 ProcessMath.quaternion2Euler(carInfo.Quat, ref euler, ProcessMath.RotSeq.Myxz);
