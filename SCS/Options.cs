@@ -17,7 +17,7 @@ namespace SCS
     public class Options : UserControl
     {
         private CheckBox checkPatch;
-        private Button button1;
+        private Button buttonInstallPlugin;
 
         public Options()
         {
@@ -30,7 +30,7 @@ namespace SCS
         /// handled only if its bin folder already exists, and its plugins folder is created when
         /// missing.
         /// </summary>
-        private void button1_Click(object sender, EventArgs e)
+        private void buttonInstallPlugin_Click(object sender, EventArgs e)
         {
             System.Windows.Forms.FolderBrowserDialog openDialog = new System.Windows.Forms.FolderBrowserDialog();
             openDialog.Description = "Select Truck Simulator Root Folder";
@@ -75,7 +75,7 @@ namespace SCS
             }
         }
 
-        private void button2_Click(object sender, EventArgs e)
+        private void installRFactor2Plugin_Click(object sender, EventArgs e)
         {
             System.Windows.Forms.FolderBrowserDialog openDialog = new System.Windows.Forms.FolderBrowserDialog();
             openDialog.Description = "Select rFactor2 Root Folder";
@@ -130,7 +130,7 @@ namespace SCS
         private void InitializeComponent()
         {
             this.checkPatch = new System.Windows.Forms.CheckBox();
-            this.button1 = new System.Windows.Forms.Button();
+            this.buttonInstallPlugin = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
             // checkPatch
@@ -144,20 +144,20 @@ namespace SCS
             this.checkPatch.UseVisualStyleBackColor = true;
             this.checkPatch.Visible = false;
             // 
-            // button1
+            // buttonInstallPlugin
             // 
-            this.button1.Location = new System.Drawing.Point(3, 3);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(168, 38);
-            this.button1.TabIndex = 1;
-            this.button1.Text = "Install SCS Plugin...";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.buttonInstallPlugin.Location = new System.Drawing.Point(3, 3);
+            this.buttonInstallPlugin.Name = "buttonInstallPlugin";
+            this.buttonInstallPlugin.Size = new System.Drawing.Size(168, 38);
+            this.buttonInstallPlugin.TabIndex = 1;
+            this.buttonInstallPlugin.Text = "Install SCS Plugin...";
+            this.buttonInstallPlugin.UseVisualStyleBackColor = true;
+            this.buttonInstallPlugin.Click += new System.EventHandler(this.buttonInstallPlugin_Click);
             // 
             // Options
             // 
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Inherit;
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.buttonInstallPlugin);
             this.Controls.Add(this.checkPatch);
             this.Name = "Options";
             this.Size = new System.Drawing.Size(386, 156);
