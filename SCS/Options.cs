@@ -32,13 +32,13 @@ namespace SCS
         /// </summary>
         private void buttonInstallPlugin_Click(object sender, EventArgs e)
         {
-            System.Windows.Forms.FolderBrowserDialog openDialog = new System.Windows.Forms.FolderBrowserDialog();
+            FolderBrowserDialog openDialog = new FolderBrowserDialog();
             openDialog.Description = "Select Truck Simulator Root Folder";
-            if (openDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            if (openDialog.ShowDialog() == DialogResult.OK)
             {
                 try
                 {
-                    var pluginFolder = System.IO.Path.Combine(System.Windows.Forms.Application.StartupPath, "Support Plugins", "EuroTruckSimulator2_Plugin");
+                    var pluginFolder = System.IO.Path.Combine(Application.StartupPath, "Support Plugins", "EuroTruckSimulator2_Plugin");
 
                     var x64Folder = System.IO.Path.Combine(openDialog.SelectedPath, "bin", "win_x64");
                     var x86Folder = System.IO.Path.Combine(openDialog.SelectedPath, "bin", "win_x86");
@@ -77,13 +77,13 @@ namespace SCS
 
         private void installRFactor2Plugin_Click(object sender, EventArgs e)
         {
-            System.Windows.Forms.FolderBrowserDialog openDialog = new System.Windows.Forms.FolderBrowserDialog();
+            FolderBrowserDialog openDialog = new FolderBrowserDialog();
             openDialog.Description = "Select rFactor2 Root Folder";
-            if (openDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            if (openDialog.ShowDialog() == DialogResult.OK)
             {
                 try
                 {
-                    var pluginFolder = System.IO.Path.Combine(System.Windows.Forms.Application.StartupPath, "Support Plugins", "rFactor2_Plugin");
+                    var pluginFolder = System.IO.Path.Combine(Application.StartupPath, "Support Plugins", "rFactor2_Plugin");
 
                     var pluginsPath = System.IO.Path.Combine(openDialog.SelectedPath);
 
