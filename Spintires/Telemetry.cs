@@ -526,8 +526,6 @@ namespace Spintires
                             if (mDelta == 0f)
                                 return;
 
-                            ProcessMath.Quaternionf rot = new ProcessMath.Quaternionf();
-
                             // The struct is read as one block, so the field order and sizes of
                             // RTCarInfo2 must match the memory at this address.
                             mCarInfo2 = ProcessMemory.Get<RTCarInfo2>(mResult1 + 320);
@@ -545,8 +543,6 @@ namespace Spintires
                             // applied to velocity.
                             mNewInfo.PositionY = mCarInfo2.Position.Z;
                             mNewInfo.PositionZ = mCarInfo2.Position.Y;
-
-                            ProcessMath.Vector3f accel = new ProcessMath.Vector3f();
 
                             ProcessMath.Vector3f mVelocity = ProcessMemory.Get<ProcessMath.Vector3f>(mResult1 + 432);
                             mNewInfo.VelocityX = mVelocity.X;
