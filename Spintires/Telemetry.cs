@@ -639,17 +639,17 @@ namespace Spintires
                             int mWheelOffset1 = 0x278;
                             int mRideHeightOffset = 0x14c;
                             int wheelSpeedOffset = 0x16C;
-                            double mReverseModifier1 = 1;
+                            double mSuspensionScale = 1;
 
                             mNewInfo.WheelSpeedFR = ProcessMemory.GetFloat(mWheelPointer[0] + wheelSpeedOffset, false);
                             mNewInfo.WheelSpeedFL = ProcessMemory.GetFloat(mWheelPointer[1] + wheelSpeedOffset, false);
                             mNewInfo.WheelSpeedRR = (ProcessMemory.GetFloat(mWheelPointer[2] + wheelSpeedOffset, false) + ProcessMemory.GetFloat(mWheelPointer[4] + wheelSpeedOffset, false)) / 2;
                             mNewInfo.WheelSpeedRL = (ProcessMemory.GetFloat(mWheelPointer[3] + wheelSpeedOffset, false) + ProcessMemory.GetFloat(mWheelPointer[5] + wheelSpeedOffset, false)) / 2;
 
-                            mNewInfo.SuspensionFR = ProcessMemory.GetFloat(mWheelPointer[0] + mRideHeightOffset, false) * mReverseModifier1;
-                            mNewInfo.SuspensionFL = ProcessMemory.GetFloat(mWheelPointer[1] + mRideHeightOffset, false) * mReverseModifier1;
-                            mNewInfo.SuspensionRR = ((ProcessMemory.GetFloat(mWheelPointer[2] + mRideHeightOffset, false) + ProcessMemory.GetFloat(mWheelPointer[4] + mRideHeightOffset, false)) / 2) * mReverseModifier1;
-                            mNewInfo.SuspensionRL = ((ProcessMemory.GetFloat(mWheelPointer[3] + mRideHeightOffset, false) + ProcessMemory.GetFloat(mWheelPointer[5] + mRideHeightOffset, false)) / 2) * mReverseModifier1;
+                            mNewInfo.SuspensionFR = ProcessMemory.GetFloat(mWheelPointer[0] + mRideHeightOffset, false) * mSuspensionScale;
+                            mNewInfo.SuspensionFL = ProcessMemory.GetFloat(mWheelPointer[1] + mRideHeightOffset, false) * mSuspensionScale;
+                            mNewInfo.SuspensionRR = ((ProcessMemory.GetFloat(mWheelPointer[2] + mRideHeightOffset, false) + ProcessMemory.GetFloat(mWheelPointer[4] + mRideHeightOffset, false)) / 2) * mSuspensionScale;
+                            mNewInfo.SuspensionRL = ((ProcessMemory.GetFloat(mWheelPointer[3] + mRideHeightOffset, false) + ProcessMemory.GetFloat(mWheelPointer[5] + mRideHeightOffset, false)) / 2) * mSuspensionScale;
 
                             // The controls block is re-read through the session pointer on every
                             // poll, not cached with the chain.
@@ -739,17 +739,17 @@ namespace Spintires
                             // suspension offset of 0xE4.
                             int mRideHeightOffset = mWheelSpeedOffset - 0x1C;
                             int wheelSpeedOffset = mWheelSpeedOffset;
-                            double mReverseModifier1 = 1;
+                            double mSuspensionScale = 1;
 
                             mNewInfo.WheelSpeedFR = ProcessMemory.GetFloat(mWheelPointer[0] + wheelSpeedOffset, false);
                             mNewInfo.WheelSpeedFL = ProcessMemory.GetFloat(mWheelPointer[1] + wheelSpeedOffset, false);
                             mNewInfo.WheelSpeedRR = (ProcessMemory.GetFloat(mWheelPointer[2] + wheelSpeedOffset, false) + ProcessMemory.GetFloat(mWheelPointer[4] + wheelSpeedOffset, false)) / 2;
                             mNewInfo.WheelSpeedRL = (ProcessMemory.GetFloat(mWheelPointer[3] + wheelSpeedOffset, false) + ProcessMemory.GetFloat(mWheelPointer[5] + wheelSpeedOffset, false)) / 2;
 
-                            mNewInfo.SuspensionFR = ProcessMemory.GetFloat(mWheelPointer[0] + mRideHeightOffset, false) * mReverseModifier1;
-                            mNewInfo.SuspensionFL = ProcessMemory.GetFloat(mWheelPointer[1] + mRideHeightOffset, false) * mReverseModifier1;
-                            mNewInfo.SuspensionRR = ((ProcessMemory.GetFloat(mWheelPointer[2] + mRideHeightOffset, false) + ProcessMemory.GetFloat(mWheelPointer[4] + mRideHeightOffset, false)) / 2) * mReverseModifier1;
-                            mNewInfo.SuspensionRL = ((ProcessMemory.GetFloat(mWheelPointer[3] + mRideHeightOffset, false) + ProcessMemory.GetFloat(mWheelPointer[5] + mRideHeightOffset, false)) / 2) * mReverseModifier1;
+                            mNewInfo.SuspensionFR = ProcessMemory.GetFloat(mWheelPointer[0] + mRideHeightOffset, false) * mSuspensionScale;
+                            mNewInfo.SuspensionFL = ProcessMemory.GetFloat(mWheelPointer[1] + mRideHeightOffset, false) * mSuspensionScale;
+                            mNewInfo.SuspensionRR = ((ProcessMemory.GetFloat(mWheelPointer[2] + mRideHeightOffset, false) + ProcessMemory.GetFloat(mWheelPointer[4] + mRideHeightOffset, false)) / 2) * mSuspensionScale;
+                            mNewInfo.SuspensionRL = ((ProcessMemory.GetFloat(mWheelPointer[3] + mRideHeightOffset, false) + ProcessMemory.GetFloat(mWheelPointer[5] + mRideHeightOffset, false)) / 2) * mSuspensionScale;
 
                             mNewInfo.Speed = mCarInfo3.Velocity.ToVector3D().Length;
                         }
@@ -817,17 +817,17 @@ namespace Spintires
                             int wheelSpeedOffset = 0x118;
                             int mRideHeightOffset = 0x2E8;
                             // Suspension values in this game are halved before being reported.
-                            double mReverseModifier1 = 0.5;
+                            double mSuspensionScale = 0.5;
 
                             mNewInfo.WheelSpeedFR = ProcessMemory.GetFloat(mWheelPointer[0] + wheelSpeedOffset, false);
                             mNewInfo.WheelSpeedFL = ProcessMemory.GetFloat(mWheelPointer[1] + wheelSpeedOffset, false);
                             mNewInfo.WheelSpeedRR = (ProcessMemory.GetFloat(mWheelPointer[2] + wheelSpeedOffset, false) + ProcessMemory.GetFloat(mWheelPointer[4] + wheelSpeedOffset, false)) / 2;
                             mNewInfo.WheelSpeedRL = (ProcessMemory.GetFloat(mWheelPointer[3] + wheelSpeedOffset, false) + ProcessMemory.GetFloat(mWheelPointer[5] + wheelSpeedOffset, false)) / 2;
 
-                            mNewInfo.SuspensionFR = ProcessMemory.GetFloat(mWheelPointer[0] + mRideHeightOffset, false) * mReverseModifier1;
-                            mNewInfo.SuspensionFL = ProcessMemory.GetFloat(mWheelPointer[1] + mRideHeightOffset, false) * mReverseModifier1;
-                            mNewInfo.SuspensionRR = ((ProcessMemory.GetFloat(mWheelPointer[2] + mRideHeightOffset, false) + ProcessMemory.GetFloat(mWheelPointer[4] + mRideHeightOffset, false)) / 2) * mReverseModifier1;
-                            mNewInfo.SuspensionRL = ((ProcessMemory.GetFloat(mWheelPointer[3] + mRideHeightOffset, false) + ProcessMemory.GetFloat(mWheelPointer[5] + mRideHeightOffset, false)) / 2) * mReverseModifier1;
+                            mNewInfo.SuspensionFR = ProcessMemory.GetFloat(mWheelPointer[0] + mRideHeightOffset, false) * mSuspensionScale;
+                            mNewInfo.SuspensionFL = ProcessMemory.GetFloat(mWheelPointer[1] + mRideHeightOffset, false) * mSuspensionScale;
+                            mNewInfo.SuspensionRR = ((ProcessMemory.GetFloat(mWheelPointer[2] + mRideHeightOffset, false) + ProcessMemory.GetFloat(mWheelPointer[4] + mRideHeightOffset, false)) / 2) * mSuspensionScale;
+                            mNewInfo.SuspensionRL = ((ProcessMemory.GetFloat(mWheelPointer[3] + mRideHeightOffset, false) + ProcessMemory.GetFloat(mWheelPointer[5] + mRideHeightOffset, false)) / 2) * mSuspensionScale;
 
                             mNewInfo.Steering = ProcessMemory.GetFloat(mResultControl + 36, false);
 
