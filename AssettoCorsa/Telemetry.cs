@@ -543,9 +543,7 @@ namespace AssettoCorsa
                         {
                             lastGfxPacketId = gfxInfo.PacketId;
 
-                            var isLive = gfxInfo.Status.Equals(AC_STATUS.AC_LIVE);
-
-                            newInfo.IsOnTrack = isLive;
+                            newInfo.IsOnTrack = gfxInfo.Status.Equals(AC_STATUS.AC_LIVE);
 
                             gfxWatch.Restart();
                         }
