@@ -265,14 +265,14 @@ namespace BEAMNG
 
                     #region Slip Angle
 
-                    var speedRadius = System.Math.Sqrt(newInfo.VelocityX * newInfo.VelocityX + newInfo.VelocityY * newInfo.VelocityY + newInfo.VelocityZ * newInfo.VelocityZ);
-                    var normVelocityX = newInfo.VelocityX / speedRadius;
-                    var normVelocityY = newInfo.VelocityY / speedRadius;
-                    var normVelocityZ = newInfo.VelocityZ / speedRadius;
+                    var speed = System.Math.Sqrt(newInfo.VelocityX * newInfo.VelocityX + newInfo.VelocityY * newInfo.VelocityY + newInfo.VelocityZ * newInfo.VelocityZ);
+                    var normVelocityX = newInfo.VelocityX / speed;
+                    var normVelocityY = newInfo.VelocityY / speed;
+                    var normVelocityZ = newInfo.VelocityZ / speed;
 
                     // Scales slip in linearly up to 10 units of speed: at speed 4 the factor is
                     // 0.4, at 10 or above it is 1.
-                    var factor = System.Math.Min(1.0f, speedRadius * 0.1);
+                    var factor = System.Math.Min(1.0f, speed * 0.1);
                     // Slip angle is the difference between the heading (negated yaw) and the
                     // direction of travel taken from the velocity vector.
                     double slipAngle = TelemetryUtilities.SubractRadian(-newInfo.Yaw, System.Math.Atan2(-normVelocityX, -normVelocityY));
@@ -280,7 +280,7 @@ namespace BEAMNG
                     // Below speed 1 the normalised velocity is unstable (and NaN at zero speed),
                     // and beyond 90 degrees the car is moving backwards, so slip is forced to zero
                     // in both cases.
-                    if (speedRadius > 1.0f && System.Math.Abs(slipAngle) < System.Math.PI / 2)
+                    if (speed > 1.0f && System.Math.Abs(slipAngle) < System.Math.PI / 2)
                     {
                         newInfo.SlipAngle = slipAngle * factor;
                     }
