@@ -104,8 +104,8 @@ namespace BEAMNG
 
         bool isInitialized;
 
-        PlatformCommon.TelemetryInfo info;
-        PlatformCommon.TelemetryInfo newInfo;
+        TelemetryInfo info;
+        TelemetryInfo newInfo;
 
         Stopwatch timeoutWatch;
 
@@ -185,7 +185,7 @@ namespace BEAMNG
                     var receiveBytes = udpClient.Receive(ref endPoint);
                     // Longer packets are copied whole, but only the leading struct-sized bytes are
                     // ever mapped onto RTCarInfo.
-                    var packetBuffer = new Byte[System.Math.Max(packetSize, receiveBytes.Length)];
+                    var packetBuffer = new Byte[Math.Max(packetSize, receiveBytes.Length)];
                     Buffer.BlockCopy(receiveBytes, 0, packetBuffer, 0, receiveBytes.Length);
                     pointer = Marshal.AllocHGlobal(packetBuffer.Length);
                     try
@@ -265,22 +265,22 @@ namespace BEAMNG
 
                     #region Slip Angle
 
-                    var speed = System.Math.Sqrt(newInfo.VelocityX * newInfo.VelocityX + newInfo.VelocityY * newInfo.VelocityY + newInfo.VelocityZ * newInfo.VelocityZ);
+                    var speed = Math.Sqrt(newInfo.VelocityX * newInfo.VelocityX + newInfo.VelocityY * newInfo.VelocityY + newInfo.VelocityZ * newInfo.VelocityZ);
                     var normVelocityX = newInfo.VelocityX / speed;
                     var normVelocityY = newInfo.VelocityY / speed;
                     var normVelocityZ = newInfo.VelocityZ / speed;
 
                     // Scales slip in linearly up to 10 units of speed: at speed 4 the factor is
                     // 0.4, at 10 or above it is 1.
-                    var factor = System.Math.Min(1.0f, speed * 0.1);
+                    var factor = Math.Min(1.0f, speed * 0.1);
                     // Slip angle is the difference between the heading (negated yaw) and the
                     // direction of travel taken from the velocity vector.
-                    double slipAngle = TelemetryUtilities.SubractRadian(-newInfo.Yaw, System.Math.Atan2(-normVelocityX, -normVelocityY));
+                    double slipAngle = TelemetryUtilities.SubractRadian(-newInfo.Yaw, Math.Atan2(-normVelocityX, -normVelocityY));
 
                     // Below speed 1 the normalised velocity is unstable (and NaN at zero speed),
                     // and beyond 90 degrees the car is moving backwards, so slip is forced to zero
                     // in both cases.
-                    if (speed > 1.0f && System.Math.Abs(slipAngle) < System.Math.PI / 2)
+                    if (speed > 1.0f && Math.Abs(slipAngle) < Math.PI / 2)
                     {
                         newInfo.SlipAngle = slipAngle * factor;
                     }
