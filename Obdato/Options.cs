@@ -28,14 +28,14 @@ namespace Obdato
 
         private System.ComponentModel.IContainer components = null;
         private CheckBox checkPatch;
-        private Button button1;
+        private Button buttonAutoConfigure;
         private Button buttonAdd;
         private NumericUpDown numericUpDownPort;
-        private Label label1;
+        private Label labelListenPort;
         private Button buttonRemove;
-        private Label label2;
+        private Label labelForwarding;
         private ListBox listBoxUDP;
-        private Button button2;
+        private Button buttonApply;
 
         public enum SettingsObdato
         {
@@ -274,7 +274,7 @@ namespace Obdato
         }
 
         // Auto Configure XML
-        private void button1_Click(object sender, EventArgs e)
+        private void buttonAutoConfigure_Click(object sender, EventArgs e)
         {
             // Reset on every click so the dialog reports this run only.
             modifyCount = 0;
@@ -357,7 +357,7 @@ namespace Obdato
         }
 
         // Apply
-        private void button2_Click(object sender, EventArgs e)
+        private void buttonApply_Click(object sender, EventArgs e)
         {
             // The spinner's range keeps this within 1..65535.
             ListenPort = Convert.ToInt32(numericUpDownPort.Value);
@@ -378,14 +378,14 @@ namespace Obdato
         private void InitializeComponent()
         {
             this.checkPatch = new CheckBox();
-            this.button1 = new Button();
+            this.buttonAutoConfigure = new Button();
             this.buttonAdd = new Button();
             this.numericUpDownPort = new NumericUpDown();
-            this.label1 = new Label();
+            this.labelListenPort = new Label();
             this.buttonRemove = new Button();
-            this.label2 = new Label();
+            this.labelForwarding = new Label();
             this.listBoxUDP = new ListBox();
-            this.button2 = new Button();
+            this.buttonApply = new Button();
             ((System.ComponentModel.ISupportInitialize)(this.numericUpDownPort)).BeginInit();
             this.SuspendLayout();
             // 
@@ -400,15 +400,15 @@ namespace Obdato
             this.checkPatch.UseVisualStyleBackColor = true;
             this.checkPatch.Visible = false;
             // 
-            // button1
+            // buttonAutoConfigure
             // 
-            this.button1.Location = new Point(3, 3);
-            this.button1.Name = "button1";
-            this.button1.Size = new Size(168, 38);
-            this.button1.TabIndex = 1;
-            this.button1.Text = "Auto Configure...";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new EventHandler(this.button1_Click);
+            this.buttonAutoConfigure.Location = new Point(3, 3);
+            this.buttonAutoConfigure.Name = "buttonAutoConfigure";
+            this.buttonAutoConfigure.Size = new Size(168, 38);
+            this.buttonAutoConfigure.TabIndex = 1;
+            this.buttonAutoConfigure.Text = "Auto Configure...";
+            this.buttonAutoConfigure.UseVisualStyleBackColor = true;
+            this.buttonAutoConfigure.Click += new EventHandler(this.buttonAutoConfigure_Click);
             // 
             // buttonAdd
             // 
@@ -431,14 +431,14 @@ namespace Obdato
             this.numericUpDownPort.Value = new decimal(new int[] { 20777, 0, 0, 0 });
             this.numericUpDownPort.ValueChanged += new EventHandler(this.numericUpDownPort_ValueChanged);
             // 
-            // label1
+            // labelListenPort
             // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new Point(185, 0);
-            this.label1.Name = "label1";
-            this.label1.Size = new Size(57, 13);
-            this.label1.TabIndex = 6;
-            this.label1.Text = "Listen Port";
+            this.labelListenPort.AutoSize = true;
+            this.labelListenPort.Location = new Point(185, 0);
+            this.labelListenPort.Name = "labelListenPort";
+            this.labelListenPort.Size = new Size(57, 13);
+            this.labelListenPort.TabIndex = 6;
+            this.labelListenPort.Text = "Listen Port";
             // 
             // buttonRemove
             // 
@@ -450,14 +450,14 @@ namespace Obdato
             this.buttonRemove.UseVisualStyleBackColor = true;
             this.buttonRemove.Click += new EventHandler(this.buttonRemove_Click);
             // 
-            // label2
+            // labelForwarding
             // 
-            this.label2.AutoSize = true;
-            this.label2.Location = new Point(185, 39);
-            this.label2.Name = "label2";
-            this.label2.Size = new Size(85, 13);
-            this.label2.TabIndex = 8;
-            this.label2.Text = "UDP Forwarding";
+            this.labelForwarding.AutoSize = true;
+            this.labelForwarding.Location = new Point(185, 39);
+            this.labelForwarding.Name = "labelForwarding";
+            this.labelForwarding.Size = new Size(85, 13);
+            this.labelForwarding.TabIndex = 8;
+            this.labelForwarding.Text = "UDP Forwarding";
             // 
             // listBoxUDP
             // 
@@ -467,27 +467,27 @@ namespace Obdato
             this.listBoxUDP.Size = new Size(150, 56);
             this.listBoxUDP.TabIndex = 9;
             // 
-            // button2
+            // buttonApply
             // 
-            this.button2.Location = new Point(263, 11);
-            this.button2.Name = "button2";
-            this.button2.Size = new Size(72, 26);
-            this.button2.TabIndex = 10;
-            this.button2.Text = "Apply";
-            this.button2.UseVisualStyleBackColor = true;
-            this.button2.Click += new EventHandler(this.button2_Click);
+            this.buttonApply.Location = new Point(263, 11);
+            this.buttonApply.Name = "buttonApply";
+            this.buttonApply.Size = new Size(72, 26);
+            this.buttonApply.TabIndex = 10;
+            this.buttonApply.Text = "Apply";
+            this.buttonApply.UseVisualStyleBackColor = true;
+            this.buttonApply.Click += new EventHandler(this.buttonApply_Click);
             // 
             // Options
             // 
             this.AutoScaleMode = AutoScaleMode.Inherit;
-            this.Controls.Add(this.button2);
+            this.Controls.Add(this.buttonApply);
             this.Controls.Add(this.listBoxUDP);
-            this.Controls.Add(this.label2);
+            this.Controls.Add(this.labelForwarding);
             this.Controls.Add(this.buttonRemove);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.labelListenPort);
             this.Controls.Add(this.numericUpDownPort);
             this.Controls.Add(this.buttonAdd);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.buttonAutoConfigure);
             this.Controls.Add(this.checkPatch);
             this.Name = "Options";
             this.Size = new Size(374, 152);
