@@ -242,7 +242,7 @@ namespace Obdato
         // WRC (2023)
         private void UpdateWRC2023()
         {
-            string myGamesPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
+            string myGamesPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             myGamesPath = Path.Combine(myGamesPath, "My Games");
             // Assume install is in default location
             string jsonConfigPath = Path.Combine(myGamesPath, @"WRC\telemetry\config.json");
@@ -280,7 +280,7 @@ namespace Obdato
             modifyCount = 0;
             failedCount = 0;
 
-            string myGamesPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
+            string myGamesPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             myGamesPath = Path.Combine(myGamesPath, "My Games");
 
             try

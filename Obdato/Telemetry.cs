@@ -37,9 +37,9 @@ namespace Obdato
 
         bool isInitialized;
 
-        PlatformCommon.Interface.IModule module;
-        PlatformCommon.TelemetryInfo info;
-        PlatformCommon.TelemetryInfo newInfo;
+        IModule module;
+        TelemetryInfo info;
+        TelemetryInfo newInfo;
 
         public Options Options;
 
@@ -51,14 +51,14 @@ namespace Obdato
             }
         }
 
-        public PlatformCommon.TelemetryInfo Info
+        public TelemetryInfo Info
         {
             get
             {
                 return this.info;
             }
         }
-        public PlatformCommon.TelemetryInfo NewInfo
+        public TelemetryInfo NewInfo
         {
             get
             {
