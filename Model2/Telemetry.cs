@@ -175,12 +175,12 @@ namespace Model2 {
                             return;
                         }
 
-                        long addressStatus = resultData + 0x005010CC;
-                        double statusRaw = ProcessMemory.GetUInt(addressStatus);
+                        long timerAddress = resultData + 0x005010CC;
+                        double timerRaw = ProcessMemory.GetUInt(timerAddress);
                         // The raw counter is divided by 64 to give the session clock in seconds.
-                        double time = statusRaw / 64;
+                        double time = timerRaw / 64;
 
-                        bool onTrackRPM = true;
+                        bool onTrackClock = true;
                         bool onTrackMenu = ProcessMemory.GetInt16(resultData + 0x00505224) > 0;
                         bool onTrackStart = ProcessMemory.GetInt16(resultData + 0x0050521E) > 1;
 
@@ -188,7 +188,7 @@ namespace Model2 {
                         // track, as in a pause or menu.
                         if (time == sessionTimeLast) {
                             if (sessionWatch.Elapsed.TotalSeconds > 1) {
-                                onTrackRPM = false;
+                                onTrackClock = false;
                             }
                         } else {
                             sessionWatch.Restart();
@@ -196,13 +196,13 @@ namespace Model2 {
 
                         bool onTrackSpeed = true;
 
-                        newInfo.IsOnTrack = onTrackRPM && onTrackSpeed && !onTrackMenu && !onTrackStart;
+                        newInfo.IsOnTrack = onTrackClock && onTrackSpeed && !onTrackMenu && !onTrackStart;
 
                         double deltaSeconds = time - sessionTimeLast;
                         sessionTimeLast = time;
 
                         newInfo.PacketTime = (long)(time * 1000);
-                        if (!onTrackRPM) {
+                        if (!onTrackClock) {
                             newInfo.Reset();
                         }
 
@@ -226,8 +226,8 @@ namespace Model2 {
                         var bankRaw = ProcessMemory.GetInt16(resultData + 0x005051D0);
                         newInfo.Roll = bankRaw * toRad;
 
-                        var steerRaw = ProcessMemory.GetInt16(resultData + 0x005051D8);
-                        newInfo.Yaw = steerRaw * toRad;
+                        var yawRaw = ProcessMemory.GetInt16(resultData + 0x005051D8);
+                        newInfo.Yaw = yawRaw * toRad;
 
 
                         var position = ProcessMemory.Get<ProcessMath.Vector3f>(resultData + 0x0050519C);
@@ -241,7 +241,7 @@ namespace Model2 {
 
                         // Finite differences: position change over the time step gives velocity,
                         // and that velocity's change gives acceleration.
-                        Vector3D posC = (position.ToVector3D() - lastPos) / deltaSeconds;
+                        Vector3D derivedVelocity = (position.ToVector3D() - lastPos) / deltaSeconds;
                         lastPos = position.ToVector3D();
 
                         double scalePos = 64;
@@ -251,14 +251,14 @@ namespace Model2 {
                         newInfo.VelocityZ = velocity3f.Y * scalePos;
 
                         double scaleVel = 64;
-                        Vector3D velC = (posC - lastSpd) / deltaSeconds;
-                        lastSpd = posC;
+                        Vector3D derivedAcceleration = (derivedVelocity - lastSpd) / deltaSeconds;
+                        lastSpd = derivedVelocity;
 
                         Transform3DGroup group = new Transform3DGroup();
                         group.Children.Clear();
-                        group.Children.Add(new TranslateTransform3D(velC));
-                        // Not read afterwards; only velC feeds the vertical force.
-                        group.Children.Add(new MatrixTransform3D(CalculateRotationMatrix(pitchRaw, steerRaw, bankRaw)));
+                        group.Children.Add(new TranslateTransform3D(derivedAcceleration));
+                        // Not read afterwards; only derivedAcceleration feeds the vertical force.
+                        group.Children.Add(new MatrixTransform3D(CalculateRotationMatrix(pitchRaw, yawRaw, bankRaw)));
 
                         double rumbleScale = 0.5;
                         sbyte engineSpeed = ProcessMemory.GetSByte(0x0057285B);
@@ -272,19 +272,19 @@ namespace Model2 {
 
                         double wheelSpinRL = ProcessMemory.GetFloat(resultData + 0x005052EC, false);
                         double wheelSpinRR = ProcessMemory.GetFloat(resultData + 0x005052F0, false);
-                        double wheelSpinLat = ProcessMemory.GetFloat(resultData + 0x005052F4, false);
-                        double wheelSpinLon = ProcessMemory.GetFloat(resultData + 0x005051BC, false);
+                        double lateralRaw = ProcessMemory.GetFloat(resultData + 0x005052F4, false);
+                        double longitudinalRaw = ProcessMemory.GetFloat(resultData + 0x005051BC, false);
                         float speedRaw = ProcessMemory.GetFloat(resultData + 0x005051B4, false);
 
                         // Previous minus current, so braking gives a positive value.
-                        double wheelSpinLonChange = (lastLonSpd - speedRaw) / deltaSeconds;
+                        double deceleration = (lastLonSpd - speedRaw) / deltaSeconds;
                         lastLonSpd = speedRaw;
                         
-                        newInfo.Lateral = TelemetryUtilities.MS2ToGee(wheelSpinLat * 0.005);
+                        newInfo.Lateral = TelemetryUtilities.MS2ToGee(lateralRaw * 0.005);
                         // The sign is flipped after conversion, and the rumble sample is added to
                         // the longitudinal force at half strength.
-                        newInfo.Longitudinal = -TelemetryUtilities.MS2ToGee((wheelSpinLon * -3000)) + (rumble.Process(-1) * rumbleScale);
-                        newInfo.Vertical = TelemetryUtilities.MS2ToGee(velC.Y);
+                        newInfo.Longitudinal = -TelemetryUtilities.MS2ToGee((longitudinalRaw * -3000)) + (rumble.Process(-1) * rumbleScale);
+                        newInfo.Vertical = TelemetryUtilities.MS2ToGee(derivedAcceleration.Y);
 
                         double suspScale = 4;
                         // Scales a signed 16-bit value to about -1 to 1, since the factor is
