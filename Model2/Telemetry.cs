@@ -120,7 +120,6 @@ namespace Model2 {
         /// how far the read got.
         /// </summary>
         public void PollData() {
-            int addr = 0;
             string str = String.Empty;
 
             if (ProcessMemory.IsRunning) {
@@ -215,7 +214,6 @@ namespace Model2 {
                             return;
                         }
 
-                        long add = resultData + 0x0050109C;
                         // Scales a signed 16-bit angle to radians; for example 16384 gives about
                         // 1.571, a quarter turn.
                         double toRad = 0.0000958767251683032603403656334;
@@ -244,13 +242,12 @@ namespace Model2 {
                         Vector3D derivedVelocity = (position.ToVector3D() - lastPos) / deltaSeconds;
                         lastPos = position.ToVector3D();
 
-                        double scalePos = 64;
+                        double velocityScale = 64;
                         var velocity3f = ProcessMemory.Get<ProcessMath.Vector3f>(resultData + 0x00505228);
-                        newInfo.VelocityX = velocity3f.X * scalePos;
-                        newInfo.VelocityY = velocity3f.Z * scalePos;
-                        newInfo.VelocityZ = velocity3f.Y * scalePos;
+                        newInfo.VelocityX = velocity3f.X * velocityScale;
+                        newInfo.VelocityY = velocity3f.Z * velocityScale;
+                        newInfo.VelocityZ = velocity3f.Y * velocityScale;
 
-                        double scaleVel = 64;
                         Vector3D derivedAcceleration = (derivedVelocity - lastSpd) / deltaSeconds;
                         lastSpd = derivedVelocity;
 
@@ -302,7 +299,7 @@ namespace Model2 {
                         newInfo.Gear = ProcessMemory.GetInt(resultData + 0x005052CC) + 2;
                         // Rereads the same speed field as speedRaw and applies the same 64 scale
                         // as velocity.
-                        newInfo.Speed = ProcessMemory.GetFloat(resultData + 0x005051B4, false) * scalePos;
+                        newInfo.Speed = ProcessMemory.GetFloat(resultData + 0x005051B4, false) * velocityScale;
 
                         // 1/255, which maps a byte range pedal value to 0 through 1.
                         newInfo.Throttle = ProcessMemory.GetInt(resultData + 0x00505238) * 0.003921568627450980392156862745098;
