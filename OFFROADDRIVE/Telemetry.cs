@@ -110,13 +110,13 @@ namespace OFFROADDRIVE {
                         }
 
                         Int64 carBase = mResult + 1104;
-                        Int64 sessionTime = carBase + 252;
-                        double st = ProcessMemory.GetFloat(sessionTime, false);
+                        Int64 sessionTimeAddress = carBase + 252;
+                        double sessionTime = ProcessMemory.GetFloat(sessionTimeAddress, false);
 
                         bool validPacket = true;
                         // When the session clock stays the same for more than one second, the
                         // packet counts as invalid, which catches a paused or frozen game.
-                        if (st == sessionTimeLast) {
+                        if (sessionTime == sessionTimeLast) {
                             if (mSessionWatch.Elapsed.TotalSeconds > 1)
                                 validPacket = false;
                         } else {
@@ -127,10 +127,10 @@ namespace OFFROADDRIVE {
 
                         // The first valid packet gives dt equal to the whole session time, because
                         // sessionTimeLast starts at zero.
-                        double dt = st - sessionTimeLast;
-                        sessionTimeLast = st;
+                        double dt = sessionTime - sessionTimeLast;
+                        sessionTimeLast = sessionTime;
 
-                        newInfo.PacketTime = (long) (st * 1000.0);
+                        newInfo.PacketTime = (long) (sessionTime * 1000.0);
 
                         // Returning here avoids dividing by zero in the acceleration step when the
                         // clock has not moved.
