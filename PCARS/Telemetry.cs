@@ -237,15 +237,15 @@ namespace PCARS
 
 							// Total seconds since construction; the difference from the previous
 							// poll is worked out but only lastTime is kept.
-							var packetTimeDiff = packetWatch.Elapsed.TotalSeconds;
-							var diffPacketTimeDiff = packetTimeDiff - lastTime;
-							lastTime = packetTimeDiff;
+							var packetSeconds = packetWatch.Elapsed.TotalSeconds;
+							var packetSecondsDiff = packetSeconds - lastTime;
+							lastTime = packetSeconds;
 							if (lastVelocity != pCARS2Info.mLocalVelocity[0])
 							{
 								lastVelocity = pCARS2Info.mLocalVelocity[0];
 								// PacketTime is milliseconds since the object was created, rounded
 								// from seconds.
-								newInfo.PacketTime = Convert.ToInt64(packetTimeDiff * 1000);
+								newInfo.PacketTime = Convert.ToInt64(packetSeconds * 1000);
 
 								newInfo.Pitch = pCARS2Info.mOrientation[0];
 								newInfo.Yaw = -pCARS2Info.mOrientation[1];
