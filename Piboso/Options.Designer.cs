@@ -29,8 +29,8 @@ namespace Piboso
         private void InitializeComponent()
         {
             this.checkPatch = new System.Windows.Forms.CheckBox();
-            this.button1 = new System.Windows.Forms.Button();
-            this.button2 = new System.Windows.Forms.Button();
+            this.buttonInstallWRS = new System.Windows.Forms.Button();
+            this.buttonInstallKRP = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
             // checkPatch
@@ -44,31 +44,31 @@ namespace Piboso
             this.checkPatch.UseVisualStyleBackColor = true;
             this.checkPatch.Visible = false;
             // 
-            // button1
+            // buttonInstallWRS
             // 
-            this.button1.Location = new System.Drawing.Point(3, 3);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(168, 38);
-            this.button1.TabIndex = 1;
-            this.button1.Text = "Install WorldRacingSeries Plugin...";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.buttonInstallWRS.Location = new System.Drawing.Point(3, 3);
+            this.buttonInstallWRS.Name = "buttonInstallWRS";
+            this.buttonInstallWRS.Size = new System.Drawing.Size(168, 38);
+            this.buttonInstallWRS.TabIndex = 1;
+            this.buttonInstallWRS.Text = "Install WorldRacingSeries Plugin...";
+            this.buttonInstallWRS.UseVisualStyleBackColor = true;
+            this.buttonInstallWRS.Click += new System.EventHandler(this.buttonInstallWRS_Click);
             // 
-            // button2
+            // buttonInstallKRP
             // 
-            this.button2.Location = new System.Drawing.Point(3, 47);
-            this.button2.Name = "button2";
-            this.button2.Size = new System.Drawing.Size(168, 38);
-            this.button2.TabIndex = 2;
-            this.button2.Text = "Install KartRacingPro Plugin...";
-            this.button2.UseVisualStyleBackColor = true;
-            this.button2.Click += new System.EventHandler(this.button2_Click);
+            this.buttonInstallKRP.Location = new System.Drawing.Point(3, 47);
+            this.buttonInstallKRP.Name = "buttonInstallKRP";
+            this.buttonInstallKRP.Size = new System.Drawing.Size(168, 38);
+            this.buttonInstallKRP.TabIndex = 2;
+            this.buttonInstallKRP.Text = "Install KartRacingPro Plugin...";
+            this.buttonInstallKRP.UseVisualStyleBackColor = true;
+            this.buttonInstallKRP.Click += new System.EventHandler(this.buttonInstallKRP_Click);
             // 
             // Options
             // 
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Inherit;
-            this.Controls.Add(this.button2);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.buttonInstallKRP);
+            this.Controls.Add(this.buttonInstallWRS);
             this.Controls.Add(this.checkPatch);
             this.Name = "Options";
             this.Size = new System.Drawing.Size(386, 248);
@@ -80,7 +80,7 @@ namespace Piboso
         #endregion
 
         private System.Windows.Forms.CheckBox checkPatch;
-        private System.Windows.Forms.Button button1;
-        private System.Windows.Forms.Button button2;
+        private System.Windows.Forms.Button buttonInstallWRS;
+        private System.Windows.Forms.Button buttonInstallKRP;
     }
 }

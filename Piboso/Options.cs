@@ -18,7 +18,7 @@ namespace Piboso
         /// Installs WRS.dlo into &lt;selected root&gt;\wrs\plugins, the path given in the module
         /// description.
         /// </summary>
-        private void button1_Click(object sender, EventArgs e)
+        private void buttonInstallWRS_Click(object sender, EventArgs e)
         {
             FolderBrowserDialog dlg = new FolderBrowserDialog() { Description = "Select WorldRacingSeries Root Folder" };
 
@@ -54,7 +54,7 @@ namespace Piboso
         /// Same install for KRP.dlo, but Kart Racing Pro takes plugins directly under the selected
         /// root.
         /// </summary>
-        private void button2_Click(object sender, EventArgs e)
+        private void buttonInstallKRP_Click(object sender, EventArgs e)
         {
             FolderBrowserDialog dlg = new FolderBrowserDialog() { Description = "Select KartRacingPro Root Folder" };
 
