@@ -28,7 +28,7 @@ namespace Piboso
                 {
                     // Plugin sources ship under the application's start folder. A missing file
                     // makes File.Copy throw, and the failure dialog shows its message.
-                    var assembly_folder = Path.Combine(Application.StartupPath, "Support Plugins", "PiBoSo_Plugins");
+                    var pluginFolder = Path.Combine(Application.StartupPath, "Support Plugins", "PiBoSo_Plugins");
 
                     string destPath = Path.Combine(dlg.SelectedPath, "wrs", "plugins");
                     // CreateDirectory creates any missing parent folders and does nothing if the
@@ -39,7 +39,7 @@ namespace Piboso
                         throw new Exception("'wrs\\plugins' path not found");
 
                     // Overwrite is on, so reinstalling replaces an existing plugin.
-                    File.Copy(Path.Combine(assembly_folder, "WRS.dlo"), Path.Combine(destPath, "WRS.dlo"), true);
+                    File.Copy(Path.Combine(pluginFolder, "WRS.dlo"), Path.Combine(destPath, "WRS.dlo"), true);
 
                     BetterDialog.ShowDialog(ParentForm, "Success", $"Plugin installed successfully", "", "", "OK", ResourceCommon.StatusAnnotations_Complete_and_ok_32xLG_color);
                 }
@@ -62,7 +62,7 @@ namespace Piboso
             {
                 try
                 {
-                    var assembly_folder = Path.Combine(Application.StartupPath, "Support Plugins", "PiBoSo_Plugins");
+                    var pluginFolder = Path.Combine(Application.StartupPath, "Support Plugins", "PiBoSo_Plugins");
 
                     string destPath = Path.Combine(dlg.SelectedPath, "plugins");
                     Directory.CreateDirectory(destPath);
@@ -70,7 +70,7 @@ namespace Piboso
                     if (!Directory.Exists(destPath))
                         throw new Exception("'plugins' path not found");
 
-                    File.Copy(Path.Combine(assembly_folder, "KRP.dlo"), Path.Combine(destPath, "KRP.dlo"), true);
+                    File.Copy(Path.Combine(pluginFolder, "KRP.dlo"), Path.Combine(destPath, "KRP.dlo"), true);
 
                     BetterDialog.ShowDialog(ParentForm, "Success", $"Plugin installed successfully", "", "", "OK", ResourceCommon.StatusAnnotations_Complete_and_ok_32xLG_color);
                 }
