@@ -28,31 +28,31 @@ namespace ATTRACT
         /// </summary>
         private void InitializeComponent()
         {
-            this.button2 = new System.Windows.Forms.Button();
-            this.button1 = new System.Windows.Forms.Button();
-            this.checkBox2 = new System.Windows.Forms.CheckBox();
+            this.buttonStop = new System.Windows.Forms.Button();
+            this.buttonPlay = new System.Windows.Forms.Button();
+            this.checkRoll = new System.Windows.Forms.CheckBox();
             this.trackMagPitch = new System.Windows.Forms.TrackBar();
-            this.checkBox1 = new System.Windows.Forms.CheckBox();
+            this.checkPitch = new System.Windows.Forms.CheckBox();
             this.trackFreqPitch = new System.Windows.Forms.TrackBar();
-            this.checkBox4 = new System.Windows.Forms.CheckBox();
-            this.checkBox5 = new System.Windows.Forms.CheckBox();
-            this.label1 = new System.Windows.Forms.Label();
-            this.label2 = new System.Windows.Forms.Label();
+            this.checkHeave = new System.Windows.Forms.CheckBox();
+            this.checkYaw = new System.Windows.Forms.CheckBox();
+            this.labelFrequency = new System.Windows.Forms.Label();
+            this.labelMagnitude = new System.Windows.Forms.Label();
             this.trackMagRoll = new System.Windows.Forms.TrackBar();
             this.trackFreqRoll = new System.Windows.Forms.TrackBar();
             this.trackMagHeave = new System.Windows.Forms.TrackBar();
             this.trackFreqHeave = new System.Windows.Forms.TrackBar();
             this.trackMagYaw = new System.Windows.Forms.TrackBar();
             this.trackFreqYaw = new System.Windows.Forms.TrackBar();
-            this.radioButton1 = new System.Windows.Forms.RadioButton();
-            this.radioButton2 = new System.Windows.Forms.RadioButton();
-            this.radioButton3 = new System.Windows.Forms.RadioButton();
-            this.button3 = new System.Windows.Forms.Button();
-            this.checkBox3 = new System.Windows.Forms.CheckBox();
+            this.radioWave = new System.Windows.Forms.RadioButton();
+            this.radioSequence = new System.Windows.Forms.RadioButton();
+            this.radioBoth = new System.Windows.Forms.RadioButton();
+            this.buttonReset = new System.Windows.Forms.Button();
+            this.checkContinuous = new System.Windows.Forms.CheckBox();
             this.trackPhaseYaw = new System.Windows.Forms.TrackBar();
             this.trackPhaseHeave = new System.Windows.Forms.TrackBar();
             this.trackPhaseRoll = new System.Windows.Forms.TrackBar();
-            this.label3 = new System.Windows.Forms.Label();
+            this.labelPhase = new System.Windows.Forms.Label();
             this.trackPhasePitch = new System.Windows.Forms.TrackBar();
             ((System.ComponentModel.ISupportInitialize)(this.trackMagPitch)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.trackFreqPitch)).BeginInit();
@@ -68,38 +68,38 @@ namespace ATTRACT
             ((System.ComponentModel.ISupportInitialize)(this.trackPhasePitch)).BeginInit();
             this.SuspendLayout();
             // 
-            // button2
+            // buttonStop
             // 
-            this.button2.Location = new System.Drawing.Point(389, 151);
-            this.button2.Name = "button2";
-            this.button2.Size = new System.Drawing.Size(88, 26);
-            this.button2.TabIndex = 20;
-            this.button2.Text = "Stop";
-            this.button2.UseVisualStyleBackColor = true;
-            this.button2.Click += new System.EventHandler(this.button2_Click);
+            this.buttonStop.Location = new System.Drawing.Point(389, 151);
+            this.buttonStop.Name = "buttonStop";
+            this.buttonStop.Size = new System.Drawing.Size(88, 26);
+            this.buttonStop.TabIndex = 20;
+            this.buttonStop.Text = "Stop";
+            this.buttonStop.UseVisualStyleBackColor = true;
+            this.buttonStop.Click += new System.EventHandler(this.buttonStop_Click);
             // 
-            // button1
+            // buttonPlay
             // 
-            this.button1.Location = new System.Drawing.Point(389, 119);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(88, 26);
-            this.button1.TabIndex = 19;
-            this.button1.Text = "Play";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.buttonPlay.Location = new System.Drawing.Point(389, 119);
+            this.buttonPlay.Name = "buttonPlay";
+            this.buttonPlay.Size = new System.Drawing.Size(88, 26);
+            this.buttonPlay.TabIndex = 19;
+            this.buttonPlay.Text = "Play";
+            this.buttonPlay.UseVisualStyleBackColor = true;
+            this.buttonPlay.Click += new System.EventHandler(this.buttonPlay_Click);
             // 
-            // checkBox2
+            // checkRoll
             // 
-            this.checkBox2.AutoSize = true;
-            this.checkBox2.Checked = true;
-            this.checkBox2.CheckState = System.Windows.Forms.CheckState.Checked;
-            this.checkBox2.Location = new System.Drawing.Point(3, 58);
-            this.checkBox2.Name = "checkBox2";
-            this.checkBox2.Size = new System.Drawing.Size(44, 17);
-            this.checkBox2.TabIndex = 17;
-            this.checkBox2.Text = "Roll";
-            this.checkBox2.UseVisualStyleBackColor = true;
-            this.checkBox2.CheckedChanged += new System.EventHandler(this.checkBox2_CheckedChanged);
+            this.checkRoll.AutoSize = true;
+            this.checkRoll.Checked = true;
+            this.checkRoll.CheckState = System.Windows.Forms.CheckState.Checked;
+            this.checkRoll.Location = new System.Drawing.Point(3, 58);
+            this.checkRoll.Name = "checkRoll";
+            this.checkRoll.Size = new System.Drawing.Size(44, 17);
+            this.checkRoll.TabIndex = 17;
+            this.checkRoll.Text = "Roll";
+            this.checkRoll.UseVisualStyleBackColor = true;
+            this.checkRoll.CheckedChanged += new System.EventHandler(this.checkRoll_CheckedChanged);
             // 
             // trackMagPitch
             // 
@@ -114,18 +114,18 @@ namespace ATTRACT
             this.trackMagPitch.Value = 150;
             this.trackMagPitch.Scroll += new System.EventHandler(this.trackMagPitch_Scroll);
             // 
-            // checkBox1
+            // checkPitch
             // 
-            this.checkBox1.AutoSize = true;
-            this.checkBox1.Checked = true;
-            this.checkBox1.CheckState = System.Windows.Forms.CheckState.Checked;
-            this.checkBox1.Location = new System.Drawing.Point(3, 21);
-            this.checkBox1.Name = "checkBox1";
-            this.checkBox1.Size = new System.Drawing.Size(50, 17);
-            this.checkBox1.TabIndex = 13;
-            this.checkBox1.Text = "Pitch";
-            this.checkBox1.UseVisualStyleBackColor = true;
-            this.checkBox1.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+            this.checkPitch.AutoSize = true;
+            this.checkPitch.Checked = true;
+            this.checkPitch.CheckState = System.Windows.Forms.CheckState.Checked;
+            this.checkPitch.Location = new System.Drawing.Point(3, 21);
+            this.checkPitch.Name = "checkPitch";
+            this.checkPitch.Size = new System.Drawing.Size(50, 17);
+            this.checkPitch.TabIndex = 13;
+            this.checkPitch.Text = "Pitch";
+            this.checkPitch.UseVisualStyleBackColor = true;
+            this.checkPitch.CheckedChanged += new System.EventHandler(this.checkPitch_CheckedChanged);
             // 
             // trackFreqPitch
             // 
@@ -140,49 +140,49 @@ namespace ATTRACT
             this.trackFreqPitch.Value = 12000;
             this.trackFreqPitch.Scroll += new System.EventHandler(this.trackFreqPitch_Scroll);
             // 
-            // checkBox4
+            // checkHeave
             // 
-            this.checkBox4.AutoSize = true;
-            this.checkBox4.Checked = true;
-            this.checkBox4.CheckState = System.Windows.Forms.CheckState.Checked;
-            this.checkBox4.Location = new System.Drawing.Point(3, 96);
-            this.checkBox4.Name = "checkBox4";
-            this.checkBox4.Size = new System.Drawing.Size(58, 17);
-            this.checkBox4.TabIndex = 21;
-            this.checkBox4.Text = "Heave";
-            this.checkBox4.UseVisualStyleBackColor = true;
-            this.checkBox4.CheckedChanged += new System.EventHandler(this.checkBox4_CheckedChanged);
+            this.checkHeave.AutoSize = true;
+            this.checkHeave.Checked = true;
+            this.checkHeave.CheckState = System.Windows.Forms.CheckState.Checked;
+            this.checkHeave.Location = new System.Drawing.Point(3, 96);
+            this.checkHeave.Name = "checkHeave";
+            this.checkHeave.Size = new System.Drawing.Size(58, 17);
+            this.checkHeave.TabIndex = 21;
+            this.checkHeave.Text = "Heave";
+            this.checkHeave.UseVisualStyleBackColor = true;
+            this.checkHeave.CheckedChanged += new System.EventHandler(this.checkHeave_CheckedChanged);
             // 
-            // checkBox5
+            // checkYaw
             // 
-            this.checkBox5.AutoSize = true;
-            this.checkBox5.Checked = true;
-            this.checkBox5.CheckState = System.Windows.Forms.CheckState.Checked;
-            this.checkBox5.Location = new System.Drawing.Point(3, 132);
-            this.checkBox5.Name = "checkBox5";
-            this.checkBox5.Size = new System.Drawing.Size(47, 17);
-            this.checkBox5.TabIndex = 22;
-            this.checkBox5.Text = "Yaw";
-            this.checkBox5.UseVisualStyleBackColor = true;
-            this.checkBox5.CheckedChanged += new System.EventHandler(this.checkBox5_CheckedChanged);
+            this.checkYaw.AutoSize = true;
+            this.checkYaw.Checked = true;
+            this.checkYaw.CheckState = System.Windows.Forms.CheckState.Checked;
+            this.checkYaw.Location = new System.Drawing.Point(3, 132);
+            this.checkYaw.Name = "checkYaw";
+            this.checkYaw.Size = new System.Drawing.Size(47, 17);
+            this.checkYaw.TabIndex = 22;
+            this.checkYaw.Text = "Yaw";
+            this.checkYaw.UseVisualStyleBackColor = true;
+            this.checkYaw.CheckedChanged += new System.EventHandler(this.checkYaw_CheckedChanged);
             // 
-            // label1
+            // labelFrequency
             // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new System.Drawing.Point(88, 0);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(57, 13);
-            this.label1.TabIndex = 23;
-            this.label1.Text = "Frequency";
+            this.labelFrequency.AutoSize = true;
+            this.labelFrequency.Location = new System.Drawing.Point(88, 0);
+            this.labelFrequency.Name = "labelFrequency";
+            this.labelFrequency.Size = new System.Drawing.Size(57, 13);
+            this.labelFrequency.TabIndex = 23;
+            this.labelFrequency.Text = "Frequency";
             // 
-            // label2
+            // labelMagnitude
             // 
-            this.label2.AutoSize = true;
-            this.label2.Location = new System.Drawing.Point(270, 0);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(57, 13);
-            this.label2.TabIndex = 24;
-            this.label2.Text = "Magnitude";
+            this.labelMagnitude.AutoSize = true;
+            this.labelMagnitude.Location = new System.Drawing.Point(270, 0);
+            this.labelMagnitude.Name = "labelMagnitude";
+            this.labelMagnitude.Size = new System.Drawing.Size(57, 13);
+            this.labelMagnitude.TabIndex = 24;
+            this.labelMagnitude.Text = "Magnitude";
             // 
             // trackMagRoll
             // 
@@ -262,66 +262,66 @@ namespace ATTRACT
             this.trackFreqYaw.Value = 10000;
             this.trackFreqYaw.Scroll += new System.EventHandler(this.trackFreqYaw_Scroll);
             // 
-            // radioButton1
+            // radioWave
             // 
-            this.radioButton1.AutoSize = true;
-            this.radioButton1.Checked = true;
-            this.radioButton1.Location = new System.Drawing.Point(389, 37);
-            this.radioButton1.Name = "radioButton1";
-            this.radioButton1.Size = new System.Drawing.Size(54, 17);
-            this.radioButton1.TabIndex = 36;
-            this.radioButton1.TabStop = true;
-            this.radioButton1.Text = "Wave";
-            this.radioButton1.UseVisualStyleBackColor = true;
-            this.radioButton1.CheckedChanged += new System.EventHandler(this.radioButton1_CheckedChanged);
+            this.radioWave.AutoSize = true;
+            this.radioWave.Checked = true;
+            this.radioWave.Location = new System.Drawing.Point(389, 37);
+            this.radioWave.Name = "radioWave";
+            this.radioWave.Size = new System.Drawing.Size(54, 17);
+            this.radioWave.TabIndex = 36;
+            this.radioWave.TabStop = true;
+            this.radioWave.Text = "Wave";
+            this.radioWave.UseVisualStyleBackColor = true;
+            this.radioWave.CheckedChanged += new System.EventHandler(this.radioWave_CheckedChanged);
             // 
-            // radioButton2
+            // radioSequence
             // 
-            this.radioButton2.AutoSize = true;
-            this.radioButton2.Location = new System.Drawing.Point(389, 60);
-            this.radioButton2.Name = "radioButton2";
-            this.radioButton2.Size = new System.Drawing.Size(74, 17);
-            this.radioButton2.TabIndex = 37;
-            this.radioButton2.TabStop = true;
-            this.radioButton2.Text = "Sequence";
-            this.radioButton2.UseVisualStyleBackColor = true;
-            this.radioButton2.CheckedChanged += new System.EventHandler(this.radioButton2_CheckedChanged);
+            this.radioSequence.AutoSize = true;
+            this.radioSequence.Location = new System.Drawing.Point(389, 60);
+            this.radioSequence.Name = "radioSequence";
+            this.radioSequence.Size = new System.Drawing.Size(74, 17);
+            this.radioSequence.TabIndex = 37;
+            this.radioSequence.TabStop = true;
+            this.radioSequence.Text = "Sequence";
+            this.radioSequence.UseVisualStyleBackColor = true;
+            this.radioSequence.CheckedChanged += new System.EventHandler(this.radioSequence_CheckedChanged);
             // 
-            // radioButton3
+            // radioBoth
             // 
-            this.radioButton3.AutoSize = true;
-            this.radioButton3.Location = new System.Drawing.Point(389, 83);
-            this.radioButton3.Name = "radioButton3";
-            this.radioButton3.Size = new System.Drawing.Size(47, 17);
-            this.radioButton3.TabIndex = 38;
-            this.radioButton3.TabStop = true;
-            this.radioButton3.Text = "Both";
-            this.radioButton3.UseVisualStyleBackColor = true;
-            this.radioButton3.Visible = false;
-            this.radioButton3.CheckedChanged += new System.EventHandler(this.radioButton3_CheckedChanged);
+            this.radioBoth.AutoSize = true;
+            this.radioBoth.Location = new System.Drawing.Point(389, 83);
+            this.radioBoth.Name = "radioBoth";
+            this.radioBoth.Size = new System.Drawing.Size(47, 17);
+            this.radioBoth.TabIndex = 38;
+            this.radioBoth.TabStop = true;
+            this.radioBoth.Text = "Both";
+            this.radioBoth.UseVisualStyleBackColor = true;
+            this.radioBoth.Visible = false;
+            this.radioBoth.CheckedChanged += new System.EventHandler(this.radioBoth_CheckedChanged);
             // 
-            // button3
+            // buttonReset
             // 
-            this.button3.Location = new System.Drawing.Point(389, 5);
-            this.button3.Name = "button3";
-            this.button3.Size = new System.Drawing.Size(88, 26);
-            this.button3.TabIndex = 39;
-            this.button3.Text = "Reset";
-            this.button3.UseVisualStyleBackColor = true;
-            this.button3.Click += new System.EventHandler(this.button3_Click);
+            this.buttonReset.Location = new System.Drawing.Point(389, 5);
+            this.buttonReset.Name = "buttonReset";
+            this.buttonReset.Size = new System.Drawing.Size(88, 26);
+            this.buttonReset.TabIndex = 39;
+            this.buttonReset.Text = "Reset";
+            this.buttonReset.UseVisualStyleBackColor = true;
+            this.buttonReset.Click += new System.EventHandler(this.buttonReset_Click);
             // 
-            // checkBox3
+            // checkContinuous
             // 
-            this.checkBox3.AutoSize = true;
-            this.checkBox3.Checked = true;
-            this.checkBox3.CheckState = System.Windows.Forms.CheckState.Checked;
-            this.checkBox3.Location = new System.Drawing.Point(3, 155);
-            this.checkBox3.Name = "checkBox3";
-            this.checkBox3.Size = new System.Drawing.Size(79, 17);
-            this.checkBox3.TabIndex = 40;
-            this.checkBox3.Text = "Continuous";
-            this.checkBox3.UseVisualStyleBackColor = true;
-            this.checkBox3.CheckedChanged += new System.EventHandler(this.checkBox3_CheckedChanged);
+            this.checkContinuous.AutoSize = true;
+            this.checkContinuous.Checked = true;
+            this.checkContinuous.CheckState = System.Windows.Forms.CheckState.Checked;
+            this.checkContinuous.Location = new System.Drawing.Point(3, 155);
+            this.checkContinuous.Name = "checkContinuous";
+            this.checkContinuous.Size = new System.Drawing.Size(79, 17);
+            this.checkContinuous.TabIndex = 40;
+            this.checkContinuous.Text = "Continuous";
+            this.checkContinuous.UseVisualStyleBackColor = true;
+            this.checkContinuous.CheckedChanged += new System.EventHandler(this.checkContinuous_CheckedChanged);
             // 
             // trackPhaseYaw
             // 
@@ -359,14 +359,14 @@ namespace ATTRACT
             this.trackPhaseRoll.TickStyle = System.Windows.Forms.TickStyle.TopLeft;
             this.trackPhaseRoll.Scroll += new System.EventHandler(this.trackPhaseRoll_Scroll);
             // 
-            // label3
+            // labelPhase
             // 
-            this.label3.AutoSize = true;
-            this.label3.Location = new System.Drawing.Point(177, 0);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(37, 13);
-            this.label3.TabIndex = 42;
-            this.label3.Text = "Phase";
+            this.labelPhase.AutoSize = true;
+            this.labelPhase.Location = new System.Drawing.Point(177, 0);
+            this.labelPhase.Name = "labelPhase";
+            this.labelPhase.Size = new System.Drawing.Size(37, 13);
+            this.labelPhase.TabIndex = 42;
+            this.labelPhase.Text = "Phase";
             // 
             // trackPhasePitch
             // 
@@ -384,31 +384,31 @@ namespace ATTRACT
             // Options
             // 
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Inherit;
-            this.Controls.Add(this.checkBox3);
+            this.Controls.Add(this.checkContinuous);
             this.Controls.Add(this.trackPhaseYaw);
             this.Controls.Add(this.trackPhaseHeave);
             this.Controls.Add(this.trackPhaseRoll);
-            this.Controls.Add(this.label3);
+            this.Controls.Add(this.labelPhase);
             this.Controls.Add(this.trackPhasePitch);
-            this.Controls.Add(this.button3);
-            this.Controls.Add(this.radioButton3);
-            this.Controls.Add(this.radioButton2);
-            this.Controls.Add(this.radioButton1);
+            this.Controls.Add(this.buttonReset);
+            this.Controls.Add(this.radioBoth);
+            this.Controls.Add(this.radioSequence);
+            this.Controls.Add(this.radioWave);
             this.Controls.Add(this.trackMagYaw);
             this.Controls.Add(this.trackFreqYaw);
             this.Controls.Add(this.trackMagHeave);
             this.Controls.Add(this.trackFreqHeave);
             this.Controls.Add(this.trackMagRoll);
             this.Controls.Add(this.trackFreqRoll);
-            this.Controls.Add(this.label2);
-            this.Controls.Add(this.label1);
-            this.Controls.Add(this.checkBox5);
-            this.Controls.Add(this.checkBox4);
-            this.Controls.Add(this.button2);
-            this.Controls.Add(this.button1);
-            this.Controls.Add(this.checkBox2);
+            this.Controls.Add(this.labelMagnitude);
+            this.Controls.Add(this.labelFrequency);
+            this.Controls.Add(this.checkYaw);
+            this.Controls.Add(this.checkHeave);
+            this.Controls.Add(this.buttonStop);
+            this.Controls.Add(this.buttonPlay);
+            this.Controls.Add(this.checkRoll);
             this.Controls.Add(this.trackMagPitch);
-            this.Controls.Add(this.checkBox1);
+            this.Controls.Add(this.checkPitch);
             this.Controls.Add(this.trackFreqPitch);
             this.Name = "Options";
             this.Size = new System.Drawing.Size(485, 196);
@@ -432,31 +432,31 @@ namespace ATTRACT
 
         #endregion
 
-        private System.Windows.Forms.Button button2;
-        private System.Windows.Forms.Button button1;
-        private System.Windows.Forms.CheckBox checkBox2;
+        private System.Windows.Forms.Button buttonStop;
+        private System.Windows.Forms.Button buttonPlay;
+        private System.Windows.Forms.CheckBox checkRoll;
         private System.Windows.Forms.TrackBar trackMagPitch;
-        private System.Windows.Forms.CheckBox checkBox1;
+        private System.Windows.Forms.CheckBox checkPitch;
         private System.Windows.Forms.TrackBar trackFreqPitch;
-        private System.Windows.Forms.CheckBox checkBox4;
-        private System.Windows.Forms.CheckBox checkBox5;
-        private System.Windows.Forms.Label label1;
-        private System.Windows.Forms.Label label2;
+        private System.Windows.Forms.CheckBox checkHeave;
+        private System.Windows.Forms.CheckBox checkYaw;
+        private System.Windows.Forms.Label labelFrequency;
+        private System.Windows.Forms.Label labelMagnitude;
         private System.Windows.Forms.TrackBar trackMagRoll;
         private System.Windows.Forms.TrackBar trackFreqRoll;
         private System.Windows.Forms.TrackBar trackMagHeave;
         private System.Windows.Forms.TrackBar trackFreqHeave;
         private System.Windows.Forms.TrackBar trackMagYaw;
         private System.Windows.Forms.TrackBar trackFreqYaw;
-        private System.Windows.Forms.RadioButton radioButton1;
-        private System.Windows.Forms.RadioButton radioButton2;
-        private System.Windows.Forms.RadioButton radioButton3;
-        private System.Windows.Forms.Button button3;
-        private System.Windows.Forms.CheckBox checkBox3;
+        private System.Windows.Forms.RadioButton radioWave;
+        private System.Windows.Forms.RadioButton radioSequence;
+        private System.Windows.Forms.RadioButton radioBoth;
+        private System.Windows.Forms.Button buttonReset;
+        private System.Windows.Forms.CheckBox checkContinuous;
         private System.Windows.Forms.TrackBar trackPhaseYaw;
         private System.Windows.Forms.TrackBar trackPhaseHeave;
         private System.Windows.Forms.TrackBar trackPhaseRoll;
-        private System.Windows.Forms.Label label3;
+        private System.Windows.Forms.Label labelPhase;
         private System.Windows.Forms.TrackBar trackPhasePitch;
     }
 }

@@ -32,7 +32,7 @@ namespace ATTRACT
             // Invoke runs the update on the control's UI thread and blocks the caller until it
             // finishes. It needs the control's window handle to exist.
             this.Invoke(new MethodInvoker(() => {
-                this.label1.Text = msg;
+                this.labelFrequency.Text = msg;
             }));
         }
 
@@ -107,15 +107,15 @@ namespace ATTRACT
             if (mIgnoreSave) return;
             // Checked in the order Wave, Sequence, Both. The first checked button decides the
             // mode.
-            if (this.radioButton1.Checked)
+            if (this.radioWave.Checked)
             {
                 Members.Mode = ModeATTRACT.Wave;
             }
-            else if (this.radioButton2.Checked)
+            else if (this.radioSequence.Checked)
             {
                 Members.Mode = ModeATTRACT.Sequence;
             }
-            else if (this.radioButton3.Checked)
+            else if (this.radioBoth.Checked)
             {
                 Members.Mode = ModeATTRACT.Both;
             }
@@ -136,11 +136,11 @@ namespace ATTRACT
             Members.PitchPhase = trackPhasePitch.Value;
             Members.HeavePhase = trackPhaseHeave.Value;
             Members.YawPhase = trackPhaseYaw.Value;
-            Members.Pitch = checkBox1.Checked;
-            Members.Roll = checkBox2.Checked;
-            Members.Heave = checkBox4.Checked;
-            Members.Yaw = checkBox5.Checked;
-            Members.Continuous = checkBox3.Checked;
+            Members.Pitch = checkPitch.Checked;
+            Members.Roll = checkRoll.Checked;
+            Members.Heave = checkHeave.Checked;
+            Members.Yaw = checkYaw.Checked;
+            Members.Continuous = checkContinuous.Checked;
             Settings.SetValue(SettingsATTRACT.Membersv2, Members,false);
             // The file is written on every CheckedChanged and every Scroll tick.
             Settings.SaveToFile("Modules", "ATTRACT");
@@ -151,24 +151,24 @@ namespace ATTRACT
             mIgnoreSave = true;
             if (Members.Mode.Equals(ModeATTRACT.Wave))
             {
-                radioButton1.Checked = true;
+                radioWave.Checked = true;
             }
             else if (Members.Mode.Equals(ModeATTRACT.Sequence))
             {
-                radioButton2.Checked = true;
+                radioSequence.Checked = true;
             }
             else if (Members.Mode.Equals(ModeATTRACT.Both))
             {
-                // radioButton3 is hidden, so Both can only come from stored settings or from code.
-                radioButton3.Checked = true;
+                // radioBoth is hidden, so Both can only come from stored settings or from code.
+                radioBoth.Checked = true;
             }
             else
             {
                 // With no radio button checked, SaveSettings maps the state back to None, so None
                 // survives a round trip.
-                this.radioButton1.Checked = false;
-                this.radioButton2.Checked = false;
-                this.radioButton3.Checked = false;
+                this.radioWave.Checked = false;
+                this.radioSequence.Checked = false;
+                this.radioBoth.Checked = false;
             }
 
             // TrackBar.Value throws when the value is outside Minimum..Maximum. The catch skips
@@ -188,11 +188,11 @@ namespace ATTRACT
                 trackPhaseRoll.Value = Members.RollPhase;
                 trackPhaseHeave.Value = Members.HeavePhase;
                 trackPhaseYaw.Value = Members.YawPhase;
-                checkBox1.Checked = Members.Pitch;
-                checkBox2.Checked = Members.Roll;
-                checkBox4.Checked = Members.Heave;
-                checkBox5.Checked = Members.Yaw;
-                checkBox3.Checked = Members.Continuous;
+                checkPitch.Checked = Members.Pitch;
+                checkRoll.Checked = Members.Roll;
+                checkHeave.Checked = Members.Heave;
+                checkYaw.Checked = Members.Yaw;
+                checkContinuous.Checked = Members.Continuous;
                 
             }
             catch (Exception)
@@ -202,12 +202,12 @@ namespace ATTRACT
             mIgnoreSave = false;
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void buttonPlay_Click(object sender, EventArgs e)
         {
             this._playing = true;
         }
 
-        private void button2_Click(object sender, EventArgs e)
+        private void buttonStop_Click(object sender, EventArgs e)
         {
             this._playing = false;
         }
@@ -217,7 +217,7 @@ namespace ATTRACT
 
         }
 
-        private void checkBox5_CheckedChanged(object sender, EventArgs e)
+        private void checkYaw_CheckedChanged(object sender, EventArgs e)
         {
             SaveSettings();
         }
@@ -262,22 +262,22 @@ namespace ATTRACT
             SaveSettings();
         }
 
-        private void radioButton1_CheckedChanged(object sender, EventArgs e)
+        private void radioWave_CheckedChanged(object sender, EventArgs e)
         {
             SaveSettings();
         }
 
-        private void radioButton2_CheckedChanged(object sender, EventArgs e)
+        private void radioSequence_CheckedChanged(object sender, EventArgs e)
         {
             SaveSettings();
         }
 
-        private void radioButton3_CheckedChanged(object sender, EventArgs e)
+        private void radioBoth_CheckedChanged(object sender, EventArgs e)
         {
             SaveSettings();
         }
 
-        private void button3_Click(object sender, EventArgs e)
+        private void buttonReset_Click(object sender, EventArgs e)
         {
             // The order matters. LoadSettings copies the defaults into the controls with saving
             // suppressed. SaveSettings then reads the controls and writes the file once.
@@ -286,19 +286,19 @@ namespace ATTRACT
             SaveSettings();
         }
 
-        private void checkBox1_CheckedChanged(object sender, EventArgs e) {
+        private void checkPitch_CheckedChanged(object sender, EventArgs e) {
             SaveSettings();
         }
 
-        private void checkBox2_CheckedChanged(object sender, EventArgs e) {
+        private void checkRoll_CheckedChanged(object sender, EventArgs e) {
             SaveSettings();
         }
 
-        private void checkBox4_CheckedChanged(object sender, EventArgs e) {
+        private void checkHeave_CheckedChanged(object sender, EventArgs e) {
             SaveSettings();
         }
 
-        private void checkBox3_CheckedChanged(object sender, EventArgs e) {
+        private void checkContinuous_CheckedChanged(object sender, EventArgs e) {
             SaveSettings();
         }
 
