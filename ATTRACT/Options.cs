@@ -87,7 +87,7 @@ namespace ATTRACT
         public Options()
         {
             InitializeComponent();
-            Settings = new PlatformCommon.SettingsManager();
+            Settings = new SettingsManager();
             Settings.GenerateAttributes(typeof(SettingsATTRACT));
             Settings.GenerateDefaultSettings();
             Settings.AddExtraType(typeof(MembersATTRACT));

@@ -15,12 +15,12 @@ namespace ATTRACT
         private Boolean isInitialized;
         public bool IsInitialized { get { return isInitialized; } }
 
-        private PlatformCommon.TelemetryInfo info;
-        public PlatformCommon.TelemetryInfo Info { get { return info; } }
+        private TelemetryInfo info;
+        public TelemetryInfo Info { get { return info; } }
         /// <summary>
         /// Returns the same object as Info, so both properties always see the same values.
         /// </summary>
-        public PlatformCommon.TelemetryInfo NewInfo { get { return info; } }
+        public TelemetryInfo NewInfo { get { return info; } }
 
         /// <summary>
         /// Index into the sixteen-step out-and-back sequence; any value past 15 wraps to 0.
@@ -46,17 +46,17 @@ namespace ATTRACT
         private PlatformCommon.Filter.TrapezoidalTrajectory yawTraj = new PlatformCommon.Filter.TrapezoidalTrajectory();
 
         // For wave
-        private PlatformCommon.SmoothSignalGenerator pitchSignal = new PlatformCommon.SmoothSignalGenerator();
-        private PlatformCommon.SmoothSignalGenerator rollSignal = new PlatformCommon.SmoothSignalGenerator();
-        private PlatformCommon.SmoothSignalGenerator yawSignal = new PlatformCommon.SmoothSignalGenerator();
-        private PlatformCommon.SmoothSignalGenerator vertPosSignal = new PlatformCommon.SmoothSignalGenerator();
+        private SmoothSignalGenerator pitchSignal = new SmoothSignalGenerator();
+        private SmoothSignalGenerator rollSignal = new SmoothSignalGenerator();
+        private SmoothSignalGenerator yawSignal = new SmoothSignalGenerator();
+        private SmoothSignalGenerator vertPosSignal = new SmoothSignalGenerator();
 
         private Stopwatch watch = Stopwatch.StartNew();
 
         public Telemetry(String key)
         {
             isInitialized = false;
-            info = new PlatformCommon.TelemetryInfo(key);
+            info = new TelemetryInfo(key);
 
             this.Options = new Options();
 
