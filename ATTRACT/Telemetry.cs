@@ -170,19 +170,19 @@ namespace ATTRACT
 
         private void UpdateWave()
         {
-            // The frequency setting is subtracted from k1, scaled over the range k1 - k2, then
-            // shifted by k2, so the period passed on below is derived from k2 plus the scaled
-            // amount.
-            const double k1 = 40000.0;
-            const double k2 = 10000.0;
-            var pitchPeriod = Filter.NonLinearScale(k1 - Options.Members.PitchFrequency,
-                                          (k1 - k2), -47, 0, 0) + k2;
-            var rollPeriod = Filter.NonLinearScale(k1 - Options.Members.RollFrequency,
-                                          (k1 - k2), -47, 0, 0) + k2;
-            var heavePeriod = Filter.NonLinearScale(k1 - Options.Members.HeaveFrequency,
-                                          (k1 - k2), -47, 0, 0) + k2;
-            var yawPeriod = Filter.NonLinearScale(k1 - Options.Members.YawFrequency,
-                                          (k1 - k2), -47, 0, 0) + k2;
+            // The frequency setting is subtracted from longestPeriod, scaled over the range
+            // between the two periods, then shifted by shortestPeriod, so the period passed on
+            // below (in milliseconds) lies between them and shortens as the setting rises.
+            const double longestPeriod = 40000.0;
+            const double shortestPeriod = 10000.0;
+            var pitchPeriod = Filter.NonLinearScale(longestPeriod - Options.Members.PitchFrequency,
+                                          (longestPeriod - shortestPeriod), -47, 0, 0) + shortestPeriod;
+            var rollPeriod = Filter.NonLinearScale(longestPeriod - Options.Members.RollFrequency,
+                                          (longestPeriod - shortestPeriod), -47, 0, 0) + shortestPeriod;
+            var heavePeriod = Filter.NonLinearScale(longestPeriod - Options.Members.HeaveFrequency,
+                                          (longestPeriod - shortestPeriod), -47, 0, 0) + shortestPeriod;
+            var yawPeriod = Filter.NonLinearScale(longestPeriod - Options.Members.YawFrequency,
+                                          (longestPeriod - shortestPeriod), -47, 0, 0) + shortestPeriod;
 
             if (Options.Members.Pitch)
                 info.Pitch = pitchSignal.Generate(
