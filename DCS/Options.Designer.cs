@@ -28,7 +28,7 @@ namespace DCS
         private void InitializeComponent()
         {
             this.checkPatch = new System.Windows.Forms.CheckBox();
-            this.button1 = new System.Windows.Forms.Button();
+            this.buttonInstall = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
             // checkPatch
@@ -42,20 +42,20 @@ namespace DCS
             this.checkPatch.UseVisualStyleBackColor = true;
             this.checkPatch.Visible = false;
             // 
-            // button1
+            // buttonInstall
             // 
-            this.button1.Location = new System.Drawing.Point(3, 3);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(168, 38);
-            this.button1.TabIndex = 1;
-            this.button1.Text = "Install DCS Plugin...";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.buttonInstall.Location = new System.Drawing.Point(3, 3);
+            this.buttonInstall.Name = "buttonInstall";
+            this.buttonInstall.Size = new System.Drawing.Size(168, 38);
+            this.buttonInstall.TabIndex = 1;
+            this.buttonInstall.Text = "Install DCS Plugin...";
+            this.buttonInstall.UseVisualStyleBackColor = true;
+            this.buttonInstall.Click += new System.EventHandler(this.buttonInstall_Click);
             // 
             // Options
             // 
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Inherit;
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.buttonInstall);
             this.Controls.Add(this.checkPatch);
             this.Name = "Options";
             this.Size = new System.Drawing.Size(386, 203);
@@ -67,6 +67,6 @@ namespace DCS
         #endregion
 
         private System.Windows.Forms.CheckBox checkPatch;
-        private System.Windows.Forms.Button button1;
+        private System.Windows.Forms.Button buttonInstall;
     }
 }

@@ -29,7 +29,7 @@ namespace DCS
             }
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void buttonInstall_Click(object sender, EventArgs e)
         {
             InstallPlugin();
         }
