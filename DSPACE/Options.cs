@@ -16,7 +16,7 @@ namespace DSPACE
 
         public int ListenPort = 20000;
 
-        private Label label1;
+        private Label labelListenPort;
         private NumericUpDown numericUpDownPort;
         private Button buttonApply;
 
@@ -66,18 +66,18 @@ namespace DSPACE
 
         private void InitializeComponent()
         {
-            this.label1 = new Label();
+            this.labelListenPort = new Label();
             this.numericUpDownPort = new NumericUpDown();
             this.buttonApply = new Button();
             ((System.ComponentModel.ISupportInitialize)(this.numericUpDownPort)).BeginInit();
             this.SuspendLayout();
             // 
-            // label1
+            // labelListenPort
             // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new Point(3, 0);
-            this.label1.Name = "label1";
-            this.label1.Text = "Listen Port";
+            this.labelListenPort.AutoSize = true;
+            this.labelListenPort.Location = new Point(3, 0);
+            this.labelListenPort.Name = "labelListenPort";
+            this.labelListenPort.Text = "Listen Port";
             // 
             // numericUpDownPort
             // 
@@ -108,7 +108,7 @@ namespace DSPACE
             this.AutoScaleMode = AutoScaleMode.Inherit;
             this.Controls.Add(this.buttonApply);
             this.Controls.Add(this.numericUpDownPort);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.labelListenPort);
             this.Name = "Options";
             this.Size = new Size(374, 152);
             ((System.ComponentModel.ISupportInitialize)(this.numericUpDownPort)).EndInit();
