@@ -214,10 +214,9 @@ namespace DSPACE
                     receiveSize = Marshal.SizeOf(carInfo);
 
                     IntPtr pnt;
-                    byte[] udp_read = new byte[receiveSize];
 
                     //Get UDP Data
-                    udp_read = udpClient.Receive(ref endPoint);
+                    byte[] udp_read = udpClient.Receive(ref endPoint);
                     // Short datagrams are dropped whole; longer ones are accepted and only the
                     // first 124 bytes are used.
                     if (udp_read == null || udp_read.Length < receiveSize)
