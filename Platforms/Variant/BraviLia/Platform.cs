@@ -6,7 +6,7 @@ namespace Platforms.Variant.BraviLia
     /// <summary>
     /// All behaviour comes from PlatformK01; this type adds no members.
     /// </summary>
-    public class Platform : Platforms.Base.K01.PlatformK01
+    public class Platform : PlatformK01
 	{
 		#region - Constructors -
 		public Platform()
