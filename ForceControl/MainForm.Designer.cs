@@ -25,15 +25,15 @@ namespace ForceControl
             this.toolStrip = new System.Windows.Forms.ToolStrip();
             this.statusStrip = new System.Windows.Forms.StatusStrip();
             this.statusLabel = new System.Windows.Forms.ToolStripStatusLabel();
-            this.splitContainer1 = new System.Windows.Forms.SplitContainer();
-            this.splitContainer2 = new System.Windows.Forms.SplitContainer();
+            this.splitNavigation = new System.Windows.Forms.SplitContainer();
+            this.splitPages = new System.Windows.Forms.SplitContainer();
             this.menuStrip.SuspendLayout();
             this.statusStrip.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.splitContainer1)).BeginInit();
-            this.splitContainer1.Panel2.SuspendLayout();
-            this.splitContainer1.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.splitContainer2)).BeginInit();
-            this.splitContainer2.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.splitNavigation)).BeginInit();
+            this.splitNavigation.Panel2.SuspendLayout();
+            this.splitNavigation.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.splitPages)).BeginInit();
+            this.splitPages.SuspendLayout();
             this.SuspendLayout();
             // 
             // menuStrip
@@ -94,31 +94,31 @@ namespace ForceControl
             this.statusLabel.Name = "statusLabel";
             this.statusLabel.Text = "Ready";
             // 
-            // splitContainer1
+            // splitNavigation
             // 
-            this.splitContainer1.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.splitContainer1.Location = new System.Drawing.Point(0, 49);
-            this.splitContainer1.Name = "splitContainer1";
-            this.splitContainer1.Panel2.Controls.Add(this.splitContainer2);
-            this.splitContainer1.Size = new System.Drawing.Size(1024, 657);
-            this.splitContainer1.SplitterDistance = 240;
-            this.splitContainer1.TabIndex = 2;
+            this.splitNavigation.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.splitNavigation.Location = new System.Drawing.Point(0, 49);
+            this.splitNavigation.Name = "splitNavigation";
+            this.splitNavigation.Panel2.Controls.Add(this.splitPages);
+            this.splitNavigation.Size = new System.Drawing.Size(1024, 657);
+            this.splitNavigation.SplitterDistance = 240;
+            this.splitNavigation.TabIndex = 2;
             // 
-            // splitContainer2
+            // splitPages
             // 
-            this.splitContainer2.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.splitContainer2.Name = "splitContainer2";
-            this.splitContainer2.Orientation = System.Windows.Forms.Orientation.Horizontal;
-            this.splitContainer2.Size = new System.Drawing.Size(780, 657);
-            this.splitContainer2.SplitterDistance = 480;
-            this.splitContainer2.TabIndex = 0;
+            this.splitPages.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.splitPages.Name = "splitPages";
+            this.splitPages.Orientation = System.Windows.Forms.Orientation.Horizontal;
+            this.splitPages.Size = new System.Drawing.Size(780, 657);
+            this.splitPages.SplitterDistance = 480;
+            this.splitPages.TabIndex = 0;
             // 
             // MainForm
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(1024, 728);
-            this.Controls.Add(this.splitContainer1);
+            this.Controls.Add(this.splitNavigation);
             this.Controls.Add(this.statusStrip);
             this.Controls.Add(this.toolStrip);
             this.Controls.Add(this.menuStrip);
@@ -131,11 +131,11 @@ namespace ForceControl
             this.menuStrip.PerformLayout();
             this.statusStrip.ResumeLayout(false);
             this.statusStrip.PerformLayout();
-            this.splitContainer1.Panel2.ResumeLayout(false);
-            ((System.ComponentModel.ISupportInitialize)(this.splitContainer1)).EndInit();
-            this.splitContainer1.ResumeLayout(false);
-            ((System.ComponentModel.ISupportInitialize)(this.splitContainer2)).EndInit();
-            this.splitContainer2.ResumeLayout(false);
+            this.splitNavigation.Panel2.ResumeLayout(false);
+            ((System.ComponentModel.ISupportInitialize)(this.splitNavigation)).EndInit();
+            this.splitNavigation.ResumeLayout(false);
+            ((System.ComponentModel.ISupportInitialize)(this.splitPages)).EndInit();
+            this.splitPages.ResumeLayout(false);
             this.ResumeLayout(false);
             this.PerformLayout();
         }
@@ -150,7 +150,7 @@ namespace ForceControl
         private System.Windows.Forms.ToolStrip toolStrip;
         private System.Windows.Forms.StatusStrip statusStrip;
         private System.Windows.Forms.ToolStripStatusLabel statusLabel;
-        private System.Windows.Forms.SplitContainer splitContainer1;
-        private System.Windows.Forms.SplitContainer splitContainer2;
+        private System.Windows.Forms.SplitContainer splitNavigation;
+        private System.Windows.Forms.SplitContainer splitPages;
     }
 }

@@ -31,12 +31,12 @@ namespace ForceControl
             moduleGroup = new GroupBox { Text = "Game", Dock = DockStyle.Top, Height = 300 };
             moduleGroup.Controls.Add(moduleList);
             moduleGroup.Controls.Add(moduleDescription);
-            splitContainer1.Panel1.Controls.Add(moduleGroup);
+            splitNavigation.Panel1.Controls.Add(moduleGroup);
 
             moduleNotification = new Notification { Dock = DockStyle.Top, AutoSize = true };
             moduleOptionsGroup = new GroupBox { Text = "Game Options", Dock = DockStyle.Top, Height = 60, Visible = false };
             moduleOptionsGroup.Controls.Add(moduleNotification);
-            splitContainer2.Panel1.Controls.Add(moduleOptionsGroup);
+            splitPages.Panel1.Controls.Add(moduleOptionsGroup);
             // After every part has added its controls, the module areas take their strips first.
             Load += (s, e) =>
             {

@@ -200,8 +200,8 @@ namespace ForceControl
                 cueingThread.Start();
             }
 
-            AddPanel(platform.TreePanel, splitContainer1.Panel1);
-            AddPanel(platform.ControlPanel, splitContainer2.Panel2);
+            AddPanel(platform.TreePanel, splitNavigation.Panel1);
+            AddPanel(platform.ControlPanel, splitPages.Panel2);
             tabPages = new TabControl { Dock = DockStyle.Fill };
             var pages = platform.GetObject("Page") as PageManager;
             if (pages != null)
@@ -211,7 +211,7 @@ namespace ForceControl
                     if (AddPanel(item.PageType, tab))
                         tabPages.TabPages.Add(tab);
                 }
-            splitContainer2.Panel1.Controls.Add(tabPages);
+            splitPages.Panel1.Controls.Add(tabPages);
             tabPages.BringToFront();
 
             var actions = platform.GetObject("Action") as ActionManager;

@@ -5,8 +5,8 @@ using System.Windows.Forms;
 namespace ForceControl
 {
     /// <summary>
-    /// The main window: the navigation on the left (splitContainer1.Panel1), the pages on the right
-    /// (splitContainer2.Panel1) over the control panel (splitContainer2.Panel2). Each part that
+    /// The main window: the navigation on the left (splitNavigation.Panel1), the pages on the right
+    /// (splitPages.Panel1) over the control panel (splitPages.Panel2). Each part that
     /// joins the window has its own partial file.
     /// </summary>
     public partial class MainForm : Form
@@ -41,9 +41,9 @@ namespace ForceControl
             if (settings.GetValue(ForceControlSettings.WindowState) is FormWindowState state && state != FormWindowState.Minimized)
                 WindowState = state;
             if (settings.GetValue(ForceControlSettings.WindowSplitter1) is int splitter1 && splitter1 > 0)
-                splitContainer1.SplitterDistance = splitter1;
+                splitNavigation.SplitterDistance = splitter1;
             if (settings.GetValue(ForceControlSettings.WindowSplitter2) is int splitter2 && splitter2 > 0)
-                splitContainer2.SplitterDistance = splitter2;
+                splitPages.SplitterDistance = splitter2;
             menuToolbar.Checked = settings.GetBool(ForceControlSettings.WindowToolbarVisible);
             toolStrip.Visible = menuToolbar.Checked;
         }
@@ -56,8 +56,8 @@ namespace ForceControl
             var settings = Program.Settings;
             settings.SetValue(ForceControlSettings.WindowState, WindowState == FormWindowState.Minimized ? FormWindowState.Normal : WindowState, false);
             settings.SetValue(ForceControlSettings.WindowPosition, WindowState == FormWindowState.Normal ? Bounds : RestoreBounds, false);
-            settings.SetValue(ForceControlSettings.WindowSplitter1, splitContainer1.SplitterDistance, false);
-            settings.SetValue(ForceControlSettings.WindowSplitter2, splitContainer2.SplitterDistance, false);
+            settings.SetValue(ForceControlSettings.WindowSplitter1, splitNavigation.SplitterDistance, false);
+            settings.SetValue(ForceControlSettings.WindowSplitter2, splitPages.SplitterDistance, false);
             settings.SetValue(ForceControlSettings.WindowToolbarVisible, menuToolbar.Checked, false);
             Program.SaveSettings();
         }
