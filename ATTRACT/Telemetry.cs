@@ -15,12 +15,12 @@ namespace ATTRACT
         private Boolean isInitialized;
         public bool IsInitialized { get { return isInitialized; } }
 
-        private PlatformCommon.TelemetryInfo info;
-        public PlatformCommon.TelemetryInfo Info { get { return info; } }
+        private TelemetryInfo info;
+        public TelemetryInfo Info { get { return info; } }
         /// <summary>
         /// Returns the same object as Info, so both properties always see the same values.
         /// </summary>
-        public PlatformCommon.TelemetryInfo NewInfo { get { return info; } }
+        public TelemetryInfo NewInfo { get { return info; } }
 
         /// <summary>
         /// Index into the sixteen-step out-and-back sequence; any value past 15 wraps to 0.
@@ -46,17 +46,17 @@ namespace ATTRACT
         private PlatformCommon.Filter.TrapezoidalTrajectory yawTraj = new PlatformCommon.Filter.TrapezoidalTrajectory();
 
         // For wave
-        private PlatformCommon.SmoothSignalGenerator pitchSignal = new PlatformCommon.SmoothSignalGenerator();
-        private PlatformCommon.SmoothSignalGenerator rollSignal = new PlatformCommon.SmoothSignalGenerator();
-        private PlatformCommon.SmoothSignalGenerator yawSignal = new PlatformCommon.SmoothSignalGenerator();
-        private PlatformCommon.SmoothSignalGenerator vertPosSignal = new PlatformCommon.SmoothSignalGenerator();
+        private SmoothSignalGenerator pitchSignal = new SmoothSignalGenerator();
+        private SmoothSignalGenerator rollSignal = new SmoothSignalGenerator();
+        private SmoothSignalGenerator yawSignal = new SmoothSignalGenerator();
+        private SmoothSignalGenerator vertPosSignal = new SmoothSignalGenerator();
 
         private Stopwatch watch = Stopwatch.StartNew();
 
         public Telemetry(String key)
         {
             isInitialized = false;
-            info = new PlatformCommon.TelemetryInfo(key);
+            info = new TelemetryInfo(key);
 
             this.Options = new Options();
 
@@ -170,19 +170,19 @@ namespace ATTRACT
 
         private void UpdateWave()
         {
-            // The frequency setting is subtracted from k1, scaled over the range k1 - k2, then
-            // shifted by k2, so the period passed on below is derived from k2 plus the scaled
-            // amount.
-            const double k1 = 40000.0;
-            const double k2 = 10000.0;
-            var pitchPeriod = Filter.NonLinearScale(k1 - Options.Members.PitchFrequency,
-                                          (k1 - k2), -47, 0, 0) + k2;
-            var rollPeriod = Filter.NonLinearScale(k1 - Options.Members.RollFrequency,
-                                          (k1 - k2), -47, 0, 0) + k2;
-            var heavePeriod = Filter.NonLinearScale(k1 - Options.Members.HeaveFrequency,
-                                          (k1 - k2), -47, 0, 0) + k2;
-            var yawPeriod = Filter.NonLinearScale(k1 - Options.Members.YawFrequency,
-                                          (k1 - k2), -47, 0, 0) + k2;
+            // The frequency setting is subtracted from longestPeriod, scaled over the range
+            // between the two periods, then shifted by shortestPeriod, so the period passed on
+            // below (in milliseconds) lies between them and shortens as the setting rises.
+            const double longestPeriod = 40000.0;
+            const double shortestPeriod = 10000.0;
+            var pitchPeriod = Filter.NonLinearScale(longestPeriod - Options.Members.PitchFrequency,
+                                          (longestPeriod - shortestPeriod), -47, 0, 0) + shortestPeriod;
+            var rollPeriod = Filter.NonLinearScale(longestPeriod - Options.Members.RollFrequency,
+                                          (longestPeriod - shortestPeriod), -47, 0, 0) + shortestPeriod;
+            var heavePeriod = Filter.NonLinearScale(longestPeriod - Options.Members.HeaveFrequency,
+                                          (longestPeriod - shortestPeriod), -47, 0, 0) + shortestPeriod;
+            var yawPeriod = Filter.NonLinearScale(longestPeriod - Options.Members.YawFrequency,
+                                          (longestPeriod - shortestPeriod), -47, 0, 0) + shortestPeriod;
 
             if (Options.Members.Pitch)
                 info.Pitch = pitchSignal.Generate(
