@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// Range mapping and response curves. In the global namespace because 002 and 038 call it as
+/// Range mapping and response curves. In the global namespace because ATTRACT and TurnBox call it as
 /// Filter.X with only "using PlatformCommon;", while PlatformCommon.Filter is a namespace.
 /// </summary>
 public static class Filter

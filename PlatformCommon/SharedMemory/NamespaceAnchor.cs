@@ -1,6 +1,6 @@
 namespace PlatformCommon.SharedMemory
 {
-    // Only the namespace is used (030 Telemetry.cs names it in a using line).
+    // Only the namespace is used (OFFROADDRIVE/Telemetry.cs names it in a using line).
     internal static class NamespaceAnchor
     {
     }

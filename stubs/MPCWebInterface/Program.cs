@@ -2,7 +2,7 @@
 // plays no video: it keeps a player's state for the file named on the command line, with a
 // position that advances with the clock while playing, serves it as the status page
 // (variables.html) on 127.0.0.1 and takes the player commands (command.html, wm_command) that
-// 020_JalteTor's control page sends.
+// JalteTor's control page sends.
 //   MPCWebInterface <video file> [duration s] [port]   (defaults 600 s, 13579)
 using System;
 using System.Diagnostics;

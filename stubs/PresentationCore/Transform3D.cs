@@ -117,7 +117,7 @@ namespace System.Windows.Media.Media3D
 
 namespace System.Windows.Media.Animation
 {
-    // Only the namespace is used (023 PlatformK01.cs names it in a using line).
+    // Only the namespace is used (Platforms/Base/K01/PlatformK01.cs names it in a using line).
     internal static class NamespaceAnchor
     {
     }
