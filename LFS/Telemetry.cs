@@ -493,9 +493,7 @@ namespace LFS
                 if (udpClientOG.Available > 0)
                 {
                     nSize = Marshal.SizeOf(gaugeInfo);
-                    byte[] b = new byte[nSize];
-
-                    b = udpClientOG.Receive(ref endPointOG);
+                    byte[] b = udpClientOG.Receive(ref endPointOG);
                     // The buffer is at least the struct's size, so PtrToStructure stays inside the
                     // allocation when a datagram is shorter than RTGaugeInfo. Bytes past b.Length
                     // are not set by the copy.
