@@ -15,28 +15,28 @@ namespace LFS
 
         private void InitializeComponent()
         {
-            this.button1 = new System.Windows.Forms.Button();
+            this.buttonAutoConfigure = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
-            // button1
+            // buttonAutoConfigure
             // 
-            this.button1.Location = new System.Drawing.Point(3, 3);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(168, 38);
-            this.button1.TabIndex = 1;
-            this.button1.Text = "Auto Configure LFS...";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.buttonAutoConfigure.Location = new System.Drawing.Point(3, 3);
+            this.buttonAutoConfigure.Name = "buttonAutoConfigure";
+            this.buttonAutoConfigure.Size = new System.Drawing.Size(168, 38);
+            this.buttonAutoConfigure.TabIndex = 1;
+            this.buttonAutoConfigure.Text = "Auto Configure LFS...";
+            this.buttonAutoConfigure.UseVisualStyleBackColor = true;
+            this.buttonAutoConfigure.Click += new System.EventHandler(this.buttonAutoConfigure_Click);
             // 
             // Options
             // 
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Inherit;
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.buttonAutoConfigure);
             this.Name = "Options";
             this.Size = new System.Drawing.Size(386, 248);
             this.ResumeLayout(false);
         }
 
-        private System.Windows.Forms.Button button1;
+        private System.Windows.Forms.Button buttonAutoConfigure;
     }
 }

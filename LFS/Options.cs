@@ -69,7 +69,7 @@ namespace LFS
             File.WriteAllLines(path, lines);
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void buttonAutoConfigure_Click(object sender, EventArgs e)
         {
             OpenFileDialog ofd = new OpenFileDialog();
 
