@@ -107,7 +107,7 @@ namespace MSFS2020
         public void StartUp(IntPtr hWnd)
         {
             // get the path to the dependencies assembly
-            string AssemPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Assembly.GetEntryAssembly()
+            string AssemPath = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly()
                         .Location), @"3rdParty\simconnect\Microsoft.FlightSimulator.SimConnect.dll");
 
             // If the file is missing, the code still goes on. Any load or connect failure lands in
