@@ -263,17 +263,14 @@ namespace MSFS2020
         //add a simvar and its unit in the request list, this method will generate an id for definition + requestdata
         public void AddRequest(string _sOverrideSimvarRequest, string _sOverrideUnitRequest)
         {
-            string sTempSimvarRequest = _sOverrideSimvarRequest;
-            string sTempUnitRequest = _sOverrideUnitRequest;
-
             // Definition and request ids come from counters that always advance together, so each
             // request gets matching, increasing ids.
             SimvarRequest oSimvarRequest = new SimvarRequest()
             {
                 eDef = (DEFINITION)this.m_iCurrentDefinition,
                 eRequest = (REQUEST)this.m_iCurrentRequest,
-                sName = sTempSimvarRequest,
-                sUnits = sTempUnitRequest
+                sName = _sOverrideSimvarRequest,
+                sUnits = _sOverrideUnitRequest
             };
 
             // If there is no SimConnect object, the request stays pending, and OnTick skips it

@@ -37,7 +37,7 @@ namespace MSFS2020
         {
             get
             {
-                string desc =
+                return
                 @"==Supported Games==
 
 Microsoft Flight Simulator 2020,
@@ -47,7 +47,6 @@ Microsoft Flight Simulator 2024
 
 No Special Instructions
 ";
-                return desc;
             }
         }
 
