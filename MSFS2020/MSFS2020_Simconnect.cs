@@ -261,7 +261,7 @@ namespace MSFS2020
         }
 
         //add a simvar and its unit in the request list, this method will generate an id for definition + requestdata
-        public void AddRequest(string _sOverrideSimvarRequest, string _sOverrideUnitRequest)
+        public void AddRequest(string _sSimvarRequest, string _sUnitRequest)
         {
             // Definition and request ids come from counters that always advance together, so each
             // request gets matching, increasing ids.
@@ -269,8 +269,8 @@ namespace MSFS2020
             {
                 eDef = (DEFINITION)this.m_iCurrentDefinition,
                 eRequest = (REQUEST)this.m_iCurrentRequest,
-                sName = _sOverrideSimvarRequest,
-                sUnits = _sOverrideUnitRequest
+                sName = _sSimvarRequest,
+                sUnits = _sUnitRequest
             };
 
             // If there is no SimConnect object, the request stays pending, and OnTick skips it
