@@ -211,13 +211,13 @@ namespace NFSSE
 
                         // Equals 16777216 / 360. A full turn of 2^24 raw units comes out as 360,
                         // and DegToRad then converts that to radians.
-                        const double orientScaleRad = 46603.37777777778;
+                        const double orientScaleDeg = 46603.37777777778;
 
-                        newInfo.Pitch = -TelemetryUtilities.DegToRad(carInfo.Pitch / orientScaleRad);
+                        newInfo.Pitch = -TelemetryUtilities.DegToRad(carInfo.Pitch / orientScaleDeg);
                         // Reverses the yaw direction and shifts it by half a turn. Pitch and roll
                         // are only negated.
-                        newInfo.Yaw = Math.PI - TelemetryUtilities.DegToRad(carInfo.Yaw / orientScaleRad);
-                        newInfo.Roll = -TelemetryUtilities.DegToRad(carInfo.Roll / orientScaleRad);
+                        newInfo.Yaw = Math.PI - TelemetryUtilities.DegToRad(carInfo.Yaw / orientScaleDeg);
+                        newInfo.Roll = -TelemetryUtilities.DegToRad(carInfo.Roll / orientScaleDeg);
 
                         const double velocityScale = 65536;
                         newInfo.VelocityX = carInfo.VelocityX / velocityScale;
@@ -267,9 +267,9 @@ namespace NFSSE
                         // degrees, so the angles are not converted here.
                         var transform = new Transform3DGroup();
 
-                        var ppitch = new AxisAngleRotation3D(new Vector3D(1, 0, 0), carInfo.Pitch / orientScaleRad);
-                        var pyaw = new AxisAngleRotation3D(new Vector3D(0, 1, 0), carInfo.Yaw / orientScaleRad);
-                        var proll = new AxisAngleRotation3D(new Vector3D(0, 0, 1), carInfo.Roll / orientScaleRad);
+                        var ppitch = new AxisAngleRotation3D(new Vector3D(1, 0, 0), carInfo.Pitch / orientScaleDeg);
+                        var pyaw = new AxisAngleRotation3D(new Vector3D(0, 1, 0), carInfo.Yaw / orientScaleDeg);
+                        var proll = new AxisAngleRotation3D(new Vector3D(0, 0, 1), carInfo.Roll / orientScaleDeg);
                         var velo = new Vector3D(carInfo.VelocityX / velocityScale, carInfo.VelocityY / velocityScale, carInfo.VelocityZ / velocityScale);
 
                         transform.Children.Clear();
