@@ -20,9 +20,9 @@ namespace Forza
         public int ListenMode = 0;
         public int ListenPort = 5400;
 
-        private Label label1;
+        private Label labelMode;
         private ComboBox comboBoxMode;
-        private Label label2;
+        private Label labelPort;
         private NumericUpDown numericUpDownPort;
         private Button buttonApply;
 
@@ -78,20 +78,20 @@ namespace Forza
 
         private void InitializeComponent()
         {
-            this.label1 = new Label();
+            this.labelMode = new Label();
             this.comboBoxMode = new ComboBox();
-            this.label2 = new Label();
+            this.labelPort = new Label();
             this.numericUpDownPort = new NumericUpDown();
             this.buttonApply = new Button();
             ((System.ComponentModel.ISupportInitialize)(this.numericUpDownPort)).BeginInit();
             this.SuspendLayout();
             // 
-            // label1
+            // labelMode
             // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new Point(3, 0);
-            this.label1.Name = "label1";
-            this.label1.Text = "Listen Mode";
+            this.labelMode.AutoSize = true;
+            this.labelMode.Location = new Point(3, 0);
+            this.labelMode.Name = "labelMode";
+            this.labelMode.Text = "Listen Mode";
             // 
             // comboBoxMode
             // 
@@ -103,12 +103,12 @@ namespace Forza
             this.comboBoxMode.TabIndex = 0;
             this.comboBoxMode.SelectedIndex = 0;
             // 
-            // label2
+            // labelPort
             // 
-            this.label2.AutoSize = true;
-            this.label2.Location = new Point(129, 0);
-            this.label2.Name = "label2";
-            this.label2.Text = "Listen Port";
+            this.labelPort.AutoSize = true;
+            this.labelPort.Location = new Point(129, 0);
+            this.labelPort.Name = "labelPort";
+            this.labelPort.Text = "Listen Port";
             // 
             // numericUpDownPort
             // 
@@ -139,9 +139,9 @@ namespace Forza
             this.AutoScaleMode = AutoScaleMode.Inherit;
             this.Controls.Add(this.buttonApply);
             this.Controls.Add(this.numericUpDownPort);
-            this.Controls.Add(this.label2);
+            this.Controls.Add(this.labelPort);
             this.Controls.Add(this.comboBoxMode);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.labelMode);
             this.Name = "Options";
             this.Size = new Size(374, 152);
             ((System.ComponentModel.ISupportInitialize)(this.numericUpDownPort)).EndInit();
