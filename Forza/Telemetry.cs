@@ -48,10 +48,10 @@ namespace Forza {
     private double sessionTimeLastDash = 0;
 
 
-    private PlatformCommon.TelemetryInfo info;
+    private TelemetryInfo info;
     public TelemetryInfo Info => info;
 
-    private PlatformCommon.TelemetryInfo newInfo;
+    private TelemetryInfo newInfo;
     public TelemetryInfo NewInfo => newInfo;
 
     private bool wasRaceOn;
@@ -78,7 +78,7 @@ namespace Forza {
     private SmoothSignalGenerator rumbleStripRL = new SmoothSignalGenerator();
     private SmoothSignalGenerator rumbleStripRR = new SmoothSignalGenerator();
 
-    private ForzaCore.DataPacket data = new ForzaCore.DataPacket();
+    private DataPacket data = new DataPacket();
 
     public Options Options;
 
@@ -88,8 +88,8 @@ namespace Forza {
     /// </summary>
     public Telemetry(IModule module, string key) {
       _module = module;
-      info = new PlatformCommon.TelemetryInfo(key);
-      newInfo = new PlatformCommon.TelemetryInfo(key);
+      info = new TelemetryInfo(key);
+      newInfo = new TelemetryInfo(key);
 
       this.Options = new Options();
       this.Options.SettingsChanged += Options_SettingsChanged;
