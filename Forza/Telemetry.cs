@@ -879,9 +879,9 @@ namespace Forza {
 
                   // The car counts as on track only when this byte is non-zero and the clock is
                   // advancing.
-                  bool isPaused = Convert.ToBoolean(ProcessMemory.GetByte(mainResult + 5903));
+                  bool isRunning = Convert.ToBoolean(ProcessMemory.GetByte(mainResult + 5903));
 
-                  newInfo.IsOnTrack = onTrack & isPaused;
+                  newInfo.IsOnTrack = onTrack & isRunning;
                   sessionTimeLast = timeTemp;
 
                   newInfo.PacketTime = (long)(timeTemp * 1000);
