@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Windows.Media.Media3D;
-using ProcessMemory = PlatformCommon.ProcessMemory;
+using PlatformCommon.ProcessMemory;
 
 namespace Cyberpunk2077 {
     /// <summary>
@@ -28,9 +28,9 @@ namespace Cyberpunk2077 {
 
         public bool IsInitialized => isInitialized;
 
-        public PlatformCommon.TelemetryInfo Info => info;
+        public TelemetryInfo Info => info;
 
-        public PlatformCommon.TelemetryInfo NewInfo => newInfo;
+        public TelemetryInfo NewInfo => newInfo;
 
         #endregion Public Fields
 
@@ -47,8 +47,8 @@ namespace Cyberpunk2077 {
         private long timeResult = 0;
         private long mainResult = 0;
         private long gearResult = 0;
-        private PlatformCommon.TelemetryInfo info;
-        private PlatformCommon.TelemetryInfo newInfo;
+        private TelemetryInfo info;
+        private TelemetryInfo newInfo;
         /// <summary>
         /// Limits process searches to at most one per second while the game is not running.
         /// </summary>
@@ -66,8 +66,8 @@ namespace Cyberpunk2077 {
         /// </summary>
         private Stopwatch sessionWatch = Stopwatch.StartNew();
         private Stopwatch afterWatch = Stopwatch.StartNew();
-        private System.Diagnostics.Stopwatch watch;
-        private List<PlatformCommon.TelemetryInfo> lastInfos = new List<PlatformCommon.TelemetryInfo>();
+        private Stopwatch watch;
+        private List<TelemetryInfo> lastInfos = new List<TelemetryInfo>();
         private string ptrSearch = string.Empty;
 
         #endregion Private Fields
@@ -76,9 +76,9 @@ namespace Cyberpunk2077 {
 
         public Telemetry(IModule module, string key) {
             _module = module;
-            info = new PlatformCommon.TelemetryInfo(key);
-            newInfo = new PlatformCommon.TelemetryInfo(key);
-            watch = new System.Diagnostics.Stopwatch();
+            info = new TelemetryInfo(key);
+            newInfo = new TelemetryInfo(key);
+            watch = new Stopwatch();
             watch.Start();
         }
 
@@ -91,10 +91,10 @@ namespace Cyberpunk2077 {
         public void StartUp() {
             try {
                 pointerLocked = false;
-                ProcessMemory.ProcessMemory.Find(_module.ProcessName);
+                ProcessMemory.Find(_module.ProcessName);
 
                 isInitialized = true;
-            } catch (System.Exception ex) {
+            } catch (Exception ex) {
                 isInitialized = false;
             }
         }
@@ -102,7 +102,7 @@ namespace Cyberpunk2077 {
         public void ShutDown() {
             try {
                 isInitialized = false;
-            } catch (System.Exception ex) {
+            } catch (Exception ex) {
             }
         }
 
@@ -116,11 +116,11 @@ namespace Cyberpunk2077 {
         GameVersion curVersion = GameVersion.Unknown;
 
         public struct RTCarInfo {
-            public ProcessMemory.ProcessMath.Matrix4x4f Matrix;
-            public ProcessMemory.ProcessMath.Vector4f Unk1;
-            public ProcessMemory.ProcessMath.Vector4f Unk2;
-            public ProcessMemory.ProcessMath.Vector4f Unk3;
-            public ProcessMemory.ProcessMath.Vector4f Velocity;
+            public ProcessMath.Matrix4x4f Matrix;
+            public ProcessMath.Vector4f Unk1;
+            public ProcessMath.Vector4f Unk2;
+            public ProcessMath.Vector4f Unk3;
+            public ProcessMath.Vector4f Velocity;
         }
 
         private RTCarInfo carInfo = new RTCarInfo();
@@ -140,7 +140,7 @@ namespace Cyberpunk2077 {
         public void PollData() {
             string poll = string.Empty;
 
-            if (ProcessMemory.ProcessMemory.IsRunning) {
+            if (ProcessMemory.IsRunning) {
 
                 poll += "Process: Found" + Environment.NewLine;
 
@@ -157,25 +157,25 @@ namespace Cyberpunk2077 {
 
                         // Version 1.3
                         var key = "48 8D 1D ? ? ? ? 48 89 74 24 38 48 8B CB 48 89 7C 24 40";
-                        var result = ProcessMemory.ProcessMemory.FindKey(key);
+                        var result = ProcessMemory.FindKey(key);
                         if (result > 0) {
                             // The signature match starts 7 bytes before addressA. The four bytes
                             // just before addressA hold a signed offset, which is added to
                             // addressA to give mainPointer.
                             var addressA = result + 7;
-                            mainPointer = addressA + ProcessMemory.ProcessMemory.GetInt(addressA - 4);
+                            mainPointer = addressA + ProcessMemory.GetInt(addressA - 4);
                             curVersion = GameVersion.V13;
                             pointerLocked = true;
                         } else {
 
                             // Version 2.0+
                             var keyb = "F3 0F 7F 0D ? ? ? ? E8 ? ? ? ? 45 33 DB 48 8D 0D";
-                            var resultb = ProcessMemory.ProcessMemory.FindKey(keyb);
+                            var resultb = ProcessMemory.FindKey(keyb);
                             if (resultb > 0) {
                                 // Same scheme as the first version, but the match is 8 bytes
                                 // before addressB.
                                 var addressB = resultb + 8;
-                                mainPointer = addressB + ProcessMemory.ProcessMemory.GetInt(addressB - 4);
+                                mainPointer = addressB + ProcessMemory.GetInt(addressB - 4);
                                 curVersion = GameVersion.V20;
                                 pointerLocked = true;
                             }
@@ -191,9 +191,9 @@ namespace Cyberpunk2077 {
                                 // walked on the first locked poll. Until then mainResult is 0 and
                                 // the zero check below returns early.
                                 if (resultWatch.Elapsed.TotalSeconds > 5) {
-                                    var baseA = ProcessMemory.ProcessMemory.GetLong(mainPointer + 0x90);
-                                    var baseB = ProcessMemory.ProcessMemory.GetLong(baseA + 0x4C0);
-                                    mainResult = ProcessMemory.ProcessMemory.GetLong(baseB);
+                                    var baseA = ProcessMemory.GetLong(mainPointer + 0x90);
+                                    var baseB = ProcessMemory.GetLong(baseA + 0x4C0);
+                                    mainResult = ProcessMemory.GetLong(baseB);
 
                                     ptrSearch = string.Empty;
                                     ptrSearch += "Main Pointer: " + mainPointer.ToString("X") + Environment.NewLine;
@@ -201,7 +201,7 @@ namespace Cyberpunk2077 {
                                     resultWatch.Restart();
                                 }
 
-                                var possessedCar = ProcessMemory.ProcessMemory.GetLong(mainResult + 0x138);
+                                var possessedCar = ProcessMemory.GetLong(mainResult + 0x138);
 
                                 // A zero mainResult or vehicle pointer means no vehicle. The
                                 // status is sent here because this early return skips the update
@@ -217,10 +217,10 @@ namespace Cyberpunk2077 {
                                 poll += ptrSearch;
 
 
-                                var gameInfo = ProcessMemory.ProcessMemory.GetLong(possessedCar + 0x508);
-                                var carHonkComponent = ProcessMemory.ProcessMemory.GetLong(possessedCar + 0x530);
+                                var gameInfo = ProcessMemory.GetLong(possessedCar + 0x508);
+                                var carHonkComponent = ProcessMemory.GetLong(possessedCar + 0x530);
 
-                                double sessionTime = ProcessMemory.ProcessMemory.GetFloat(gameInfo + 0x260);
+                                double sessionTime = ProcessMemory.GetFloat(gameInfo + 0x260);
 
 
                                 bool isOnTrack = true;
@@ -252,22 +252,22 @@ namespace Cyberpunk2077 {
                                     return;
                                 }
 
-                                var physicsInfo = ProcessMemory.ProcessMemory.GetLong(possessedCar + 0x920);
-                                var vehicleCIC = ProcessMemory.ProcessMemory.GetLong(possessedCar + 0x918);
-                                var velocityComponent = ProcessMemory.ProcessMemory.GetLong(possessedCar + 0x518);
-                                var vehicleComponent = ProcessMemory.ProcessMemory.GetLong(possessedCar + 0x298);
-                                var handlingComponent = ProcessMemory.ProcessMemory.GetLong(possessedCar + 0x8);
-                                var entity = ProcessMemory.ProcessMemory.GetLong(possessedCar + 0x2A0);
+                                var physicsInfo = ProcessMemory.GetLong(possessedCar + 0x920);
+                                var vehicleCIC = ProcessMemory.GetLong(possessedCar + 0x918);
+                                var velocityComponent = ProcessMemory.GetLong(possessedCar + 0x518);
+                                var vehicleComponent = ProcessMemory.GetLong(possessedCar + 0x298);
+                                var handlingComponent = ProcessMemory.GetLong(possessedCar + 0x8);
+                                var entity = ProcessMemory.GetLong(possessedCar + 0x2A0);
 
                                 #region Position, Rotation and Spin
 
-                                var rot = ProcessMemory.ProcessMemory.Get<ProcessMemory.ProcessMath.Quaternionf>(entity + 0x160);
-                                var pos = ProcessMemory.ProcessMemory.Get<ProcessMemory.ProcessMath.Vector3f>(entity + 0x170);
-                                var vel = ProcessMemory.ProcessMemory.Get<ProcessMemory.ProcessMath.Vector3f>(entity + 0x18);
-                                var localSpd = ProcessMemory.ProcessMemory.Get<ProcessMemory.ProcessMath.Vector3f>(entity + 0x24);
-                                var euler = new ProcessMemory.ProcessMath.Vector3f();
+                                var rot = ProcessMemory.Get<ProcessMath.Quaternionf>(entity + 0x160);
+                                var pos = ProcessMemory.Get<ProcessMath.Vector3f>(entity + 0x170);
+                                var vel = ProcessMemory.Get<ProcessMath.Vector3f>(entity + 0x18);
+                                var localSpd = ProcessMemory.Get<ProcessMath.Vector3f>(entity + 0x24);
+                                var euler = new ProcessMath.Vector3f();
 
-                                ProcessMemory.ProcessMath.quaternion2Euler(rot, ref euler, ProcessMemory.ProcessMath.RotSeq.xyzs);
+                                ProcessMath.quaternion2Euler(rot, ref euler, ProcessMath.RotSeq.xyzs);
 
                                 newInfo.PositionX = pos.X;
                                 newInfo.PositionY = pos.Y;
@@ -284,7 +284,7 @@ namespace Cyberpunk2077 {
                                 newInfo.SpinY = -localSpd.Y;
                                 newInfo.SpinZ = localSpd.Z;
 
-                                var acceleration = ProcessMemory.ProcessMemory.Get<ProcessMemory.ProcessMath.Vector3f>(velocityComponent + 0x50);
+                                var acceleration = ProcessMemory.Get<ProcessMath.Vector3f>(velocityComponent + 0x50);
 
                                 // The inverse of the vehicle rotation turns the world-frame vector
                                 // into the vehicle frame. Its X, Y and Z become lateral,
@@ -297,9 +297,9 @@ namespace Cyberpunk2077 {
 
                                 var localAcceleration = matrix.Transform(acceleration.ToVector3D());
 
-                                newInfo.Lateral = -PlatformCommon.TelemetryUtilities.MS2ToGee(localAcceleration.X);
-                                newInfo.Longitudinal = PlatformCommon.TelemetryUtilities.MS2ToGee(localAcceleration.Y);
-                                newInfo.Vertical = PlatformCommon.TelemetryUtilities.MS2ToGee(localAcceleration.Z);
+                                newInfo.Lateral = -TelemetryUtilities.MS2ToGee(localAcceleration.X);
+                                newInfo.Longitudinal = TelemetryUtilities.MS2ToGee(localAcceleration.Y);
+                                newInfo.Vertical = TelemetryUtilities.MS2ToGee(localAcceleration.Z);
 
                                 #endregion Position, Rotation and Spin
 
@@ -315,10 +315,10 @@ namespace Cyberpunk2077 {
                                 var curWheelSpeedRL = vehicleComponent + wheelSpeedOffset + wheelSize * 2;
                                 var curWheelSpeedRR = vehicleComponent + wheelSpeedOffset + wheelSize * 3;
 
-                                newInfo.WheelSpeedFL = ProcessMemory.ProcessMemory.GetFloat(curWheelSpeedFL);
-                                newInfo.WheelSpeedFR = ProcessMemory.ProcessMemory.GetFloat(curWheelSpeedFR);
-                                newInfo.WheelSpeedRL = ProcessMemory.ProcessMemory.GetFloat(curWheelSpeedRL);
-                                newInfo.WheelSpeedRR = ProcessMemory.ProcessMemory.GetFloat(curWheelSpeedRR);
+                                newInfo.WheelSpeedFL = ProcessMemory.GetFloat(curWheelSpeedFL);
+                                newInfo.WheelSpeedFR = ProcessMemory.GetFloat(curWheelSpeedFR);
+                                newInfo.WheelSpeedRL = ProcessMemory.GetFloat(curWheelSpeedRL);
+                                newInfo.WheelSpeedRR = ProcessMemory.GetFloat(curWheelSpeedRR);
 
                                 var suspensionFloatingOffset = 0.18f;
                                 var suspensionOffset = 0x6DC;
@@ -330,21 +330,21 @@ namespace Cyberpunk2077 {
                                 // The value is measured relative to 0.18 and inverted. For
                                 // example, a reading of 0.10 gives 0.08, and a reading of 0.18
                                 // gives 0.
-                                newInfo.SuspensionFL = -(ProcessMemory.ProcessMemory.GetFloat(curSuspensionFL) - suspensionFloatingOffset);
-                                newInfo.SuspensionFR = -(ProcessMemory.ProcessMemory.GetFloat(curSuspensionFR) - suspensionFloatingOffset);
-                                newInfo.SuspensionRL = -(ProcessMemory.ProcessMemory.GetFloat(curSuspensionRL) - suspensionFloatingOffset);
-                                newInfo.SuspensionRR = -(ProcessMemory.ProcessMemory.GetFloat(curSuspensionRR) - suspensionFloatingOffset);
+                                newInfo.SuspensionFL = -(ProcessMemory.GetFloat(curSuspensionFL) - suspensionFloatingOffset);
+                                newInfo.SuspensionFR = -(ProcessMemory.GetFloat(curSuspensionFR) - suspensionFloatingOffset);
+                                newInfo.SuspensionRL = -(ProcessMemory.GetFloat(curSuspensionRL) - suspensionFloatingOffset);
+                                newInfo.SuspensionRR = -(ProcessMemory.GetFloat(curSuspensionRR) - suspensionFloatingOffset);
 
                                 #endregion Wheel Speed and Suspension
 
-                                newInfo.RPM = ProcessMemory.ProcessMemory.GetFloat(physicsInfo + 0xC);
+                                newInfo.RPM = ProcessMemory.GetFloat(physicsInfo + 0xC);
 
 
 
                                 // This adds 1 to the raw value, then swaps 0 and 1. A raw -1
                                 // becomes 1 and a raw 0 becomes 0. Higher values keep their +1, so
                                 // a raw 2 gives 3.
-                                newInfo.Gear = ProcessMemory.ProcessMemory.GetInt(vehicleCIC + 0x1D0) + 1;
+                                newInfo.Gear = ProcessMemory.GetInt(vehicleCIC + 0x1D0) + 1;
 
                                 if (newInfo.Gear == 1) {
                                     newInfo.Gear = 0;
@@ -354,13 +354,13 @@ namespace Cyberpunk2077 {
 
 
 
-                                newInfo.Steering = ProcessMemory.ProcessMemory.GetFloat(handlingComponent + 0x26C);
+                                newInfo.Steering = ProcessMemory.GetFloat(handlingComponent + 0x26C);
 
-                                newInfo.Speed = ProcessMemory.ProcessMemory.GetFloat(physicsInfo + 0x8);
+                                newInfo.Speed = ProcessMemory.GetFloat(physicsInfo + 0x8);
 
-                                newInfo.Throttle = ProcessMemory.ProcessMemory.GetFloat(handlingComponent + 0x258);
+                                newInfo.Throttle = ProcessMemory.GetFloat(handlingComponent + 0x258);
 
-                                newInfo.Brake = ProcessMemory.ProcessMemory.GetFloat(handlingComponent + 0x25C);
+                                newInfo.Brake = ProcessMemory.GetFloat(handlingComponent + 0x25C);
                               
                             }
                             break;
@@ -373,14 +373,14 @@ namespace Cyberpunk2077 {
                                 // session time. Both are refreshed together at most every five
                                 // seconds.
                                 if (resultWatch.Elapsed.TotalSeconds > 5) {
-                                    var baseA = ProcessMemory.ProcessMemory.GetLong(mainPointer);
-                                    var baseB = ProcessMemory.ProcessMemory.GetLong(baseA + 0x668);
-                                    mainResult = ProcessMemory.ProcessMemory.GetLong(baseB);
+                                    var baseA = ProcessMemory.GetLong(mainPointer);
+                                    var baseB = ProcessMemory.GetLong(baseA + 0x668);
+                                    mainResult = ProcessMemory.GetLong(baseB);
 
-                                    var baseTimeA = ProcessMemory.ProcessMemory.GetLong(mainPointer);
-                                    var baseTimeB = ProcessMemory.ProcessMemory.GetLong(baseTimeA + 0x40);
-                                    var baseTimeC = ProcessMemory.ProcessMemory.GetLong(baseTimeB + 0x38);
-                                    timeResult = ProcessMemory.ProcessMemory.GetLong(baseTimeC + 0x730);
+                                    var baseTimeA = ProcessMemory.GetLong(mainPointer);
+                                    var baseTimeB = ProcessMemory.GetLong(baseTimeA + 0x40);
+                                    var baseTimeC = ProcessMemory.GetLong(baseTimeB + 0x38);
+                                    timeResult = ProcessMemory.GetLong(baseTimeC + 0x730);
 
                                     ptrSearch = string.Empty;
                                     ptrSearch += "Main Pointer: " + mainPointer.ToString("X") + Environment.NewLine;
@@ -388,7 +388,7 @@ namespace Cyberpunk2077 {
                                     resultWatch.Restart();
                                 }
 
-                                var possessedCar = ProcessMemory.ProcessMemory.GetLong(mainResult + 0xD8);
+                                var possessedCar = ProcessMemory.GetLong(mainResult + 0xD8);
 
                                 if (mainResult == 0 || possessedCar == 0) {
                                     if (Options != null) {
@@ -401,12 +401,12 @@ namespace Cyberpunk2077 {
                                 poll += ptrSearch;
 
 
-                                var gameInfo = ProcessMemory.ProcessMemory.GetLong(possessedCar + 0x560);
-                                var carHonkComponent = ProcessMemory.ProcessMemory.GetLong(possessedCar + 0x588);
+                                var gameInfo = ProcessMemory.GetLong(possessedCar + 0x560);
+                                var carHonkComponent = ProcessMemory.GetLong(possessedCar + 0x588);
 
                                 // In this version the session time comes from timeResult, not from
                                 // the vehicle.
-                                double sessionTime = ProcessMemory.ProcessMemory.GetFloat(timeResult + 0x4C);
+                                double sessionTime = ProcessMemory.GetFloat(timeResult + 0x4C);
 
 
                                 bool isOnTrack = true;
@@ -431,21 +431,21 @@ namespace Cyberpunk2077 {
                                     return;
                                 }
 
-                                var physicsInfo = ProcessMemory.ProcessMemory.GetLong(possessedCar + 0xBB0);
-                                var vehicleCIC = ProcessMemory.ProcessMemory.GetLong(possessedCar + 0xBA8);
-                                var vehicleComponent = ProcessMemory.ProcessMemory.GetLong(possessedCar + 0x2C8);
-                                var handlingComponent = ProcessMemory.ProcessMemory.GetLong(possessedCar + 0x8);
-                                var entity = ProcessMemory.ProcessMemory.GetLong(possessedCar + 0x8);
+                                var physicsInfo = ProcessMemory.GetLong(possessedCar + 0xBB0);
+                                var vehicleCIC = ProcessMemory.GetLong(possessedCar + 0xBA8);
+                                var vehicleComponent = ProcessMemory.GetLong(possessedCar + 0x2C8);
+                                var handlingComponent = ProcessMemory.GetLong(possessedCar + 0x8);
+                                var entity = ProcessMemory.GetLong(possessedCar + 0x8);
 
                                 #region Position, Rotation and Spin
 
-                                var rot = ProcessMemory.ProcessMemory.Get<ProcessMemory.ProcessMath.Quaternionf>(entity + 0x350);
-                                var pos = ProcessMemory.ProcessMemory.Get<ProcessMemory.ProcessMath.Vector3f>(entity + 0x380);
-                                var vel = ProcessMemory.ProcessMemory.Get<ProcessMemory.ProcessMath.Vector3f>(entity + 0x360);
-                                var localSpd = ProcessMemory.ProcessMemory.Get<ProcessMemory.ProcessMath.Vector3f>(entity + 0x370);
-                                var euler = new ProcessMemory.ProcessMath.Vector3f();
+                                var rot = ProcessMemory.Get<ProcessMath.Quaternionf>(entity + 0x350);
+                                var pos = ProcessMemory.Get<ProcessMath.Vector3f>(entity + 0x380);
+                                var vel = ProcessMemory.Get<ProcessMath.Vector3f>(entity + 0x360);
+                                var localSpd = ProcessMemory.Get<ProcessMath.Vector3f>(entity + 0x370);
+                                var euler = new ProcessMath.Vector3f();
 
-                                ProcessMemory.ProcessMath.quaternion2Euler(rot, ref euler, ProcessMemory.ProcessMath.RotSeq.xyzs);
+                                ProcessMath.quaternion2Euler(rot, ref euler, ProcessMath.RotSeq.xyzs);
 
                                 newInfo.PositionX = pos.X;
                                 newInfo.PositionY = pos.Y;
@@ -477,9 +477,9 @@ namespace Cyberpunk2077 {
 
                                 var localAcceleration = matrix.Transform(acceleration);
 
-                                newInfo.Lateral = -PlatformCommon.TelemetryUtilities.MS2ToGee(localAcceleration.X);
-                                newInfo.Longitudinal = PlatformCommon.TelemetryUtilities.MS2ToGee(localAcceleration.Y);
-                                newInfo.Vertical = PlatformCommon.TelemetryUtilities.MS2ToGee(localAcceleration.Z);
+                                newInfo.Lateral = -TelemetryUtilities.MS2ToGee(localAcceleration.X);
+                                newInfo.Longitudinal = TelemetryUtilities.MS2ToGee(localAcceleration.Y);
+                                newInfo.Vertical = TelemetryUtilities.MS2ToGee(localAcceleration.Z);
 
                                 #endregion Position, Rotation and Spin
 
@@ -494,10 +494,10 @@ namespace Cyberpunk2077 {
                                 var curWheelSpeedRL = vehicleComponent + wheelSpeedOffset + wheelSize * 2;
                                 var curWheelSpeedRR = vehicleComponent + wheelSpeedOffset + wheelSize * 3;
 
-                                newInfo.WheelSpeedFL = ProcessMemory.ProcessMemory.GetFloat(curWheelSpeedFL);
-                                newInfo.WheelSpeedFR = ProcessMemory.ProcessMemory.GetFloat(curWheelSpeedFR);
-                                newInfo.WheelSpeedRL = ProcessMemory.ProcessMemory.GetFloat(curWheelSpeedRL);
-                                newInfo.WheelSpeedRR = ProcessMemory.ProcessMemory.GetFloat(curWheelSpeedRR);
+                                newInfo.WheelSpeedFL = ProcessMemory.GetFloat(curWheelSpeedFL);
+                                newInfo.WheelSpeedFR = ProcessMemory.GetFloat(curWheelSpeedFR);
+                                newInfo.WheelSpeedRL = ProcessMemory.GetFloat(curWheelSpeedRL);
+                                newInfo.WheelSpeedRR = ProcessMemory.GetFloat(curWheelSpeedRR);
 
                                 var suspensionFloatingOffset = 0.18f;
                                 var suspensionOffset = 0x700;
@@ -506,16 +506,16 @@ namespace Cyberpunk2077 {
                                 var curSuspensionRL = vehicleComponent + suspensionOffset + wheelSize * 2;
                                 var curSuspensionRR = vehicleComponent + suspensionOffset + wheelSize * 3;
 
-                                newInfo.SuspensionFL = -(ProcessMemory.ProcessMemory.GetFloat(curSuspensionFL) - suspensionFloatingOffset);
-                                newInfo.SuspensionFR = -(ProcessMemory.ProcessMemory.GetFloat(curSuspensionFR) - suspensionFloatingOffset);
-                                newInfo.SuspensionRL = -(ProcessMemory.ProcessMemory.GetFloat(curSuspensionRL) - suspensionFloatingOffset);
-                                newInfo.SuspensionRR = -(ProcessMemory.ProcessMemory.GetFloat(curSuspensionRR) - suspensionFloatingOffset);
+                                newInfo.SuspensionFL = -(ProcessMemory.GetFloat(curSuspensionFL) - suspensionFloatingOffset);
+                                newInfo.SuspensionFR = -(ProcessMemory.GetFloat(curSuspensionFR) - suspensionFloatingOffset);
+                                newInfo.SuspensionRL = -(ProcessMemory.GetFloat(curSuspensionRL) - suspensionFloatingOffset);
+                                newInfo.SuspensionRR = -(ProcessMemory.GetFloat(curSuspensionRR) - suspensionFloatingOffset);
 
                                 #endregion Wheel Speed and Suspension
 
-                                newInfo.RPM = ProcessMemory.ProcessMemory.GetFloat(physicsInfo + 0x3C);
+                                newInfo.RPM = ProcessMemory.GetFloat(physicsInfo + 0x3C);
 
-                                newInfo.Gear = ProcessMemory.ProcessMemory.GetInt(vehicleCIC + 0x1C4) + 1;
+                                newInfo.Gear = ProcessMemory.GetInt(vehicleCIC + 0x1C4) + 1;
 
                                 if (newInfo.Gear == 1) {
                                     newInfo.Gear = 0;
@@ -523,15 +523,15 @@ namespace Cyberpunk2077 {
                                     newInfo.Gear = 1;
                                 }
 
-                                newInfo.Steering = ProcessMemory.ProcessMemory.GetFloat(handlingComponent + 0x280);
+                                newInfo.Steering = ProcessMemory.GetFloat(handlingComponent + 0x280);
 
                                 // The raw value is divided by 20. For example, a raw 400 gives a
                                 // Speed of 20.
-                                newInfo.Speed = ProcessMemory.ProcessMemory.GetFloat(physicsInfo + 0x1C) / 20;
+                                newInfo.Speed = ProcessMemory.GetFloat(physicsInfo + 0x1C) / 20;
 
-                                newInfo.Throttle = ProcessMemory.ProcessMemory.GetFloat(handlingComponent + 0x26C);
+                                newInfo.Throttle = ProcessMemory.GetFloat(handlingComponent + 0x26C);
 
-                                newInfo.Brake = ProcessMemory.ProcessMemory.GetFloat(handlingComponent + 0x270);
+                                newInfo.Brake = ProcessMemory.GetFloat(handlingComponent + 0x270);
                             }
                             break;
                                 #endregion
@@ -547,7 +547,7 @@ namespace Cyberpunk2077 {
                 poll += "Process: Not Found" + Environment.NewLine;
 
                 if (findWatch.Elapsed.TotalSeconds > 1) {
-                    ProcessMemory.ProcessMemory.Find(_module.ProcessName);
+                    ProcessMemory.Find(_module.ProcessName);
                     findWatch.Restart();
                 }
 
@@ -573,7 +573,7 @@ namespace Cyberpunk2077 {
         public void Poll() {
             PollData();
 
-            info = new PlatformCommon.TelemetryInfo(newInfo);
+            info = new TelemetryInfo(newInfo);
         }
 
         #endregion Public Methods
