@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Media.Media3D;
 
 using PlatformCommon;
+using PlatformCommon.Interface;
 using PlatformCommon.ProcessMemory;
 using static PlatformCommon.ProcessMemory.ProcessMath;
 using static PlatformCommon.TelemetryUtilities;
@@ -30,7 +31,7 @@ namespace Drift21
 
 		public Options Options;
 
-		private PlatformCommon.Interface.IModule _module;
+		private IModule _module;
 		private bool isInitialized;
 
 		/// <summary>
@@ -96,7 +97,7 @@ namespace Drift21
 		/// This constructor must be present.
 		/// </summary>
 
-		public Telemetry(PlatformCommon.Interface.IModule module, string key)
+		public Telemetry(IModule module, string key)
 		{
 			this._module = module;
 			this.info = new TelemetryInfo(key);
