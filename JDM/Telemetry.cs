@@ -153,9 +153,7 @@ namespace JDM
                         long r2 = ProcessMemory.GetLong(r1 + 0x920);
                         long r3 = ProcessMemory.GetLong(r2 + 0x20);
                         long r4 = ProcessMemory.GetLong(r3 + 0x20);
-                        long r5 = ProcessMemory.GetLong(r4 + 0x3E0);
-
-                        resultEngine = r5;
+                        resultEngine = ProcessMemory.GetLong(r4 + 0x3E0);
 
                         strResult = "";
                         strResult += "Main Pointer: " + mainPointer.ToString("X") + System.Environment.NewLine;
