@@ -112,11 +112,11 @@ namespace JDM
 
             if (ProcessMemory.IsRunning)
             {
-                strTemp += "Process: Found" + System.Environment.NewLine;
+                strTemp += "Process: Found" + Environment.NewLine;
 
                 try
                 {
-                    strTemp += "Pointer Locked: " + pointerLocked.ToString() + System.Environment.NewLine;
+                    strTemp += "Pointer Locked: " + pointerLocked.ToString() + Environment.NewLine;
 
                     // The signature search runs only until it succeeds. The poll that finds it
                     // reads no data; reading starts on the next poll.
@@ -156,8 +156,8 @@ namespace JDM
                         resultEngine = ProcessMemory.GetLong(r4 + 0x3E0);
 
                         strResult = "";
-                        strResult += "Main Pointer: " + mainPointer.ToString("X") + System.Environment.NewLine;
-                        strResult += "Sesn Pointer: " + resultSession.ToString("X") + System.Environment.NewLine;
+                        strResult += "Main Pointer: " + mainPointer.ToString("X") + Environment.NewLine;
+                        strResult += "Sesn Pointer: " + resultSession.ToString("X") + Environment.NewLine;
                         strTemp += strResult;
 
                         // Returning here skips the UpdateData call at the end, so the status text
@@ -267,7 +267,7 @@ namespace JDM
             }
             else
             {
-                strTemp += "Process: Not Found" + System.Environment.NewLine;
+                strTemp += "Process: Not Found" + Environment.NewLine;
 
                 // The process search is retried at most once per second.
                 if (findWatch.Elapsed.TotalSeconds > 1.0)
