@@ -108,15 +108,15 @@ namespace JDM
         /// </summary>
         public void PollData()
         {
-            string strTemp = string.Empty;
+            string statusText = string.Empty;
 
             if (ProcessMemory.IsRunning)
             {
-                strTemp += "Process: Found" + Environment.NewLine;
+                statusText += "Process: Found" + Environment.NewLine;
 
                 try
                 {
-                    strTemp += "Pointer Locked: " + pointerLocked.ToString() + Environment.NewLine;
+                    statusText += "Pointer Locked: " + pointerLocked.ToString() + Environment.NewLine;
 
                     // The signature search runs only until it succeeds. The poll that finds it
                     // reads no data; reading starts on the next poll.
@@ -158,13 +158,13 @@ namespace JDM
                         strResult = "";
                         strResult += "Main Pointer: " + mainPointer.ToString("X") + Environment.NewLine;
                         strResult += "Sesn Pointer: " + resultSession.ToString("X") + Environment.NewLine;
-                        strTemp += strResult;
+                        statusText += strResult;
 
                         // Returning here skips the UpdateData call at the end, so the status text
                         // is sent before leaving.
                         if (resultMain == 0 || resultSession == 0)
                         {
-                            this.Options?.UpdateData(strTemp);
+                            this.Options?.UpdateData(statusText);
                             newInfo.IsOnTrack = false;
                             return;
                         }
@@ -267,7 +267,7 @@ namespace JDM
             }
             else
             {
-                strTemp += "Process: Not Found" + Environment.NewLine;
+                statusText += "Process: Not Found" + Environment.NewLine;
 
                 // The process search is retried at most once per second.
                 if (findWatch.Elapsed.TotalSeconds > 1.0)
@@ -282,7 +282,7 @@ namespace JDM
                 newInfo.IsOnTrack = false;
             }
 
-            this.Options?.UpdateData(strTemp);
+            this.Options?.UpdateData(statusText);
         }
 
         public void Poll()
