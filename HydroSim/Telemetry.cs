@@ -132,11 +132,11 @@ namespace HydroSim
                     // gives 1.
                     double factor = Math.Min(1.0, vel_val * 0.1);
 
-                    double slip_cosangle_proj = TelemetryUtilities.SubractRadian(-newInfo.Yaw, Math.Atan2(-vx_norm, -vy_norm));
+                    double slip_angle = TelemetryUtilities.SubractRadian(-newInfo.Yaw, Math.Atan2(-vx_norm, -vy_norm));
 
                     // Angles of 90 degrees or more, as when moving backwards, report no slip.
-                    if (vel_val > 1.0 && Math.Abs(slip_cosangle_proj) < Math.PI / 2.0)
-                        newInfo.SlipAngle = slip_cosangle_proj * factor;
+                    if (vel_val > 1.0 && Math.Abs(slip_angle) < Math.PI / 2.0)
+                        newInfo.SlipAngle = slip_angle * factor;
                     else
                         newInfo.SlipAngle = 0.0;
                 }
