@@ -461,8 +461,8 @@ namespace JalteTor {
                                 watchPointer.Restart();
                             }
 
-                            bool isLoaded = Convert.ToBoolean(PlatformCommon.ProcessMemory.ProcessMemory.GetByte(resultMain + 104) > 0);
-                            bool isPaused = Convert.ToBoolean(PlatformCommon.ProcessMemory.ProcessMemory.GetByte(resultMain + 104) == 5);
+                            bool isLoaded = PlatformCommon.ProcessMemory.ProcessMemory.GetByte(resultMain + 104) > 0;
+                            bool isPaused = PlatformCommon.ProcessMemory.ProcessMemory.GetByte(resultMain + 104) == 5;
 
                             string state = "0";
                             if (isLoaded && isPaused)
@@ -515,8 +515,8 @@ namespace JalteTor {
                                 watchPointer.Restart();
                             }
 
-                            bool isLoaded = Convert.ToBoolean(PlatformCommon.ProcessMemory.ProcessMemory.GetByte(resultMain + 104) > 0);
-                            bool isPaused = Convert.ToBoolean(PlatformCommon.ProcessMemory.ProcessMemory.GetByte(resultMain + 104) == 5);
+                            bool isLoaded = PlatformCommon.ProcessMemory.ProcessMemory.GetByte(resultMain + 104) > 0;
+                            bool isPaused = PlatformCommon.ProcessMemory.ProcessMemory.GetByte(resultMain + 104) == 5;
 
                             string state = "0";
                             if (isLoaded && isPaused)
