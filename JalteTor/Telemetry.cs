@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Web.Script.Serialization;
+using PlatformCommon.ProcessMemory;
 
 namespace JalteTor {
     public class Telemetry {
@@ -362,10 +363,10 @@ namespace JalteTor {
         public void PollSteamVRPlayer()
         {
             // Check to see if the process is running.
-            if (PlatformCommon.ProcessMemory.ProcessMemory.IsRunning)
+            if (ProcessMemory.IsRunning)
             {
                 // Get Process name
-                string processName = PlatformCommon.ProcessMemory.ProcessMemory.ProcessName;
+                string processName = ProcessMemory.ProcessName;
 
                 switch(processName)
                 {
@@ -374,14 +375,14 @@ namespace JalteTor {
                         if (pointerFound == false)
                         {
                             string key = "84 C0 74 12 E8 ? ? ? ? 48 85 C0";
-                            long address = PlatformCommon.ProcessMemory.ProcessMemory.FindKey(key);
+                            long address = ProcessMemory.FindKey(key);
 
                             if (address > 0)
                             {
                                 long baseReference = address + 9;
-                                long instruction = baseReference + PlatformCommon.ProcessMemory.ProcessMemory.GetInt(baseReference - 4);
+                                long instruction = baseReference + ProcessMemory.GetInt(baseReference - 4);
                                 long baseReference2 = instruction + 7;
-                                pointerMain = baseReference2 + PlatformCommon.ProcessMemory.ProcessMemory.GetInt(baseReference2 - 4);
+                                pointerMain = baseReference2 + ProcessMemory.GetInt(baseReference2 - 4);
 
                                 pointerFound = true;
                             }
@@ -392,11 +393,11 @@ namespace JalteTor {
                             // this in other apps that are nmot updating their pointers.
                             if (watchPointer.Elapsed.TotalSeconds > 5)
                             {
-                                long p1 = PlatformCommon.ProcessMemory.ProcessMemory.GetLong(pointerMain);
-                                long p2 = PlatformCommon.ProcessMemory.ProcessMemory.GetLong(p1 + 8);
-                                long p3 = PlatformCommon.ProcessMemory.ProcessMemory.GetLong(p2);
-                                long p4 = PlatformCommon.ProcessMemory.ProcessMemory.GetLong(p3 + 64);
-                                long p5 = PlatformCommon.ProcessMemory.ProcessMemory.GetLong(p4 + 160);
+                                long p1 = ProcessMemory.GetLong(pointerMain);
+                                long p2 = ProcessMemory.GetLong(p1 + 8);
+                                long p3 = ProcessMemory.GetLong(p2);
+                                long p4 = ProcessMemory.GetLong(p3 + 64);
+                                long p5 = ProcessMemory.GetLong(p4 + 160);
 
                                 resultLoad = p3;
                                 resultPause = p4;
@@ -405,8 +406,8 @@ namespace JalteTor {
                                 watchPointer.Restart();
                             }
 
-                            bool isLoaded = Convert.ToBoolean(PlatformCommon.ProcessMemory.ProcessMemory.GetByte(resultLoad + 57));
-                            bool isPaused = Convert.ToBoolean(PlatformCommon.ProcessMemory.ProcessMemory.GetByte(resultPause + 184));
+                            bool isLoaded = Convert.ToBoolean(ProcessMemory.GetByte(resultLoad + 57));
+                            bool isPaused = Convert.ToBoolean(ProcessMemory.GetByte(resultPause + 184));
 
                             string state = "0";
                             if (isLoaded && isPaused)
@@ -419,7 +420,7 @@ namespace JalteTor {
                             }
 
                             jalteTorData.state = state;
-                            jalteTorData.position = (PlatformCommon.ProcessMemory.ProcessMemory.GetDouble(resultMain + 192) * 1000.0).ToString();
+                            jalteTorData.position = (ProcessMemory.GetDouble(resultMain + 192) * 1000.0).ToString();
                             if(Options != null)
                             {
                                 Options.UpdateJalteTor(jalteTorData);
@@ -433,12 +434,12 @@ namespace JalteTor {
                         if (pointerFound == false)
                         {
                             string key = @"48 63 C2 48 8D 15 ? ? ? ? 48 8B F1 48 C1 E0 05";
-                            long address = PlatformCommon.ProcessMemory.ProcessMemory.FindKey(key, "mono.dll");
+                            long address = ProcessMemory.FindKey(key, "mono.dll");
 
                             if (address > 0)
                             {
                                 long baseReference = address + 10;
-                                pointerMain = baseReference + PlatformCommon.ProcessMemory.ProcessMemory.GetInt(baseReference - 4) + 136;
+                                pointerMain = baseReference + ProcessMemory.GetInt(baseReference - 4) + 136;
 
                                 pointerFound = true;
                             }
@@ -449,20 +450,20 @@ namespace JalteTor {
                             // this in other apps that are nmot updating their pointers.
                             if (watchPointer.Elapsed.TotalSeconds > 5)
                             {
-                                long p0 = PlatformCommon.ProcessMemory.ProcessMemory.GetLong(pointerMain);
-                                long p1 = PlatformCommon.ProcessMemory.ProcessMemory.GetLong(p0 + 312);
-                                long p2 = PlatformCommon.ProcessMemory.ProcessMemory.GetLong(p1 + 2336);
-                                long p3 = PlatformCommon.ProcessMemory.ProcessMemory.GetLong(p2 + 64);
-                                long p4 = PlatformCommon.ProcessMemory.ProcessMemory.GetLong(p3 + 32);
-                                long p5 = PlatformCommon.ProcessMemory.ProcessMemory.GetLong(p4 + 24);
-                                long p6 = PlatformCommon.ProcessMemory.ProcessMemory.GetLong(p5 + 96);
+                                long p0 = ProcessMemory.GetLong(pointerMain);
+                                long p1 = ProcessMemory.GetLong(p0 + 312);
+                                long p2 = ProcessMemory.GetLong(p1 + 2336);
+                                long p3 = ProcessMemory.GetLong(p2 + 64);
+                                long p4 = ProcessMemory.GetLong(p3 + 32);
+                                long p5 = ProcessMemory.GetLong(p4 + 24);
+                                long p6 = ProcessMemory.GetLong(p5 + 96);
 
                                 resultMain = p6;
                                 watchPointer.Restart();
                             }
 
-                            bool isLoaded = PlatformCommon.ProcessMemory.ProcessMemory.GetByte(resultMain + 104) > 0;
-                            bool isPaused = PlatformCommon.ProcessMemory.ProcessMemory.GetByte(resultMain + 104) == 5;
+                            bool isLoaded = ProcessMemory.GetByte(resultMain + 104) > 0;
+                            bool isPaused = ProcessMemory.GetByte(resultMain + 104) == 5;
 
                             string state = "0";
                             if (isLoaded && isPaused)
@@ -475,7 +476,7 @@ namespace JalteTor {
                             }
 
                             jalteTorData.state = state;
-                            jalteTorData.position = (PlatformCommon.ProcessMemory.ProcessMemory.GetDouble(resultMain + 128) * 1000.0).ToString();
+                            jalteTorData.position = (ProcessMemory.GetDouble(resultMain + 128) * 1000.0).ToString();
                             if (Options != null)
                             {
                                 Options.UpdateJalteTor(jalteTorData);
@@ -488,12 +489,12 @@ namespace JalteTor {
                         if (pointerFound == false)
                         {
                             string key = @"48 8D 1D ? ? ? ? 48 8B 53 08 48 8B 0B 44 8B C6";
-                            long address = PlatformCommon.ProcessMemory.ProcessMemory.FindKey(key, "mono.dll");
+                            long address = ProcessMemory.FindKey(key, "mono.dll");
 
                             if (address > 0)
                             {
                                 long baseReference = address + 7;
-                                pointerMain = baseReference + PlatformCommon.ProcessMemory.ProcessMemory.GetInt(baseReference - 4) + 32;
+                                pointerMain = baseReference + ProcessMemory.GetInt(baseReference - 4) + 32;
 
                                 pointerFound = true;
                             }
@@ -504,19 +505,19 @@ namespace JalteTor {
                             // this in other apps that are nmot updating their pointers.
                             if (watchPointer.Elapsed.TotalSeconds > 5)
                             {
-                                long p0 = PlatformCommon.ProcessMemory.ProcessMemory.GetLong(pointerMain);
-                                long p1 = PlatformCommon.ProcessMemory.ProcessMemory.GetLong(p0 + 24);
-                                long p2 = PlatformCommon.ProcessMemory.ProcessMemory.GetLong(p1 + 16);
-                                long p3 = PlatformCommon.ProcessMemory.ProcessMemory.GetLong(p2 + 1848);
-                                long p4 = PlatformCommon.ProcessMemory.ProcessMemory.GetLong(p3 + 120);
-                                long p5 = PlatformCommon.ProcessMemory.ProcessMemory.GetLong(p4 + 96);
+                                long p0 = ProcessMemory.GetLong(pointerMain);
+                                long p1 = ProcessMemory.GetLong(p0 + 24);
+                                long p2 = ProcessMemory.GetLong(p1 + 16);
+                                long p3 = ProcessMemory.GetLong(p2 + 1848);
+                                long p4 = ProcessMemory.GetLong(p3 + 120);
+                                long p5 = ProcessMemory.GetLong(p4 + 96);
 
                                 resultMain = p5;
                                 watchPointer.Restart();
                             }
 
-                            bool isLoaded = PlatformCommon.ProcessMemory.ProcessMemory.GetByte(resultMain + 104) > 0;
-                            bool isPaused = PlatformCommon.ProcessMemory.ProcessMemory.GetByte(resultMain + 104) == 5;
+                            bool isLoaded = ProcessMemory.GetByte(resultMain + 104) > 0;
+                            bool isPaused = ProcessMemory.GetByte(resultMain + 104) == 5;
 
                             string state = "0";
                             if (isLoaded && isPaused)
@@ -529,7 +530,7 @@ namespace JalteTor {
                             }
 
                             jalteTorData.state = state;
-                            jalteTorData.position = (PlatformCommon.ProcessMemory.ProcessMemory.GetDouble(resultMain + 128) * 1000.0).ToString();
+                            jalteTorData.position = (ProcessMemory.GetDouble(resultMain + 128) * 1000.0).ToString();
                             if (Options != null)
                             {
                                 Options.UpdateJalteTor(jalteTorData);
@@ -550,7 +551,7 @@ namespace JalteTor {
                 if (watchProcess.Elapsed.TotalSeconds > 5)
                 {
                     // Look for it 
-                    PlatformCommon.ProcessMemory.ProcessMemory.Find(mModule.ProcessName);
+                    ProcessMemory.Find(mModule.ProcessName);
                     watchProcess.Restart();
                 }
             }
