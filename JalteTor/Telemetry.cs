@@ -456,9 +456,7 @@ namespace JalteTor {
                                 long p3 = ProcessMemory.GetLong(p2 + 64);
                                 long p4 = ProcessMemory.GetLong(p3 + 32);
                                 long p5 = ProcessMemory.GetLong(p4 + 24);
-                                long p6 = ProcessMemory.GetLong(p5 + 96);
-
-                                resultMain = p6;
+                                resultMain = ProcessMemory.GetLong(p5 + 96);
                                 watchPointer.Restart();
                             }
 
@@ -510,9 +508,7 @@ namespace JalteTor {
                                 long p2 = ProcessMemory.GetLong(p1 + 16);
                                 long p3 = ProcessMemory.GetLong(p2 + 1848);
                                 long p4 = ProcessMemory.GetLong(p3 + 120);
-                                long p5 = ProcessMemory.GetLong(p4 + 96);
-
-                                resultMain = p5;
+                                resultMain = ProcessMemory.GetLong(p4 + 96);
                                 watchPointer.Restart();
                             }
 
