@@ -430,8 +430,8 @@ namespace JalteTor
                 // samples at i = 500 shows 25%.
                 this.Invoke(new Action(() =>
                 {
-                    progressBar1.Value = (int)(((double)100 / acclSamples.Count) * i);
-                    label1.Text = "Loading: " + progressBar1.Value.ToString() + "%";
+                    progressLoad.Value = (int)(((double)100 / acclSamples.Count) * i);
+                    labelInfo.Text = "Loading: " + progressLoad.Value.ToString() + "%";
                 }));
 
 
@@ -620,8 +620,8 @@ namespace JalteTor
 
             this.Invoke(new Action(() =>
             {
-                progressBar1.Value = 0;
-                label1.Text = "Loaded Samples: " + telemetrySamples.Count.ToString();
+                progressLoad.Value = 0;
+                labelInfo.Text = "Loaded Samples: " + telemetrySamples.Count.ToString();
             }));
         }
 
@@ -668,8 +668,8 @@ namespace JalteTor
 
                 this.Invoke(new Action(() =>
                 {
-                    progressBar1.Value = (int)(((double)100 / synthSamples.Count) * i);
-                    label1.Text = "Loading: " + progressBar1.Value.ToString() + "%";
+                    progressLoad.Value = (int)(((double)100 / synthSamples.Count) * i);
+                    labelInfo.Text = "Loading: " + progressLoad.Value.ToString() + "%";
                 }));
 
                 // Setup Sample
@@ -697,8 +697,8 @@ namespace JalteTor
 
             this.Invoke(new Action(() =>
             {
-                progressBar1.Value = 0;
-                label1.Text = "Loaded Samples: " + telemetrySamples.Count.ToString();
+                progressLoad.Value = 0;
+                labelInfo.Text = "Loaded Samples: " + telemetrySamples.Count.ToString();
             }));
         }
 
@@ -771,8 +771,8 @@ namespace JalteTor
 
                 this.Invoke(new Action(() =>
                 {
-                    progressBar1.Value = (int)(((double)100 / motionSamples.Count) * i);
-                    label1.Text = "Loading: " + progressBar1.Value.ToString() + "%";
+                    progressLoad.Value = (int)(((double)100 / motionSamples.Count) * i);
+                    labelInfo.Text = "Loading: " + progressLoad.Value.ToString() + "%";
                 }));
 
                 // Setup Sample
@@ -802,8 +802,8 @@ namespace JalteTor
 
             this.Invoke(new Action(() =>
             {
-                progressBar1.Value = 0;
-                label1.Text = "Loaded Samples: " + telemetrySamples.Count.ToString();
+                progressLoad.Value = 0;
+                labelInfo.Text = "Loaded Samples: " + telemetrySamples.Count.ToString();
             }));
         }
 
@@ -873,7 +873,7 @@ namespace JalteTor
             TelemetryUtilities.WriteTelemetryToFile(path, telemetrySamples, (float)telemetrySampleRate);
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void buttonExport_Click(object sender, EventArgs e)
         {
             SaveFileDialog f = new SaveFileDialog
             {
@@ -890,29 +890,29 @@ namespace JalteTor
             }
         }
 
-        private void numericUpDown3_ValueChanged(object sender, EventArgs e)
+        private void numericPitchOffset_ValueChanged(object sender, EventArgs e)
         {
-            pitchOffset = (double)numericUpDown3.Value;
+            pitchOffset = (double)numericPitchOffset.Value;
         }
 
-        private void numericUpDown2_ValueChanged(object sender, EventArgs e)
+        private void numericRollOffset_ValueChanged(object sender, EventArgs e)
         {
-            rollOffset = (double)numericUpDown2.Value;
+            rollOffset = (double)numericRollOffset.Value;
         }
 
-        private void numericUpDown1_ValueChanged(object sender, EventArgs e)
+        private void numericOrientation_ValueChanged(object sender, EventArgs e)
         {
-            orientation = (double)numericUpDown1.Value;
+            orientation = (double)numericOrientation.Value;
         }
 
-        private void checkBox1_CheckedChanged(object sender, EventArgs e)
+        private void checkFilterAccels_CheckedChanged(object sender, EventArgs e)
         {
-            filterAccels = checkBox1.Checked;
+            filterAccels = checkFilterAccels.Checked;
         }
 
-        private void checkBox2_CheckedChanged(object sender, EventArgs e)
+        private void checkUseGravityVector_CheckedChanged(object sender, EventArgs e)
         {
-            useGravityVector = checkBox2.Checked;
+            useGravityVector = checkUseGravityVector.Checked;
         }
 
         private void checkInvYaw_CheckedChanged(object sender, EventArgs e)
@@ -945,7 +945,7 @@ namespace JalteTor
             invVert = checkInvVert.Checked;
         }
 
-        private void button2_Click(object sender, EventArgs e)
+        private void buttonImportSynth_Click(object sender, EventArgs e)
         {
             OpenFileDialog ofd = new OpenFileDialog
             {
@@ -969,10 +969,10 @@ namespace JalteTor
         /// </summary>
         private void ShowIfFailed(Task load)
         {
-            load.ContinueWith(t => label1.Text = "Cannot load: " + t.Exception.InnerException.Message, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
+            load.ContinueWith(t => labelInfo.Text = "Cannot load: " + t.Exception.InnerException.Message, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
-        private void button3_Click(object sender, EventArgs e)
+        private void buttonImportMotion_Click(object sender, EventArgs e)
         {
             OpenFileDialog ofd = new OpenFileDialog
             {
@@ -1270,65 +1270,65 @@ namespace JalteTor
         #region Windows Form Designer generated code
 
         private Button buttonOpen;
-        private Button button1;
-        private GroupBox groupBox1;
-        private GroupBox groupBox2;
-        private Label label1;
-        private ProgressBar progressBar1;
-        private CheckBox checkBox2;
-        private CheckBox checkBox1;
-        private Label label6;
-        private Label label7;
-        private NumericUpDown numericUpDown2;
-        private Label label4;
-        private Label label2;
-        private NumericUpDown numericUpDown3;
-        private Label label3;
-        private Label label5;
-        private NumericUpDown numericUpDown1;
+        private Button buttonExport;
+        private GroupBox groupOptions;
+        private GroupBox groupInfo;
+        private Label labelInfo;
+        private ProgressBar progressLoad;
+        private CheckBox checkUseGravityVector;
+        private CheckBox checkFilterAccels;
+        private Label labelRollOffsetDeg;
+        private Label labelRollOffset;
+        private NumericUpDown numericRollOffset;
+        private Label labelPitchOffsetDeg;
+        private Label labelPitchOffset;
+        private NumericUpDown numericPitchOffset;
+        private Label labelOrientationDeg;
+        private Label labelOrientation;
+        private NumericUpDown numericOrientation;
         private CheckBox checkInvVert;
         private CheckBox checkInvRoll;
         private CheckBox checkInvLong;
         private CheckBox checkInvPitch;
         private CheckBox checkInvYaw;
         private CheckBox checkInvLat;
-        private Button button2;
-        private Button button3;
+        private Button buttonImportSynth;
+        private Button buttonImportMotion;
 
         private System.ComponentModel.IContainer components = null;
 
         private void InitializeComponent()
         {
             this.buttonOpen = new System.Windows.Forms.Button();
-            this.button1 = new System.Windows.Forms.Button();
-            this.groupBox1 = new System.Windows.Forms.GroupBox();
+            this.buttonExport = new System.Windows.Forms.Button();
+            this.groupOptions = new System.Windows.Forms.GroupBox();
             this.checkInvVert = new System.Windows.Forms.CheckBox();
             this.checkInvRoll = new System.Windows.Forms.CheckBox();
             this.checkInvLong = new System.Windows.Forms.CheckBox();
             this.checkInvPitch = new System.Windows.Forms.CheckBox();
             this.checkInvYaw = new System.Windows.Forms.CheckBox();
             this.checkInvLat = new System.Windows.Forms.CheckBox();
-            this.label3 = new System.Windows.Forms.Label();
-            this.label5 = new System.Windows.Forms.Label();
-            this.numericUpDown1 = new System.Windows.Forms.NumericUpDown();
-            this.checkBox2 = new System.Windows.Forms.CheckBox();
-            this.checkBox1 = new System.Windows.Forms.CheckBox();
-            this.label6 = new System.Windows.Forms.Label();
-            this.label7 = new System.Windows.Forms.Label();
-            this.numericUpDown2 = new System.Windows.Forms.NumericUpDown();
-            this.label4 = new System.Windows.Forms.Label();
-            this.label2 = new System.Windows.Forms.Label();
-            this.numericUpDown3 = new System.Windows.Forms.NumericUpDown();
-            this.groupBox2 = new System.Windows.Forms.GroupBox();
-            this.label1 = new System.Windows.Forms.Label();
-            this.progressBar1 = new System.Windows.Forms.ProgressBar();
-            this.button2 = new System.Windows.Forms.Button();
-            this.button3 = new System.Windows.Forms.Button();
-            this.groupBox1.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.numericUpDown1)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.numericUpDown2)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.numericUpDown3)).BeginInit();
-            this.groupBox2.SuspendLayout();
+            this.labelOrientationDeg = new System.Windows.Forms.Label();
+            this.labelOrientation = new System.Windows.Forms.Label();
+            this.numericOrientation = new System.Windows.Forms.NumericUpDown();
+            this.checkUseGravityVector = new System.Windows.Forms.CheckBox();
+            this.checkFilterAccels = new System.Windows.Forms.CheckBox();
+            this.labelRollOffsetDeg = new System.Windows.Forms.Label();
+            this.labelRollOffset = new System.Windows.Forms.Label();
+            this.numericRollOffset = new System.Windows.Forms.NumericUpDown();
+            this.labelPitchOffsetDeg = new System.Windows.Forms.Label();
+            this.labelPitchOffset = new System.Windows.Forms.Label();
+            this.numericPitchOffset = new System.Windows.Forms.NumericUpDown();
+            this.groupInfo = new System.Windows.Forms.GroupBox();
+            this.labelInfo = new System.Windows.Forms.Label();
+            this.progressLoad = new System.Windows.Forms.ProgressBar();
+            this.buttonImportSynth = new System.Windows.Forms.Button();
+            this.buttonImportMotion = new System.Windows.Forms.Button();
+            this.groupOptions.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.numericOrientation)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.numericRollOffset)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.numericPitchOffset)).BeginInit();
+            this.groupInfo.SuspendLayout();
             this.SuspendLayout();
             // 
             // buttonOpen
@@ -1341,41 +1341,41 @@ namespace JalteTor
             this.buttonOpen.UseVisualStyleBackColor = true;
             this.buttonOpen.Click += new System.EventHandler(this.buttonOpen_Click);
             // 
-            // button1
+            // buttonExport
             // 
-            this.button1.Location = new System.Drawing.Point(12, 110);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(96, 26);
-            this.button1.TabIndex = 27;
-            this.button1.Text = "Export FCR...";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.buttonExport.Location = new System.Drawing.Point(12, 110);
+            this.buttonExport.Name = "buttonExport";
+            this.buttonExport.Size = new System.Drawing.Size(96, 26);
+            this.buttonExport.TabIndex = 27;
+            this.buttonExport.Text = "Export FCR...";
+            this.buttonExport.UseVisualStyleBackColor = true;
+            this.buttonExport.Click += new System.EventHandler(this.buttonExport_Click);
             // 
-            // groupBox1
+            // groupOptions
             // 
-            this.groupBox1.Controls.Add(this.checkInvVert);
-            this.groupBox1.Controls.Add(this.checkInvRoll);
-            this.groupBox1.Controls.Add(this.checkInvLong);
-            this.groupBox1.Controls.Add(this.checkInvPitch);
-            this.groupBox1.Controls.Add(this.checkInvYaw);
-            this.groupBox1.Controls.Add(this.checkInvLat);
-            this.groupBox1.Controls.Add(this.label3);
-            this.groupBox1.Controls.Add(this.label5);
-            this.groupBox1.Controls.Add(this.numericUpDown1);
-            this.groupBox1.Controls.Add(this.checkBox2);
-            this.groupBox1.Controls.Add(this.checkBox1);
-            this.groupBox1.Controls.Add(this.label6);
-            this.groupBox1.Controls.Add(this.label7);
-            this.groupBox1.Controls.Add(this.numericUpDown2);
-            this.groupBox1.Controls.Add(this.label4);
-            this.groupBox1.Controls.Add(this.label2);
-            this.groupBox1.Controls.Add(this.numericUpDown3);
-            this.groupBox1.Location = new System.Drawing.Point(114, 110);
-            this.groupBox1.Name = "groupBox1";
-            this.groupBox1.Size = new System.Drawing.Size(265, 203);
-            this.groupBox1.TabIndex = 28;
-            this.groupBox1.TabStop = false;
-            this.groupBox1.Text = "Import Options";
+            this.groupOptions.Controls.Add(this.checkInvVert);
+            this.groupOptions.Controls.Add(this.checkInvRoll);
+            this.groupOptions.Controls.Add(this.checkInvLong);
+            this.groupOptions.Controls.Add(this.checkInvPitch);
+            this.groupOptions.Controls.Add(this.checkInvYaw);
+            this.groupOptions.Controls.Add(this.checkInvLat);
+            this.groupOptions.Controls.Add(this.labelOrientationDeg);
+            this.groupOptions.Controls.Add(this.labelOrientation);
+            this.groupOptions.Controls.Add(this.numericOrientation);
+            this.groupOptions.Controls.Add(this.checkUseGravityVector);
+            this.groupOptions.Controls.Add(this.checkFilterAccels);
+            this.groupOptions.Controls.Add(this.labelRollOffsetDeg);
+            this.groupOptions.Controls.Add(this.labelRollOffset);
+            this.groupOptions.Controls.Add(this.numericRollOffset);
+            this.groupOptions.Controls.Add(this.labelPitchOffsetDeg);
+            this.groupOptions.Controls.Add(this.labelPitchOffset);
+            this.groupOptions.Controls.Add(this.numericPitchOffset);
+            this.groupOptions.Location = new System.Drawing.Point(114, 110);
+            this.groupOptions.Name = "groupOptions";
+            this.groupOptions.Size = new System.Drawing.Size(265, 203);
+            this.groupOptions.TabIndex = 28;
+            this.groupOptions.TabStop = false;
+            this.groupOptions.Text = "Import Options";
             // 
             // checkInvVert
             // 
@@ -1443,213 +1443,213 @@ namespace JalteTor
             this.checkInvLat.UseVisualStyleBackColor = true;
             this.checkInvLat.CheckedChanged += new System.EventHandler(this.checkInvLat_CheckedChanged);
             // 
-            // label3
+            // labelOrientationDeg
             // 
-            this.label3.AutoSize = true;
-            this.label3.Location = new System.Drawing.Point(144, 26);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(27, 13);
-            this.label3.TabIndex = 49;
-            this.label3.Text = "Deg";
+            this.labelOrientationDeg.AutoSize = true;
+            this.labelOrientationDeg.Location = new System.Drawing.Point(144, 26);
+            this.labelOrientationDeg.Name = "labelOrientationDeg";
+            this.labelOrientationDeg.Size = new System.Drawing.Size(27, 13);
+            this.labelOrientationDeg.TabIndex = 49;
+            this.labelOrientationDeg.Text = "Deg";
             // 
-            // label5
+            // labelOrientation
             // 
-            this.label5.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.label5.Location = new System.Drawing.Point(6, 26);
-            this.label5.Name = "label5";
-            this.label5.Size = new System.Drawing.Size(74, 17);
-            this.label5.TabIndex = 48;
-            this.label5.Text = "Orientation:";
-            this.label5.TextAlign = System.Drawing.ContentAlignment.TopRight;
+            this.labelOrientation.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.labelOrientation.Location = new System.Drawing.Point(6, 26);
+            this.labelOrientation.Name = "labelOrientation";
+            this.labelOrientation.Size = new System.Drawing.Size(74, 17);
+            this.labelOrientation.TabIndex = 48;
+            this.labelOrientation.Text = "Orientation:";
+            this.labelOrientation.TextAlign = System.Drawing.ContentAlignment.TopRight;
             // 
-            // numericUpDown1
+            // numericOrientation
             // 
-            this.numericUpDown1.DecimalPlaces = 1;
-            this.numericUpDown1.Increment = new decimal(new int[] {
+            this.numericOrientation.DecimalPlaces = 1;
+            this.numericOrientation.Increment = new decimal(new int[] {
             1,
             0,
             0,
             65536});
-            this.numericUpDown1.Location = new System.Drawing.Point(86, 24);
-            this.numericUpDown1.Maximum = new decimal(new int[] {
+            this.numericOrientation.Location = new System.Drawing.Point(86, 24);
+            this.numericOrientation.Maximum = new decimal(new int[] {
             360,
             0,
             0,
             0});
-            this.numericUpDown1.Name = "numericUpDown1";
-            this.numericUpDown1.Size = new System.Drawing.Size(52, 20);
-            this.numericUpDown1.TabIndex = 47;
-            this.numericUpDown1.ValueChanged += new System.EventHandler(this.numericUpDown1_ValueChanged);
+            this.numericOrientation.Name = "numericOrientation";
+            this.numericOrientation.Size = new System.Drawing.Size(52, 20);
+            this.numericOrientation.TabIndex = 47;
+            this.numericOrientation.ValueChanged += new System.EventHandler(this.numericOrientation_ValueChanged);
             // 
-            // checkBox2
+            // checkUseGravityVector
             // 
-            this.checkBox2.AutoSize = true;
-            this.checkBox2.Checked = true;
-            this.checkBox2.CheckState = System.Windows.Forms.CheckState.Checked;
-            this.checkBox2.Location = new System.Drawing.Point(23, 125);
-            this.checkBox2.Name = "checkBox2";
-            this.checkBox2.Size = new System.Drawing.Size(115, 17);
-            this.checkBox2.TabIndex = 46;
-            this.checkBox2.Text = "Use Gravity Vector";
-            this.checkBox2.UseVisualStyleBackColor = true;
-            this.checkBox2.CheckedChanged += new System.EventHandler(this.checkBox2_CheckedChanged);
+            this.checkUseGravityVector.AutoSize = true;
+            this.checkUseGravityVector.Checked = true;
+            this.checkUseGravityVector.CheckState = System.Windows.Forms.CheckState.Checked;
+            this.checkUseGravityVector.Location = new System.Drawing.Point(23, 125);
+            this.checkUseGravityVector.Name = "checkUseGravityVector";
+            this.checkUseGravityVector.Size = new System.Drawing.Size(115, 17);
+            this.checkUseGravityVector.TabIndex = 46;
+            this.checkUseGravityVector.Text = "Use Gravity Vector";
+            this.checkUseGravityVector.UseVisualStyleBackColor = true;
+            this.checkUseGravityVector.CheckedChanged += new System.EventHandler(this.checkUseGravityVector_CheckedChanged);
             // 
-            // checkBox1
+            // checkFilterAccels
             // 
-            this.checkBox1.AutoSize = true;
-            this.checkBox1.Checked = true;
-            this.checkBox1.CheckState = System.Windows.Forms.CheckState.Checked;
-            this.checkBox1.Location = new System.Drawing.Point(23, 102);
-            this.checkBox1.Name = "checkBox1";
-            this.checkBox1.Size = new System.Drawing.Size(115, 17);
-            this.checkBox1.TabIndex = 45;
-            this.checkBox1.Text = "Filter Accelerations";
-            this.checkBox1.UseVisualStyleBackColor = true;
-            this.checkBox1.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+            this.checkFilterAccels.AutoSize = true;
+            this.checkFilterAccels.Checked = true;
+            this.checkFilterAccels.CheckState = System.Windows.Forms.CheckState.Checked;
+            this.checkFilterAccels.Location = new System.Drawing.Point(23, 102);
+            this.checkFilterAccels.Name = "checkFilterAccels";
+            this.checkFilterAccels.Size = new System.Drawing.Size(115, 17);
+            this.checkFilterAccels.TabIndex = 45;
+            this.checkFilterAccels.Text = "Filter Accelerations";
+            this.checkFilterAccels.UseVisualStyleBackColor = true;
+            this.checkFilterAccels.CheckedChanged += new System.EventHandler(this.checkFilterAccels_CheckedChanged);
             // 
-            // label6
+            // labelRollOffsetDeg
             // 
-            this.label6.AutoSize = true;
-            this.label6.Location = new System.Drawing.Point(144, 78);
-            this.label6.Name = "label6";
-            this.label6.Size = new System.Drawing.Size(27, 13);
-            this.label6.TabIndex = 44;
-            this.label6.Text = "Deg";
+            this.labelRollOffsetDeg.AutoSize = true;
+            this.labelRollOffsetDeg.Location = new System.Drawing.Point(144, 78);
+            this.labelRollOffsetDeg.Name = "labelRollOffsetDeg";
+            this.labelRollOffsetDeg.Size = new System.Drawing.Size(27, 13);
+            this.labelRollOffsetDeg.TabIndex = 44;
+            this.labelRollOffsetDeg.Text = "Deg";
             // 
-            // label7
+            // labelRollOffset
             // 
-            this.label7.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.label7.Location = new System.Drawing.Point(6, 78);
-            this.label7.Name = "label7";
-            this.label7.Size = new System.Drawing.Size(74, 17);
-            this.label7.TabIndex = 43;
-            this.label7.Text = "Roll Offset:";
-            this.label7.TextAlign = System.Drawing.ContentAlignment.TopRight;
+            this.labelRollOffset.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.labelRollOffset.Location = new System.Drawing.Point(6, 78);
+            this.labelRollOffset.Name = "labelRollOffset";
+            this.labelRollOffset.Size = new System.Drawing.Size(74, 17);
+            this.labelRollOffset.TabIndex = 43;
+            this.labelRollOffset.Text = "Roll Offset:";
+            this.labelRollOffset.TextAlign = System.Drawing.ContentAlignment.TopRight;
             // 
-            // numericUpDown2
+            // numericRollOffset
             // 
-            this.numericUpDown2.DecimalPlaces = 1;
-            this.numericUpDown2.Increment = new decimal(new int[] {
+            this.numericRollOffset.DecimalPlaces = 1;
+            this.numericRollOffset.Increment = new decimal(new int[] {
             1,
             0,
             0,
             65536});
-            this.numericUpDown2.Location = new System.Drawing.Point(86, 76);
-            this.numericUpDown2.Maximum = new decimal(new int[] {
+            this.numericRollOffset.Location = new System.Drawing.Point(86, 76);
+            this.numericRollOffset.Maximum = new decimal(new int[] {
             180,
             0,
             0,
             0});
-            this.numericUpDown2.Minimum = new decimal(new int[] {
+            this.numericRollOffset.Minimum = new decimal(new int[] {
             180,
             0,
             0,
             -2147483648});
-            this.numericUpDown2.Name = "numericUpDown2";
-            this.numericUpDown2.Size = new System.Drawing.Size(52, 20);
-            this.numericUpDown2.TabIndex = 42;
-            this.numericUpDown2.ValueChanged += new System.EventHandler(this.numericUpDown2_ValueChanged);
+            this.numericRollOffset.Name = "numericRollOffset";
+            this.numericRollOffset.Size = new System.Drawing.Size(52, 20);
+            this.numericRollOffset.TabIndex = 42;
+            this.numericRollOffset.ValueChanged += new System.EventHandler(this.numericRollOffset_ValueChanged);
             // 
-            // label4
+            // labelPitchOffsetDeg
             // 
-            this.label4.AutoSize = true;
-            this.label4.Location = new System.Drawing.Point(144, 52);
-            this.label4.Name = "label4";
-            this.label4.Size = new System.Drawing.Size(27, 13);
-            this.label4.TabIndex = 41;
-            this.label4.Text = "Deg";
+            this.labelPitchOffsetDeg.AutoSize = true;
+            this.labelPitchOffsetDeg.Location = new System.Drawing.Point(144, 52);
+            this.labelPitchOffsetDeg.Name = "labelPitchOffsetDeg";
+            this.labelPitchOffsetDeg.Size = new System.Drawing.Size(27, 13);
+            this.labelPitchOffsetDeg.TabIndex = 41;
+            this.labelPitchOffsetDeg.Text = "Deg";
             // 
-            // label2
+            // labelPitchOffset
             // 
-            this.label2.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.label2.Location = new System.Drawing.Point(6, 52);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(74, 17);
-            this.label2.TabIndex = 40;
-            this.label2.Text = "Pitch Offset:";
-            this.label2.TextAlign = System.Drawing.ContentAlignment.TopRight;
+            this.labelPitchOffset.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.labelPitchOffset.Location = new System.Drawing.Point(6, 52);
+            this.labelPitchOffset.Name = "labelPitchOffset";
+            this.labelPitchOffset.Size = new System.Drawing.Size(74, 17);
+            this.labelPitchOffset.TabIndex = 40;
+            this.labelPitchOffset.Text = "Pitch Offset:";
+            this.labelPitchOffset.TextAlign = System.Drawing.ContentAlignment.TopRight;
             // 
-            // numericUpDown3
+            // numericPitchOffset
             // 
-            this.numericUpDown3.DecimalPlaces = 1;
-            this.numericUpDown3.Increment = new decimal(new int[] {
+            this.numericPitchOffset.DecimalPlaces = 1;
+            this.numericPitchOffset.Increment = new decimal(new int[] {
             1,
             0,
             0,
             65536});
-            this.numericUpDown3.Location = new System.Drawing.Point(86, 50);
-            this.numericUpDown3.Maximum = new decimal(new int[] {
+            this.numericPitchOffset.Location = new System.Drawing.Point(86, 50);
+            this.numericPitchOffset.Maximum = new decimal(new int[] {
             180,
             0,
             0,
             0});
-            this.numericUpDown3.Minimum = new decimal(new int[] {
+            this.numericPitchOffset.Minimum = new decimal(new int[] {
             180,
             0,
             0,
             -2147483648});
-            this.numericUpDown3.Name = "numericUpDown3";
-            this.numericUpDown3.Size = new System.Drawing.Size(52, 20);
-            this.numericUpDown3.TabIndex = 39;
-            this.numericUpDown3.ValueChanged += new System.EventHandler(this.numericUpDown3_ValueChanged);
+            this.numericPitchOffset.Name = "numericPitchOffset";
+            this.numericPitchOffset.Size = new System.Drawing.Size(52, 20);
+            this.numericPitchOffset.TabIndex = 39;
+            this.numericPitchOffset.ValueChanged += new System.EventHandler(this.numericPitchOffset_ValueChanged);
             // 
-            // groupBox2
+            // groupInfo
             // 
-            this.groupBox2.Controls.Add(this.label1);
-            this.groupBox2.Location = new System.Drawing.Point(114, 44);
-            this.groupBox2.Name = "groupBox2";
-            this.groupBox2.Size = new System.Drawing.Size(265, 56);
-            this.groupBox2.TabIndex = 29;
-            this.groupBox2.TabStop = false;
-            this.groupBox2.Text = "CSV Info";
+            this.groupInfo.Controls.Add(this.labelInfo);
+            this.groupInfo.Location = new System.Drawing.Point(114, 44);
+            this.groupInfo.Name = "groupInfo";
+            this.groupInfo.Size = new System.Drawing.Size(265, 56);
+            this.groupInfo.TabIndex = 29;
+            this.groupInfo.TabStop = false;
+            this.groupInfo.Text = "CSV Info";
             // 
-            // label1
+            // labelInfo
             // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new System.Drawing.Point(6, 16);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(25, 13);
-            this.label1.TabIndex = 0;
-            this.label1.Text = "Info";
+            this.labelInfo.AutoSize = true;
+            this.labelInfo.Location = new System.Drawing.Point(6, 16);
+            this.labelInfo.Name = "labelInfo";
+            this.labelInfo.Size = new System.Drawing.Size(25, 13);
+            this.labelInfo.TabIndex = 0;
+            this.labelInfo.Text = "Info";
             // 
-            // progressBar1
+            // progressLoad
             // 
-            this.progressBar1.Location = new System.Drawing.Point(114, 12);
-            this.progressBar1.Name = "progressBar1";
-            this.progressBar1.Size = new System.Drawing.Size(265, 22);
-            this.progressBar1.TabIndex = 30;
+            this.progressLoad.Location = new System.Drawing.Point(114, 12);
+            this.progressLoad.Name = "progressLoad";
+            this.progressLoad.Size = new System.Drawing.Size(265, 22);
+            this.progressLoad.TabIndex = 30;
             // 
-            // button2
+            // buttonImportSynth
             // 
-            this.button2.Location = new System.Drawing.Point(12, 42);
-            this.button2.Name = "button2";
-            this.button2.Size = new System.Drawing.Size(96, 26);
-            this.button2.TabIndex = 31;
-            this.button2.Text = "Import Synth...";
-            this.button2.UseVisualStyleBackColor = true;
-            this.button2.Click += new System.EventHandler(this.button2_Click);
+            this.buttonImportSynth.Location = new System.Drawing.Point(12, 42);
+            this.buttonImportSynth.Name = "buttonImportSynth";
+            this.buttonImportSynth.Size = new System.Drawing.Size(96, 26);
+            this.buttonImportSynth.TabIndex = 31;
+            this.buttonImportSynth.Text = "Import Synth...";
+            this.buttonImportSynth.UseVisualStyleBackColor = true;
+            this.buttonImportSynth.Click += new System.EventHandler(this.buttonImportSynth_Click);
             // 
-            // button3
+            // buttonImportMotion
             // 
-            this.button3.Location = new System.Drawing.Point(12, 74);
-            this.button3.Name = "button3";
-            this.button3.Size = new System.Drawing.Size(96, 25);
-            this.button3.TabIndex = 32;
-            this.button3.Text = "Import Motion...";
-            this.button3.UseVisualStyleBackColor = true;
-            this.button3.Click += new System.EventHandler(this.button3_Click);
+            this.buttonImportMotion.Location = new System.Drawing.Point(12, 74);
+            this.buttonImportMotion.Name = "buttonImportMotion";
+            this.buttonImportMotion.Size = new System.Drawing.Size(96, 25);
+            this.buttonImportMotion.TabIndex = 32;
+            this.buttonImportMotion.Text = "Import Motion...";
+            this.buttonImportMotion.UseVisualStyleBackColor = true;
+            this.buttonImportMotion.Click += new System.EventHandler(this.buttonImportMotion_Click);
             // 
             // Converter
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(395, 325);
-            this.Controls.Add(this.button3);
-            this.Controls.Add(this.button2);
-            this.Controls.Add(this.progressBar1);
-            this.Controls.Add(this.groupBox2);
-            this.Controls.Add(this.groupBox1);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.buttonImportMotion);
+            this.Controls.Add(this.buttonImportSynth);
+            this.Controls.Add(this.progressLoad);
+            this.Controls.Add(this.groupInfo);
+            this.Controls.Add(this.groupOptions);
+            this.Controls.Add(this.buttonExport);
             this.Controls.Add(this.buttonOpen);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
             this.MaximizeBox = false;
@@ -1657,13 +1657,13 @@ namespace JalteTor
             this.Name = "Converter";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "CSV to FCR Converter [goprotelemetryextractor.com]";
-            this.groupBox1.ResumeLayout(false);
-            this.groupBox1.PerformLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.numericUpDown1)).EndInit();
-            ((System.ComponentModel.ISupportInitialize)(this.numericUpDown2)).EndInit();
-            ((System.ComponentModel.ISupportInitialize)(this.numericUpDown3)).EndInit();
-            this.groupBox2.ResumeLayout(false);
-            this.groupBox2.PerformLayout();
+            this.groupOptions.ResumeLayout(false);
+            this.groupOptions.PerformLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.numericOrientation)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.numericRollOffset)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.numericPitchOffset)).EndInit();
+            this.groupInfo.ResumeLayout(false);
+            this.groupInfo.PerformLayout();
             this.ResumeLayout(false);
 
         }

@@ -171,7 +171,7 @@ namespace ForceControl.Tests
                 using (JalteTor.Converter converter = new JalteTor.Converter())
                 {
                     converter.Handle.ToString();
-                    ((NumericUpDown)typeof(JalteTor.Converter).GetField("numericUpDown1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(converter)).Value = orientation;
+                    ((NumericUpDown)typeof(JalteTor.Converter).GetField("numericOrientation", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(converter)).Value = orientation;
                     typeof(JalteTor.Converter).GetMethod("LoadJalteTor", BindingFlags.NonPublic | BindingFlags.Instance)
                         .Invoke(converter, new[] { "GPS5", "CORI", "ACCL", "GYRO", "GRAV" }.Select(name => Path.Combine(dir, "GX01_" + name + ".csv")).ToArray());
                     converter.ExportFCR(fcr);
