@@ -35,7 +35,7 @@ namespace JalteTor
             UseAutoLoad
         }
 
-        private Label label1;
+        private Label labelRecording;
         private TextBox textFile;
         private Button buttonBrowse;
         private CheckBox checkAutoLoad;
@@ -168,7 +168,7 @@ namespace JalteTor
 
         private void InitializeComponent()
         {
-            this.label1 = new System.Windows.Forms.Label();
+            this.labelRecording = new System.Windows.Forms.Label();
             this.textFile = new System.Windows.Forms.TextBox();
             this.buttonBrowse = new System.Windows.Forms.Button();
             this.checkAutoLoad = new System.Windows.Forms.CheckBox();
@@ -179,13 +179,13 @@ namespace JalteTor
             this.timerUpdate = new System.Windows.Forms.Timer();
             this.SuspendLayout();
             // 
-            // label1
+            // labelRecording
             // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new System.Drawing.Point(3, 6);
-            this.label1.Name = "label1";
-            this.label1.TabIndex = 0;
-            this.label1.Text = "Telemetry recording:";
+            this.labelRecording.AutoSize = true;
+            this.labelRecording.Location = new System.Drawing.Point(3, 6);
+            this.labelRecording.Name = "labelRecording";
+            this.labelRecording.TabIndex = 0;
+            this.labelRecording.Text = "Telemetry recording:";
             // 
             // textFile
             // 
@@ -258,7 +258,7 @@ namespace JalteTor
             // Options
             // 
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Inherit;
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.labelRecording);
             this.Controls.Add(this.textFile);
             this.Controls.Add(this.buttonBrowse);
             this.Controls.Add(this.checkAutoLoad);
