@@ -30,11 +30,11 @@ namespace JalteTor
         /// <summary>
         /// Fixed for SynthEyes input. Nothing in the file overrides it.
         /// </summary>
-        double synthFPS = (23.98);
+        double synthFPS = 23.98;
         /// <summary>
         /// This is only a default, replaced by the FRAMERATE line when a motion file loads.
         /// </summary>
-        double motionFPS = (71.940);
+        double motionFPS = 71.940;
 
         List<TelemetryInfo> telemetrySamples = null;
         double telemetrySampleRate = 0;
@@ -136,7 +136,7 @@ namespace JalteTor
         /// </summary>
         private Vector3f ToEulerAngles(Vector3f q)  //Convert Accelerometer Reading into Euler Angles
         {
-            float gravity = (float) (9.81);
+            float gravity = 9.81f;
             float angles_yaw = (float)Math.Atan2(q.Y, q.Z);
             float angles_roll = (float)Math.Asin(q.X / gravity);
             return new Vector3f(0f, angles_roll, angles_yaw); //No pitch calculation, strictly roll and yaw
@@ -641,7 +641,7 @@ namespace JalteTor
             string[] header = streamReader.ReadLine().Split(new[] { " " }, StringSplitOptions.RemoveEmptyEntries);
 
             // Verify Header Object
-            if (header.Length > 00 && header[0].Equals("Px"))
+            if (header.Length > 0 && header[0].Equals("Px"))
             {
             }
             else
@@ -738,7 +738,7 @@ namespace JalteTor
             string[] header = streamReader.ReadLine().Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries);
 
             // Verify Header Object
-            if (header.Length > 00 && header[0].Equals("X"))
+            if (header.Length > 0 && header[0].Equals("X"))
             {
             }
             else
@@ -826,7 +826,7 @@ namespace JalteTor
             string[] header = streamReader.ReadLine().Split(',');
 
             //Verify Header Object
-            if (header.Length > 00 && header[0].Equals("time"))
+            if (header.Length > 0 && header[0].Equals("time"))
             {
             }
             else
