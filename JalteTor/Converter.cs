@@ -547,18 +547,18 @@ namespace JalteTor
 
                         // If this search throws, the orientation already interpolated above is not
                         // used for this sample, because the whole block is abandoned.
-                        var pre3 = gravSamples.Skip(GravCounter).Last(f => f.CTS <= acclSamples[i].CTS);
-                        var post3 = gravSamples.Skip(GravCounter).First(f => f.CTS > acclSamples[i].CTS);
-                        GravCounter = gravSamples.IndexOf(pre3);
+                        var preGrav = gravSamples.Skip(GravCounter).Last(f => f.CTS <= acclSamples[i].CTS);
+                        var postGrav = gravSamples.Skip(GravCounter).First(f => f.CTS > acclSamples[i].CTS);
+                        GravCounter = gravSamples.IndexOf(preGrav);
 
-                        if (pre3 != null && post3 != null)
+                        if (preGrav != null && postGrav != null)
                         {
                             //Interpolate Gravity Vector
-                            double dt3 = (acclSamples[i].CTS - pre3.CTS) / (post3.CTS - pre3.CTS);
-                            GravInterp.CTS = TelemetryUtilities.Lerp(pre3.CTS, post3.CTS, dt3);
-                            GravInterp.X = TelemetryUtilities.Lerp(pre3.X, post3.X, dt3);
-                            GravInterp.Y = TelemetryUtilities.Lerp(pre3.Y, post3.Y, dt3);
-                            GravInterp.Z = TelemetryUtilities.Lerp(pre3.Z, post3.Z, dt3);
+                            double dtGrav = (acclSamples[i].CTS - preGrav.CTS) / (postGrav.CTS - preGrav.CTS);
+                            GravInterp.CTS = TelemetryUtilities.Lerp(preGrav.CTS, postGrav.CTS, dtGrav);
+                            GravInterp.X = TelemetryUtilities.Lerp(preGrav.X, postGrav.X, dtGrav);
+                            GravInterp.Y = TelemetryUtilities.Lerp(preGrav.Y, postGrav.Y, dtGrav);
+                            GravInterp.Z = TelemetryUtilities.Lerp(preGrav.Z, postGrav.Z, dtGrav);
                         }
 
                         Vector3 GravNorm = new Vector3((float)GravInterp.X, (float)GravInterp.Y, (float)GravInterp.Z); //Gravity Normal
