@@ -134,11 +134,11 @@ namespace JalteTor
         /// returns NaN. For example X = 4.905 gives roll asin(0.5) = π/6, and the first slot is
         /// always 0.
         /// </summary>
-        private Vector3f ToEulerAngles(Vector3f q)  //Convert Accelerometer Reading into Euler Angles
+        private Vector3f ToEulerAngles(Vector3f accel)  //Convert Accelerometer Reading into Euler Angles
         {
             float gravity = 9.81f;
-            float angles_yaw = (float)Math.Atan2(q.Y, q.Z);
-            float angles_roll = (float)Math.Asin(q.X / gravity);
+            float angles_yaw = (float)Math.Atan2(accel.Y, accel.Z);
+            float angles_roll = (float)Math.Asin(accel.X / gravity);
             return new Vector3f(0f, angles_roll, angles_yaw); //No pitch calculation, strictly roll and yaw
         }
 
