@@ -108,15 +108,15 @@ namespace JDM
         /// </summary>
         public void PollData()
         {
-            string strTemp = string.Empty;
+            string statusText = string.Empty;
 
             if (ProcessMemory.IsRunning)
             {
-                strTemp += "Process: Found" + System.Environment.NewLine;
+                statusText += "Process: Found" + Environment.NewLine;
 
                 try
                 {
-                    strTemp += "Pointer Locked: " + pointerLocked.ToString() + System.Environment.NewLine;
+                    statusText += "Pointer Locked: " + pointerLocked.ToString() + Environment.NewLine;
 
                     // The signature search runs only until it succeeds. The poll that finds it
                     // reads no data; reading starts on the next poll.
@@ -153,20 +153,18 @@ namespace JDM
                         long r2 = ProcessMemory.GetLong(r1 + 0x920);
                         long r3 = ProcessMemory.GetLong(r2 + 0x20);
                         long r4 = ProcessMemory.GetLong(r3 + 0x20);
-                        long r5 = ProcessMemory.GetLong(r4 + 0x3E0);
-
-                        resultEngine = r5;
+                        resultEngine = ProcessMemory.GetLong(r4 + 0x3E0);
 
                         strResult = "";
-                        strResult += "Main Pointer: " + mainPointer.ToString("X") + System.Environment.NewLine;
-                        strResult += "Sesn Pointer: " + resultSession.ToString("X") + System.Environment.NewLine;
-                        strTemp += strResult;
+                        strResult += "Main Pointer: " + mainPointer.ToString("X") + Environment.NewLine;
+                        strResult += "Sesn Pointer: " + resultSession.ToString("X") + Environment.NewLine;
+                        statusText += strResult;
 
                         // Returning here skips the UpdateData call at the end, so the status text
                         // is sent before leaving.
                         if (resultMain == 0 || resultSession == 0)
                         {
-                            this.Options?.UpdateData(strTemp);
+                            this.Options?.UpdateData(statusText);
                             newInfo.IsOnTrack = false;
                             return;
                         }
@@ -269,7 +267,7 @@ namespace JDM
             }
             else
             {
-                strTemp += "Process: Not Found" + System.Environment.NewLine;
+                statusText += "Process: Not Found" + Environment.NewLine;
 
                 // The process search is retried at most once per second.
                 if (findWatch.Elapsed.TotalSeconds > 1.0)
@@ -284,7 +282,7 @@ namespace JDM
                 newInfo.IsOnTrack = false;
             }
 
-            this.Options?.UpdateData(strTemp);
+            this.Options?.UpdateData(statusText);
         }
 
         public void Poll()
