@@ -58,13 +58,12 @@ namespace PlatformCommon
         Halt = 0x10F,
     }
 
-    /// <summary>Digital output bits. The fan relay is output 2: RELAY, Relay1 and Dout2 are one value.</summary>
+    /// <summary>Digital output bits. The fan relay is output 2: Relay1 and Dout2 are one value.</summary>
     public enum BellarexDout
     {
         Dout1 = 0x1,
         Dout2 = 0x2,
         Relay1 = Dout2,
-        RELAY = Dout2,
     }
 
     /// <summary>Digital input bits: the motion button, door and belt closed, no overload, emergency stop.</summary>
@@ -80,13 +79,11 @@ namespace PlatformCommon
         NO_ERROR = IN05,
     }
 
-    /// <summary>Which drives a write goes to. The literal 0 is All; FIRST is All and SECOND is Linear.</summary>
+    /// <summary>Which drives a write goes to.</summary>
     public enum BellarexDeviceMask
     {
         All = 0,
-        FIRST = All,
         Linear = 1,
-        SECOND = Linear,
         Rotation = 2,
     }
 
@@ -117,7 +114,6 @@ namespace PlatformCommon
         HALT = 0,
         T35 = 35,
         CurrentLimitNegative = -1,
-        HOMING_CALIBRATE_DOWN_ON_MECH_LIMIT = CurrentLimitNegative,
         CurrentLimitPositive = -2,
     }
 }

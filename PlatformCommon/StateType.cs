@@ -1,16 +1,14 @@
 namespace PlatformCommon
 {
     /// <summary>
-    /// The platform states. The files name some states twice (Park/Parked/Recovery/RECOVER,
-    /// Disable/Disabled/DISABLED, Ready/READY, NotActive/PAUSE): each pair is one value.
+    /// The platform states. Park keeps its other names (Parked, Recovery, RECOVER), as the state
+    /// is shown and logged under one of them (Recovery).
     /// </summary>
     public enum StateType
     {
         CLOSED,
         CONNECT,
         Disable,
-        Disabled = Disable,
-        DISABLED = Disable,
         EStop,
         Fault,
         FreeRotate,
@@ -21,23 +19,11 @@ namespace PlatformCommon
         RECOVER = Park,
         Center,
         Ready,
-        READY = Ready,
         Active,
         NotActive,
-        PAUSE = NotActive,
         Sync,
         Calibrate,
         Test,
         Settle
-    }
-
-    /// <summary>
-    /// The names the actions request, cast to StateType: each is the state that runs it.
-    /// </summary>
-    public enum StateTypeExtended
-    {
-        Activating = StateType.Calibrate,
-        Settling = StateType.Settle,
-        FreeRotation = StateType.FreeRotate
     }
 }
